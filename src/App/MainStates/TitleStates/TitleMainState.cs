@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace President.App.MainStates.TitleStates
+{
+/// <summary>
+/// Empty state that adds nothing to Base beyond a public constructor.
+/// </summary>
+public class TitleMainState : President.App.MainStates.Base
+{
+	public TitleMainState()
+	{
+	}
+}
+
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using UniRx;
+
+
+
+using President;
+using President.ViewModels;
+
+/// <summary>
+/// Has no behaviour beyond Panel.
+/// </summary>
+public class CityLogPanel : Panel
+{
+	
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using President.Models;
+using President.ViewModels;
+
+public class FriendSelectTab : MonoBehaviour
+{
+    /// <summary>
+    /// Sends the bound user's model to the enclosing PanelFriendSelect. A UserViewModel must be
+    /// bound here.
+    /// </summary>
+    private void OnSelect()
+    {
+        var model = GetComponent<President.Binders.BindingContext>().viewModel as UserViewModel;
+        var panel = GetComponentInParent<PanelFriendSelect>();
+        panel.OnSelect.Invoke(model.model);
+    }
+}

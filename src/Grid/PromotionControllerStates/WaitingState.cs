@@ -1,0 +1,35 @@
+using President.Models;
+using President.Models.Defs;
+using President.App;
+
+namespace President.Grid.PromotionControllerStates
+{
+    public class WaitingState : Base
+    {
+        public override void Dispatch(BuildingModel.EventType type)
+        {
+            // In a pseudo session this state is never left.
+            if (Session.current.isPseudo)
+            {
+                return;
+            }
+
+            if(TryEnterPromoting())
+            {
+                return;
+            }
+
+            // Neither check returns, so when both hold, the level-up resource state is entered
+            // last.
+            if (model.promotionContext != null)
+            {
+                Enter<WaitingForPromotionResourceState>();
+            }
+
+            if (model.available && model.buildingParam.GetNext() != null && Main.Instance.playerPrefsModel.viewLevelUpBalloon)
+            {
+                Enter<WaitingForLevelupResourceState>();
+            }
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using President.Models;
+using President.Effects;
+
+namespace President.Grid
+{
+	public class PvPStartEffect : GridManipulator
+	{
+		/// <summary>
+		/// Changes neither the layer nor the input mode.
+		/// </summary>
+		protected override void SetupInputMode ()
+		{
+		}
+
+		public void Initialize ()
+		{
+		}
+
+		protected override void LeaveImpl ()
+		{
+			base.LeaveImpl ();
+		}
+
+	}
+}

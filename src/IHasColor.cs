@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace President {
+	/// <summary>
+	/// Read-write tint colour for the object.
+	/// </summary>
+	public interface IHasColor {
+
+		Color color { get; set; }
+	}
+}

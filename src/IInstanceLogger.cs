@@ -1,0 +1,11 @@
+using UnityEngine;
+using President.Log;
+
+namespace President {
+	/// <summary>
+	/// Gives each instance its own Logger.
+	/// </summary>
+	public interface IInstanceLogger {
+		Logger logger { get; }
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace President {
+	public interface ITapHandler {
+
+		bool RespondTo();
+	}
+
+
+}

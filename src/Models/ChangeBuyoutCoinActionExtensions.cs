@@ -1,0 +1,14 @@
+namespace President.Models
+{
+    using UnityEngine;
+
+    using ServerModel;
+
+    static class ChangeBuyoutCoinActionExtensions
+    {
+        public static ChangeBuyoutCoinAction SetChangeBuyoutArea(this IHasUserExecutor user, BuildingModel building, RectArea area)
+        {
+            return UserActionExecutions.Execute(user, new ChangeBuyoutCoinAction(building, area));
+        }
+    }
+}

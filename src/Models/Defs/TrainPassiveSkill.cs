@@ -1,0 +1,134 @@
+using Acc.Serialization;
+using President.Common;
+using President.Models.Runtime;
+using System;
+
+namespace President.Models.Defs
+{
+    /// <summary>
+    /// The data's "type" string, matched against TrainPassiveSkillType, decides which subclass is
+    /// built.
+    /// </summary>
+    [SuperClass(typeof(TrainPassiveSkillType), "type", SuperClassAttribute.Type.STRING)]
+    public abstract class TrainPassiveSkill
+    {
+        [SerializableField("description", "説明")]
+        protected TranslateModel m_description;
+        [SerializableField("skillParam", "パッシブスキルパラメーター")]
+        protected SkillParam m_skillParam;
+
+        protected TrainPassiveSkill()
+        {
+        }
+
+        public string description
+        {
+            get
+            {
+                // Depends on TranslateModel converting implicitly to string.
+                return this.m_description;
+            }
+        }
+
+        // Nested Types
+        public class SkillParam
+        {
+            [SerializableField("value", "渡す引数")]
+            [Optional]
+            protected XorFloat m_value;
+
+            public SkillParam()
+            {
+            }
+
+            public float value
+            {
+                get
+                {
+                    // The stored XorFloat is converted to a plain float here. The field is
+                    // optional, so it may hold its default.
+                    return this.m_value;
+                }
+            }
+        }
+    }
+    [StaticSerializable]
+    [SubClass(TrainPassiveSkillType.CAPACITY_ITEM_PERSENT_UP)]
+    public class TrainCapacityItemPersentUp : TrainPassiveSkill,
+        IStaticSerializable, IChangeTrainCapasityPassiveSkill
+    {
+        public TrainCapacityItemPersentUp()
+        {
+        }
+
+        private static President.Common.DicKey __m_description = new President.Common.DicKey("description");
+        private static President.Common.DicKey __m_skillParam = new President.Common.DicKey("skillParam");
+        void President.Models.Runtime.IStaticSerializable.Deserialize(President.Models.Runtime.SerializationContext ctx, President.Common.IDeserializationRoot dic)
+        {
+            President.Common.IDeserializationRoot node = null;
+            node = dic.Push(__m_description);
+            m_description = (President.Models.Runtime.TranslateModel)President.Models.Runtime.ObjSerializer
+                .DeserializeIObjSerializable(ctx, typeof(President.Models.Runtime.TranslateModel), node);
+            dic.Pop();
+            node = dic.Push(__m_skillParam);
+            // skillParam is read with Push, so it is expected in the data for this skill.
+            m_skillParam = (President.Models.Defs.TrainPassiveSkill.SkillParam)President.Models
+                .Runtime.ObjSerializer.DeserializeImpl(ctx, typeof(President.Models.Defs
+                    .TrainPassiveSkill.SkillParam), node);
+
+            dic.Pop();
+        }
+
+        public int GetRate(BuildingModel target)
+        {
+            // The bonus applies only to buildings that generate items. The float parameter is
+            // truncated, so 12.7 becomes a rate of 12.
+            return target.isGenerateItem ? ((int)this.m_skillParam.value) : 0;
+        }
+
+        public int GetValue(BuildingModel target)
+        {
+            // This skill adds no flat capacity, only a percentage.
+            return 0;
+        }
+    }
+    [StaticSerializable]
+    [SubClass(TrainPassiveSkillType.CAPACITY_COIN_PERSENT_UP)]
+    public class TrainCapacityCoinPersentUp : TrainPassiveSkill,
+        IStaticSerializable, IChangeTrainCapasityPassiveSkill
+    {
+        public TrainCapacityCoinPersentUp()
+        {
+        }
+
+        private static President.Common.DicKey __m_description = new President.Common.DicKey("description");
+        private static President.Common.DicKey __m_skillParam = new President.Common.DicKey("skillParam");
+        void President.Models.Runtime.IStaticSerializable.Deserialize(President.Models.Runtime.SerializationContext ctx, President.Common.IDeserializationRoot dic)
+        {
+            President.Common.IDeserializationRoot node = null;
+            node = dic.Push(__m_description);
+            m_description = (President.Models.Runtime.TranslateModel)President.Models.Runtime.ObjSerializer
+                .DeserializeIObjSerializable(ctx, typeof(President.Models.Runtime.TranslateModel), node);
+            dic.Pop();
+            node = dic.Push(__m_skillParam);
+            m_skillParam = (President.Models.Defs.TrainPassiveSkill.SkillParam)President.Models
+                .Runtime.ObjSerializer.DeserializeImpl(ctx, typeof(President.Models.Defs
+                    .TrainPassiveSkill.SkillParam), node);
+
+            dic.Pop();
+        }
+
+        public int GetRate(BuildingModel target)
+        {
+            // The bonus applies only when the building's base coin increase is positive; zero or
+            // negative gives no rate.
+            return target.GetBaseIncreaseCoin() > 0 ? ((int)this.m_skillParam.value) : 0;
+        }
+
+        public int GetValue(BuildingModel target)
+        {
+            // No flat capacity for this skill either; its effect is only through GetRate.
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace President.Models {
+	public interface IHasPrice  {
+
+		/// <summary>
+		/// The price of this item.
+		/// </summary>
+		PriceModel price { get; } 
+	}
+}

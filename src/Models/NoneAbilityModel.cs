@@ -1,0 +1,15 @@
+using UnityEngine;
+using MsgPack.Serialization;
+using MsgPack;
+
+namespace President.Models
+{
+	/// <summary>
+	/// State for the NONE type value. It adds no behaviour to the base.
+	/// </summary>
+	[SubClass(BuildingAbilityType.NONE)]
+    public class NoneAbilityModel : BuildingAbilityModel
+    {
+		public NoneAbilityModel(){}
+	}
+}

@@ -1,0 +1,70 @@
+using UnityEngine;
+
+namespace President.Models
+{
+	/// <summary>
+	/// Met when the current population reaches value. The mission text key and icon match the range
+	/// checks, but here the text receives value.
+	/// </summary>
+	[SubClassAttribute(ConditionType.PEOPLE)]
+	[StaticSerializableAttribute]
+	public class PeopleCondition : TargetUserCondtion, IStaticSerializable
+	{
+		public PeopleCondition(){}
+		
+		private static DicKey __id = new DicKey("id");
+		private static DicKey __m_value = new DicKey("value");
+		private static DicKey __incrementable = new DicKey("incrementable");
+		private static DicKey __description = new DicKey("desc");
+		private static DicKey __progress = new DicKey("prog");
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+			IDeserializationRoot __temp_value;
+			if (dic.TryPush(__id)) {
+				__temp_value = dic;
+				id = __temp_value.intValue;
+				dic.Pop();
+			}
+			if (dic.TryPush(__m_value)) {
+				__temp_value = dic; 
+				m_value = (XorLong) ObjSerializer.DeserializeIObjSerializable(ctx, typeof(XorLong), __temp_value);
+				dic.Pop();
+			}
+			if (dic.TryPush(__incrementable)) {
+				__temp_value = dic;
+				incrementable = __temp_value.boolValue;
+				dic.Pop();
+			}
+			if (dic.TryPush(__description)) {
+				__temp_value = dic;
+				description = (__temp_value.isString) ? __temp_value.stringValue : (string) ObjSerializer.DeserializeImpl(ctx, typeof(string), __temp_value);
+				dic.Pop();
+			}
+			if (dic.TryPush(__progress)) {
+				__temp_value = dic;
+				progress = (__temp_value.isString) ? __temp_value.stringValue : (string) ObjSerializer.DeserializeImpl(ctx, typeof(string), __temp_value);
+				dic.Pop();
+			}
+		}
+
+		public override string GetDescription()
+		{
+			return string.Format(GameString.GetString(Message.Common_msg.MISSION_TRIGGER_PEOPLE), GetTargetValue());
+		}
+
+		public override string GetSkillDescription()
+		{
+			return string.Format(GameString.GetString(Message.Common_msg.PASSIVESKILL_TRIGGER_PEOPLE), GetTargetValue());
+		}
+
+		public override SpriteRepresentation GetIcon()
+		{
+			return SpriteRepresentation.UI("CB_UI_Icon_Population02_A_001");
+		}
+
+		public override long GetCurrentValue(UserModel user)
+		{
+			// The raw population, compared with value in IsValid.
+			return user.population.currentPeople;
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace President.Models.Skills
+{
+    using President.Models.Defs;
+
+
+    /// <summary>
+    /// 自動集金機数上昇パッシブスキルモデル
+    /// </summary>
+    [SubClass(PassiveSkillType.AREA_COLLECT_CHIP_CAPACITY_UP), StaticSerializable]
+    public class AreaCollectChipCapacityUpPassiveSkill : ChipCapacityAreaPassiveSkill<ValueUp>
+    {
+    };
+};

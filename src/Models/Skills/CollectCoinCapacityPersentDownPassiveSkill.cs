@@ -1,0 +1,14 @@
+using UnityEngine;
+using President.Models.Defs;
+using ModelSerializer;
+
+namespace President.Models.Skills
+{
+	/// <summary>
+	/// Lowers coin capacity by a percentage; all behaviour comes from the base type.
+	/// </summary>
+	[SubClass(PassiveSkillType.COLLECT_COIN_CAPACITY_PERSENT_DOWN),StaticSerializable]
+	public class CollectCoinCapacityPersentDownPassiveSkill : CoinCapacityParamPassiveSkill<PercentDown>
+	{
+	}
+}

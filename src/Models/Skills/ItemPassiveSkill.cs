@@ -1,0 +1,14 @@
+using UnityEngine;
+using President.Models.Defs;
+using ModelSerializer;
+
+namespace President.Models.Skills
+{
+	/// <summary>
+	/// T must be a struct parameter type; the subclasses pass PercentUp, PercentDown, ValueUp or
+	/// ValueDown.
+	/// </summary>
+	public class ItemPassiveSkill<T> : ChangeParamPassiveSkill<T> ,IItemPassiveSkill where T : struct , IParamType
+	{
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using President.Models.Defs;
+using ModelSerializer;
+
+namespace President.Models.Skills
+{
+	/// <summary>
+	/// Lowers visitor capacity by a fixed value; all behaviour comes from the base type.
+	/// </summary>
+	[SubClass(PassiveSkillType.PEOPLE_CAPACITY_DOWN),StaticSerializable]
+	public class PeopleCapacityDownPassiveSkill : PeopleCapacityParamPassiveSkill<ValueDown>
+	{
+		public PeopleCapacityDownPassiveSkill():base()
+		{
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using President.Models.Defs;
+using ModelSerializer;
+
+namespace President.Models.Skills
+{
+	/// <summary>
+	/// Raises visitor capacity by a percentage, as the PERCENT_UP type key shows.
+	/// </summary>
+	[SubClass(PassiveSkillType.PEOPLE_CAPACITY_PERCENT_UP),StaticSerializable]
+	public class PeopleCapacityUpPassiveSkill : PeopleCapacityParamPassiveSkill<PercentUp>
+	{
+	}
+}

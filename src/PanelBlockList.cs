@@ -1,0 +1,17 @@
+using UnityEngine;
+using President.Views;
+
+[UnselectGrid, IgnoreWhenNotReady]
+public class PanelBlockList :BasicPanel {
+	/// <summary>
+	/// Close and back only forward to the base panel's requests.
+	/// </summary>
+	private void OnClose()
+	{
+		RequestClose();
+	}
+	private void OnBack()
+	{
+		RequestBack();
+	}
+}

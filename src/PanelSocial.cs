@@ -1,0 +1,11 @@
+using UnityEngine;
+using President;
+using President.Behaviors;
+using President.Views;
+
+/// <summary>
+/// Behaviour comes from the attributes and the Panel base.
+/// </summary>
+[UnselectGrid]
+[IgnoreWhenNotReady]
+public class PanelSocial : Panel { }

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+using Quabevan;
+
+namespace President.Views
+{
+    /// <summary>
+    /// Declares no members of its own; all behaviour comes from BasicPanel and its attributes.
+    /// </summary>
+    [HideOthers]
+    public class PanelBuildingDevelopmentInfo : BasicPanel
+    {
+    }
+}

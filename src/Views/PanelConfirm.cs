@@ -1,0 +1,18 @@
+using UnityEngine;
+using Quabevan;
+
+namespace President.Views
+{
+    [UnselectGrid]
+    [IgnoreWhenNotReady]
+    public class PanelConfirm : BasicPanel
+    {
+        [SerializeField]
+        TextMesh m_massage;
+
+        /// <summary>
+        /// Read-only access, so callers can set the confirmation text.
+        /// </summary>
+        public TextMesh massage { get { return m_massage; } }
+    }
+}

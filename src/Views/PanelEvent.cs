@@ -1,0 +1,14 @@
+using UnityEngine;
+using Quabevan;
+using President.ViewModels;
+using President.Models;
+using President.Models.Defs;
+
+namespace President.Views
+{
+    [UnselectGrid]
+    [IgnoreWhenNotReady]
+    public class PanelEvent : Panel
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+
+namespace President.Views {
+	/// <summary>
+	/// Has no members; its behaviour comes from BasicPanel and the attributes above the class.
+	/// </summary>
+	[UnselectGrid]
+	[IgnoreWhenNotReady]
+	public class PanelSecurityOn : BasicPanel {
+		#region Get/Set
+		#endregion
+
+		#region Method
+		#endregion
+
+		#region Field
+		#endregion
+	}
+}
