@@ -89,7 +89,7 @@ namespace President {
   }
 }
 
-public static class DateTimeUtil
+public static partial class DateTimeUtil
 {
   /// <summary>
   /// A birthday equal to default(DateTime) is treated as not entered.

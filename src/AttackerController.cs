@@ -7,7 +7,6 @@ using President.Grid;
 using President;
 using President.Models.Actions;
 using System.Linq;
-using President.Scenes;
 public class AttackerController : Singleton<AttackerController>
 {
 

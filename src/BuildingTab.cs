@@ -2,7 +2,7 @@ using UnityEngine;
 
 using System;
 
-using Scroller;
+using static Scroller;
 using President;
 using President.Binders;
 using President.Grid;

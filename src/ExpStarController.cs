@@ -1,10 +1,7 @@
 using President;
-using President.Base;
-using President.MassOutput;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Grid = President.Grid;
 using Models = President.Models;
 
 /// <summary>
@@ -64,7 +61,7 @@ public class ExpStarController : Singleton<ExpStarController>
             }
             else
             {
-                icon.SetupGrid(President.SingletonBehaviour<Grid.GridCamera>.Instance, trans.position + m_offset2, count, rare, ex, srare);
+                icon.SetupGrid(President.SingletonBehaviour<President.Grid.GridCamera>.Instance, trans.position + m_offset2, count, rare, ex, srare);
             }
         });
     }
@@ -84,7 +81,7 @@ public class ExpStarController : Singleton<ExpStarController>
         Coin.transform.position = pos + m_offset2;
         Coin.particleSystem.Emit(count);
         CoinUI c = Coin.gameObject.GetComponentInChildren<CoinUI>();
-        c.gridCamera = SingletonBehaviour<Grid.GridCamera>.Instance;
+        c.gridCamera = SingletonBehaviour<President.Grid.GridCamera>.Instance;
         return c;
     }
 
@@ -168,7 +165,7 @@ public class ExpStarController : Singleton<ExpStarController>
     {
         instantiateGettingIcon(Def<Models.Defs.ItemDef>.Get(itemId).icon, Produce, m_prodTextureAssets, icon =>
         {
-            icon.SetupGrid(SingletonBehaviour<Grid.GridCamera>.Instance, trans.position + offset + m_offset2, count, true, false, false);
+            icon.SetupGrid(SingletonBehaviour<President.Grid.GridCamera>.Instance, trans.position + offset + m_offset2, count, true, false, false);
         });
     }
 
@@ -190,7 +187,7 @@ public class ExpStarController : Singleton<ExpStarController>
                 icon.SetMarker(new TransformMarkerRetriever("PRESENTUIGOAL_ITEM"));
             }
             icon.SetFast(isFast);
-            icon.SetupGrid(SingletonBehaviour<Grid.GridCamera>.Instance, pos, count, isRare, isGet);
+            icon.SetupGrid(SingletonBehaviour<President.Grid.GridCamera>.Instance, pos, count, isRare, isGet);
         });
     }
 
@@ -382,7 +379,7 @@ public class ExpStarController : Singleton<ExpStarController>
             {
                 icon.SetMarker(new TransformMarkerRetriever("PRESENTUIGOAL_ITEM"));
             }
-            icon.SetupGrid(SingletonBehaviour<Grid.GridCamera>.Instance, pos, count, isRare, isGet);
+            icon.SetupGrid(SingletonBehaviour<President.Grid.GridCamera>.Instance, pos, count, isRare, isGet);
         });
     }
 
@@ -398,7 +395,7 @@ public class ExpStarController : Singleton<ExpStarController>
             p.Emit(1);
 
             CoinUI c = u.gameObject.GetComponentInChildren<CoinUI>();
-            c.gridCamera = SingletonBehaviour<Grid.GridCamera>.Instance;
+            c.gridCamera = SingletonBehaviour<President.Grid.GridCamera>.Instance;
         });
     }
 

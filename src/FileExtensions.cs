@@ -1,7 +1,6 @@
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
-using Scm.Common.Utility;
 
 namespace President
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using President.Models;
 using President.ViewModels;
+using President.Views;
 
 public class FriendSelectTab : MonoBehaviour
 {

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using President;
+using President.Views;
+using President.Grid;
 
 namespace President
 {

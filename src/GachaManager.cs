@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using President.Models;
-using President.Models.Daos;
 using Message;
 using President.Models.Defs;
 using President.Grid;

@@ -1,4 +1,3 @@
-using Logger = IceLogger;
 
 namespace President
 {

@@ -1,5 +1,4 @@
 using System;
-using Logger = IceLogger;
 
 namespace President
 {

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Collections;
 using President.App;
 using President.Models;
-using Logger = IceLogger;
 
 namespace President
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityexLocalization.Runtime;
 
 /// <summary>
 /// Holds one message table per language and picks the language from the system locale at

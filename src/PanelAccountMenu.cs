@@ -4,7 +4,7 @@ using UnityEngine;
 /// Adds nothing to BasicPanel; it differs only by carrying the UnselectGrid attribute.
 /// </summary>
 [President.Views.UnselectGrid]
-public class PanelAccountMenu : BasicPanel
+public class PanelAccountMenu : President.BasicPanel
 {
 
 }

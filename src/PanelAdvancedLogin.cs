@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Adds nothing to BasicPanel and serves as its own panel type.
 /// </summary>
-public class PanelAdvancedLogin : BasicPanel
+public class PanelAdvancedLogin : President.BasicPanel
 {
 
 }

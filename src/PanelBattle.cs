@@ -2,7 +2,7 @@ using UnityEngine;
 using President.Views;
 
 [UnselectGrid, IgnoreWhenNotReady]
-public class PanelBattle :BasicPanel {
+public class PanelBattle :President.BasicPanel {
 	public GameObject listPanel;
 	public GameObject inputPanel;
 	public GameObject selectPanel;

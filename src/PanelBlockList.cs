@@ -2,7 +2,7 @@ using UnityEngine;
 using President.Views;
 
 [UnselectGrid, IgnoreWhenNotReady]
-public class PanelBlockList :BasicPanel {
+public class PanelBlockList :President.BasicPanel {
 	/// <summary>
 	/// Close and back only forward to the base panel's requests.
 	/// </summary>

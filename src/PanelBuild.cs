@@ -1175,7 +1175,7 @@ public class PanelBuild : Panel
         List<IStoreDef> nextItem2 = new List<IStoreDef>();
         // The range uses the team level, while the next buyable level below is computed from
         // user.level.
-        Range range = new Range(0, TeamModel.GetCurrentLevel(Session.current.user).value);
+        President.Range range = new President.Range(0, TeamModel.GetCurrentLevel(Session.current.user).value);
         
         StoreCategoryGroupDef menu = this.m_model.menuCategoryGroups[s_menuIndex];
         UserModel user = SingletonBehaviour<GridFacade>.Instance.currentUser;

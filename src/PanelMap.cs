@@ -3,7 +3,7 @@ using President.Views;
 
 [IgnoreWhenNotReady]
 [UnselectGrid]
-public class PanelMap : BasicPanel {
+public class PanelMap : President.BasicPanel {
 
     /// <summary>
     /// Each handler starts as an empty delegate, so raising an event with no subscribers, or after

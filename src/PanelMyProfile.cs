@@ -8,7 +8,7 @@ using President.Views;
 using President.App.MainStates;
 
 [UnselectGrid]
-public class PanelMyProfile : BasicPanel {
+public class PanelMyProfile : President.BasicPanel {
 
     [SerializeField]
     private Transform m_visitorLocator;

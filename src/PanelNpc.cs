@@ -10,7 +10,7 @@ using President.App.MainStates;
 /// </summary>
 [UnselectGrid]
 [IgnoreWhenNotReady]
-public class PanelNpc : BasicPanel {
+public class PanelNpc : President.BasicPanel {
 
 	private President.ViewModels.ViewModel npcViewModel;
 

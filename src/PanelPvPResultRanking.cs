@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using President.Grid;
 using President.ViewModels;
 using President.Models.Apis.MultiPlay;
+using President.Models;
 
 public class PanelPvPResultRanking : Panel {
 

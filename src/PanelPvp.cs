@@ -11,7 +11,7 @@ using President.Views;
 /// </summary>
 [IgnoreWhenNotReady]
 [UnselectGrid]
-public class PanelPvp : BasicPanel {
+public class PanelPvp : President.BasicPanel {
     public Button singleButton;
     public Button multiButton;
 

@@ -11,5 +11,5 @@ using President.Views;
 [DontUseBlur]
 [IgnoreWhenNotReady]
 [DontLockGameUI]
-public class PanelRectStoreSelect : BasicPanel {
+public class PanelRectStoreSelect : President.BasicPanel {
 }

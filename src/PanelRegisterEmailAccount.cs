@@ -5,7 +5,7 @@ using President.Tweening;
 using President.Views;
 
 [UnselectGrid]
-public class PanelRegisterEmailAccount : BasicPanel {
+public class PanelRegisterEmailAccount : President.BasicPanel {
     [SerializeField]
     private GameObject questionList;
 

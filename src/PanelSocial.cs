@@ -1,6 +1,5 @@
 using UnityEngine;
 using President;
-using President.Behaviors;
 using President.Views;
 
 /// <summary>

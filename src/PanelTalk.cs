@@ -5,7 +5,6 @@ using President.Models;
 using President.Models.Defs;
 using President.Models.Apis;
 using President.Views;
-using Resources = President.App.Resources;
 
 using UnityEngine;
 using President;

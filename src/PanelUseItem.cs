@@ -3,11 +3,9 @@ using UnityEngine;
 using President.Models.Apis;
 using President.Models.Defs;
 using President.Models;
-using Resources = President.App.Resources;
 
 using President;
 using President.Grid;
-using President.TimelineIndicator;
 
 public class PanelUseItem : Panel
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 
-public class PeopleRankingPanel : BasicPanel
+public class PeopleRankingPanel : President.BasicPanel
 {
     [SerializeField]
     protected Scroller m_scroller;

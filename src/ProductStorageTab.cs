@@ -1,7 +1,7 @@
 using UnityEngine;
 using President.ViewModels;
 using President.Models;
-using Scroller;
+using static Scroller;
 using President.Models.Defs;
 
 /// <summary>

@@ -3,8 +3,7 @@ using President;
 using President.Binders;
 using President.Models;
 using President.Models.Defs;
-using President.Utility;
-using Scroller;
+using static Scroller;
 using President.ViewModels;
 using Message;
 

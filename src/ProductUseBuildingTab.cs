@@ -3,7 +3,7 @@ using President;
 using President.Binders;
 using President.ViewModels;
 using President.Models;
-using Scroller;
+using static Scroller;
 
 public class ProductUseBuildingTab : MonoBehaviour
 {

@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using President.Models;
-using President.Models.Users;
 using President.Grid;
-using President.Animation;
 using President.Tweening;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using President.Collections.Generic;
 
 namespace President
 {

@@ -4,10 +4,10 @@ using UnityEngine;
 
 namespace President
 {
-    using Collections.Generic;
     using Models;
     using Models.Apis;
     using Views;
+    using President.Views;
 
     /// <summary>
     /// Handles one naming or rename. Close destroys the keyboard and this component.

@@ -8,7 +8,6 @@ using Object = UnityEngine.Object;
 
 namespace President
 {
-    using Collections.Generic;
 
 
     /// <summary>

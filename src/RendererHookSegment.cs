@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 namespace President
 {
-    using Collections.Generic;
 
     /// <summary>
     /// A culling probe for one grid cell. Unity's visibility callbacks on this renderer set the

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using Scroller;
+using static Scroller;
 
 
 /// <summary>

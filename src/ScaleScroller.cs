@@ -1,12 +1,11 @@
 using UnityEngine;
-using Scroller;
 
 //
 // 注意 : 位置がおかしくなるのは、ローカル座標を変更しているんじゃないんだよ！！！
 // なので、呼び出し側でポジション指定しても無駄だよ.
 //
 
-public class ScaleScroller : Scroller.Scroller
+public class ScaleScroller : Scroller
 {
     public void LateUpdate()
     {

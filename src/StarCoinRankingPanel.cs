@@ -4,7 +4,7 @@ using President.UI;
 using UnityEngine;
 using President.ViewModels;
 
-public class StarCoinRankingPanel : BasicPanel
+public class StarCoinRankingPanel : President.BasicPanel
 {
 	[SerializeField] protected Scroller m_scroller;
 	[SerializeField] protected Scroller m_currentScroller;

@@ -1,14 +1,10 @@
 using UnityEngine;
 
 using President.Models;
-using President.Models.Users;
 using President.Models.Defs;
 using President.Tweening;
-using President.Net;
 using President.Grid;
-using President.Event;
 
-using President.UniTmp;
 
 /// <summary>
 /// Has no behaviour of its own. Both Unity callbacks are empty.

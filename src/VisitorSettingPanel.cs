@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using UniRx;
 
 using President;
 using President.Grid;

@@ -12,7 +12,6 @@ using President.Tweening;
 using President.ViewModels;
 using President.Tutorial;
 using President.Networking;
-using President.Grid.Pvp;
 using President.Models.Apis;
 
 namespace President.App
@@ -1088,7 +1087,7 @@ namespace President.App
 
 		private void OnBack()
 		{
-			(GetCurrentState() as MainStates.Base).OnBack();
+			(this.GetCurrentState() as MainStates.Base).OnBack();
 		}
 
 		private void OnDestroy()

@@ -1,13 +1,11 @@
 using UnityEngine;
 using System;
-using State = Library.StateMachine.FieldState<President.App.Main>;
 using President.Grid;
-using President.Message;
-using President.Model;
 using President.ViewModels;
 using President.Networking;
 using President.Models;
 using President.Models.Apis;
+using President.Views;
 
 namespace President.App
 {
@@ -18,7 +16,7 @@ namespace President.App
 		/// Otherwise it shows the manual, the avatar picker and the confirm panel, and the confirm
 		/// panel saves through SetPassport.
 		/// </summary>
-		public class FriendSelectState : Library.StateMachine.PlayingState
+		public class FriendSelectState : PlayingState
 		{
 			/// <summary>
 			/// True while SetPassport is in flight, so the confirm panel's close is ignored and the

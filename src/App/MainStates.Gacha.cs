@@ -7,8 +7,6 @@ using President.Models;
 using President.Models.Defs;
 using President.ViewModels;
 using System.Linq;
-using State = Library.StateMachine.FieldState<President.App.Main>;
-using Message = President.Message;
 
 namespace President.App
 {
@@ -18,7 +16,7 @@ namespace President.App
 		/// Shows the draw result. Once isEnd is set, Update starts End, which re-enters GachaState
 		/// for a retry or goes to ShopState.
 		/// </summary>
-		public class GachaResultState : Library.StateMachine.PlayingState
+		public class GachaResultState : PlayingState
 		{
 			GachaModel model;
 			bool isEnd = false;
@@ -224,7 +222,7 @@ namespace President.App
 		/// Requests the draw, pays locally on success, stores the won buildings and plays the
 		/// animation. The result state follows a click after completion, or a forced skip.
 		/// </summary>
-		public class GachaState : Library.StateMachine.PlayingState
+		public class GachaState : PlayingState
 		{
 			GachaModel model;
 			bool isErrorExit = false;

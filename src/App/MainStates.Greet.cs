@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using President.Models;
 using President.Networking;
-using State = Library.StateMachine.FieldState<President.App.Main>;
 
 namespace President.App
 {

@@ -4,7 +4,6 @@ using President;
 using President.Grid;
 using President.Models;
 using President.Models.Defs;
-using President.Transcript;
 
 namespace President.Binders
 {

@@ -4,7 +4,6 @@ namespace President.Grid {
 	using System.Collections.Generic;
 	using President.Models;
 	using President.Models.Defs;
-	using Presents;
 
 	/// <summary>
 	///  ビジュアル的情報をバルーン表示するためのコンポーネント

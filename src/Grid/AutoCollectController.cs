@@ -4,10 +4,7 @@ namespace President.Grid {
 	using System.Collections.Generic;
 	using System.Linq;
 	using President.App;
-	using President.Effect;
 	using President.Models;
-	using President.Models.Users;
-	using Presents;
 	using UnityEngine;
 
 	/// <summary>
@@ -39,7 +36,7 @@ namespace President.Grid {
 		/// </summary>
 		private AssetLocation m_effect;
 
-		private Ref m_lastUser;
+		private Users.Ref m_lastUser;
 		private bool m_lastState;
 
 		protected void Awake()

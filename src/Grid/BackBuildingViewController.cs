@@ -3,9 +3,7 @@ namespace President.Grid {
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
-	using Presents;
 	using President.Models;
-	using President.Extensions;
 	using President.Tweening;
 
 	/// <summary>

@@ -1,8 +1,6 @@
 namespace President.Grid {
 	using System;
 	using System.Linq;
-	using Presents;
-	using Extensions;
 	using President.Models;
 	using President.Models.Defs;
 

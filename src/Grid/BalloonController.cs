@@ -3,7 +3,6 @@ namespace President.Grid {
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
-	using Presents;
 
 	public class BalloonController : BuildingHandler, ILockable {
 		private Locker m_lock;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UniRx;
 using President.Models;
 using System;
 

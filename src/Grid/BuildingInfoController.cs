@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Linq;
-using UniRx;
 using President.Models;
 using President.Models.Defs;
 using President.ViewModels;

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 using President.Tweening;
 using President.Models;
+using President.Views;
 
 namespace  President.Grid
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using System;
 
 using President.Tweening;
-using President.Models.Ext;
 
 namespace President.Grid
 {

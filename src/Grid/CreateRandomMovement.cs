@@ -1,4 +1,3 @@
-using President_Client.API.Client;
 using President.Models;
 using System.Linq;
 using Assets.President.Grid.Mob.Movements;

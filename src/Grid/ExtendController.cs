@@ -6,9 +6,7 @@ using System.Linq;
 
 using President.Tweening;
 using President.Models;
-using Inspiration.Extensions;
 
-using President.UniTmp;
 using President.Grid;
 
 namespace President.Grid

@@ -7,7 +7,6 @@ using President.GeometryUtils;
 using President.Models;
 using President.Tweening;
 using President.Grid;
-using President.Extensions;
 
 namespace President.Grid
 {

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using President;
-using President.Extensions;
 using President.Models;
 using President.Models.Defs;
 

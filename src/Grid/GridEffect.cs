@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 
 using President.Models;
-using President.Extensions;
 
 namespace President.Grid
 {

@@ -1213,7 +1213,7 @@ namespace President.Grid
 		/// </summary>
 		T StartMode<T>() where T : GridManipulator, new()
 		{
-			T manipulator = State<GridFacade>().Enter<T>();
+			T manipulator = this.State<GridFacade>().Enter<T>();
 			UpdateBuildableArea();
 			return manipulator;
 		}

@@ -322,7 +322,7 @@ public class GridInput : SingletonBehaviour<GridInput>, IFramerateRequester, ILo
 	/// Gets the last touches.
 	/// </summary>
 	/// <value>The last touches.</value>
-	public global::Touch[] lastTouches { get; private set; }
+	public President.Touch[] lastTouches { get; private set; }
 
 	/// <summary>
 	/// Gets the last touch world.

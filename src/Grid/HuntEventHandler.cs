@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using President.Models;
 using President.Models.Defs;
-using President.Models.Items;
 using President.Tweening;
 using President;
 

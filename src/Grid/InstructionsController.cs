@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using President.Models;
 using President.Tutorial;
-using Inspiration.Extensions;
 using President.Views;
 
 namespace President.Grid

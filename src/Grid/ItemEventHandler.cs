@@ -1,6 +1,5 @@
 using UnityEngine;
 using President;
-using President.Models.Items;
 using President.Models.Defs;
 
 namespace President.Grid

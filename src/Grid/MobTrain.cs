@@ -1,8 +1,6 @@
-using President_Client.API.Client;
 using System.Linq;
 using System;
 using Assets.President.Grid.Mob.Movements;
-using Dorberex.Preferences;
 using UnityEngine.Assertions;
 namespace President.Grid{
 using System.Collections;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using President.TitleSet;
 
 namespace President.Grid
 {

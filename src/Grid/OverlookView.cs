@@ -1,7 +1,6 @@
 using UnityEngine;
 using President.Grid;
 using System;
-using Pathfinding;
 
 namespace President.Grid
 {

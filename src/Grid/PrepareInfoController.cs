@@ -1,13 +1,8 @@
 using UnityEngine;
 
 using President;
-using Pathfinding;
 using President.Models;
 using President.Models.Defs;
-using President.Event;
-using President.Quest;
-using President.TitleSet;
-using President.Event.GameEvent;
 
 namespace President.Grid
 {

@@ -4,7 +4,6 @@ using System.Linq;
 
 using President.Models;
 using President.Models.Defs;
-using President.Models.Users;
 using Message;
 using President.App;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using President.Models;
-using President.Effects;
 
 namespace President.Grid
 {

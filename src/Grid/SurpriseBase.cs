@@ -3,7 +3,6 @@ using System.Collections;
 using President.Networking;
 using President.Models;
 using System;
-using TcpClientImplementation;
 using System.Collections.Generic;
 using President.ViewModels;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using President.Models;
 using President.Models.Defs;
 using President.Models.Skills;
-using President.Models.Users;
 
 namespace President.Grid
 {
@@ -20,7 +19,7 @@ namespace President.Grid
         bool m_frozen;
 
         BuildingParameterDef m_building;
-        Ref m_user;
+        Users.Ref m_user;
         protected bool m_higher;
         private bool m_completed;
 
@@ -30,7 +29,7 @@ namespace President.Grid
         public BuildingParameterDef buildingParam { get { return m_building; } }
         public BuildingDef def { get { return m_building.building; } }
         public BuildingParameterDef paramDef { get { return m_building; } }
-        public Ref user { get { return m_user; } }
+        public Users.Ref user { get { return m_user; } }
 
         private Vector2 m_pos;
         private bool m_isPlacable = true;
@@ -55,7 +54,7 @@ namespace President.Grid
         /// A null user falls back to the session's own user. The completed flag set at the start is
         /// overwritten by the argument.
         /// </summary>
-        public TemporaryBuildingModel(Ref user, BuildingParameterDef building, bool completed) {
+        public TemporaryBuildingModel(Users.Ref user, BuildingParameterDef building, bool completed) {
             m_completed = true;
             m_movingCost = PriceModel.Empty;
             if (user == null) {

@@ -4,7 +4,6 @@ namespace President.Grid
 	using UnityEngine;
 	using Object = UnityEngine.Object;
 	using President.Models;
-	using BService.App;
 	using UI;
 
 	public class TroubleEffectController : BuildingHandler, IColorProvider

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 
-using President.Animation;
 using President.Networking;
 using President.Models;
 

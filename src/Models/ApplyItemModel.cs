@@ -1,4 +1,3 @@
-using Ditch.Attribute;
 using President.Models.Defs;
 
 namespace President.Models

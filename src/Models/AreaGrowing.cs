@@ -1,4 +1,3 @@
-using Ditch.Attribute;
 
 namespace President.Models
 {

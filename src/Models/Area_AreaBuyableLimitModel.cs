@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using Ditch;
-using Ditch.Attribute;
 
 using President.Models.Defs;
 

@@ -3,10 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using Ditch;
-using Ditch.Attribute;
 
-using PlayFab.Json;
 
 using UnityEngine;
 

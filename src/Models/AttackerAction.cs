@@ -1,8 +1,5 @@
 using President.Models;
 using President.Models.Defs;
-using TalroLin.Actions;
-using TalroLin.Models;
-using TalroLin.Models.Serialize;
 
 namespace President.Models {
     /// <summary>

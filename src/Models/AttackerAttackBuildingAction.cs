@@ -4,9 +4,6 @@ using System.Linq;
 using President.Grid;
 using President.Models;
 using President.Models.Defs;
-using TalroLin.Actions;
-using TalroLin.Models;
-using TalroLin.Models.Serialize;
 using UnityEngine;
 
 namespace President.Models {

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using President.Models;
-using TalroLin.Actions;
-using TalroLin.Models;
-using TalroLin.Models.Serialize;
 using UnityEngine;
 
 namespace President.Models {

@@ -1,7 +1,4 @@
 using President.Models;
-using TalroLin.Actions;
-using TalroLin.Models;
-using TalroLin.Models.Serialize;
 
 namespace President.Models {
     /// <summary>

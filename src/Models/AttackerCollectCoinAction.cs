@@ -1,9 +1,6 @@
 using System;
 using President.Grid;
 using President.Models.Defs;
-using TalroLin.Actions;
-using TalroLin.Models;
-using TalroLin.Models.Serialize;
 using UnityEngine;
 
 namespace President.Models {

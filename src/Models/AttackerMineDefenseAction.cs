@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using President.Models;
 using President.Models.Defs;
-using TalroLin.Actions;
-using TalroLin.Models;
-using TalroLin.Models.Serialize;
 
 namespace President.Models {
     /// <summary>

@@ -2,9 +2,7 @@ namespace President.Models
 {
     using System.Collections.Generic;
     using System.Linq;
-    using CoreLib;
     using President.Models.Defs;
-    using RO;
     using UnityEngine;
 
     /// <summary>

@@ -1,6 +1,3 @@
-using TalroLin.Actions;
-using TalroLin.Models;
-using TalroLin.Models.Serialize;
 using UnityEngine;
 using Model = President.Models.Defs.SpecialistItemDef;
 

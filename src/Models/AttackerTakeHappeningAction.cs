@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using President.Models.Defs;
 
 namespace President.Models {
     /// <summary>

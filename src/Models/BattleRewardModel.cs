@@ -1,6 +1,4 @@
 using UnityEngine;
-using MsgPack;
-using MsgPack.Serialization;
 
 namespace President.Models
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using MsgPack.Serialization;
-using President.Helpers;
 using President.Models.Apis.MultiPlay;
 using President.Models.Defs;
 

@@ -1,4 +1,3 @@
-using MsgPack.Serialization;
 using System;
 
 namespace President.Models

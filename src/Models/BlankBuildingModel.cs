@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using President.Models.Defs;
-using MsgPack.Serialization;
-using Users;
 
 namespace President.Models
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using ServerModel;
 using President.Grid;
 using President.Models.Skills;
 

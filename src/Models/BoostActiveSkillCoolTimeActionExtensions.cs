@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ServerModel;
 using President.Models.Skills;
 
 namespace President.Models

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using President.Models;
-using President.Models.Generators;
 
 namespace President.Models
 {

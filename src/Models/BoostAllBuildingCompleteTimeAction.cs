@@ -1,5 +1,4 @@
 using President.Models.Skills;
-using ServerModel;
 
 namespace President.Models
 {

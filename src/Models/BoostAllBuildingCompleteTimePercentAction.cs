@@ -1,4 +1,3 @@
-using ServerModel;
 
 namespace President.Models
 {

@@ -1,5 +1,3 @@
-using President.Details;
-using President.Grid.Defs;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -8,7 +8,6 @@ namespace President.Models
         using MessagePack;
 
         using Grid;
-        using ServerModel;
 
     using System.Linq;
     using President.Models.Skills;

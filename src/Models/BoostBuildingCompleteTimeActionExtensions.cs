@@ -1,5 +1,4 @@
 using UnityEngine;
-using ServerModel;
 
 namespace President.Models
 {

@@ -7,7 +7,6 @@ namespace President.Models
 
     using Grid;
     using President.Models.Skills;
-    using ServerModel;
 
     using System.Linq;
 

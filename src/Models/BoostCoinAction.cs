@@ -1,6 +1,4 @@
-using President.Details;
 using President.Models.Defs;
-using AttributeExtension;
 using System;
 using UnityEngine;
 

@@ -1,10 +1,7 @@
 using UnityEngine;
 using System;
-using President.Details;
 using President.Models.Defs;
-using President.Grid.Defs;
 using President;
-using AttributeExtension;
 
 namespace President.Models {
     [PresidentAction(ActionType.Building_boostCollectItemWithGold)]

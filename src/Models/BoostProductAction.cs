@@ -1,9 +1,6 @@
 using UnityEngine;
-using President.Details;
-using President.Grid.Defs;
 using System;
 using President.Models.Defs;
-using AttributeExtension;
 
 namespace President.Models {
     [MultiPlayAction(true)]

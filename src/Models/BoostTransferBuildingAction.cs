@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using ServerModel;
 using President.Grid;
 
 namespace President.Models

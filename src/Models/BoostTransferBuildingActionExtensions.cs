@@ -1,5 +1,4 @@
 using UnityEngine;
-using ServerModel;
 using President.Grid;
 
 namespace President.Models

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using President.Models.Defs;
-using Models.Users;
 
 namespace President.Models{
 

@@ -1,8 +1,5 @@
 namespace President.Models
 {
-    using president.sv.serialization;
-    using President.StaticSerialization;
-    using XorApi.Serialization;
 
     /// <summary>
     /// Met when the house's occupancy reaches value percent and the model reports that it can be

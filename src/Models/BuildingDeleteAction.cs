@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using President.Systems;
-using President.Grid.Defs;
-using President.Details;
 using President.Models.Defs;
-using AttributeExtension;
 
 namespace President.Models {
     [MultiPlayAction(false)]

@@ -3,10 +3,7 @@ namespace President.Models
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using president.sv.serialization;
     using President.Models.Defs;
-    using President.StaticSerialization;
-    using XorApi.Serialization;
 
     /// <summary>
     /// Met when any building in the target's supportings has a type listed in buildingTypes and is

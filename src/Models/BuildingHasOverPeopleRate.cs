@@ -1,9 +1,6 @@
 namespace President.Models
 {
-    using president.sv.serialization;
     using President.Models.Defs;
-    using President.StaticSerialization;
-    using XorApi.Serialization;
 
     /// <summary>
     /// Met once the building's occupancy reaches value percent. No other building state is checked.

@@ -3,10 +3,7 @@ namespace President.Models
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using president.sv.serialization;
     using President.Models.Defs;
-    using President.StaticSerialization;
-    using XorApi.Serialization;
 
     /// <summary>
     /// Like the support type check, but matches exact building def ids rather than type ids. The

@@ -3,10 +3,7 @@ namespace President.Models
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using president.sv.serialization;
     using President.Models.Defs;
-    using President.StaticSerialization;
-    using XorApi.Serialization;
 
     /// <summary>
     /// Met when a supporting building other than the target itself has a listed type and is

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using President.Models.Defs;
-using ObjSerializableRuntime;
 namespace President.Models {
 [SubClass(ConditionType.HAS_SUPPORT_BUILDINGS_ID)][StaticSerializable]
 public class BuildingHasSupportBuildingsId : TargetBuildingCondtion , IStaticSerializable , IDeserializationHandler {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using President.Models.Defs;
-using ObjSerializableRuntime;
 namespace President.Models {
 [StaticSerializable][SubClass(ConditionType.HAS_SUPPORT_BUILDINGS_TYPE)]
 public class BuildingHasSupportBuildingsType : TargetBuildingCondtion , IStaticSerializable , IDeserializationHandler {

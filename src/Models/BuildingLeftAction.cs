@@ -1,9 +1,5 @@
 using UnityEngine;
-using President.Systems;
-using President.Grid.Defs;
-using President.Details;
 using President.Models.Defs;
-using AttributeExtension;
 
 namespace President.Models {
     /// <summary>建物残留アクション</summary>

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Collections.Generic;
-using Models.Users;
 using President.Models.Defs;
 
 namespace President.Models

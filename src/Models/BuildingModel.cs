@@ -4,11 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using MsgPack.Serialization;
 
-using Users;
 
-using President.Constants;
 using President.Models;
 using President.Models.Defs;
 using President.Models.Skills;
@@ -17,6 +14,11 @@ namespace President.Models
 {
 	public partial class BuildingModel : BaseBuildingModel, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		// 輸送
 		public Shippings shippings
 		{

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 
-using MsgPack.Serialization;
-using Users;
 
 namespace President.Models
 {
@@ -19,15 +17,15 @@ namespace President.Models
 		/// <summary>
 		/// Each promotion kind supplies its own figures for the building being promoted.
 		/// </summary>
-		public abstract int PromoteBuildingsPeopleSum(Defs.IHasBuildingParameter param);
-		public abstract int GetPeopleSupply(Defs.IHasBuildingParameter param);
-		public abstract int GetWallHeight(Defs.IHasBuildingParameter param);
-		public abstract TimeSpan GetNeedTime(Defs.IHasBuildingParameter param);
-		public abstract TimeSpan GetRemainingTime(Defs.IHasBuildingParameter param);
-		public abstract Vector2 GetCombinedShape(Defs.IHasBuildingParameter param);
-		public abstract Defs.BuildingParameterDef GetNextBuilding(Defs.IHasBuildingParameter param);
-		public abstract int GetNeedWater(Defs.IHasBuildingParameter param);
-		public abstract int GetNeedElectricity(Defs.IHasBuildingParameter param);
+		public abstract int PromoteBuildingsPeopleSum(IHasBuildingParameter param);
+		public abstract int GetPeopleSupply(IHasBuildingParameter param);
+		public abstract int GetWallHeight(IHasBuildingParameter param);
+		public abstract TimeSpan GetNeedTime(IHasBuildingParameter param);
+		public abstract TimeSpan GetRemainingTime(IHasBuildingParameter param);
+		public abstract Vector2 GetCombinedShape(IHasBuildingParameter param);
+		public abstract Defs.BuildingParameterDef GetNextBuilding(IHasBuildingParameter param);
+		public abstract int GetNeedWater(IHasBuildingParameter param);
+		public abstract int GetNeedElectricity(IHasBuildingParameter param);
 		public abstract IEnumerable<BuildingModel> GetMaterials(CollectionManager<BuildingModel> buildings);
 		public abstract IEnumerable<CollectionManager<BuildingModel>.Ref> materials { get; }
 
@@ -82,48 +80,48 @@ namespace President.Models
 	[SubClass(BuildingPromotionModel.Type.NONE)]
 	public class NoneBuildingPromotionModel : BuildingPromotionModel 
 	{
-		public override int PromoteBuildingsPeopleSum(President.Models.Defs.IHasBuildingParameter param)
+		public override int PromoteBuildingsPeopleSum(President.Models.IHasBuildingParameter param)
 		{
 			return 0;
 		}
 
-		public override int GetPeopleSupply(Defs.IHasBuildingParameter param)
+		public override int GetPeopleSupply(IHasBuildingParameter param)
 		{
 			return 0;
 		}
 
-		public override int GetWallHeight(Defs.IHasBuildingParameter param)
+		public override int GetWallHeight(IHasBuildingParameter param)
 		{
 			return 0;
 		}
 
-		public override TimeSpan GetNeedTime(Defs.IHasBuildingParameter param)
+		public override TimeSpan GetNeedTime(IHasBuildingParameter param)
 		{
 			return TimeSpan.Zero;
 		}
 
-		public override TimeSpan GetRemainingTime(Defs.IHasBuildingParameter param)
+		public override TimeSpan GetRemainingTime(IHasBuildingParameter param)
 		{
 			return TimeSpan.Zero;
 		}
 
-		public override Vector2 GetCombinedShape(Defs.IHasBuildingParameter param)
+		public override Vector2 GetCombinedShape(IHasBuildingParameter param)
 		{
 			return Vector2.zero;
 		}
 
-		public override Defs.BuildingParameterDef GetNextBuilding(Defs.IHasBuildingParameter param)
+		public override Defs.BuildingParameterDef GetNextBuilding(IHasBuildingParameter param)
 		{
 			// Callers must handle a null next building.
 			return null;
 		}
 
-		public override int GetNeedWater(Defs.IHasBuildingParameter param)
+		public override int GetNeedWater(IHasBuildingParameter param)
 		{
 			return 0;
 		}
 
-		public override int GetNeedElectricity(Defs.IHasBuildingParameter param)
+		public override int GetNeedElectricity(IHasBuildingParameter param)
 		{
 			return 0;
 		}

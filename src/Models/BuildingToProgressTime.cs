@@ -1,10 +1,7 @@
 namespace President.Models
 {
     using System;
-    using president.sv.serialization;
     using President.Models.Defs;
-    using President.StaticSerialization;
-    using XorApi.Serialization;
 
     /// <summary>
     /// Compares the current time from TimeProvider with the building's completion time plus the

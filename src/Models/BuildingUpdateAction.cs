@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using Rin;
 
-using President.Details;
 using President.Grid;
-using President.Grid.Defs;
 
 namespace President.Models {
 

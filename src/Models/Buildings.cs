@@ -1,9 +1,5 @@
 namespace President.Models {
-	using President.Collections;
-	using President.Common.Util.TimeLimitedValue;
 	using President.Grid;
-	using President.Logic;
-	using President.Models.Action;
 	using President.Models.Defs;
 	using President.Models.Skills;
 	using President.Models.Skills.Passive;
@@ -11,7 +7,6 @@ namespace President.Models {
 	using System.Collections.Generic;
 	using System.Linq;
 	using UnityEngine;
-	using President.Models.Defs.BuildingPromotion;
 
 	public class Buildings : CollectionManager<BuildingModel>, ISessionCreationHandler, IDeserializationHandler {
 		public BuildingModification Modify(BuildingModel building, bool updateResources = false, BuildingModel.EventType eventType = BuildingModel.EventType.NONE) {

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using DorsarioUtils;
 using President.Models.Defs;
 
 namespace President.Models

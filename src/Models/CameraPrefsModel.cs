@@ -10,11 +10,11 @@ namespace President.Models
     /// </summary>
     public class CameraPrefsModel
     {
-        [Serializable.Field("x")]
+        [SerializableField("x")]
         private XorFloat m_centerX = 0f;
-        [Serializable.Field("y")]
+        [SerializableField("y")]
         private XorFloat m_centerY = 0f;
-        [Serializable.Field("zoom")]
+        [SerializableField("zoom")]
         private XorFloat m_zoom = 0f;
 
         public UnityEngine.Vector2 center

@@ -6,7 +6,6 @@ namespace President.Models
     using MessagePack;
 
     using Grid;
-    using ServerModel;
     using President.Models.Skills;
 
     [MultiPlayAction(true)]

@@ -1,7 +1,5 @@
 using System;
 
-using Ditch;
-using Ditch.Attribute;
 
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using President.Models;
-using President.Models.ModelPatterns;
 
 namespace President.Models{
 	[MultiPlayAction(true)]

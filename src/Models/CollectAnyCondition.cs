@@ -1,4 +1,3 @@
-using SmartSerializer;
 
 namespace President.Models
 {

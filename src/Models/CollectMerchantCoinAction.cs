@@ -7,7 +7,6 @@ namespace President.Models
     using MessagePack;
 
     using Grid;
-    using ServerModel;
 
 
     [MultiPlayAction(false)]

@@ -2,7 +2,6 @@ namespace President.Models
 {
     using UnityEngine;
 
-    using ServerModel;
     using Grid;
 
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using TCPClient;
 
 namespace President.Models
 {

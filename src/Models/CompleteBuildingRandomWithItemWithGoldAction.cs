@@ -1,4 +1,3 @@
-using TCPClient;
 
 namespace President.Models
 {

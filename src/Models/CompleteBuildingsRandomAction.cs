@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Buildings;
-using President.Client;
 using President.Grid;
 using President.Models.Skills;
 using UnityEngine;

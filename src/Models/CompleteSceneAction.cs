@@ -1,9 +1,5 @@
 using UnityEngine;
-using Gu.Reactive;
-using Gu.Extensions;
-using Gu.Buildings;
 using President.Models.Defs;
-using President.Utility;
 
 namespace President.Models
 {

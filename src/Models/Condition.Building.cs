@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using Message;
 using UnityEngine;
 
-using Extensions.Serialize;
-using Extensions;
-using Uins.Sequence;
 
 using President.Common;
 using President.Models;
@@ -20,6 +17,11 @@ namespace President.Models
 	[StaticSerializable]
 	public partial class LevelUpBuildingCondition : BuildingCondition, IStaticSerializable, IPlacementCondition
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		/// <summary>
 		/// Optional in the data; when absent the required level stays 1.
 		/// </summary>
@@ -112,6 +114,11 @@ namespace President.Models
 	[SubClass(typeof(ConditionType), (long)ConditionType.HAS_BROKEN)]
 	public partial class HasBrokenCondition : BuildingCondition, IStaticSerializable, IPlacementCondition
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		public override string GetDescription()	{ return GameString.GetString(Message.Common_msg.MISSION_TRIGGER_HAS_BROKEN); }
 		public override string GetProgressDescription(MissionModel mission)	{ return string.Empty; }
 		public override long GetTargetValue() { return 1; }
@@ -133,6 +140,11 @@ namespace President.Models
 	[SubClass(typeof(ConditionType), (long)ConditionType.HAS_NOT_BROKEN)]
 	public partial class HasNotBrokenCondition : BuildingCondition, IStaticSerializable, IPlacementCondition
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		public override string GetDescription(){ return GameString.GetString(Message.Common_msg.MISSION_TRIGGER_HAS_BROKEN); }
 		public override string GetProgressDescription(MissionModel mission) { return string.Empty; }
 
@@ -165,6 +177,11 @@ namespace President.Models
 	[SubClass(typeof(ConditionType), (long)ConditionType.PASSIVE_SKILL_BUILDING)]
 	public partial class PassiveSkillBuildingCondition : BuildingCondition, IStaticSerializable, IPlacementCondition
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		[SerializableField("skillType")]
 		protected PassiveSkillType m_type;
 
@@ -189,6 +206,11 @@ namespace President.Models
 	[StaticSerializable]
 	public partial class HasPlaceFieldtypeBuilding : BuildingCondition, IStaticSerializable, IPlacementCondition
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		[SerializableField("fieldId","指定フィールドタイプ")]
 		protected Def<FieldTypeDef>.Ref m_field;//条件となるフィールド
 

@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Message;
 
-using Extensions.Serialize;
-using Extensions;
-using Uins.Sequence;
 
 using President.Common;
-using President.Manager;
 using President.Models.Defs;
 using President.Models;
 
@@ -30,6 +26,11 @@ namespace President.Models
     [StaticSerializable]
     public partial class BuildingPeopleCondtion : TargetBuildingCondtion, IStaticSerializable
     {
+        void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+        {
+            ObjSerializer.DeserializeFields(ctx, this, dic);
+        }
+
         public override long GetCurrentValue(BuildingModel model)
         {
             return model.GetPeople();
@@ -46,6 +47,11 @@ namespace President.Models
     [StaticSerializable]
     public partial class BuildingHasEffectiveBuildingId : TargetBuildingCondtion, IStaticSerializable,IDeserializationHandler
     {
+        void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+        {
+            ObjSerializer.DeserializeFields(ctx, this, dic);
+        }
+
         [SerializableField("buildingIds")]
         protected List<Def<BuildingDef>.Ref> m_buildingIds;
 

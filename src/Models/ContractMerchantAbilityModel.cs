@@ -1,10 +1,7 @@
 using System;
 using System.Linq;
 
-using Ditch;
-using Ditch.Attribute;
 using President.Models.Defs;
-using President.Models.Extensions;
 
 namespace President.Models
 {

@@ -1,5 +1,4 @@
 using System;
-using TCPClient;
 
 namespace President.Models
 {

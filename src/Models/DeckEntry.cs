@@ -1,3 +1,4 @@
+using President.Models.Defs;
 namespace President.Models
 {
     /// <summary>

@@ -4,8 +4,6 @@ using TimeSpan = System.TimeSpan;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using SmartMath;
-using Gs2.Gs2Fortune.Model;
 using UnityEngine.Events;
 
 namespace President.Models

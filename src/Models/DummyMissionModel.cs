@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
-using Miscs;
 using President.Models.Defs;
 using UnityEngine;
 using MiniJSON;
-using President.DTO;
 
 namespace President.Models
 {

@@ -13,6 +13,11 @@ namespace President.Models
     [SubClass(ConditionType.ENTRY_BUILDING), StaticSerializable]
     public class EntryBuildingCondition : BuildingCondition, IStaticSerializable
     {
+        void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+        {
+            ObjSerializer.DeserializeFields(ctx, this, dic);
+        }
+
         /// <summary>
         /// 現在達成度を取得します.
         /// </summary>

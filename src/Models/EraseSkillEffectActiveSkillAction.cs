@@ -5,7 +5,6 @@ using President;
 using President.Grid;
 using President.Models;
 using President.Models.Skills;
-using SimpleSerializeSupplement;
 
 namespace President.Models
 {

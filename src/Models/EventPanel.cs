@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Miscs;
 using UnityEngine;
-using Assets.scripts.Models.UserRelationshipModels;
 
 namespace President.Models
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using Pelvifen;
 using President.Models.Apis;
 
 namespace President.Models

@@ -1,9 +1,7 @@
 namespace President.Models
 {
     using System;
-    using CoreLib;
     using President.Models.Skills;
-    using RO;
 
     /// <summary>
     /// 枠を使う事で人を増加させるアビリティモデル

@@ -1,8 +1,3 @@
-using DarkTonic.MasterAudio;
-using MainData;
-using Pane.StageEditor;
-using Resource;
-using STRUCT;
 using UnityEngine;
 
 namespace President.Models

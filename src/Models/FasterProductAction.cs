@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using President.Models;
 using President.Models.Defs;
-using President.Models.ModelPatterns;
 
 namespace President.Models{
 	[MultiPlayAction(false)]

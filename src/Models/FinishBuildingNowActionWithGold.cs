@@ -1,6 +1,5 @@
 using UnityEngine;
 using President.Models;
-using President.Models.ModelPatterns;
 
 
 namespace President.Models{

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Linq;
-using MsgPack.Serialization;
 using President.Models.Defs;
 
 namespace President.Models

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MsgPack.Serialization;
 using President.Models.Defs;
 
 namespace President.Models

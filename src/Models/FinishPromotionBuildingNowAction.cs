@@ -1,4 +1,3 @@
-using MsgPack.Serialization;
 using President.Models.Defs;
 
 namespace President.Models

@@ -4,7 +4,6 @@ using President.Models;
 using President.Grid;
 using President.Models.Defs;
 using President.Models.Apis;
-using President.Features;
 
 
 namespace President.Models

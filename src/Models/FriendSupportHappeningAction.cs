@@ -2,7 +2,6 @@ using UnityEngine;
 using President.Models;
 using President.Models.Defs;
 using President.Grid;
-using President.Models.ModelPatterns;
 
 namespace President.Models{
 	[FriendSocialActionAttibute(false)]

@@ -1,4 +1,3 @@
-using President.Apis;
 using President.Models.Defs;
 using UnityEngine;
 using System;

@@ -5,7 +5,6 @@ using President.Models.Defs;
 using President.Grid;
 using President.Models.Skills;
 
-using WebApi = President.WebApi;
 
 namespace President.Models {
 	[PresidentAction(ActionType.BuildingSkill_chooseGetItem)]

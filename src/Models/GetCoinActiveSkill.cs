@@ -1,7 +1,6 @@
 using President.Models.Skills;
 using President.Grid;
 
-using WebApi = President.WebApi;
 
 namespace President.Models {
 	[PresidentAction(ActionType.BuildingSkill_getCoinBaseBuildingRank)]

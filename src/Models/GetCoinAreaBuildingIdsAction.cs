@@ -3,7 +3,6 @@ using System.Linq;
 using President.Models.Skills;
 using President.Grid;
 
-using WebApi = President.WebApi;
 using President.Models.Defs;
 
 namespace President.Models {

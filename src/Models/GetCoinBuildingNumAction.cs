@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using President.Models.Skills;
 using President.Grid;
-using WebApi = President.WebApi;
 
 namespace President.Models
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using President.Models.Skills;
 using President.Grid;
 
-using WebApi = President.WebApi;
 
 namespace President.Models {
 	[PresidentAction(ActionType.BuildingSkill_getCoinRangePeople)]

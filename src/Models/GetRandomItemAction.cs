@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using President.Models.Defs;
 using President.Grid;
 
-using WebApi = President.WebApi;
 
 namespace President.Models {
 	[PresidentAction(ActionType.BuildingSkill_getRandomItems)]

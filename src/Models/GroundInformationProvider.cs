@@ -3,13 +3,6 @@ using President.Models.Defs;
 
 namespace President.Models
 {
-	public enum GroundType
-	{
-		NORMAL,
-		WATER,
-		SEA
-	}
-
 	public class NullGroundInformationProvider : IGroundInformationProvider {
 		/// <summary>
 		/// Reports land everywhere.
@@ -29,13 +22,13 @@ namespace President.Models
 		GroundType IGroundInformationProvider.GetAt(int x, int y, bool isCheckSea = false)
 		{
 		    // Sea mode matches the field type name against the marker character and never returns
-		    // WATER. Water mode never returns SEA.
+		    // RIVER. Water mode never returns SEA.
 		    if (isCheckSea)
 		    {
 		        return m_area == null ? GroundType.NORMAL : AreaFieldTypeDef.GetArea(m_area.Value).GetFieldType(x, y).name.IndexOf("海") == -1 ? GroundType.NORMAL : GroundType.SEA;
 		    }
 
-		    return m_area == null ? GroundType.NORMAL : (AreaFieldTypeDef.GetArea(m_area.Value).GetFieldType(x, y).isWater ? GroundType.WATER : GroundType.NORMAL);
+		    return m_area == null ? GroundType.NORMAL : (AreaFieldTypeDef.GetArea(m_area.Value).GetFieldType(x, y).isWater ? GroundType.RIVER : GroundType.NORMAL);
 		}
 
 		public void SetUp(AreaDef area, AreaSettingModel setting)

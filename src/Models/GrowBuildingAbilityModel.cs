@@ -1,9 +1,7 @@
 namespace President.Models
 {
     using System;
-    using CoreLib;
     using President.Models.Skills;
-    using RO;
 
     /// <summary>
     /// 建物の生長系アビリティのモデル

@@ -1,8 +1,6 @@
 namespace President.Models
 {
-    using CoreLib;
     using President.Models.Skills;
-    using RO;
 
     /// <summary>
     /// 建物の人を指定量増加させるアビリティモデル

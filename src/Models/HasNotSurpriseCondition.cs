@@ -5,6 +5,10 @@ namespace President.Models
 	[SubClass(ConditionType.HAS_NOT_SURPRISE)]
 	[StaticSerializable]
 	public class HasNotSurpriseCondition : TargetUserCondtion, IStaticSerializable {
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		
 		[SerializableField("surpriseType")]
 		protected SurpriseModel.Type m_type;

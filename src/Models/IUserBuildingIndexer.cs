@@ -1,6 +1,5 @@
 using UnityEngine;
 using President.Models.Defs;
-using Users;
 
 namespace President.Models
 {

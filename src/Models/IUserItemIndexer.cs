@@ -1,7 +1,6 @@
 using UnityEngine;
 using President.Models;
 using President.Models.Defs;
-using Users;
 
 namespace President.Models
 {

@@ -4,7 +4,6 @@ using System;
 using President.Models.Skills;
 using Message;
 using UnityEngine;
-using ServiceIntegration;
 
 namespace President.Models
 {

@@ -1,6 +1,4 @@
 using Message;
-using Multiplay;
-using ServiceIntegration;
 using President;
 using President.Grid;
 using President.Models.Skills;

@@ -3,6 +3,10 @@ namespace President.Models
 	[SubClass(ConditionType.IS_MULTI)]
 	[StaticSerializable]
 	public class IsPvpCondition : TargetUserCondtion, IStaticSerializable {
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 
 	  public override string GetDescription()
 	  {
@@ -24,6 +28,10 @@ namespace President.Models
 	[SubClass(ConditionType.IS_PSEUDO)]
 	[StaticSerializable]
 	public class IsPseudoCondition : TargetUserCondtion, IStaticSerializable {
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 
 	  public override string GetDescription()
 	  {
@@ -44,6 +52,10 @@ namespace President.Models
 	[SubClass(ConditionType.IS_MYCITY)]
 	[StaticSerializable]
 	public class IsMyCityCondition : TargetUserCondtion, IStaticSerializable {
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 
 	  public override string GetDescription()
 	  {
@@ -65,6 +77,10 @@ namespace President.Models
 	[SubClass(ConditionType.IS_OTHERCITY)]
 	[StaticSerializable]
 	public class IsOtherCityCondition : TargetUserCondtion, IStaticSerializable {
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 
 	  public override string GetDescription()
 	  {
@@ -87,6 +103,10 @@ namespace President.Models
 	[SubClass(ConditionType.TUTORIAL_MULTI_ROOM_ID)]
 	[StaticSerializable]
 	public class TutorialMultiRoomIdCondition : TargetUserCondtion, IStaticSerializable {
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 	  public override string GetDescription()
 	  {
 	  	return string.Empty;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Pelvifen;
 using President.Models.Defs;
 using President.Models.Apis;
 

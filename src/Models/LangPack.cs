@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Extensions;
-using Extensions.Serialize;
 using MessagePack;
 
 namespace President.Models

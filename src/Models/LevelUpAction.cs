@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gu.Log;
 using President.Models.Defs;
 
 namespace President.Models

@@ -3,13 +3,8 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 
-using MsgPack.Serialization;
-using Users;
 
-using President.Constants;
-using President.Exceptions;
 using President.Models.Skills;
-using President.Models.Logics;
 using President.Models.Defs;
 
 namespace President.Models
@@ -24,31 +19,31 @@ namespace President.Models
 
 		public LevelUpPromotionModel(DateTime startedAt) : base(startedAt) {}
 
-		public override int GetWallHeight(Defs.IHasBuildingParameter param)
+		public override int GetWallHeight(IHasBuildingParameter param)
 		{
 			// Throws NullReferenceException when no next level exists.
 			return param.buildingParam.GetNext().height;
 		}
 
-		public override TimeSpan GetNeedTime(Defs.IHasBuildingParameter param)
+		public override TimeSpan GetNeedTime(IHasBuildingParameter param)
 		{
-			// Throws InvalidOperationException when the next level has no need time.
-			return param.buildingParam.GetNext().GetNeedTime().Value;
+			// Throws NullReferenceException when the next level has no need time.
+			return param.buildingParam.GetNext().GetNeedTime().timeSpan;
 		}
 
-		public override TimeSpan GetRemainingTime(Defs.IHasBuildingParameter param)
+		public override TimeSpan GetRemainingTime(IHasBuildingParameter param)
 		{
 			// The need time minus the time elapsed. Example: 2h needed and 30m elapsed gives
 			// 1h30m. It is not clamped and goes negative once the time is overdue.
-			return param.buildingParam.GetNext().GetNeedTime().Value - (TimeProvider.time - startedAt);
+			return param.buildingParam.GetNext().GetNeedTime().timeSpan - (TimeProvider.time - startedAt);
 		}
 
-		public override int GetNeedWater(Defs.IHasBuildingParameter param)
+		public override int GetNeedWater(IHasBuildingParameter param)
 		{
 			return param.GetNeedWater();
 		}
 
-		public override int GetNeedElectricity(Defs.IHasBuildingParameter param)
+		public override int GetNeedElectricity(IHasBuildingParameter param)
 		{
 			return param.GetNeedElectricity();
 		}
@@ -59,12 +54,12 @@ namespace President.Models
 			return  param.buildingParam.GetPrev().GetPeopleCapacity();
 		}
 
-		public override int GetPeopleSupply(Defs.IHasBuildingParameter param)
+		public override int GetPeopleSupply(IHasBuildingParameter param)
 		{
 			return param.buildingParam.GetPrev().GetPeople();
 		}
 
-		public override Vector2 GetCombinedShape(Defs.IHasBuildingParameter param)
+		public override Vector2 GetCombinedShape(IHasBuildingParameter param)
 		{
 			return param.GetRawShape();
 		}
@@ -79,7 +74,7 @@ namespace President.Models
 
 		public override IEnumerable<CollectionManager<BuildingModel>.Ref> materials { get { return Enumerable.Empty<CollectionManager<BuildingModel>.Ref>(); } }
 
-		public override BuildingParameterDef GetNextBuilding(Defs.IHasBuildingParameter param)
+		public override BuildingParameterDef GetNextBuilding(IHasBuildingParameter param)
 		{
 			// レベルアップなので
 			return param.buildingParam.GetNext();

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MessagePack;
-using President.Apis;
 using President.Models.Defs;
-using President.Models.Definitions;
 
 namespace President.Models
 {

@@ -7,6 +7,10 @@ namespace President.Models
 	[SubClass(ConditionType.MAIN_STATE)]
 	[StaticSerializable]
 	public class MainStateCondition : TargetUserCondtion, IStaticSerializable {
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 
 		[SerializableField("state")]
 		protected string	m_name;
@@ -37,6 +41,10 @@ namespace President.Models
 	[SubClass(ConditionType.HAS_HUNT)]
 	[StaticSerializable]
 	public class HasHuntCondition : TargetUserCondtion, IStaticSerializable {
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 	  public override string GetDescription()
 	  {
 	  	return string.Empty;
@@ -58,6 +66,10 @@ namespace President.Models
 	[StaticSerializable]
 	[SubClass(ConditionType.HAS_NOT_HUNT)]
 	public class HasNotHuntCondition : TargetUserCondtion, IStaticSerializable {
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 	  public override string GetDescription()
 	  {
 	  	return string.Empty;

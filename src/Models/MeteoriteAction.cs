@@ -1,6 +1,5 @@
 namespace President.Models
 {
-  using STRUCT;
   using System.Collections.Generic;
   using System.Linq;
 

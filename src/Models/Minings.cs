@@ -1,6 +1,5 @@
 using President.Grid;
 using President.Models.Defs;
-using SmartMath;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

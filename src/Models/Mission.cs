@@ -36,6 +36,10 @@ internal static class ConditionExtensions {
 // PeopleInTheAreaProgress {
 [StaticSerializable, SubClass(ConditionProgressType.PEOPLE_IN_THE_AREA_PROGRESS)]
 public class PeopleInTheAreaProgress : MissionConditionProgressModel, IStaticSerializable {
+    void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+        ObjSerializer.DeserializeFields(ctx, this, dic);
+    }
+
     [SerializableField("area")]
     protected XorInt m_area;
     [SerializableField("people")]
@@ -83,12 +87,20 @@ public class PeopleInTheAreaProgress : MissionConditionProgressModel, IStaticSer
 // DefaultProgressModel {
 [StaticSerializable, SubClass(ConditionProgressType.DEFALUT_PROGRESS)]
 public class DefaultProgressModel : MissionConditionProgressModel, IStaticSerializable {
+    void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+        ObjSerializer.DeserializeFields(ctx, this, dic);
+    }
+
 }
 // }
 
 // MissionRandomLevelupConditionProgressModel {
 [StaticSerializable, SubClass(ConditionProgressType.RANDOM_LEVELUP_PROGRESS)]
 public class MissionRandomLevelupConditionProgressModel : MissionConditionProgressModel, IStaticSerializable {
+    void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+        ObjSerializer.DeserializeFields(ctx, this, dic);
+    }
+
     [SerializableField("buildingParamId")]
     public int buildingParamId;
 
@@ -136,6 +148,10 @@ public class MissionRandomLevelupConditionProgressModel : MissionConditionProgre
 // PvpJoinCountProgress {
 [StaticSerializable, SubClass(ConditionProgressType.PVP_JOIN_COUNT_PROGRESS)]
 public class PvpJoinCountProgress : MissionConditionProgressModel, IStaticSerializable {
+    void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+        ObjSerializer.DeserializeFields(ctx, this, dic);
+    }
+
     [SerializableField("joinedMultiAreaIds")]
     List<int> m_joinedMultiAreaIds = new List<int>();
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using President.Models.Defs;
-using TcpClientImplementation;
 using UnityEngine;
 
 namespace President.Models

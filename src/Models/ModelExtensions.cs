@@ -1,6 +1,5 @@
 using President.Models.Defs;
 using System.Collections.Generic;
-using Utils;
 
 namespace President.Models {
     public static class ModelExtensions {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using President.Models.Defs;
-using Utils;
 using System;
 
 namespace President.Models {

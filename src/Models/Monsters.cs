@@ -1,5 +1,4 @@
 using President.Grid;
-using SmartMath;
 
 namespace President.Models
 {

@@ -128,6 +128,24 @@ namespace President.Models
 			OnEvent = x => { };
 		}
 
+		/// <summary>
+		/// A monster that appears now from a reservation, standing where status puts it.
+		/// </summary>
+		public MoveHappeningModel(HappeningParamDef paramRef, DateTime startedAt, int userHappeningId, System.Collections.Generic.List<Reward> rewards, FriendReward friendReward, MoveHappeningStatus status)
+			: base(paramRef, startedAt, userHappeningId, rewards, friendReward)
+		{
+			OnEvent = x => { };
+			m_happeningStatus = status;
+		}
+
+		/// <summary>
+		/// The cell the monster walks to; it leaves the city once it gets there.
+		/// </summary>
+		public Vector2 targetPos
+		{
+			get { return new Vector2(m_happeningStatus.targetX, m_happeningStatus.targetY); }
+		}
+
 		public class MoveHappeningStatus : HappeningStatus
 		{
 			[SerializableField("actBuildingHash"),OptionalAttribute]

@@ -4,9 +4,7 @@ using System.Linq;
 
 using President.Models.Defs;
 using Color = UnityEngine.Color;
-using President.Models.Banks;
 using President.Models.Skills;
-using Be.LorviVik.Singleton.Models;
 
 namespace President.Models
 {

@@ -1,5 +1,3 @@
-using Ditch.Attribute;
-using PlayFab.Json;
 
 namespace President.Models
 {

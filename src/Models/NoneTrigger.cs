@@ -1,7 +1,3 @@
-using MsgPack;
-using MsgPack.Serialization;
-using Extensions;
-using Extensions.Serialization;
 using President.Models.Defs;
 
 namespace President.Models

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Message;
 using President.Models.Defs;
-using Gadgets;
 
 namespace President.Models
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using President.Query;
-using President.Query.Response;
 
 namespace President.Models
 {

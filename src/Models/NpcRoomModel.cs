@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DN;
 using President.ViewModels;
 
 namespace President.Models

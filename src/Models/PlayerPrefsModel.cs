@@ -7,7 +7,6 @@ using Serializer = President.Serializer;
 #if cs
 using System.Linq;
 #else //if cs
-using President.Linq;
 #endif //if cs
 
 namespace President.Models
@@ -22,40 +21,40 @@ namespace President.Models
             get;
             set;
         }
-        [Serializable.Field("opening")]
+        [SerializableField("opening")]
         private bool m_opening;
 
-        [Serializable.Field("agreement")]
+        [SerializableField("agreement")]
         private bool m_agreement;
 
-        [Serializable.Field("token"), Serializable.Optional]
+        [SerializableField("token"), Optional]
         private string m_token;
 
-        [Serializable.Field("key"), Serializable.Optional]
+        [SerializableField("key"), Optional]
         private string m_key;
 
-        [Serializable.Field("region"), Serializable.Optional]
+        [SerializableField("region"), Optional]
         private string m_region;
 
-        [Serializable.Field("dbno"), Serializable.Optional]
+        [SerializableField("dbno"), Optional]
         private string m_dbno;
 
-        [Serializable.Field("lastNewsId"), Serializable.Optional]
+        [SerializableField("lastNewsId"), Optional]
         private int m_lastNewsId;
 
-        [Obsolete, Serializable.Field("deck"), Serializable.Optional]
+        [Obsolete, SerializableField("deck"), Optional]
         private Deck m_deck;
 
         /// <summary>
         /// シーン遷移時に都市データのプリロードの有効無効
         /// </summary>
-        [Serializable.Field("preloadCityBundles"), Serializable.Optional]
+        [SerializableField("preloadCityBundles"), Optional]
         private bool m_preloadCityBundles;
 
         /// <summary>
         /// 領土数欄で領土領地塊の非表示
         /// </summary>
-        [Serializable.Field("hideAreaEffect"), Serializable.Optional]
+        [SerializableField("hideAreaEffect"), Optional]
         private bool m_hideAreaEffect;
 
         public bool HideAreaEffect
@@ -67,7 +66,7 @@ namespace President.Models
         /// <summary>
         /// フィールドで防衛施設の配置を保存
         /// </summary>
-        [Serializable.Field("fieldSaveData"), Serializable.Optional]
+        [SerializableField("fieldSaveData"), Optional]
         private List<Common.EditSaveDataModel> m_fildSaveData;
 
         public List<Common.EditSaveDataModel> fieldSaveData
@@ -79,10 +78,10 @@ namespace President.Models
         /// <summary>
         /// Houseで共有ボタンをなくしておきたいとき
         /// </summary>
-        [Serializable.Field("hideShareCamera"), Serializable.Optional]
+        [SerializableField("hideShareCamera"), Optional]
         private bool m_hideShareCamera;
 
-        [Serializable.Field("dontShowReview"), Serializable.Optional]
+        [SerializableField("dontShowReview"), Optional]
         private bool m_dontShowReview;
 
         public bool hideShareCamera
@@ -100,19 +99,19 @@ namespace President.Models
         /// <summary>
         /// マップ、地域の演出を実行するか
         /// </summary>
-        [Serializable.Field("hideActiveSkillEffect"), Serializable.Optional]
+        [SerializableField("hideActiveSkillEffect"), Optional]
         protected bool m_hideActiveSkillEffect;
 
         /// <summary>
         /// LvupBallonを表示するか
         /// </summary>
-        [Serializable.Field("viewLevelUpBalloon"), Serializable.Optional]
+        [SerializableField("viewLevelUpBalloon"), Optional]
         protected bool m_viewLevelUpBalloon;
 
         /// <summary>
         /// Achievementを表示するか
         /// </summary>
-        [Serializable.Field("achievement"), Serializable.Optional]
+        [SerializableField("achievement"), Optional]
         protected bool m_achievement;
 
         public bool hideActiveSkillEffect
@@ -121,7 +120,7 @@ namespace President.Models
             set { m_hideActiveSkillEffect = value; }
         }
 
-        [Serializable.Field("isHighVisual"), Serializable.Optional]
+        [SerializableField("isHighVisual"), Optional]
         protected bool m_isHighVisual = true;
         public bool isHighVisual
         {
@@ -135,7 +134,7 @@ namespace President.Models
             }
         }
 
-        [Serializable.Field("skillBalloonEffect"), Serializable.Optional]
+        [SerializableField("skillBalloonEffect"), Optional]
         protected bool m_skillBalloonEffect = true;
         public bool skillBalloonEffect
         {
@@ -183,7 +182,7 @@ namespace President.Models
             set { m_preloadCityBundles = value; }
         }
 
-        [Serializable.Field("lastCameraView")]
+        [SerializableField("lastCameraView")]
         private CameraPrefsModel m_cameraPrefs = new CameraPrefsModel();
         public CameraPrefsModel CameraPrefs
         {
@@ -191,7 +190,7 @@ namespace President.Models
             set { m_cameraPrefs = value; }
         }
 
-        [Serializable.Field("storeNew")]
+        [SerializableField("storeNew")]
         private StoreNewArrivalItems m_newStoreItems = new StoreNewArrivalItems();
         public StoreNewArrivalItems newStoreItems
         {
@@ -199,7 +198,7 @@ namespace President.Models
             set { m_newStoreItems = value; }
         }
 
-        [Serializable.Field("storageNew"), Serializable.Optional]
+        [SerializableField("storageNew"), Optional]
         private StorageNewArrivalItems m_newStorageItems = new StorageNewArrivalItems();
         public StorageNewArrivalItems newStorageItems
         {
@@ -207,7 +206,7 @@ namespace President.Models
             set { m_newStorageItems = value; }
         }
 
-        [Serializable.Field("shipping"), Serializable.Optional]
+        [SerializableField("shipping"), Optional]
         private ShippingItems m_shippingItems = new ShippingItems();
         public ShippingItems shippingItems
         {
@@ -215,31 +214,31 @@ namespace President.Models
             set { m_shippingItems = value; }
         }
 
-        [Obsolete, Serializable.Field("lastStorageCount"), Serializable.Optional]
+        [Obsolete, SerializableField("lastStorageCount"), Optional]
         private XorInt m_lastStorageCount = 0;
 
-        [Serializable.Field("bgmVolume")]
+        [SerializableField("bgmVolume")]
         private XorFloat m_bgmVolume = 0.8f;
 
-        [Serializable.Field("seVolume")]
+        [SerializableField("seVolume")]
         private XorFloat m_seVolume = 0.8f;
 
-        [Serializable.Field("push")]
+        [SerializableField("push")]
         private bool m_push = true;
 
 
-        [Serializable.TemporaryOptional, Serializable.Field("pushPvP")]
+        [TemporaryOptional, SerializableField("pushPvP")]
         private bool m_pushPvP = true;
 
-        [Serializable.TemporaryOptional, Serializable.Field("savepower")]
+        [TemporaryOptional, SerializableField("savepower")]
         private XorFloat m_savePower = 1f;
-        [Serializable.TemporaryOptional, Serializable.Field("savememory")]
+        [TemporaryOptional, SerializableField("savememory")]
         private XorFloat m_saveMemory = 1f;
 
-        [Serializable.TemporaryOptional, Serializable.Field("level")]
+        [TemporaryOptional, SerializableField("level")]
         private XorInt m_level = 1;
 
-        [Obsolete, Serializable.Field("insufficients"), Serializable.Optional]
+        [Obsolete, SerializableField("insufficients"), Optional]
         private InsufficientResources m_insufficients = new InsufficientResources();
 
         [Obsolete]
@@ -286,21 +285,21 @@ namespace President.Models
             }
         }
 
-        [Serializable.Field("areaInsufficients"), Serializable.Optional]
+        [SerializableField("areaInsufficients"), Optional]
         private List<AreaInsufficients> m_areaInsufficients = new List<AreaInsufficients>();
 
-        [Obsolete, Serializable.Field("decks"), Serializable.Optional]
+        [Obsolete, SerializableField("decks"), Optional]
         private List<Deck> m_decks = new List<Deck>();
 
         // ExecOffenseで, tournamentId 毎に最後に選択した Deck CardIndex (編成インデックス)を保持します.
-        [Serializable.Field("deckSelect"), Serializable.Optional]
+        [SerializableField("deckSelect"), Optional]
         private List<List<int>> m_deckSelect = new List<List<int>>();
 
         public class AreaInsufficients
         {
-            [Serializable.Field("areaId")]
+            [SerializableField("areaId")]
             public int m_areaId;
-            [Serializable.Field("insufficients")]
+            [SerializableField("insufficients")]
             public InsufficientResources m_insufficient;
         }
 

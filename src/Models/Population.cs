@@ -289,9 +289,9 @@ namespace President.Models
 
     public class PopulationLevelMobModel
     {
-        [Serializable.Field("mobId")]
+        [SerializableField("mobId")]
         private Def<MobDef>.Ref m_mob;
-        [Serializable.Field("count")]
+        [SerializableField("count")]
         private XorInt m_count;
 
         public MobDef mob { get { return m_mob.Value; } }

@@ -9,6 +9,10 @@ namespace President.Models
 	[SubClass(ConditionType.POPULATION)]
 	[StaticSerializable]
 	public class PopulationCondition : TargetUserCondtion, IStaticSerializable {
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 
 		[SerializableField("under", "未満")]
 		[Optional]

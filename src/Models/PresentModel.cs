@@ -3,7 +3,6 @@ using System;
 using President.Models.Defs;
 #if cs
 #else //if cs
-using President.Linq;
 #endif //if cs
 
 namespace President.Models
@@ -16,25 +15,25 @@ namespace President.Models
         /// <summary>
         /// プレゼントのID
         /// </summary>
-        [Serializable.Field("id")]
+        [SerializableField("id")]
         private XorInt m_id;
 
         /// <summary>
         /// プレゼントの名前
         /// </summary>
-        [Serializable.Field("description")]
+        [SerializableField("description")]
         private string m_description;
 
         /// <summary>
         /// プレゼントとして送られるモデル情報
         /// </summary>
-        [Serializable.Field("item")]
+        [SerializableField("item")]
         protected Present m_item;
 
         /// <summary>
         /// プレゼントが生成された時間
         /// </summary>
-        [Serializable.Field("createdAt")]
+        [SerializableField("createdAt")]
         private DateTime m_createdAt;
 
         /// <summary>
@@ -61,7 +60,7 @@ namespace President.Models
     /// <summary>
     /// nonのプレゼントを表現
     /// </summary>
-    [Serializable.SubClass(PresentType.NONE)]
+    [SubClass(PresentType.NONE)]
     public class NonePresent : IdPresent
     {
         public override string name
@@ -77,7 +76,7 @@ namespace President.Models
     /// <summary>
     /// 建物のプレゼントを表現
     /// </summary>
-    [Serializable.SubClass(PresentType.BUILDING)]
+    [SubClass(PresentType.BUILDING)]
     public class BuildingPresent : IdPresent
     {
         /// <summary>
@@ -97,7 +96,7 @@ namespace President.Models
     /// <summary>
     /// アイテムのプレゼントを表現
     /// </summary>
-    [Serializable.SubClass(PresentType.ITEM)]
+    [SubClass(PresentType.ITEM)]
     public class ItemPresent : IdPresent
     {
         /// <summary>
@@ -117,7 +116,7 @@ namespace President.Models
     /// <summary>
     /// コインのプレゼントを表現
     /// </summary>
-    [Serializable.SubClass(PresentType.COIN)]
+    [SubClass(PresentType.COIN)]
     public class CoinPresent : Present
     {
         public override string name

@@ -196,6 +196,15 @@ namespace President.Models
         }
 
         /// <summary>
+        /// Forgets the locks taken so far without releasing them, so Finish leaves them as they
+        /// are.
+        /// </summary>
+        protected void LockListClear()
+        {
+            m_locks.Clear();
+        }
+
+        /// <summary>
         /// 送受信サーバのログ用
         /// このメソッドを直接呼ばないでください
         /// </summary>

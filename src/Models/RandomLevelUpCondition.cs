@@ -1,6 +1,5 @@
 namespace President.Models
 {
-	using Defs = President.Models.Defs;
 
 
 	/// <summary>

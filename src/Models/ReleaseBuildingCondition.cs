@@ -4,8 +4,6 @@ using Newtonsoft.Json.Linq;
 using President.Models.Defs;
 using UnityEngine;
 using Message;
-using Open.Analysis;
-using MissingFieldException = Open.Analysis.MissingFieldException;
 namespace President.Models
 {
     /// <summary>

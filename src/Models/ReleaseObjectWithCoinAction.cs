@@ -3,9 +3,6 @@ using System.Linq;
 
 using UnityEngine;
 
-using President.Csv;
-using President.Dsl;
-using President.Define;
 using President.Models.Defs;
 
 namespace President.Models

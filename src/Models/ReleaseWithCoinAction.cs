@@ -1,9 +1,7 @@
 using System.Linq;
 using System.Collections.Generic;
 
-using President.Dsl;
 using President.Models.Defs;
-using President.Define;
 
 namespace President.Models
 {

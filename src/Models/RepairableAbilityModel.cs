@@ -1,6 +1,4 @@
 using UnityEngine;
-using MsgPack.Serialization;
-using MsgPack;
 
 namespace President.Models
 {

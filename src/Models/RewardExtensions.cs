@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Extensions;
 using President.Models.Defs;
 
 namespace President.Models

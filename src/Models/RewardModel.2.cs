@@ -1,5 +1,4 @@
 using System;
-using Extensions;
 using President.Models.Defs;
 using UnityEngine;
 

@@ -1,8 +1,5 @@
 using System;
-using XMayaAPI;
 using President.Models.Defs;
-using AdditiveComponent;
-using President.Base;
 
 namespace President.Models
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using mattmc3.dotmore.Collections.Generic;
 
 namespace President.Models
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Gu.Extensions;
-using Gu.Reactive;
 using President.Models.Defs;
 
 namespace President.Models

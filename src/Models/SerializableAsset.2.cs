@@ -105,14 +105,14 @@ namespace President.Models
                 m_name = name;
             }
 
-            object IObjSerializable.Serialize()
+            object IObjSerializable.Serialize(SerializationContext ctx)
             {
                 return m_name;
             }
 
-            void IObjDeserializable.Deserialize(object o)
+            void IObjDeserializable.Deserialize(SerializationContext ctx, IDeserializationRoot o)
             {
-                m_name = (string)o;
+                m_name = o.stringValue;
             }
 
             public string name

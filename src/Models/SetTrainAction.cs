@@ -1,6 +1,5 @@
 using System.Linq.Expressions;
 using System.Collections.Generic;
-using President.Define;
 using President.Models.Defs;
 
 namespace President.Models

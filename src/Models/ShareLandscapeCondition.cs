@@ -3,6 +3,10 @@ namespace President.Models
 	[SubClass(ConditionType.SHARE_LANDSCAPE)]
 	[StaticSerializable]
 	public class ShareLandscapeCondition : TargetUserCondtion, IStaticSerializable {
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 
 		public override long GetCurrentValue(UserModel user)
 		{

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 namespace President.Models
 {
-	using App.Serialize;
 	
 	/// <summary>
 	/// Screenshot-sharing reward settings, with a master switch and one switch per network.

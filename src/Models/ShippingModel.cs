@@ -3,7 +3,6 @@ namespace President.Models
 	using System;
 	using System.Collections.Generic;
 
-	using App.Serialize;
 	using President.Models.Defs;
 
 	/// <summary>

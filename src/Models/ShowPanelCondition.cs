@@ -1,5 +1,4 @@
 using President.Views;
-using SmartSerializer;
 
 namespace President.Models
 {

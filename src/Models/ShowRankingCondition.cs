@@ -3,6 +3,10 @@ namespace President.Models
 	[StaticSerializable]
 	[SubClass(ConditionType.SHOW_RANKING)]
 	public class ShowRankingCondition : TargetUserCondtion, IStaticSerializable {
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 
 		public override long GetCurrentValue(UserModel user)
 		{

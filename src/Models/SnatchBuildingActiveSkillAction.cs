@@ -4,7 +4,6 @@
  using System.Linq;
 
  using President.Grid;
- using President.Models.Buildings;
  using President.Models;
 
 namespace President.Models {

@@ -1,5 +1,4 @@
 using System;
-using Extensions;
 
 
 namespace President.Models

@@ -102,7 +102,7 @@ namespace President.Models
         {
             // The new building uses the hash supplied by the generating base action and starts at
             // level 0.
-            model = new BuildingModel(store.building.defaultParam, x, y, rotate, hash, user, level: 0);
+            model = new BuildingModel(store.building.defaultParam, x, y, rotate, hash, user, version: 0);
 
             if (IsManageable(user))
             {

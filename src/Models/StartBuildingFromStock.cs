@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using President.Define;
 using President.Grid;
 using President.Models.Defs;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
-using MsgPack.Serialization;
 using President.Models.Defs;
 
 namespace President.Models

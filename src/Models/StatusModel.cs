@@ -1,4 +1,3 @@
-using Extensions;
 
 
 namespace President.Models

@@ -4,7 +4,7 @@ using President.Models.Defs;
 
 namespace President.Models
 {
-  [President.Models.Actions.MultiPlayAction(false)]
+  [President.Models.MultiPlayAction(false)]
   [PresidentAction(ActionType.StorageBuilding_add)]
   public class StorageBuildingAddAction : BuildingAction
   {

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace President.Models
 {
-  [President.Models.Actions.MultiPlayAction(false)]
+  [President.Models.MultiPlayAction(false)]
   [PresidentAction(ActionType.StorageBuilding_addByRange)]
   public class StorageBuildingAddByRangeAction : PresidentAction
   {

@@ -8,7 +8,7 @@ namespace President.Models {
   /// <summary>
   /// Places a stored building back on the map at x, y, taking it out of storage.
   /// </summary>
-  [global::President.Models.Actions.MultiPlayAction(false)]
+  [global::President.Models.MultiPlayAction(false)]
   [PresidentAction(ActionType.StorageBuilding_remove)]
   public class StorageBuildingRemoveAction : ModelGeneratingAction<BuildingModel>
   {
@@ -98,10 +98,10 @@ namespace President.Models {
     /// </summary>
     public override IEnumerable<ActionBase.Event> Visualize(UserModel user)
     {
-      var b = global::SingletonBehaviour<GridFacade>.Instance.virtualBuildings.AcquireForVisualization(user, this.building.building, new Vector2(x, y), rotate, true);
+      var b = SingletonBehaviour<GridFacade>.Instance.virtualBuildings.AcquireForVisualization(user, this.building.building, new Vector2(x, y), rotate, true);
       yield return ActionBase.Event.WaitForCompletePrepare;
       yield return ActionBase.Event.WaitForCompleteExecute;
-      global::SingletonBehaviour<GridFacade>.Instance.virtualBuildings.Release(b);
+      SingletonBehaviour<GridFacade>.Instance.virtualBuildings.Release(b);
     }
   }
 

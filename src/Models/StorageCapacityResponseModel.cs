@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Candlelight;
-using Candlelight.UI;
 
 using Packet = System.Collections.Generic.Dictionary<string, object>;
 

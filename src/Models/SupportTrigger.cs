@@ -1,9 +1,4 @@
-using MsgPack;
-using MsgPack.Serialization;
-using Extensions;
-using Extensions.Serialization;
 using President.Models.Defs;
-using President.Util;
 
 namespace President.Models
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Candlelight;
-using Candlelight.UI;
 using President.Models.Defs;
 
 namespace  President.Models

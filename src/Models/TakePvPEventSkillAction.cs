@@ -2,7 +2,6 @@ using President;
 using President.Grid;
 using President.Models;
 using President.Models.Actions;
-using President.Models.Internal;
 using President.Models.Skills;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using President.Models.Defs;
-using Gu.Log;
 
 namespace President.Models
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Candlelight;
-using Candlelight.UI;
 using President.Models.Defs;
 using System.Linq;
 

@@ -1,11 +1,11 @@
 using President.Models;
 using UnityEngine;
 using System.Collections.Generic;
-using Candlelight.UI;
 using System.Linq;
 
 using Packet = System.Collections.Generic.Dictionary<string, object>;
 using System;
+using President.Models.Defs;
 
 namespace  President.Models
 {

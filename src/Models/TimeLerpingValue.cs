@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Candlelight;
-using Candlelight.UI;
 
 using Packet = System.Collections.Generic.Dictionary<string, object>;
 

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using Candlelight.UI;
 using President.Models.Defs;
-using Candlelight;
 
 namespace  President.Models
 {

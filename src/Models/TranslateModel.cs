@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MsgPack.Serialization;
-using MsgPack;
-using Extensions.Serialization;
 using President.Models.Defs;
 
 namespace President.Models

@@ -1,8 +1,4 @@
 using System;
-using MsgPack;
-using MsgPack.Serialization;
-using Extensions;
-using Extensions.Serialization;
 using President.Models.Defs;
 
 namespace President.Models

@@ -1,7 +1,3 @@
-using STRUCT;
-using DarkTonic.MasterAudio;
-using MainData;
-using Resource;
 
 namespace President.Models
 {

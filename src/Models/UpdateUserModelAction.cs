@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Reflection;
-using Gu.Serialization;
-using Gu.Extensions;
 
 namespace President.Models
 {

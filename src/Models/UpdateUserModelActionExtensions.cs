@@ -2,10 +2,8 @@ using UnityEngine;
 using President.Models.Apis;
 
 using ItemIdItemAmountPair=System.Collections.Generic.KeyValuePair<int,int> ;
-using LogLineItemAmountPair=System.Collections.Generic.KeyValuePair<President.Models.LogLineModel,int> ;
 using SystemUserId=System.Int32;
 using System.Collections.Generic;
-using President.Server;
 using President.Networking;
 
 namespace President.Models 

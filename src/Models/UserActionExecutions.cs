@@ -1,8 +1,4 @@
 using UnityEngine;
-using MsgPack;
-using MsgPack.Serialization;
-using Extensions;
-using Extensions.Serialization;
 
 namespace President.Models
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TcpClientImplementation;
 using President.Models;
 
 namespace President.Networking

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using President.Models;
-using Utility;
 
 namespace President.Networking
 {

@@ -7,7 +7,6 @@ using LitJson;
 using President.Models;
 using President.Models.Defs;
 using MiniJSON;
-using Extensions;
 
 namespace President.Networking
 {

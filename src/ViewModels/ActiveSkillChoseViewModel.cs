@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Ability;
-using Item;
 using Message;
 using President.Models;
-using TemplateData;
 using President.Models.Skills;
 
 namespace President.ViewModels

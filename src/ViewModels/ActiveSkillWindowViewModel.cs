@@ -1,7 +1,6 @@
 using UnityEngine;
 using President.Models;
 using Message;
-using Ability;
 
 namespace President.ViewModels
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Message = President.Message;
 
 namespace President.ViewModels
 {

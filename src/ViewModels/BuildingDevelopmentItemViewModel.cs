@@ -1,5 +1,4 @@
 using UnityEngine;
-using Message = President.Message;
 using President.Models;
 using President.Models.Defs;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using President.Models;
 using President.Models.Defs;
 using Message;
 using President.Grid;
-using President.Full;
 using President.Views;
 
 namespace President.ViewModels

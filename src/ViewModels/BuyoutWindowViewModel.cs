@@ -1,10 +1,8 @@
 using UnityEngine;
-using WeakEvent;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Message;
-using Weak;
 using President.Models;
 using President.Models.Defs;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Linq;
-using Weak;
 
 namespace President.ViewModels
 {

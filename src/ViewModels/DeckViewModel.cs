@@ -1,11 +1,9 @@
 using UnityEngine;
-using WeakEvent;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using President.Models;
 using Message;
-using Weak;
 
 namespace President.ViewModels
 {

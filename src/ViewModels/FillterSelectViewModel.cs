@@ -1,7 +1,6 @@
 using System;
 using President.Models;
 using President.Models.Defs;
-using President.Query;
 using UnityEngine;
 
 namespace President.ViewModels

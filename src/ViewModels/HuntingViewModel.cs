@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using MultiAssetBundle;
 
 using President.Models;
 using President.Grid;

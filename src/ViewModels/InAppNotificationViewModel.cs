@@ -1,4 +1,3 @@
-using MultiAssetBundle;
 using President.Grid;
 using President.Models;
 using System;

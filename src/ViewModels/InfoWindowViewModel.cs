@@ -1,4 +1,3 @@
-using MultiAssetBundle;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -5,6 +5,7 @@ namespace President.ViewModels
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
+	using President.App.MainStates;
 
 	public class BuildingStationViewModel : ViewModel
 	{

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
 using President.Models;
-using Message = Message.Common_msg;
 
 namespace President.ViewModels
 {

@@ -1,4 +1,3 @@
-using Message = Message.Common_msg;
 
 namespace President.ViewModels
 {

@@ -1,6 +1,5 @@
 using President.Models;
 using CommonMessageId = Message.Common_msg;
-using ItemMessageId = Message.Item_msg;
 
 namespace President.ViewModels
 {

@@ -1,7 +1,5 @@
 using System;
 using President.Models;
-using Message = Message.Common_msg;
-using MessageSetting = Message.Setting_msg;
 
 namespace President.ViewModels
 {

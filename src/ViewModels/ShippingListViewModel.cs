@@ -5,7 +5,6 @@ using System.Linq;
 using President.Models;
 using President.Models.Skills;
 using President.Models.Defs;
-using Message = Message.Common_msg;
 
 namespace President.ViewModels
 {

@@ -1,6 +1,5 @@
 using President.Models;
 using President.Models.Defs;
-using President.Models.Sections;
 
 namespace President.ViewModels
 {

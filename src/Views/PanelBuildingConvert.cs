@@ -1,5 +1,4 @@
 using UnityEngine;
-using Quabevan;
 using Message;
 
 namespace President.Views

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Quabevan;
 
 namespace President.Views
 {

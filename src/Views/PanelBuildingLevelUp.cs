@@ -3,7 +3,6 @@ using President.Models;
 using President.ViewModels;
 using President.Binders;
 
-using Quabevan;
 
 namespace President.Views
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using President.Models;
 using President.Grid;
 using President.ViewModels;
-using Quabevan;
 
 namespace President.Views
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using President.Models;
 using President.Grid;
-using Quabevan;
 
 namespace President.Views
 {

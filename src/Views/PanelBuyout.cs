@@ -1,4 +1,3 @@
-using Quabevan;
 using System;
 using Message;
 using President.Models;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Quabevan;
 
 namespace President.Views
 {

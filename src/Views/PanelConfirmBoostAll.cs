@@ -1,5 +1,4 @@
 using UnityEngine;
-using Quabevan;
 using Message;
 using President.Models;
 using President.Grid;

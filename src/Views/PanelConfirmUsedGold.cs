@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Quabevan;
 using Message;
 using President.Models;
 using President.Grid;

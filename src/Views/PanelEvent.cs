@@ -1,5 +1,4 @@
 using UnityEngine;
-using Quabevan;
 using President.ViewModels;
 using President.Models;
 using President.Models.Defs;

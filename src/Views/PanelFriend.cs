@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Quabevan;
 using President.ViewModels;
 using President.Binders;
 

@@ -1,4 +1,3 @@
-using Quabevan;
 using System;
 using UnityEngine;
 

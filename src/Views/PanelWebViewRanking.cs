@@ -1,7 +1,6 @@
 using UnityEngine;
 using President.Models.Apis;
 using President.Models.Defs;
-using Resources = President.App.Resources;
 
 using President;
 

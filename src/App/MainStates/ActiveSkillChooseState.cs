@@ -1,10 +1,7 @@
-using PCL;
-using President.Base;
 using President.Models;
 using President.Models.Skills;
 using President.ViewModels;
 
-using President.App.Scripts.President_Unity.App.Panels;
 
 namespace President.App.MainStates
 {

@@ -13,7 +13,7 @@ namespace President.App.MainStates
 		
 		BuildingModel m_building;
 		
-		Game.Scripts.UI.DrumGamePanel m_panel;
+		global::Game.Scripts.UI.DrumGamePanel m_panel;
 		
 		DrumGameViewModel m_view;
 		
@@ -29,7 +29,7 @@ namespace President.App.MainStates
 		protected override void EnterImpl()
 		{
 			m_view = new DrumGameViewModel(m_building);
-			m_panel = panels.Show<Game.Scripts.UI.DrumGamePanel> ("ActiveSKillDrumGamePanel", m_view);
+			m_panel = panels.Show<global::Game.Scripts.UI.DrumGamePanel> ("ActiveSKillDrumGamePanel", m_view);
 			m_panel.SetViewModel(m_view);
 			m_basePanel = m_panel;
 			

@@ -1,8 +1,6 @@
 using UnityEngine;
 using President.Models;
-using Fabric;
 using Newtonsoft.Json;
-using Logic;
 using Game.Scripts;
 
 

@@ -10,7 +10,6 @@ using President.Models.Defs;
 using President.Models.WebPage;
 using President.ViewModels;
 using President.Networking;
-using President.Utilities;
 using President.Views;
 using President.Grid;
 using President.Tutorial;

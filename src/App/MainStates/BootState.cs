@@ -6,10 +6,7 @@ using Body = System.Collections.IEnumerator;
 using President.ViewModels;
 using President.Assets;
 using President.Models;
-using President.Models.Api;
-using President.Models.Api.Requests;
 using President.Views;
-using President.Messaging;
 
 namespace President.App.MainStates
 {

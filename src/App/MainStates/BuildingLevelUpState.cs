@@ -1,12 +1,9 @@
 using System.Linq;
 
 using President.Models;
-using President.Models.Api;
-using President.Models.Api.Requests;
 using President.Views;
 using President.ViewModels;
 using President.Grid;
-using Assets.Game.Scripts.System.UI;
 using President.Models.Defs;
 
 namespace President.App.MainStates{

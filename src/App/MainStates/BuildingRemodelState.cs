@@ -1,12 +1,9 @@
 using System.Linq;
 
 using President.Models;
-using President.Models.Api;
-using President.Models.Api.Requests;
 using President.Grid;
 using President.Views;
 using President.ViewModels;
-using Assets.Game.Scripts.System.UI;
 
 namespace President.App.MainStates{
     public class BuildingRemodelState : PlayingState

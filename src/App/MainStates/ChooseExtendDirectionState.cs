@@ -3,6 +3,7 @@ using UnityEngine;
 
 using President.Models;
 using President.Grid;
+using President.Views;
 
 
 namespace President.App.MainStates {

@@ -4,14 +4,13 @@ namespace President.App.MainStates
 	using System.Linq;
 	using Grid;
 	using Models;
-	using Models.Buildings;
-	using Models.Buildings.Calculators;
 	using Models.Defs;
 	using Models.Managers;
 	using UnityEngine;
 	using Common;
 	using ViewModels;
 	using Views;
+	using President.Views;
 
 	public class EditSaveDataState : PlayingState
 	{

@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using President.App.Messages.Handlers;
-using President.GUI;
 using President.Models;
 using President.Models.Apis;
 using President.Models.Apis.Responses;

@@ -5,12 +5,10 @@ using President.Binders;
 using Message;
 using System.Collections.Generic;
 using President.Models;
-using GameDataEditor;
 using President.ViewModels;
 using President.Models.Defs;
 using President.Models.Apis;
 using President.Networking;
-using President.Controllers;
 using President.Views;
 using President.ViewModels.PanelStorage;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using president.api;
 using President.Grid;
 using President.ViewModels;
 using President.Models;

@@ -12,7 +12,7 @@ namespace President.App.MainStates
 {
 	public class LoginSlotState : PlayingState
 	{
-		private Game.Scripts.UI.PanelLoginSlot m_panel = null;
+		private global::Game.Scripts.UI.PanelLoginSlot m_panel = null;
 
 		private LoginSlotModel m_login = null;
 
@@ -26,7 +26,7 @@ namespace President.App.MainStates
 		{
 			this.m_viewModel = new LoginSlotViewModel(m_login);
 
-			this.m_panel = this.panels.Show<Game.Scripts.UI.PanelLoginSlot >("LoginSlotPanel",  this.m_viewModel);
+			this.m_panel = this.panels.Show<global::Game.Scripts.UI.PanelLoginSlot >("LoginSlotPanel",  this.m_viewModel);
 			// The roulette sequence starts only once the panel has been shown.
 			this.m_panel.PanelShowed += () => StartCoroutine(this.OnOpened());
 			this.m_panel.Setup(this.m_login);

@@ -6,6 +6,7 @@ using President.Models.Defs;
 using President.Networking;
 using President.Models.Apis.SetUp;
 using Debug = UnityEngine.Debug;
+using President.Views;
 
 namespace President.App.MainStates
 {

@@ -8,11 +8,10 @@ using President.ViewModels.PanelStorage;
 using President.Models;
 using President.Views;
 using President.Grid;
-using President.Drawing;
-using Message = Message.Common_msg;
 
 namespace President.App.MainStates
 {
+	using Message = Message.Common_msg;
 	/// <summary>
 	/// Storage screen state. Each entry binds the storage panel to a new view model and turns its
 	/// requests into sales, conversions, placement or item use.

@@ -3,7 +3,6 @@ using President.Models.Apis;
 using President.Models;
 using President.Networking;
 using President.ViewModels;
-using Message = President.ResourcesModules.ResourceDef.Message;
 
 namespace President.App.MainStates
 {

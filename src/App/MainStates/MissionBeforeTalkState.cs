@@ -1,6 +1,5 @@
 using President.ViewModels;
 using President.Models;
-using Message = President.ResourcesModules.ResourceDef.Message;
 
 namespace President.App.MainStates
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using President.Grid;
 using President.Models;
-using Message = President.ResourcesModules.ResourceDef.Message;
 
 namespace President.App.MainStates
 {

@@ -2,6 +2,7 @@ using President.Common;
 using President.Grid;
 using President.ViewModels;
 using UnityEngine;
+using President.Views;
 
 namespace President.App.MainStates
 {

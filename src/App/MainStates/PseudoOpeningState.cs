@@ -1,7 +1,5 @@
 using System.Collections;
-using President.App.Viewers;
 using President.Common;
-using President.Common.Assets;
 using President.Grid;
 using President.Models;
 using President.Models.Defs;

@@ -4,7 +4,6 @@ using President.Grid;
 using President.Models;
 using President.Models.Apis.MultiPlay;
 using President.Models.Future;
-using President.Models.Utils;
 using UnityEngine;
 
 namespace President.App.MainStates

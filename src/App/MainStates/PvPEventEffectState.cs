@@ -1,11 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using President.App.Viewers;
 using President.Common;
-using President.Common.Assets;
 using President.Grid;
-using President.LargeAssetStorages;
 using President.Models;
 using President.Models.Defs;
 using UnityEngine;

@@ -4,10 +4,7 @@ using System.Collections.Generic;
 using President.Views;
 using President.Grid;
 using President.Models;
-using President.Models.Items;
-using President.Util;
 using President.Batchings;
-using Util;
 
 using Store = President.Models.RectArea;
 

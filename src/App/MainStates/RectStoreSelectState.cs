@@ -5,7 +5,6 @@ using System.Linq;
 using President.Models;
 using President.Grid;
 using President.Networking;
-using President.Util;
 using President.Views;
 
 using Area = President.Models.RectArea;

@@ -3,17 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Message;
-using Network;
 using President.Grid;
 using President.Models;
 using President.Models.Actions;
 using President.Models.Defs;
-using President.Models.Tutorial;
-using President.Models.Users;
 using President.Models.Apis.MultiPlay;
 using President.Networking;
 using President.ViewModels;
-using President.ViewModels.Reward;
 
 namespace President.App.MainStates
 {

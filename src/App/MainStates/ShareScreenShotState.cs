@@ -7,7 +7,7 @@ using President.Models.Apis;
 using President.Models.Defs;
 using President.ViewModels;
 using System.Text;
-using President.Models.NativePush;
+using President.Views;
 
 namespace President.App.MainStates
 {

@@ -5,6 +5,7 @@ using President.Models;
 using President.Models.Defs;
 using President.ViewModels;
 using System.Collections.Generic;
+using President.Views;
 
 namespace President.App.MainStates
 {

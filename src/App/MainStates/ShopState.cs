@@ -6,19 +6,15 @@ using System.Collections.Generic;
 using System.Linq;
 using Message;
 using Assets.President.ViewModels;
-using Assets.Game.Scripts.System.UI;
-using Assets.Scripts.UI.Dialog;
-using Assets.Scripts.President.Race.Controller;
 using President.Networking;
 using President.Models;
 using President.Models.Apis;
 using President.Models.Actions;
 using President.Models.Defs;
-using President.Extensions;
-using President.Analytics;
 using President.Grid;
 using President.Models.WebPage;
 using President.ViewModels;
+using President.Views;
 
 namespace President.App.MainStates
 {

@@ -1,4 +1,3 @@
-using Garvalio.Console;
 using Message;
 using President.Models;
 using President.Models.Apis;

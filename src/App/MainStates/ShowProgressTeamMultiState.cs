@@ -1,7 +1,6 @@
 using President.ViewModels;
 using President.Models.Defs;
 using Assets.President.ViewModels;
-using Assets.Scripts.UI.Dialog;
 using President.Models;
 using President.Models.Actions;
 using President.Models.Apis.MultiPlay;

@@ -1,13 +1,8 @@
-using Renmezo.Linq;
 using Message;
-using President.Extensions;
-using President.Graphy;
 using President.Models;
 using President.Models.Defs;
 using President.Models.Actions;
-using Assets.Scripts.UI.Dialog;
 using President.ViewModels;
-using Garvalio.Time;
 
 namespace President.App.MainStates
 {

@@ -2,15 +2,10 @@ using System;
 using System.Linq;
 using President.Models;
 using President.Grid;
-using Assets.Scripts.UI.Dialog;
 using Message;
-using Assets.Game.Scripts.UI;
-using Assets.Game.Scripts.System.UI;
-using Renmezo.Linq;
-using President.Extensions;
 using President.App.MainStates;
 using President.Models.Actions;
-using President.Analytics;
+using President.Views;
 
 namespace President.App.MainStates
 {

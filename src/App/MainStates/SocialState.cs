@@ -2,8 +2,6 @@ using Message;
 using President.Models;
 using President.Views;
 using UnityEngine;
-using Assets.Scripts.UI.Dialog;
-using President.Extensions;
 using President.ViewModels;
 using Assets;
 

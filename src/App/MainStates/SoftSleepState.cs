@@ -1,5 +1,3 @@
-using Assets.Scripts.UI.Dialog;
-using Garvalio.Time;
 using Message;
 using President.Models;
 using President.Networking;

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using President.Grid;
 using President.Common;
-using Resources;
 
 namespace President.App.MainStates
 {
@@ -161,7 +160,7 @@ namespace President.App.MainStates
 					m_useEffectAssets.Add(e, null);
 					// Gives the callback its own copy of the loop variable to capture.
 					var ef = e;
-					Action<Resources.AssetHolder> loadCb = a => {
+					Action<AssetHolder> loadCb = a => {
 						if(a is NullHolder)
 						{
 							isError = true;

@@ -3,7 +3,6 @@
 using System.Collections;
 
 using UnityEngine;
-using Resources;
 
 using President.Grid;
 using President.Models;

@@ -2,7 +2,6 @@
 #define ERROR_LOG_ENABLED
 using President.Models;
 using President.ViewModels;
-using Resources;
 using UnityEngine;
 
 namespace President.App.MainStates

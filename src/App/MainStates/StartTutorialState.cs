@@ -1,6 +1,5 @@
 #define ERROR_LOG_ENABLED
 #define LOG_ENABLED
-using Resources;
 using President.Tutorial;
 
 using President.Grid;

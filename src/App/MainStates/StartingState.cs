@@ -1,17 +1,16 @@
 using System;
 using System.Collections;
 using President.Assets;
-using President.Drawing;
 using President.Grid;
 using President.Models;
 using President.Networking;
 using President.ViewModels;
 using President.Views;
 using UnityEngine;
-using Message = Message.Common_msg;
 
 namespace President.App.MainStates
 {
+	using Message = Message.Common_msg;
 /// <summary>
 /// Loads the city for the chosen login type behind the loading fade, then enters the matching game
 /// state.

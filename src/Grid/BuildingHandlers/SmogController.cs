@@ -1,6 +1,5 @@
 using President.Models;
 using System.Linq;
-using President.Models.Users;
 
 namespace President.Grid.BuildingHandlers {
 	using System;

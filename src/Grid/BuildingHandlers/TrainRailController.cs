@@ -4,7 +4,6 @@ using System.Linq;
 using President.Models;
 using President.Models.Defs;
 using President.Models.Skills;
-using President.Grid.Handlers;
 
 namespace President.Grid.BuildingHandlers
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Message;
 using President.Models;
-using President.Models.Users;
 using President.Models.Defs;
 
 namespace President.Grid.ProduceControllerStates

@@ -4,7 +4,6 @@ using System.Collections;
 using Message;
 
 using President.Models;
-using President.Models.Users;
 using President.Models.Defs;
 using President.Grid;
 using President.App;

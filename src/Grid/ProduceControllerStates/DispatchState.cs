@@ -5,7 +5,6 @@ using System.Linq;
 using Message;
 
 using President.Models;
-using President.Models.Users;
 using President.Models.Defs;
 
 namespace President.Grid.ProduceControllerStates

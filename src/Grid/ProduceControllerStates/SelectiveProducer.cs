@@ -5,7 +5,6 @@ using Message;
 using System.Linq;
 
 using President.Models;
-using President.Models.Users;
 using President.Models.Defs;
 using President.Grid;
 using President.App;

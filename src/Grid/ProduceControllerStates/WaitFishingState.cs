@@ -3,7 +3,6 @@ using Message;
 
 using President.Models;
 using President.Models.Defs;
-using President.Models.Users;
 using President.Grid;
 
 namespace President.Grid.ProduceControllerStates

@@ -2,7 +2,6 @@ using UnityEngine;
 using Message;
 
 using President.Models;
-using President.Models.Users;
 using President.Grid;
 
 namespace President.Grid.ProduceControllerStates

@@ -1,8 +1,6 @@
 namespace President.Grid.SpriteControllerStates
 {
 	using UnityEngine;
-	using AssetHolder = President.Grid.SpriteController.AssetHolder;
-	using BuildingSpriteHolder = President.Grid.SpriteController.BuildingSpriteHolder;
 
 	public class NormalState : Base
 	{

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using President.Models.Definitions;
 
 using President.Networking;
 using President.Models;

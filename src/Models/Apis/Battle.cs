@@ -26,7 +26,7 @@ namespace President.Models.Apis
 	public class BattleResponseModel
 	{
 		[SerializableField ("targets")]
-		[President.Networking.Optional]
+		[President.Optional]
 		protected List<BattleTargetModel> m_targets;
 
 		[SerializableField ("rewards")]

@@ -1,5 +1,4 @@
 using President.Networking;
-using President.Networking.Temporary;
 
 namespace President.Models.Apis
 {

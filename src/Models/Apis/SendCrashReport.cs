@@ -1,4 +1,3 @@
-using URLScheme = President.Utilities.URLScheme ;
 
 namespace President.Models.Apis
 {

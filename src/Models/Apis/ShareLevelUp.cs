@@ -1,9 +1,5 @@
 using President.Models;
-using President.Models.Extensions;
 
-using Ditch;
-using Ditch.Attribute;
-using PlayFab.Json;
 using President.Networking;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using President.Models.Defs;
 using President.Models;
 using President.Networking;
 using President.Models.Skills;
-using PlayFab.Json;
 
 namespace President.Models.Apis
 {

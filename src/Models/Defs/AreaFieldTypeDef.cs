@@ -59,7 +59,7 @@ namespace President.Models.Defs
 				if (!placableList.Contains(ftype))
 				{
 					string disp = string.Format("{0}にはこの建物はおけません", ftype.name);
-					return new CheckPlacableResult(false, false, false, false, President.Message.Common_msg.BUILD_ERROR_FAILED_BY_BUYABLE_LIMIT, disp);
+					return new CheckPlacableResult(false, false, false, false, global::Message.Common_msg.BUILD_ERROR_FAILED_BY_BUYABLE_LIMIT, disp);
 				}
 			}
 			return CheckPlacableResult.Succeeded;

@@ -1,15 +1,11 @@
 using System;
 using System.Linq;
-using Puzzle;
 using System.Collections.Generic;
 using UnityEngine;
-using Database;
 using President.Tutorial;
-using Ea;
 using President.Models;
 using President.Models.Defs;
 using President.Models.Skills;
-using President.Diagnostics;
 using System.Text.RegularExpressions;
 using System.IO;
 

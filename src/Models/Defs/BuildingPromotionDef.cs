@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.President.Models;
 using Assets.President.Models.Skills.Passive;
-using Assets.President.Views.Buildings;
 using UnityEngine;
 
 namespace President.Models.Defs

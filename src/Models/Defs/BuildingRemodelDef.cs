@@ -12,6 +12,11 @@ namespace President.Models.Defs
 	[StaticSerializable]
 	public class BuildingRemodelDef : Def<BuildingRemodelDef>, IStaticSerializable, IBelongsToBuildings
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		[SerializableField("buildingIds")]	protected List<Def<BuildingDef>.Ref> m_buildingIds;
 		[SerializableField("name")]			protected TranslateModel		 m_name;
 		[SerializableField("iconName")]		protected TranslateModel		 m_iconName;

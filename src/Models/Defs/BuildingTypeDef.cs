@@ -10,6 +10,11 @@ namespace President.Models.Defs
 	[StaticSerializable]
 	public class BuildingTypeDef : Def<BuildingTypeDef>, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		/// <summary>
 		/// Values are explicit and have gaps. PUBLIC to BRIDGE count up from COMMERCE = 1 (2 to 7),
 		/// and PRODUCTION is 15. Inserting a member before them would shift those numbers.

@@ -44,6 +44,11 @@ namespace President.Models.Defs
 	[StaticSerializable]
 	public class BuildingTypeEffectDef : Def<BuildingTypeEffectDef>, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		/// <summary>
 		/// Has no building or target type set, so only value is meaningful on it.
 		/// </summary>

@@ -8,6 +8,11 @@ namespace President.Models.Defs
 	[StaticSerializable]
 	public class BuildingTypeMobDef : Def<BuildingTypeMobDef>, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		[SerializableField("buildingTypeId", "building type def")]	protected Def<BuildingTypeDef>.Ref	 m_buildingType;
 		[SerializableField("mobId", "mob def")]						protected Def<MobDef>.Ref			 m_mob;
 		[SerializableField("type", "type")]							protected BuildingTypeMobType	 m_type;

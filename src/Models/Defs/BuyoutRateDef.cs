@@ -9,6 +9,11 @@ namespace President.Models.Defs
 	[StaticSerializable]
 	public class BuyoutRateDef : Def<BuyoutRateDef>, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		/// <summary>
 		/// 金額倍率
 		/// </summary>

@@ -9,6 +9,11 @@ namespace President.Models.Defs
 	[StaticSerializable]
 	public class ChatDef : Def<ChatDef>, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		/// <summary>
 		/// e.g. id:1    :SNS:「{0}が解放されました!」「」「」
 		/// </summary>

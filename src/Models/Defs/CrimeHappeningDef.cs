@@ -1,6 +1,4 @@
 using System;
-using IS;
-using IS.Attribute;
 using Message;
 using UnityEngine;
 

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using President;
-using President.DTO;
-using Gs2.Unity.Gs2Inventory.Model;
 using President.Models.Defs;
-using Miscs;
 namespace President.Models.Defs
 {
 	[StaticSerializable]

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using IS;
 using UnityEngine;
 
 namespace President.Models.Defs

@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using IS;
-using IS.Attribute;
 using Message;
 
 namespace President.Models.Defs

@@ -1,5 +1,3 @@
-using IS;
-using IS.Attribute;
 using System.Collections.Generic;
 using Message;
 

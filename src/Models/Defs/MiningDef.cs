@@ -13,6 +13,11 @@ namespace President.Models.Defs
 	[StaticSerializable]
 	public class MiningDef : Def<MiningDef>,IStaticSerializable,IBelongsToBuilding
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		/// 設置された時に有効となる建物ID
 		[SerializableField("buildingId")]
 		protected Def<BuildingDef>.Ref m_buildingId;

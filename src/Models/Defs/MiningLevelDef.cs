@@ -7,6 +7,11 @@ namespace President.Models.Defs
     [StaticSerializable]
     public class MiningLevelDef : Def<MiningLevelDef>, IStaticSerializable, ILevelable
     {
+        void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+        {
+            ObjSerializer.DeserializeFields(ctx, this, dic);
+        }
+
         
 		/// ステージでの発掘深度
         [SerializableField("depth", "深さ")]

@@ -8,6 +8,11 @@ namespace President.Models.Defs
     [StaticSerializable]
     public class MissionDef : Def<MissionDef>, IStaticSerializable
     {
+        void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+        {
+            ObjSerializer.DeserializeFields(ctx, this, dic);
+        }
+
         // ミッション受注時間有効期限
         [SerializableField("timeLimit"), Optional]
         protected XorInt m_timeLimit = 0;

@@ -1,6 +1,5 @@
 namespace President.Models.Defs
 {
-	using Helpers;
 	using System.Collections.Generic;
 	using System.Linq;
 
@@ -305,7 +304,7 @@ namespace President.Models.Defs
 		public static MobDef GetPenny()
 		{
 			// The fixed id is resolved on every call; it must match the master-data row.
-			return President.Models.Defs.Def<President.Models.Defs.MobDef>.Get(22);
+			return President.Def<President.Models.Defs.MobDef>.Get(22);
 		}
 
 		/// <summary>
@@ -313,7 +312,7 @@ namespace President.Models.Defs
 		/// </summary>
 		public static MobDef GetTruck()
 		{
-			return President.Models.Defs.Def<President.Models.Defs.MobDef>.Get(57);
+			return President.Def<President.Models.Defs.MobDef>.Get(57);
 		}
 
 		/// <summary>

@@ -4,7 +4,6 @@ namespace President.Models.Defs
 	using UnityEngine;
 	using System;
 	using System.Collections.Generic;
-	using TcpClientImplementation.Models;
 
 	/// <summary>
 	/// A monster that attacks buildings of targetType, with separate rewards for defending and for

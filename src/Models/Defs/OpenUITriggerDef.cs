@@ -1,7 +1,6 @@
 namespace President.Models.Defs
 {
 	using System.Collections.Generic;
-	using Helpers;
 	using System.Linq;
 	using System;
 	using Tutorial;
@@ -11,6 +10,10 @@ namespace President.Models.Defs
 	/// </summary>
 	[StaticSerializable]
 	public class OpenUITriggerDef : Def<OpenUITriggerDef>, IStaticSerializable {
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		/// <summary>
 		/// 解放クエストId
 		/// </summary>

@@ -1,6 +1,5 @@
 namespace President.Models.Defs
 {
-	using TcpClientImplementation.Models;
 	using System.Collections.Generic;
 
 
@@ -10,6 +9,11 @@ namespace President.Models.Defs
 	[StaticSerializable]
 	public class PopulationLevelDef : Def<PopulationLevelDef>, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		/// <summary>
 		/// 人口。
 		/// </summary>

@@ -3,6 +3,11 @@ namespace President.Models.Defs
     [StaticSerializable]
     public class StoreCategoryDef : Def<StoreCategoryDef>, IStaticSerializable
     {
+        void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+        {
+            ObjSerializer.DeserializeFields(ctx, this, dic);
+        }
+
         [SerializableField("name")]
         protected TranslateModel m_name;
 

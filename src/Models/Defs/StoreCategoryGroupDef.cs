@@ -29,18 +29,18 @@ namespace President.Models.Defs
 			var __obj__ = default(IDeserializationRoot);
 
 			__obj__ = dic.Push(__m_name);
-			m_name = (TranslateModel)ObjSerializer.DeserializeIObjSerializable(ctx, typeof(global::President.Models.Defs.TranslateModel), ( __obj__ ));
+			m_name = (TranslateModel)ObjSerializer.DeserializeIObjSerializable(ctx, typeof(global::President.Models.TranslateModel), ( __obj__ ));
 			dic.Pop();
 
 			if (dic.TryPush(__m_iconName))
 			{
 				__obj__ = dic;
-				m_iconName = (TranslateModel)ObjSerializer.DeserializeIObjSerializable(ctx, typeof(global::President.Models.Defs.TranslateModel), ( __obj__ ));
+				m_iconName = (TranslateModel)ObjSerializer.DeserializeIObjSerializable(ctx, typeof(global::President.Models.TranslateModel), ( __obj__ ));
 				dic.Pop();
 			}
 
 			__obj__ = dic.Push(__m_fileName);
-			m_fileName = (TranslateModel)ObjSerializer.DeserializeIObjSerializable(ctx, typeof(global::President.Models.Defs.TranslateModel), ( __obj__ ));
+			m_fileName = (TranslateModel)ObjSerializer.DeserializeIObjSerializable(ctx, typeof(global::President.Models.TranslateModel), ( __obj__ ));
 			dic.Pop();
 
 			if (dic.TryPush(__m_type))

@@ -1,8 +1,6 @@
-using President.Models.Runtime;
 
 namespace President.Models.Defs
 {
-    using UserModel = Prezident2Cronos.ServiceProtocols.ModelFields.UserModel;
 
     public static class StoreDefExtensions
     {

@@ -1,16 +1,14 @@
 namespace President.Models.Defs
 {
-    using President.Models.Runtime;
     using System;
     using System.Collections.Generic;
     using UnityEngine;
-    using UserModel = Prezident2Cronos.ServiceProtocols.ModelFields.UserModel;
     [StaticSerializable]
     public class StoreItemDef : StoreDef<StoreItemDef>, IStaticSerializable,
         IHasConsumeItem
     {
         [SerializableField("item")]
-        protected President.Models.Runtime.ItemModel m_item;
+        protected President.Models.ItemModel m_item;
         [SerializableField("name")]
         [Optional]
         protected string m_name;
@@ -18,49 +16,49 @@ namespace President.Models.Defs
         protected string m_icon;
         [SerializableField("items")]
         [Optional]
-        protected List<President.Models.Runtime.ItemModel> m_items = new List<President.Models.Runtime.ItemModel>();
+        protected List<President.Models.ItemModel> m_items = new List<President.Models.ItemModel>();
 
         public StoreItemDef()
         {
         }
 
-        private static President.Common.DicKey __m_item = new President.Common.DicKey("item");
-        private static President.Common.DicKey __m_name = new President.Common.DicKey("name");
-        private static President.Common.DicKey __m_icon = new President.Common.DicKey("icon");
-        private static President.Common.DicKey __m_items = new President.Common.DicKey("items");
-        private static President.Common.DicKey __m_category = new President.Common.DicKey("storeCategoryId");
-        private static President.Common.DicKey __m_requiredLevel = new President.Common.DicKey("levelId");
-        private static President.Common.DicKey __m_coin = new President.Common.DicKey("coin");
-        private static President.Common.DicKey __m_point = new President.Common.DicKey("point");
-        private static President.Common.DicKey __m_gold = new President.Common.DicKey("gold");
-        private static President.Common.DicKey __m_webInfoUrl = new President.Common.DicKey("webInfoUrl");
-        private static President.Common.DicKey __m_webInfoImage = new President.Common.DicKey("webInfoImage");
-        private static President.Common.DicKey __m_saleStartAt = new President.Common.DicKey("saleStartAt");
-        private static President.Common.DicKey __m_id = new President.Common.DicKey("id");
-        private static President.Common.DicKey __m_compatibleVersion = new President.Common.DicKey("v");
+        private static President.DicKey __m_item = new President.DicKey("item");
+        private static President.DicKey __m_name = new President.DicKey("name");
+        private static President.DicKey __m_icon = new President.DicKey("icon");
+        private static President.DicKey __m_items = new President.DicKey("items");
+        private static President.DicKey __m_category = new President.DicKey("storeCategoryId");
+        private static President.DicKey __m_requiredLevel = new President.DicKey("levelId");
+        private static President.DicKey __m_coin = new President.DicKey("coin");
+        private static President.DicKey __m_point = new President.DicKey("point");
+        private static President.DicKey __m_gold = new President.DicKey("gold");
+        private static President.DicKey __m_webInfoUrl = new President.DicKey("webInfoUrl");
+        private static President.DicKey __m_webInfoImage = new President.DicKey("webInfoImage");
+        private static President.DicKey __m_saleStartAt = new President.DicKey("saleStartAt");
+        private static President.DicKey __m_id = new President.DicKey("id");
+        private static President.DicKey __m_compatibleVersion = new President.DicKey("v");
         /// <summary>
         /// Fields read with Push are expected in the data. Fields behind TryPush are optional and
         /// keep their field initializer when the key is absent.
         /// </summary>
-        void President.Models.Runtime.IStaticSerializable.Deserialize(President.Models.Runtime.SerializationContext ctx, President.Common.IDeserializationRoot dic)
+        void President.IStaticSerializable.Deserialize(President.SerializationContext ctx, President.IDeserializationRoot dic)
         {
-            President.Common.IDeserializationRoot node = null;
+            President.IDeserializationRoot node = null;
             node = dic.Push(__m_item);
-            m_item = (President.Models.Runtime.ItemModel)President.Models.Runtime.ObjSerializer.DeserializeIStaticSerializable(ctx, typeof(President.Models.Runtime.ItemModel), node);
+            m_item = (President.Models.ItemModel)President.ObjSerializer.DeserializeIStaticSerializable(ctx, typeof(President.Models.ItemModel), node);
             dic.Pop();
             // On success TryPush leaves dic positioned at the child, so dic is read as the node
             // and Pop runs only inside the branch, keeping pushes and pops balanced.
             if (dic.TryPush(__m_name))
             {
                 node = dic;
-                m_name = node.isString ? node.stringValue : (string)President.Models.Runtime.ObjSerializer.DeserializeImpl(ctx, typeof(string), node);
+                m_name = node.isString ? node.stringValue : (string)President.ObjSerializer.DeserializeImpl(ctx, typeof(string), node);
                 dic.Pop();
             }
 
             if (dic.TryPush(__m_icon))
             {
                 node = dic;
-                m_icon = node.isString ? node.stringValue : (string)President.Models.Runtime.ObjSerializer.DeserializeImpl(ctx, typeof(string), node);
+                m_icon = node.isString ? node.stringValue : (string)President.ObjSerializer.DeserializeImpl(ctx, typeof(string), node);
                 dic.Pop();
             }
 
@@ -78,13 +76,13 @@ namespace President.Models.Defs
                 {
                     int itemCount = listNode.listCount;
                     // Presized to the element count, which is known before any element is read.
-                    m_items = new List<President.Models.Runtime.ItemModel>(itemCount);
+                    m_items = new List<President.Models.ItemModel>(itemCount);
                     for (int i = 0; i < itemCount; i++)
                     {
                         // Each element is pushed by index and popped before the next one, so the
                         // list node is back at its own level after the loop.
                         listNode.Push(i);
-                        var element = (President.Models.Runtime.ItemModel)President.Models.Runtime
+                        var element = (President.Models.ItemModel)President.Models.Runtime
                                 .ObjSerializer.DeserializeIStaticSerializable(ctx, typeof(President
                                     .Models.Runtime.ItemModel), listNode);
                         listNode.Pop();
@@ -98,63 +96,63 @@ namespace President.Models.Defs
             node = dic.Push(__m_category);
             // A missing or null category gives a null reference. Otherwise the id is wrapped in an
             // XorInt built with ctx.
-            m_category = (node != null && !node.isNull) ? (Def<StoreCategoryDef>.Ref)new Def<StoreCategoryDef>.Ref(new President.Common.XorInt(System.Convert.ToInt32(node.intValue), ctx)) : null;
+            m_category = (node != null && !node.isNull) ? (Def<StoreCategoryDef>.Ref)new Def<StoreCategoryDef>.Ref(new President.XorInt(System.Convert.ToInt32(node.intValue), ctx)) : null;
             dic.Pop();
             node = dic.Push(__m_requiredLevel);
             // Read the same way as the category, so the required level can be null when levelId is
             // absent or null.
-            m_requiredLevel = (node != null && !node.isNull) ? (Def<LevelDef>.Ref)new Def<LevelDef>.Ref(new President.Common.XorInt(System.Convert.ToInt32(node.intValue), ctx)) : null;
+            m_requiredLevel = (node != null && !node.isNull) ? (Def<LevelDef>.Ref)new Def<LevelDef>.Ref(new President.XorInt(System.Convert.ToInt32(node.intValue), ctx)) : null;
             dic.Pop();
             node = dic.Push(__m_coin);
             // Coin and point are read with Push, unlike gold, which stays at its default when the
             // key is absent.
-            m_coin = new President.Common.XorInt(node.intValue, ctx);
+            m_coin = new President.XorInt(node.intValue, ctx);
             dic.Pop();
             node = dic.Push(__m_point);
-            m_point = new President.Common.XorInt(node.intValue, ctx);
+            m_point = new President.XorInt(node.intValue, ctx);
             dic.Pop();
             if (dic.TryPush(__m_gold))
             {
                 node = dic;
-                m_gold = new President.Common.XorInt(node.intValue, ctx);
+                m_gold = new President.XorInt(node.intValue, ctx);
                 dic.Pop();
             }
 
             if (dic.TryPush(__m_webInfoUrl))
             {
                 node = dic;
-                m_webInfoUrl = node.isString ? node.stringValue : (string)President.Models.Runtime.ObjSerializer.DeserializeImpl(ctx, typeof(string), node);
+                m_webInfoUrl = node.isString ? node.stringValue : (string)President.ObjSerializer.DeserializeImpl(ctx, typeof(string), node);
                 dic.Pop();
             }
 
             if (dic.TryPush(__m_webInfoImage))
             {
                 node = dic;
-                m_webInfoImage = node.isString ? node.stringValue : (string)President.Models.Runtime.ObjSerializer.DeserializeImpl(ctx, typeof(string), node);
+                m_webInfoImage = node.isString ? node.stringValue : (string)President.ObjSerializer.DeserializeImpl(ctx, typeof(string), node);
                 dic.Pop();
             }
 
             if (dic.TryPush(__m_saleStartAt))
             {
                 node = dic;
-                m_saleStartAt = node.isString ? node.stringValue : (string)President.Models.Runtime.ObjSerializer.DeserializeImpl(ctx, typeof(string), node);
+                m_saleStartAt = node.isString ? node.stringValue : (string)President.ObjSerializer.DeserializeImpl(ctx, typeof(string), node);
                 dic.Pop();
             }
 
             // The id is read after all other fields; reading order is independent of key order in
             // the data.
             node = dic.Push(__m_id);
-            m_id = new President.Common.XorInt(node.intValue, ctx);
+            m_id = new President.XorInt(node.intValue, ctx);
             dic.Pop();
             if (dic.TryPush(__m_compatibleVersion))
             {
                 node = dic;
-                m_compatibleVersion = new President.Common.XorInt(node.intValue, ctx);
+                m_compatibleVersion = new President.XorInt(node.intValue, ctx);
                 dic.Pop();
             }
         }
 
-        public President.Models.Runtime.ItemModel item
+        public President.Models.ItemModel item
         {
             get
             {
@@ -182,7 +180,7 @@ namespace President.Models.Defs
             }
         }
 
-        public override List<President.Models.Runtime.ItemModel> items
+        public override List<President.Models.ItemModel> items
         {
             get
             {

@@ -3,7 +3,6 @@ namespace President.Models.Defs
 	using System;
 	using System.Collections.Generic;
 	using UnityEngine;
-	using President.Actions;
 
 	[StaticSerializable]
 	public class StoreLandDef : StoreDef<StoreLandDef>, IStaticSerializable, IStoreDef

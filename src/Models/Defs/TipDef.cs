@@ -44,7 +44,7 @@ namespace President.Models.Defs
 			var __obj__ = default(IDeserializationRoot);
 
 			__obj__ = dic.Push(__m_title);
-			m_title = (TranslateModel)ObjSerializer.DeserializeIObjSerializable(ctx, typeof(global::President.Models.Defs.TranslateModel), ( __obj__ ));
+			m_title = (TranslateModel)ObjSerializer.DeserializeIObjSerializable(ctx, typeof(global::President.Models.TranslateModel), ( __obj__ ));
 			dic.Pop();
 
 			__obj__ = dic.Push(__m_level);
@@ -59,7 +59,7 @@ namespace President.Models.Defs
 			dic.Pop();
 
 			__obj__ = dic.Push(__m_description);
-			m_description = (TranslateModel)ObjSerializer.DeserializeIObjSerializable(ctx, typeof(global::President.Models.Defs.TranslateModel), ( __obj__ ));
+			m_description = (TranslateModel)ObjSerializer.DeserializeIObjSerializable(ctx, typeof(global::President.Models.TranslateModel), ( __obj__ ));
 			dic.Pop();
 
 			__obj__ = dic.Push(__m_id);

@@ -1,6 +1,5 @@
 namespace President.Models.Defs
 {
-    using President.Models.Runtime;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -15,10 +14,10 @@ namespace President.Models.Defs
         [SerializableField("carryChara", "")]
         protected string m_carryChara;
         [SerializableField("speed")]
-        protected President.Common.XorInt m_speed;
+        protected President.XorInt m_speed;
         [SerializableField("capacity")]
         [Optional]
-        protected President.Common.XorInt m_capacity;
+        protected President.XorInt m_capacity;
         [SerializableField("charaCount")]
         protected int m_count;
         [Optional]
@@ -30,37 +29,37 @@ namespace President.Models.Defs
         {
         }
 
-        private static President.Common.DicKey __m_item = new President.Common.DicKey("itemId");
-        private static President.Common.DicKey __m_leadChara = new President.Common.DicKey("leadChara");
-        private static President.Common.DicKey __m_carryChara = new President.Common.DicKey("carryChara");
-        private static President.Common.DicKey __m_speed = new President.Common.DicKey("speed");
-        private static President.Common.DicKey __m_capacity = new President.Common.DicKey("capacity");
-        private static President.Common.DicKey __m_count = new President.Common.DicKey("charaCount");
-        private static President.Common.DicKey __m_passiveSkills = new President.Common.DicKey("passiveSkills");
-        private static President.Common.DicKey __m_id = new President.Common.DicKey("id");
-        private static President.Common.DicKey __m_compatibleVersion = new President.Common.DicKey("v");
-        void President.Models.Runtime.IStaticSerializable.Deserialize(President.Models.Runtime.SerializationContext ctx, President.Common.IDeserializationRoot dic)
+        private static President.DicKey __m_item = new President.DicKey("itemId");
+        private static President.DicKey __m_leadChara = new President.DicKey("leadChara");
+        private static President.DicKey __m_carryChara = new President.DicKey("carryChara");
+        private static President.DicKey __m_speed = new President.DicKey("speed");
+        private static President.DicKey __m_capacity = new President.DicKey("capacity");
+        private static President.DicKey __m_count = new President.DicKey("charaCount");
+        private static President.DicKey __m_passiveSkills = new President.DicKey("passiveSkills");
+        private static President.DicKey __m_id = new President.DicKey("id");
+        private static President.DicKey __m_compatibleVersion = new President.DicKey("v");
+        void President.IStaticSerializable.Deserialize(President.SerializationContext ctx, President.IDeserializationRoot dic)
         {
-            President.Common.IDeserializationRoot node = null;
+            President.IDeserializationRoot node = null;
             node = dic.Push(__m_item);
             // Null when itemId is absent or null. The item getter dereferences this reference.
-            m_item = (node != null && !node.isNull) ? (Def<President.Models.Defs.ItemDef>.Ref)new Def<President.Models.Defs.ItemDef>.Ref(new President.Common.XorInt(System.Convert.ToInt32(node.intValue), ctx)) : null;
+            m_item = (node != null && !node.isNull) ? (Def<President.Models.Defs.ItemDef>.Ref)new Def<President.Models.Defs.ItemDef>.Ref(new President.XorInt(System.Convert.ToInt32(node.intValue), ctx)) : null;
             dic.Pop();
             node = dic.Push(__m_leadChara);
-            m_leadChara = node.isString ? node.stringValue : (string)President.Models.Runtime.ObjSerializer.DeserializeImpl(ctx, typeof(string), node);
+            m_leadChara = node.isString ? node.stringValue : (string)President.ObjSerializer.DeserializeImpl(ctx, typeof(string), node);
             dic.Pop();
             node = dic.Push(__m_carryChara);
-            m_carryChara = node.isString ? node.stringValue : (string)President.Models.Runtime.ObjSerializer.DeserializeImpl(ctx, typeof(string), node);
+            m_carryChara = node.isString ? node.stringValue : (string)President.ObjSerializer.DeserializeImpl(ctx, typeof(string), node);
             dic.Pop();
             node = dic.Push(__m_speed);
-            m_speed = new President.Common.XorInt(node.intValue, ctx);
+            m_speed = new President.XorInt(node.intValue, ctx);
             dic.Pop();
             // Capacity is optional; without it m_capacity keeps its default, and GetCapacity
             // scales whatever that holds.
             if (dic.TryPush(__m_capacity))
             {
                 node = dic;
-                m_capacity = new President.Common.XorInt(node.intValue, ctx);
+                m_capacity = new President.XorInt(node.intValue, ctx);
                 dic.Pop();
             }
 
@@ -99,12 +98,12 @@ namespace President.Models.Defs
             }
 
             node = dic.Push(__m_id);
-            m_id = new President.Common.XorInt(node.intValue, ctx);
+            m_id = new President.XorInt(node.intValue, ctx);
             dic.Pop();
             if (dic.TryPush(__m_compatibleVersion))
             {
                 node = dic;
-                m_compatibleVersion = new President.Common.XorInt(node.intValue, ctx);
+                m_compatibleVersion = new President.XorInt(node.intValue, ctx);
                 dic.Pop();
             }
         }

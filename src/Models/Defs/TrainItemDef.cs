@@ -1,4 +1,3 @@
-using Utils;
 
 namespace President.Models.Defs
 {

@@ -1,6 +1,4 @@
-using Acc.Serialization;
 using President.Common;
-using President.Models.Runtime;
 using System;
 
 namespace President.Models.Defs
@@ -61,14 +59,14 @@ namespace President.Models.Defs
         {
         }
 
-        private static President.Common.DicKey __m_description = new President.Common.DicKey("description");
-        private static President.Common.DicKey __m_skillParam = new President.Common.DicKey("skillParam");
-        void President.Models.Runtime.IStaticSerializable.Deserialize(President.Models.Runtime.SerializationContext ctx, President.Common.IDeserializationRoot dic)
+        private static President.DicKey __m_description = new President.DicKey("description");
+        private static President.DicKey __m_skillParam = new President.DicKey("skillParam");
+        void President.IStaticSerializable.Deserialize(President.SerializationContext ctx, President.IDeserializationRoot dic)
         {
-            President.Common.IDeserializationRoot node = null;
+            President.IDeserializationRoot node = null;
             node = dic.Push(__m_description);
-            m_description = (President.Models.Runtime.TranslateModel)President.Models.Runtime.ObjSerializer
-                .DeserializeIObjSerializable(ctx, typeof(President.Models.Runtime.TranslateModel), node);
+            m_description = (President.Models.TranslateModel)President.ObjSerializer
+                .DeserializeIObjSerializable(ctx, typeof(President.Models.TranslateModel), node);
             dic.Pop();
             node = dic.Push(__m_skillParam);
             // skillParam is read with Push, so it is expected in the data for this skill.
@@ -101,14 +99,14 @@ namespace President.Models.Defs
         {
         }
 
-        private static President.Common.DicKey __m_description = new President.Common.DicKey("description");
-        private static President.Common.DicKey __m_skillParam = new President.Common.DicKey("skillParam");
-        void President.Models.Runtime.IStaticSerializable.Deserialize(President.Models.Runtime.SerializationContext ctx, President.Common.IDeserializationRoot dic)
+        private static President.DicKey __m_description = new President.DicKey("description");
+        private static President.DicKey __m_skillParam = new President.DicKey("skillParam");
+        void President.IStaticSerializable.Deserialize(President.SerializationContext ctx, President.IDeserializationRoot dic)
         {
-            President.Common.IDeserializationRoot node = null;
+            President.IDeserializationRoot node = null;
             node = dic.Push(__m_description);
-            m_description = (President.Models.Runtime.TranslateModel)President.Models.Runtime.ObjSerializer
-                .DeserializeIObjSerializable(ctx, typeof(President.Models.Runtime.TranslateModel), node);
+            m_description = (President.Models.TranslateModel)President.ObjSerializer
+                .DeserializeIObjSerializable(ctx, typeof(President.Models.TranslateModel), node);
             dic.Pop();
             node = dic.Push(__m_skillParam);
             m_skillParam = (President.Models.Defs.TrainPassiveSkill.SkillParam)President.Models

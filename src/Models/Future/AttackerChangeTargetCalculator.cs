@@ -5,7 +5,6 @@ namespace President.Models.Future
 	using System.Linq;
 	using System.Collections;
 	using System.Collections.Generic;
-    using Extensions = President.Models.Extensions;
 
 	/// <summary>
 	/// Retargets every unlocked attacker whose owner is still present and whose target is no longer

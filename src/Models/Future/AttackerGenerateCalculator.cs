@@ -4,7 +4,6 @@ namespace President.Models.Future
 	using System.Linq;
 	using UnityEngine;
 	using Models.Defs;
-	using Extensions = Models.Extensions;
 
 	// userAttackerProduction
 	public class AttackerGenerateCalculator : ProxyableCalculator<BuildingModel>

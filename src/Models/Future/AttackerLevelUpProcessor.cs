@@ -1,7 +1,6 @@
 namespace President.Models.Future
 {
 	using Models.Defs;
-	using Extensions = Models.Extensions;
 
 	/// <summary>
 	/// Setup keeps the user, and PostProcess currently does nothing.

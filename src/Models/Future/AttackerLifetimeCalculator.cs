@@ -4,7 +4,6 @@ namespace President.Models.Future
 	using System.Linq;
 	using UnityEngine;
 	using Models.Defs;
-	using Extensions = Models.Extensions;
 
 	public class AttackerLifetimeCalculator : ProxyableCalculator<AttackerModel>
 	{

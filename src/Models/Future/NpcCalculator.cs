@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using President.Models.Defs;
-using President.Models.Histories;
 using President.Models.Npc;
 using UnityEngine;
 

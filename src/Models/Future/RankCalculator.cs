@@ -1,5 +1,4 @@
 using System;
-using President.Models.Histories;
 
 namespace President.Models.Future
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Assertions;
-using President.Models.Atoms;
-using President.Models.Histories;
 
 namespace President.Models.Future
 {

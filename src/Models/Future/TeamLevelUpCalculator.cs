@@ -1,4 +1,3 @@
-using President.Models.Histories;
 
 namespace President.Models.Future
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
+using President.Models.Defs;
 
-using Base;
 
 namespace President.Models.Npc
 {

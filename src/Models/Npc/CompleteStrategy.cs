@@ -1,6 +1,5 @@
 using System.Linq;
 using President.Models.Defs;
-using President.Models.Servers;
 
 namespace President.Models.Npc
 {

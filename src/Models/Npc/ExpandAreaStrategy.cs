@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using System.Linq;
-using Base;
 
 namespace President.Models.Npc
 {

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Extensions;
 using UnityEngine;
 
-using Assets.President.Asset;
 using Assets.President.Models.Actions.Staff;
 
-using President.Data;
 using President.App;
 using President.Models.Defs;
 using President.Models.Skills;

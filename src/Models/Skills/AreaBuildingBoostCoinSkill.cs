@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using App.Log;
-using App.Serialize;
 using UnityEngine;
 using President.Models.Actions;
 using President.Models.Defs;
@@ -15,6 +13,11 @@ namespace President.Models.Skills
 	[Obsolete]
 	public class AreaBuildingBoostCoinSkill : TimeBuildingActiveSkill, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		public override SkillTargetType skillTargetType
 		{
 			get

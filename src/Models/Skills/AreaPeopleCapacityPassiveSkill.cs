@@ -1,5 +1,3 @@
-using Extensions;
-using President.Models.Conditions;
 
 namespace President.Models.Skills
 {

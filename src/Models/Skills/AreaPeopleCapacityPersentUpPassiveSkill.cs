@@ -1,4 +1,3 @@
-using President.Models.Conditions;
 
 namespace President.Models.Skills
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Extensions;
 using UnityEngine;
 using Assets.President.Models.Actions.Staff;
 using President.App;

@@ -5,7 +5,6 @@ using UnityEngine;
 using President.Models.Actions;
 using President.Models.Defs;
 using Assets.President.Models.Actions.Staff;
-using Extensions;
 
 namespace President.Models.Skills
 {

@@ -2,17 +2,12 @@ using UnityEngine;
 using System;
 using System.Linq;
 
-using Lorrania.Loader;
 
-using Torvorio.App;
 
 using President.Models;
 using President.Models.Defs;
 
-using NorroTix.Unity.UI;
 
-using UI.Models;
-using UI.Models.Interactive;
 
 namespace President.Models.Skills
 {

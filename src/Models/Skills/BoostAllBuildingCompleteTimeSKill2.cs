@@ -1,14 +1,10 @@
 using UnityEngine;
 
-using Lorrania.Loader;
 
 using President.Models;
 using President.Models.Defs;
 
-using NorroTix.Unity.UI;
 
-using UI.Models;
-using UI.Models.Interactive;
 
 namespace President.Models.Skills
 {

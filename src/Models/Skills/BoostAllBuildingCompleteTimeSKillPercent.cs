@@ -1,8 +1,6 @@
 using System.Linq;
 
-using Extensions;
 
-using Constant;
 
 using President.Models.Defs;
 

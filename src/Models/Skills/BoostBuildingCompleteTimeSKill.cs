@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 
-using Extensions;
 
-using Constant;
 
 using President.Models.Defs;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
-using Extensions;
 using President.Models.Defs;
-using Logger = Logger<President.Models.Skills.BoostTransferBuildingActiveSkill>;
 
 namespace President.Models.Skills
 {

@@ -5,7 +5,6 @@ using President.Models.Defs;
 namespace President.Models.Skills
 {
 	using Actions;
-	using App.Serialize;
 
 	/// <summary>
 	/// Base for skills whose parameters add an effect duration.

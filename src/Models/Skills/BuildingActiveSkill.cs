@@ -3,11 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using System.Json;
 using Newtonsoft.Json.Linq;
 using MiniJSON;
-using SerializationBuilderBuilder.Generated;
-using DataSerialization;
 using Newtonsoft.Json;
 using President.Models.Defs;
 

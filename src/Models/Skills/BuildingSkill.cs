@@ -1,8 +1,5 @@
 using System;
-using Extensions;
-using Extensions.Serialize;
 using UnityEngine;
-using Converters.Serializes;
 using President.Models.Defs;
 
 namespace President.Models.Skills
@@ -44,7 +41,7 @@ namespace President.Models.Skills
 		private static DicKey	__m_condition = new DicKey("condition");
 		private static DicKey	__m_effectedBuildingType = new DicKey("effectedBuildingType");
 		private static DicKey	__m_description = new DicKey("description");
-		void IStaticSerializable.Deserialize(Extensions.Serialize.SerializationContext ctx, IDeserializationRoot dic)
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
 		{
 			IDeserializationRoot _p;
 			// Every Push or successful TryPush must be paired with a Pop so the reader returns to
@@ -56,13 +53,13 @@ namespace President.Models.Skills
 			// fields keep their prior values; skillParam, skillId and condition are always pushed.
 			if(dic.TryPush(__m_level)){
 				_p = dic;
-				m_level = new Extensions.XorInt(_p.intValue, ctx);
+				m_level = new XorInt(_p.intValue, ctx);
 				dic.Pop();
 			}
 			_p = dic.Push(__m_DescDef);
 			// A missing or null skillId leaves m_DescDef null rather than pointing at a default
 			// definition.
-			m_DescDef = ((_p != null) && !_p.isNull)? new Def<PassiveSkillDef>.Ref(new Extensions.XorInt(System.Convert.ToInt32(_p.intValue), ctx)) : null;
+			m_DescDef = ((_p != null) && !_p.isNull)? new Def<PassiveSkillDef>.Ref(new XorInt(System.Convert.ToInt32(_p.intValue), ctx)) : null;
 			dic.Pop();
 			_p = dic.Push(__m_condition);
 			m_condition =  (Condition)ObjSerializer.DeserializeObject(ctx, typeof(Condition), _p);

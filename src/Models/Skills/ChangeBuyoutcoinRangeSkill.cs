@@ -2,7 +2,6 @@ namespace President.Models.Skills
 {
 	using System;
 	using System.Linq;
-	using App.Serialize;
 	using President.Models.Defs;
 	using President.Models.Actions;
 	
@@ -13,6 +12,11 @@ namespace President.Models.Skills
 	[StaticSerializable]
 	public class ChangeBuyoutcoinRangeSkill : TimeBuildingActiveSkill, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		public override SkillTargetType skillTargetType
 		{
 			get

@@ -14,7 +14,7 @@ namespace President.Models.Skills
             return (new T()).GetValue(this.skillParam);
         }
 
-        public override bool IsEffected(Logic.BuildingModel self, Logic.BuildingModel target)
+        public override bool IsEffected(BuildingModel self, BuildingModel target)
         {
             // Only chip-collecting buildings that also pass the base area check are affected.
             return base.IsEffected(self, target) && target.def.collectType == Defs.BuildingDef.CollectType.CHIP;

@@ -1,7 +1,6 @@
 #define ERROR_LOG_ENABLED
 
 using System.Linq;
-using Extensions;
 using President.App;
 using President.App.MainStates;
 using President.Models.Defs;

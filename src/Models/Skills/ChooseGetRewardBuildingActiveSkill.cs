@@ -1,5 +1,3 @@
-using Helpers;
-using Logic;
 using President.App;
 using President.Models.Defs;
 using System;
@@ -7,7 +5,6 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
 namespace President.Models.Skills
 {
 	/// <summary>

@@ -1,9 +1,5 @@
 using System;
-using Master;
 using President.Models.Defs;
-using Extensions;
-using Runners;
-using GameEvents;
 
 namespace President.Models.Skills
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using President.Models.Defs;
-using ModelSerializer;
 
 namespace President.Models.Skills
 {

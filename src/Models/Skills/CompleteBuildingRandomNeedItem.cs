@@ -25,13 +25,13 @@ namespace President.Models.Skills {
 			public List<ItemModel> needItems { get { return m_needItems; } }
 		}
 
-		private static Models.DicKey __m_skillParam = new DicKey("skillParam");
-		private static Models.DicKey __m_DescDef = new DicKey("skillId");
-		private static Models.DicKey __m_coolTime = new DicKey("coolTime");
-		private static Models.DicKey __m_price = new DicKey("price");
-		private static Models.DicKey __m_coefficient = new DicKey("coefficient");
-		private static Models.DicKey __m_description = new DicKey("description");
-		private static Models.DicKey __m_enabledSceneType = new DicKey("enabledSceneType");
+		private static DicKey __m_skillParam = new DicKey("skillParam");
+		private static DicKey __m_DescDef = new DicKey("skillId");
+		private static DicKey __m_coolTime = new DicKey("coolTime");
+		private static DicKey __m_price = new DicKey("price");
+		private static DicKey __m_coefficient = new DicKey("coefficient");
+		private static DicKey __m_description = new DicKey("description");
+		private static DicKey __m_enabledSceneType = new DicKey("enabledSceneType");
 		
 		
 		[SerializableField("skillParam", "アクティブスキルパラメーター")]
@@ -45,18 +45,18 @@ namespace President.Models.Skills {
 		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
 			IDeserializationRoot __other_value = null;
 			__other_value = dic.Push(__m_skillParam);
-			m_skillParam = (BuildingsSkillParam)Models.Def.ObjSerializer.DeserializeImpl(ctx, typeof(BuildingsSkillParam), __other_value);
+			m_skillParam = (BuildingsSkillParam)ObjSerializer.DeserializeImpl(ctx, typeof(BuildingsSkillParam), __other_value);
 			dic.Pop();
 			__other_value = dic.Push(__m_DescDef);
 			// A missing or null skillId leaves m_DescDef null.
 			this.m_DescDef = ((__other_value != null) && !__other_value.isNull) ? new President.Def<Models.Defs.ActiveSkillDef>.Ref(new XorInt(System.Convert.ToInt32(__other_value.intValue), ctx)) : null;
 			dic.Pop();
 			__other_value = dic.Push(__m_coolTime);
-			this.m_coolTime = (ScalableTimeSpan)President.Models.Def.ObjSerializer.DeserializeIObjSerializable(ctx, typeof(ScalableTimeSpan), __other_value);
+			this.m_coolTime = (ScalableTimeSpan)President.ObjSerializer.DeserializeIObjSerializable(ctx, typeof(ScalableTimeSpan), __other_value);
 			dic.Pop();
 			if (dic.TryPush(__m_price)) {
 				__other_value = dic;
-				this.m_price = (PriceModel)Models.Def.ObjSerializer.DeserializeImpl(ctx, typeof(PriceModel), __other_value);
+				this.m_price = (PriceModel)ObjSerializer.DeserializeImpl(ctx, typeof(PriceModel), __other_value);
 				dic.Pop();
 			}
 			if (dic.TryPush(__m_coefficient)) {
@@ -66,12 +66,12 @@ namespace President.Models.Skills {
 			}
 			if (dic.TryPush(__m_description)) {
 				__other_value = dic;
-				this.m_description = (TranslateModel)President.Models.Def.ObjSerializer.DeserializeIObjSerializable(ctx, typeof(TranslateModel), __other_value);
+				this.m_description = (TranslateModel)President.ObjSerializer.DeserializeIObjSerializable(ctx, typeof(TranslateModel), __other_value);
 				dic.Pop();
 			}
 			if (dic.TryPush(__m_enabledSceneType)) {
 				__other_value = dic;
-				this.m_enabledSceneType = (Models.Defs.SkillInvokeSceneType)((int)Models.Def.ObjSerializer.DeserializeEnum(ctx, typeof(Models.Defs.SkillInvokeSceneType), __other_value));
+				this.m_enabledSceneType = (Models.Defs.SkillInvokeSceneType)((int)ObjSerializer.DeserializeEnum(ctx, typeof(Models.Defs.SkillInvokeSceneType), __other_value));
 				dic.Pop();
 			}
 		}

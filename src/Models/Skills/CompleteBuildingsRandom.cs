@@ -1,4 +1,3 @@
-using Welvovan.Util;
 using President.Models.Actions;
 using President.Models.Defs;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ namespace President.Models.Skills
 {
 	using President.Models;
 
-	using App.Serialize;
 
 	/// <summary>
 	/// Base for skills whose parameters need nothing beyond the plain SkillParam.

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using Extensions;
-using ServerDataDefine;
 using President.Models.Defs;
 namespace President.Models.Skills
 {

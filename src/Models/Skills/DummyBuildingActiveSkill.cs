@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using App;
 using President.App;
 using President.Models;
 using President.Models.Defs;
@@ -16,6 +15,11 @@ namespace President.Models.Skills
 	[SubClass(SkillType.DUMMY), StaticSerializable]
 	public class DummyBuildingActiveSkill : BuildingActiveSkill, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		protected override string GetDescription()
 		{
 			return GameString.GetString(Message.Common_msg.VERSION_ERROR_ACTIVE_SKILL);

@@ -1,8 +1,4 @@
-using Extensions;
-using GameEvents;
-using Master;
 using President.Models.Defs;
-using Runners;
 using System;
 
 namespace President.Models.Skills

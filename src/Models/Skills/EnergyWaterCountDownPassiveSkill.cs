@@ -1,7 +1,6 @@
 using UnityEngine;
 
 
-using President.Models.Def;
 using President.Models.Defs;
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using President.Models.Def;
 using President.Models.Defs;
 
 

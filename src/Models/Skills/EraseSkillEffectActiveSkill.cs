@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using Extensions;
 using President.Models.Defs;
 
 namespace President.Models.Skills

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Extensions;
 using President.Models.Defs;
 
 namespace President.Models.Skills

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Extensions;
 using UnityEngine;
 using President.Models.Actions;
 using President.Models.Defs;

@@ -1,6 +1,5 @@
 using System;
 using President.Models.Actions;
-using App.Serialize;
 using President.Models.Defs;
 using System.Linq;
 
@@ -12,6 +11,11 @@ namespace President.Models.Skills
 	[Obsolete]
 	public class HighSpeedCollectCoinSkill : BuildingActiveSkill, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		/// <summary>
 		/// Distinct from TargetBuildingActiveSkill.BuildingSkillParam: here "buildingId" resolves
 		/// to a BuildingDef, and both fields are required.

@@ -1,12 +1,9 @@
-using Helpers;
-using Logic;
 using President.Models.Defs;
 using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
 namespace President.Models.Skills
 {
 	/// <summary>

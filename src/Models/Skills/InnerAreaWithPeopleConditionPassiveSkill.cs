@@ -5,11 +5,8 @@ using System.Linq;
 
 using UnityEngine;
 
-using Norvevo;
-using Norvevo.Serializer;
 
 using President.App;
-using President.Defs;
 using President.Models;
 using President.Models.Defs;
 using President.Models.Skills;

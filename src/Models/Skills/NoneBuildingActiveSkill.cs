@@ -12,6 +12,11 @@ namespace President.Models.Skills
 	[SubClass(SkillType.NONE), StaticSerializable]
 	public class NoneBuildingActiveSkill : BuildingActiveSkill, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		public override bool HasEffect(UserModel user, BuildingModel building)
 		{
 			return false;

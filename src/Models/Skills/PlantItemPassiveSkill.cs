@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using MessagePack;
 using President.Models.Defs;
-using Logger = KLib.Logger;
 
 namespace President.Models.Skills
 {

@@ -1,10 +1,5 @@
 using System.Linq;
 using Assets.President.Models.Actions.Staff;
-using Extensions;
-using Models;
-using Serialize;
-using President.AssetDownload;
-using President.Utils;
 
 namespace President.Models.Skills
 {
@@ -15,6 +10,11 @@ namespace President.Models.Skills
 	[SubClass(SkillType.EXCHANGE_POINT_TO_PEOPLE)]
 	public class ExchangePointToPeopleActiveSkill : Defs.BuildingActiveSkill, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		/// <summary>
 		/// アクティブスキルパラメーター
 		/// </summary>

@@ -1,9 +1,4 @@
-using Extensions;
-using Models;
 using Assets.President.Models.Actions.Staff;
-using Serialize;
-using President.AssetDownload;
-using President.Utils;
 
 namespace President.Models.Skills
 {
@@ -14,6 +9,11 @@ namespace President.Models.Skills
 	[StaticSerializable]
 	public class GrowBuildingPeopleActiveSkill : Defs.BuildingActiveSkill, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		/// <summary>
 		/// アクティブスキルパラメーター
 		/// </summary>

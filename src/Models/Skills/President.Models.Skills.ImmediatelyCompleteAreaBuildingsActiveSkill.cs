@@ -1,11 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using Extensions;
-using Models;
-using Serialize;
-using President.AssetDownload;
-using President.Utils;
 
 namespace President.Models.Skills
 {
@@ -16,6 +11,11 @@ namespace President.Models.Skills
 	[StaticSerializable]
 	public class ImmediatelyCompleteAreaBuildingsActiveSkill : Defs.BuildingActiveSkill, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		/// <summary>
 		/// アクティブスキルパラメーター
 		/// </summary>

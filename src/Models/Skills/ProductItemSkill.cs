@@ -14,6 +14,11 @@ namespace President.Models.Skills
 	[SubClass(SkillType.INCREASE_PRODUCT_ITEM)]
 	public class BoostProductItemActiveSkill : BoostGenerateProductActiveSkill, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		public override void Invoke (UserModel user, BuildingModel building)
 		{
 			// This method runs neither the action nor building.PrepareActiveSkill itself; it hands
@@ -31,6 +36,11 @@ namespace President.Models.Skills
 	[StaticSerializable]
 	public class BoostCoinActiveSkill : BoostGenerateProductActiveSkill, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		public override void Invoke (UserModel user, BuildingModel building)
 		{
 			PriceCheck (user, building, () => {
@@ -45,6 +55,10 @@ namespace President.Models.Skills
 	[StaticSerializable]
 	[SubClass(SkillType.TAKE_SILENCE)]
 	public class TakeSilenceActiveSkill : BuildingAbilityBuildingActiveSkill, IStaticSerializable {
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic) {
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 
 		[Serializable]
 		public class BuildingsSkillParam

@@ -12,6 +12,11 @@ namespace President.Models.Skills
 	[SubClass(SkillType.PROTECT_BUYOUT), StaticSerializable]
 	public class ProtecteBuildingBuyoutSelfSkill : DefalutBuildingActiveSkill, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		public override SkillTargetType skillTargetType
 		{
 			get

@@ -3,11 +3,9 @@ namespace President.Models.Skills
 	using System;
 	using System.Linq;
 
-	using App.Serialize;
 
 	using UnityEngine;
 
-	using App.Log;
 	using President.Models;
 	using President.Models.Actions;
 	using President.Models.Defs;
@@ -19,6 +17,11 @@ namespace President.Models.Skills
 	[StaticSerializable, SubClass(SkillType.CREATE_METEORITE)]
 	public class RandomMeteoriteSkill : TimeBuildingActiveSkill, IStaticSerializable
 	{
+		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+		{
+			ObjSerializer.DeserializeFields(ctx, this, dic);
+		}
+
 		public override SkillTargetType skillTargetType
 		{
 			get

@@ -2,10 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 
-using Helpers;
 using President.Models.Defs;
 
-using Logger = Logger<President.Models.Skills.SnatchBuildingActiveSkill>;
 
 namespace President.Models.Skills
 {

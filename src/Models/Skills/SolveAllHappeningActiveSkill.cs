@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Extensions;
 using President.Models.Defs;
-using Logger = Logger<President.Models.Skills.SolveAllHappeningActiveSkill>;
 
 namespace President.Models.Skills
 {

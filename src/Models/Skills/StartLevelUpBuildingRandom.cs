@@ -1,5 +1,3 @@
-using Extensions;
-using president.Logics.Player.SkillPickerModels;
 using President.Models.Defs;
 using System.Collections.Generic;
 using System.Linq;

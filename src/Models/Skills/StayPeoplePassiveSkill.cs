@@ -1,5 +1,4 @@
 using UnityEngine;
-using Extensions;
 using President.Models.Defs;
 
 namespace President.Models.Skills

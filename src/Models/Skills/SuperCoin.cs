@@ -4,12 +4,8 @@ namespace President.Models.Skills
 {
 	using System.Collections.Generic;
 	using System.Linq;
-	using MultiServer.Models;
-	using MultiServer.Utils;
 	using President.Models.Defs;
 	using President.Models.Skills;
-	using President.Utils;
-	using EnumSerializeUtility;
 
 	/// <summary>
 	/// Targets are the user's other available buildings whose type is in buildingTypes and whose

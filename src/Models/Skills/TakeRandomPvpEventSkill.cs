@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Extensions;
 
-using Constant;
 
 using President.Models.Defs;
 

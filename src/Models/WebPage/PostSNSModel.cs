@@ -9,17 +9,17 @@ namespace President.Models.WebPage
     /// </summary>
     public class PostSNSModel
     {
-        [President.Serializable.Field("package", "対象AppPcakageName")]
+        [President.SerializableField("package", "対象AppPcakageName")]
         protected string m_package;
         /// <summary>
         /// This is a launch format for the target app, not a ready link.
         /// </summary>
-        [President.Serializable.Field("url", "対象Appフォーマットにあったurl")]
+        [President.SerializableField("url", "対象Appフォーマットにあったurl")]
         protected string m_url;
         /// <summary>
         /// Fallback used when the target app is not available.
         /// </summary>
-        [President.Serializable.Field("storeUrl", "駄目だった時のストアURL")]
+        [President.SerializableField("storeUrl", "駄目だった時のストアURL")]
         protected string m_storeUrl;
 
         /// <summary>

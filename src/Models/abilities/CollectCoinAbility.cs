@@ -1,8 +1,6 @@
 namespace President.Models.abilities
 {
     using President.Models.Defs;
-    using President.Models.Defs.Skill;
-    using CoreLib;
 
     /// <summary>
     /// 生産物から建物のお金を獲得するアビリティ

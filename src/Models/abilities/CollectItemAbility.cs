@@ -1,10 +1,8 @@
 namespace President.Models.abilities
 {
     using System;
-    using CoreLib;
     using President.Grid;
     using President.Models.Defs;
-    using President.Models.Defs.Skill;
     using UnityEngine;
 
     /// <summary>

@@ -1,4 +1,3 @@
-using CoreLib;
 using President.Models.Skills;
 using UnityEngine;
 

@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using President.Models.Apis;
 using President.Models;
-using Extensions;
-using StateMachine;
 
 namespace President.Networking.MultiPlayManagerStates
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using StateMachine;
 
 namespace President.Networking.MultiPlayManagerStates
 {

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections;
 using UnityEngine;
 using President.Models;
-using President.Models.Users;
 using President.Grid;
 using President.Tutorial.Defs;
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using UnityEngine;
 using President.Models;
-using President.Grid.Actions;
 using President.Tweening;
 using President.Grid;
 

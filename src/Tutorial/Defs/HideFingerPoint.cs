@@ -1,6 +1,5 @@
 using UnityEngine;
 using President.Models;
-using President.Grid.Actions;
 using President.Tweening;
 using President.Grid;
 

@@ -4,12 +4,8 @@ using President.ViewModels;
 using President.Models;
 using President.Models.Defs;
 using President.Views;
-using President.TaskProcesses;
-using SimpleJson;
 
-using MainState = President.App.MainStates.Operative;
 using MissionState = President.App.MainStates.MissionState;
-using FrontMissionState = President.App.MainStates.FrontMissionState;
 using ShopState = President.App.MainStates.ShopState;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using President.Models;
 using President.Grid;
-using Plot;
 
 namespace President.Tutorial.Defs
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using President.Models;
 using President.Views;
-using Plot;
 
 namespace President.Tutorial.Defs
 {

@@ -1,5 +1,4 @@
 using System.Linq;
-using UIExtensions;
 using President.App;
 using President.App.MainStates;
 using President.App.MainStates.SetUpStates;

@@ -1,6 +1,5 @@
 using President.Grid;
 using President.Views;
-using President.Utils;
 using System.Collections;
 using System.Linq;
 using President.Models;

@@ -9,7 +9,6 @@ using President.Models;
 using President.ViewModels;
 
 using PanelManager = President.Views.PanelManager;
-using Panel = President.Views.Panel;
 
 namespace President.Tutorial.Defs
 {

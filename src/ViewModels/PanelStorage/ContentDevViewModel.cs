@@ -1,5 +1,4 @@
 using UnityEngine;
-using DN;
 using President.Models;
 
 namespace President.ViewModels.PanelStorage

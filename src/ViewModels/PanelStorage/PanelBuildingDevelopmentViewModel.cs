@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using President.Models;
-using DN;
 using President.Grid;
 using President.Views;
 

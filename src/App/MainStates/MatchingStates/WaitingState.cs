@@ -5,7 +5,6 @@ using President.ViewModels;
 using President.Binders;
 using System.Collections;
 using UnityEngine;
-using Message = President.ResourcesModules.ResourceDef.Message;
 
 namespace President.App.MainStates.MatchingStates
 {

@@ -1,9 +1,7 @@
 using President.Models;
-using President.Models.Tutorial;
 using President.ViewModels;
 using UnityEngine;
 using President.Networking;
-using Network;
 using Message;
 
 namespace President.App.MainStates.SetUpStates

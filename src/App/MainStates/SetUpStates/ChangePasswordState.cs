@@ -1,7 +1,6 @@
 using Message;
 
 using President.Models;
-using President.Models.Tutorial;
 using President.Networking;
 using President.ViewModels;
 using UnityEngine;

@@ -1,4 +1,5 @@
 using President.ViewModels;
+using President.Views;
 
 namespace President.App.MainStates.SetUpStates
 {

@@ -10,6 +10,7 @@ namespace President.App.MainStates.SetUpStates
     using Object = UnityEngine.Object;
     using President.App.MainStates.SetUpStates.InternalStates;
     using President.Models.Apis;
+    using President.Views;
 
     /// <summary>
     /// Settings screen. Its inner states (security, cache clearing, advanced settings) run in this

@@ -8,7 +8,7 @@ namespace President.App.MainStates.SetUpStates
     using President.ViewModels;
     using President.Models;
     using President.Models.Apis;
-    using SpriteRepresentation = Models.SpriteRepresentation;
+    using President.Views;
 
     /// <summary>
     /// Shows one IWebPage in a web view. Initialize must run in the Enter setup before EnterImpl,

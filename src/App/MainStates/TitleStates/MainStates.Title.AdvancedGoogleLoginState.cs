@@ -1,5 +1,4 @@
 using President.Models;
-using Message = Message.Common_msg;
 
 namespace President.App.MainStates.TitleStates
 {

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using President.Models;
-using Message = Message.Common_msg;
 
 namespace President.App.MainStates.TitleStates
 {
+	using Message = Message.Common_msg;
 /// <summary>
 /// E-mail account login. It validates the form, sends a request with the device id under a panel
 /// lock, and handles the reply.

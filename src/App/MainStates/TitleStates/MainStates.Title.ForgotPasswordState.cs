@@ -1,8 +1,9 @@
 using President.Models;
-using Message = Message.Common_msg;
 
 namespace President.App.MainStates.TitleStates
 {
+	using Message = Message.Common_msg;
+	using President.Views;
 /// <summary>
 /// Password recovery. It validates the form, then opens the mail app with a prefilled message.
 /// </summary>

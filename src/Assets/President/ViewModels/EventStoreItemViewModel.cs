@@ -4,7 +4,6 @@ using President.Models;
 using President.Models.Defs;
 using President.ViewModels;
 using UnityEngine;
-using SmartLocalization;
 
 namespace Assets.President.ViewModels
 {

@@ -4,7 +4,6 @@ using President;
 using President.Models.Defs;
 using President.Models;
 using President.Grid;
-using President.Models.Shop;
 using President.Models.Apis;
 using President.ViewModels;
 using President.Views;

@@ -5,7 +5,6 @@ using UnityEngine;
 using President;
 using President.Models.Defs;
 using President.Models;
-using President.Models.Shop;
 using President.ViewModels;
 using System;
 

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using President.Models;
-using President.Query;
-using President.Hqm;
 using President.Models.Defs;
 using President;
 using President.ViewModels;

@@ -7,11 +7,11 @@ using System.Collections;
 using President.App.MainStates;
 using President;
 using President.Views;
-using Grid = President.Grid;
 
 
 namespace Game.Scripts.UI
 {
+    using Grid = President.Grid;
     /// <summary>
     /// DrumGame 用の仮パネル
     /// </summary>

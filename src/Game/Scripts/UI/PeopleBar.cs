@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Game.Scripts.UI;
 
-using Resources = President.App.Resources;
 
 using President.Models.Defs;
 using President;

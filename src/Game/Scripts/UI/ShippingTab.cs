@@ -5,7 +5,6 @@ using President.Binders;
 using President.Tweening;
 using System.Collections;
 using System.Linq;
-using UniRx;
 using UnityEngine;
 using ViewModel = President.ViewModels.ViewModel;
 using ShippingMode = President.ViewModels.ShippingViewModel;

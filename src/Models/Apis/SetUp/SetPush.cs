@@ -1,6 +1,3 @@
-using Ditch;
-using Ditch.Attribute;
-using PlayFab.Json;
 
 using UnityEngine;
 

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 
-using Ditch;
-using Ditch.Attribute;
-using PlayFab.Json;
 
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Unlockables;
 
 namespace President.Models.Defs.Internals
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using President.Models.Defs;
-using Fconf;
 
 namespace President.Models.Skills.Passive
 {

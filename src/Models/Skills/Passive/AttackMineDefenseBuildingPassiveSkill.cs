@@ -8,6 +8,11 @@ namespace President.Models.Skills.Passive
     [SubClass(PassiveSkillType.ATTACK_MINE_DEFENSE_BUILDING)]
     public class AttackMineDefenseBuildingPassiveSkill : AttackDefensePassiveSkill, IStaticSerializable
     {
+        void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+        {
+            ObjSerializer.DeserializeFields(ctx, this, dic);
+        }
+
         /// <summary>
         /// 発動条件などのパラメーター
         /// </summary>

@@ -10,6 +10,11 @@ namespace President.Models.Skills.Passive
     [SubClass(PassiveSkillType.ATTACK_REPORT_DEFENSE_BUILDING)]
     public class AttackReportDefenseBuildingPassiveSkill : AttackDefensePassiveSkill, IStaticSerializable
     {
+        void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
+        {
+            ObjSerializer.DeserializeFields(ctx, this, dic);
+        }
+
         /// <summary>
         /// 発動条件などのパラメーター
         /// </summary>

@@ -1,7 +1,5 @@
-using SmartLocalization;
 using President.Models.Actions;
 using President.Models.Defs;
-using President.Models.Serializer;
 
 namespace President.Models.Skills.Passive {
   [StaticSerializable()]

@@ -1,10 +1,10 @@
 using UnityEngine;
 using System;
 using President.ViewModels;
+using President.Views;
 
 namespace President.App.MainStates.StorageStates.InternalStates
 {
-	using ResearchReservation;
 
 	public class FillterSelectState : Base
 	{

@@ -4,7 +4,6 @@ using President.ViewModels;
 
 namespace President.App.MainStates.StorageStates.InternalStates
 {
-	using ResearchReservation;
 
 	public class OrderSelectState : Base
 	{

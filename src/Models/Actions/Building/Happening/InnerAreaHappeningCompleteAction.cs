@@ -1,5 +1,4 @@
 using President.Models;
-using President.Models.ModelPatterns;
 
 namespace President.Models.Actions.Building.Happening
 {

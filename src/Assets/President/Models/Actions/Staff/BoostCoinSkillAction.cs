@@ -1,12 +1,8 @@
-using Info;
-using Multiplay;
-using Stove;
 using President.Models;
 using President.Models.Defs;
 using President.Models.Skills;
 using Message;
 using UnityEngine;
-using ServiceIntegration;
 
 namespace Assets.President.Models.Actions.Staff
 {

@@ -1,7 +1,6 @@
 using President.Models;
 using President.Models.Defs;
 using President.Models.Skills;
-using Util;
 
 namespace Assets.President.Models.Actions.Staff
 {

@@ -5,7 +5,6 @@ using UnityEngine;
 using President;
 using President.Models;
 using President.Models.Skills;
-using SimpleSerializeSupplement;
 
 namespace Assets.President.Models.Actions.Staff
 {

@@ -1,3 +1,4 @@
+using President;
 using President.Models.Skills;
 using President.Models;
 using System.Linq;

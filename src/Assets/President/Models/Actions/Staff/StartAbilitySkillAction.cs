@@ -3,7 +3,6 @@ using System.Linq;
 using President;
 using President.Grid;
 using President.Models;
-using President.Models.Buildings;
 using President.Models.Defs;
 using President.Models.Skills;
 

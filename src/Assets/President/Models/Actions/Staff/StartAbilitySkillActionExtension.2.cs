@@ -1,4 +1,3 @@
-using Extensions;
 using President.Models;
 using President.Models.Defs;
 using President.Models.Skills;

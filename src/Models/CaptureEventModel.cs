@@ -1,0 +1,10 @@
+namespace President.Models
+{
+	/// <summary>
+	/// 捕獲イベント
+	/// </summary>
+	[SubClass(EventModelType.CAPTURE)]
+	public class CaptureEventModel : EventModel
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace President.Networking
+{
+	/// <summary>
+	/// A player left the battle room.
+	/// </summary>
+	[SubClass(MsgType.MULTI_LEAVE)]
+	public class MultiLeaveRoomMsg : Msg
+	{
+	}
+}

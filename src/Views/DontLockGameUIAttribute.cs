@@ -1,0 +1,12 @@
+using System;
+
+namespace President.Views
+{
+	/// <summary>
+	/// Panel marker read by PanelManager. Showing a panel of this type leaves the GameUI unlocked.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Class, Inherited = true, AllowMultiple = false)]
+	public class DontLockGameUIAttribute : Attribute
+	{
+	}
+}

@@ -1,0 +1,66 @@
+// Part of the stand-in for the Unity engine (Unity 4 API as the game calls it).
+using System.IO;
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// A bundle of assets. In this stand-in a bundle's bytes are the bytes of its one main asset, a
+	/// TextAsset; it holds no named assets.
+	/// </summary>
+	public sealed class AssetBundle : Object
+	{
+		TextAsset m_mainAsset;
+
+		AssetBundle(byte[] bytes)
+		{
+			m_mainAsset = new TextAsset(bytes);
+			m_mainAsset.name = "mainAsset";
+		}
+
+		public Object mainAsset { get { return m_mainAsset; } }
+
+		public static AssetBundle CreateFromMemoryImmediate(byte[] binary)
+		{
+			return binary == null ? null : new AssetBundle(binary);
+		}
+
+		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
+		{
+			var request = new AssetBundleCreateRequest();
+			request.m_assetBundle = CreateFromMemoryImmediate(binary);
+			request.m_isDone = true;
+			return request;
+		}
+
+		/// <summary>Reads the file; null when it does not exist.</summary>
+		public static AssetBundle CreateFromFile(string path)
+		{
+			return File.Exists(path) ? new AssetBundle(File.ReadAllBytes(path)) : null;
+		}
+
+		public bool Contains(string name)
+		{
+			return false;
+		}
+
+		public Object Load(string name)
+		{
+			return null;
+		}
+
+		/// <summary>Unloads the bundle; with true the main asset is destroyed too.</summary>
+		public void Unload(bool unloadAllLoadedObjects)
+		{
+			if (unloadAllLoadedObjects && m_mainAsset != null) m_mainAsset.m_destroyed = true;
+			m_destroyed = true;
+		}
+	}
+
+	/// <summary>The answer of AssetBundle.CreateFromMemory.</summary>
+	public sealed class AssetBundleCreateRequest : AsyncOperation
+	{
+		internal AssetBundle m_assetBundle;
+
+		public AssetBundle assetBundle { get { return m_assetBundle; } }
+	}
+}
