@@ -9,6 +9,8 @@ namespace President
     /// </summary>
     public abstract class ActionBase
     {
+        protected static Logger logger = new Logger("action");
+
         /// <summary>
         /// Generated once when the action is created and sent with it, so the copy that comes back
         /// from the server can be matched with the local instance.

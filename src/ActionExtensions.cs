@@ -15,7 +15,16 @@ namespace President
             }
         }
 
+        public static void SafeInvoke(this ViewModels.Command command)
+        {
+            if (command != null)
+            {
+                command();
+            }
+        }
+
         public static void SafeInvoke<T>(this Action<T> action, T arg)
+
         {
             if (action != null)
             {

@@ -367,13 +367,15 @@ namespace President
             finally
             {
                 m_downloadings.Remove(context.hash);
+                // IsCached answered false before this download; it looks at the file again.
+                m_cached.Remove(context.location);
                 --numProcessing;
                 context.Finish(result);
             }
         }
     }
 
-    public class AssetDownloadingContext : IProgressable
+    public partial class AssetDownloadingContext : IProgressable
     {
         public static readonly AssetDownloadingContext nullContext = new AssetDownloadingContext(true);
 

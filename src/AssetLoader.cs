@@ -423,8 +423,9 @@ namespace President
 
                 var downloadingContext = new AssetDownloadingContext(path, context, newPath, newPathL, streamLoaded);
 
-                // The callback gets an error message on failure and null on success.
-                yield return StartCoroutine(
+                // The callback gets an error message on failure and null on success. The download
+                // is stepped here, so its ForceYields reach Update and the load ends only after it.
+                var downloading =
                 AssetManager.Instance.ProcessDownload(downloadingContext, (result) =>
                 {
                     if (result != null)
@@ -435,8 +436,11 @@ namespace President
                     {
                         asset = downloadingContext.assetHolder;
                     }
-                })
-                );
+                });
+                while (downloading.MoveNext())
+                {
+                    yield return downloading.Current;
+                }
             }
             finally
             {

@@ -95,6 +95,28 @@ namespace President
         public bool unloadUnusedAssets { get; private set; }
         public bool useFile { get; private set; }
 
+        /// <summary>
+        /// Where the asset is read from: its cache file when cached, its StreamingAssets file
+        /// when it ships there (streamLoaded), otherwise empty, as it has to be downloaded first.
+        /// newPath is the URL it is downloaded from, newPathL the local file the download goes to.
+        /// </summary>
+        public string GetPath(out string newPath, out string newPathL, out bool streamLoaded)
+        {
+            newPath = url;
+            newPathL = cachePath;
+            bool cached = isCached;
+            streamLoaded = !cached && isExistStreamingAssets;
+            if (cached)
+            {
+                return newPathL;
+            }
+            if (streamLoaded)
+            {
+                return Application.streamingAssetsPath + "/" + partialPath;
+            }
+            return string.Empty;
+        }
+
         public static AssetLocation PrefabBundle(string directory, string filename)
         {
             return new AssetLocation(Type.ASSET_BUNDLE, directory, filename, typeof(object), LoadingPriority.HIGH);

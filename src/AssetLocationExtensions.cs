@@ -8,5 +8,13 @@ namespace President{
         public static int GetLatestVersion(this AssetLocation location){
             return Singleton<AssetVersionManager>.Instance.GetLatestVersion(location);
         }
+
+        /// <summary>
+        /// Starts loading the asset so that later requests for it are answered at once. The
+        /// reference the loader hands back is kept, so the asset stays loaded.
+        /// </summary>
+        public static AssetLoadingContext Load(this AssetLocation location){
+            return AssetLoader.Instance.LoadAsset(location, holder => { });
+        }
     }
 }

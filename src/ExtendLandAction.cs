@@ -123,7 +123,7 @@ namespace President
 				return user.Execute(act);
 			}
 
-			public static int GetCountOfExtend(UserModel user, RectArea range) {
+			public static int GetCountOfExtend(this UserModel user, RectArea range) {
 				var a = user.area.def.initialSize;
 				var b = range;
 				// Sums how far the range reaches past the initial size on each side. Example:

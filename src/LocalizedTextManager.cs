@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using President;
 
 /// <summary>
 /// Holds one message table per language and picks the language from the system locale at

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using President.Models.Npc;
+using President.Models.Defs;
 
 namespace President
 {
@@ -289,6 +290,14 @@ namespace President
                 {
                     self.SetWeight( weight );
                     return self;
+                }
+
+                /// <summary>
+                /// Wraps a selector list as one Selectors, as Selectors.Create does.
+                /// </summary>
+                public static Selectors<T> Create<T>( this IEnumerable<Selector<T>> selectors )
+                {
+                    return Selectors.Create( selectors );
                 }
             }
 

@@ -80,7 +80,7 @@ public class PanelProductUse : Panel {
         foreach (var building in list)
         {
             // Each tab is added with BuildingTabSize, 150 by default, as its size.
-            var tab = BuildingList.AddObject<ProductUseBuildingTab>(BuildingTabPrefab.gameObject, BuildingTabSize);
+            var tab = BuildingList.AddObject<ProductUseBuildingTab>(BuildingTabPrefab.gameObject, BuildingTabSize, Vector3.zero);
             tab.Building = building;
             tab.OnUse = OnUse;
         }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using President.Models;
 
 namespace President {
 	public class PanelResultNpcMulti : Panel {

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using President.Models;
 using President.Models.Defs;
+using Defs = President.Models.Defs;
 
 
 namespace President

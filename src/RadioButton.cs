@@ -6,6 +6,17 @@ public class RadioButton : ButtonToggle {
 	public System.Action<RadioButton> OnActive;
 
 	/// <summary>
+	/// The label of the button, shown by every TextMesh under it (its on and its off look).
+	/// </summary>
+	public string ButtonName
+	{
+		set
+		{
+			foreach( var text in GetComponentsInChildren<TextMesh>( true ) ) text.SetText( value );
+		}
+	}
+
+	/// <summary>
 	/// Clicking a button that is already on does nothing. OnActive fires only when a button turns
 	/// on.
 	/// </summary>
@@ -27,7 +38,7 @@ public class RadioButton : ButtonToggle {
 		if( ButtonOn != null ) ButtonOn.SetActive( Toggle );
 		if( ButtonOff != null ) ButtonOff.SetActive( !Toggle );
 		// On and off animations always restart from time 0.
-		if( OnAnimation != null && Toggle ) OnAnimation.Play( Base ?? gameObject , AnimationStart : 0f );
-		if( OffAnimation != null && !Toggle ) OffAnimation.Play( Base ?? gameObject , AnimationStart : 0f );
+		if( OnAnimation != null && Toggle ) OnAnimation.Play( Base ?? gameObject , Delay : 0f );
+		if( OffAnimation != null && !Toggle ) OffAnimation.Play( Base ?? gameObject , Delay : 0f );
 	}
 }

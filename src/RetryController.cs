@@ -16,19 +16,19 @@ namespace President
         DateTime m_lastTried;
 
         /// <summary>
-        /// initial is the first delay in seconds, and maxCount is the number of retries before
+        /// interval is the first delay in seconds, and count is the number of retries before
         /// failed.
         /// </summary>
-        public RetryController(int initial = 3, int maxCount = 30)
+        public RetryController(int interval = 3, int count = 30)
         {
-            m_duration = initial;
-            m_count = maxCount;
-            m_maxCount = maxCount;
+            m_duration = interval;
+            m_count = count;
+            m_maxCount = count;
         }
 
         public int count { get { return m_maxCount - m_count; } }
         /// <summary>
-        /// Becomes true after maxCount + 1 calls to Retry, and from then on isReadyForTry is always
+        /// Becomes true after count + 1 calls to Retry, and from then on isReadyForTry is always
         /// true.
         /// </summary>
         public bool failed { get { return m_count < 0; } }
@@ -49,6 +49,22 @@ namespace President
             {
                 yield return 0;
             }
+        }
+
+        /// <summary>
+        /// True while a retry is left: after count calls to OnTry (or Retry) it is false.
+        /// </summary>
+        public bool ShouldRetry()
+        {
+            return m_count > 0;
+        }
+
+        /// <summary>
+        /// Counts a retry as Retry does, for a caller that does its own waiting.
+        /// </summary>
+        public void OnTry()
+        {
+            Retry();
         }
 
         public void Retry()

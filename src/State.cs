@@ -29,9 +29,9 @@ namespace President
 			return manager.State().Enter<STATE>();
 		}
 
-		public STATE Enter<STATE>(Action<STATE> initializer) where STATE : State<T>
+		public STATE Enter<STATE>(Action<STATE> setup) where STATE : State<T>
 		{
-			return manager.State().Enter<STATE>(initializer);
+			return manager.State().Enter<STATE>(setup);
 		}
 
 		public virtual void Enter()

@@ -28,6 +28,12 @@ public class StorageButtons : MonoBehaviour
 	public BuildingParameterDef ModifyBuilding;
 	public BuildingParameterDef LeavingBuilding {get; set;}
 
+	/// <summary>
+	/// When set (the save-data editor), a chosen building goes to this handler instead of the
+	/// storage move: the building, the callback that reopens the panel, and whether it is a drag.
+	/// </summary>
+	public event Action<BuildingParameterDef, Action, bool> OnSelectBuilding;
+
 	private bool m_controll = true;
 
 	protected void Start()
@@ -131,7 +137,10 @@ public class StorageButtons : MonoBehaviour
 
 		// Requires at least one active touch.
 		var pos = President.InputManager.Instance.GetTouches()[0].position;
-		UnityUtils.InvokeAfterFrame(this, () => GridFacade.Instance.StartMoveFromStorage(b.Building, () => Show(), isDrag, pos));
+		if (OnSelectBuilding != null)
+			UnityUtils.InvokeAfterFrame(this, () => OnSelectBuilding(b.Building, () => Show(), isDrag));
+		else
+			UnityUtils.InvokeAfterFrame(this, () => GridFacade.Instance.StartMoveFromStorage(b.Building, () => Show(), isDrag, pos));
 		Hide();
 		Reset();
 	}

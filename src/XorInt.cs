@@ -22,7 +22,7 @@ namespace President {
 			m_masked = value ^ m_key;
 		}
 
-		int value { get { return m_masked ^ m_key; } }
+		public int value { get { return m_masked ^ m_key; } }
 
 		public static implicit operator int(XorInt x) {
 			return x.value;

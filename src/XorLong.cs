@@ -14,13 +14,17 @@ namespace President {
 			m_masked = value ^ m_key;
 		}
 
-		long value { get { return m_masked ^ m_key; } }
+		public long value { get { return m_masked ^ m_key; } }
 
 		public static implicit operator long(XorLong x) {
 			return x.value;
 		}
 
 		public static implicit operator XorLong(long value) {
+			return new XorLong(value);
+		}
+
+		public static implicit operator XorLong(XorInt value) {
 			return new XorLong(value);
 		}
 

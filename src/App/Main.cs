@@ -16,7 +16,7 @@ using President.Models.Apis;
 
 namespace President.App
 {
-	public class Main : SingletonBehaviour<Main>, IFramerateRequester
+	public partial class Main : SingletonBehaviour<Main>, IFramerateRequester
 	{
 		/// <summary>
 		/// Once the static errorCount reaches this value and no boot is running, UpdateBootCheck

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using President.App;
+using MainStates = President.App.MainStates;
 using FeatureType = President.Models.FeatureType;
 using Features = President.Models.Features;
 using Session = President.Models.Session;

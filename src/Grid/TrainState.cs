@@ -24,6 +24,8 @@ namespace President.Grid
 
         public override void Enter()
         {
+            // Starts over on every entry: a TrainState is kept and entered again.
+            duration = 0f;
             mob.SetAnimation("walk");
             mob.speed = 100f;
         }
@@ -60,6 +62,8 @@ namespace President.Grid
 
         public override void Enter()
         {
+            // Starts over on every entry: a TrainState is kept and entered again.
+            duration = 0f;
             mob.SetAnimation("walk");
         }
 
@@ -101,6 +105,8 @@ namespace President.Grid
 
         public override void Enter()
         {
+            // Starts over on every entry: a TrainState is kept and entered again.
+            duration = 0f;
             mob.SetAnimation("walk");
         }
 
@@ -135,6 +141,8 @@ namespace President.Grid
 
         public override void Enter()
         {
+            // Starts over on every entry: a TrainState is kept and entered again.
+            duration = 0f;
             mob.SetAnimation("idol");
             mob.speed = 0;
         }
@@ -162,6 +170,8 @@ namespace President.Grid
 
         public override void Enter()
         {
+            // Starts over on every entry: a TrainState is kept and entered again.
+            duration = 0f;
             mob.SetAnimation("idol");
             mob.speed = 0;
             Singleton<SoundManager>.I.PlaySE("211_e_train_stop");
@@ -188,6 +198,8 @@ namespace President.Grid
     {
         public override void Enter()
         {
+            // Starts over on every entry: a TrainState is kept and entered again.
+            duration = 0f;
             mob.SetAnimation("walk");
         }
 

@@ -4,6 +4,7 @@ namespace President.Grid
 	using UnityEngine;
 	using Object = UnityEngine.Object;
 	using President.Models;
+	using Defs = President.Models.Defs;
 	using UI;
 
 	public class TroubleEffectController : BuildingHandler, IColorProvider

@@ -104,7 +104,7 @@ namespace President.Models {
                 }
                 else {
                     // スキル以外のアタック時に限り、アタック状態の変更
-                    attacker.Emit(new AttackerModel.Event(m_isCritical ? AttackerModel.EventType.CRITICALPOINT : AttackerModel.EventType.ATTACK, attacker, building));
+                    attacker.Emit(new AttackerModel.Event(m_isCritical ? AttackerModel.EventType.ATTACK_CRITICAL : AttackerModel.EventType.ATTACK, attacker, building));
                 }
 
                 //コイン生産施設へのアタックの際にコインを集める演出

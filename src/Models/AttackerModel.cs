@@ -728,5 +728,14 @@ namespace President.Models
             /// <summary> 削除 </summary>
             DELETE,
         }
+
+        /// <summary>
+        /// Actions keep the attacker as a reference by hash; a null attacker gives a null reference.
+        /// </summary>
+        public static implicit operator CollectionManager<AttackerModel>.Ref(AttackerModel attacker)
+        {
+            return attacker == null ? null : new CollectionManager<AttackerModel>.Ref(attacker);
+        }
     }
 }
+

@@ -31,7 +31,7 @@ namespace President.Models
         /// </summary>
         public override bool PrepareImpl(UserModel user)
         {
-            BuildingModel model = this.GetValue<BuildingModel>(user.buildings);
+            BuildingModel model = this.GetValue(user.buildings);
 
             var boostTargetBuildings = user.GetBoostActiveSkillTargetBuilding(model).ToList();
 
@@ -47,7 +47,7 @@ namespace President.Models
 
         public override bool ExecuteImpl(UserModel user)
         {
-            var building = this.GetValue<BuildingModel>(user.buildings);
+            var building = this.GetValue(user.buildings);
 
             // References whose building no longer exists resolve to null and are dropped.
             var targetBuildings = m_boostSkillBuildings.Select(b =>

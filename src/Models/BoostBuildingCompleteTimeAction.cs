@@ -144,7 +144,7 @@ namespace President.Models
         /// </summary>
         public override bool ExecuteImpl(UserModel user)
         {
-            BuildingModel building = GetValue<BuildingModel>(user.buildings);
+            BuildingModel building = GetValue(user.buildings);
             List<BuildingModel> targetBuildings = new List<BuildingModel>();
 
             foreach (var setBuilding in m_completeBuildingHashes)

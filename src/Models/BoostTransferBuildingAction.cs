@@ -42,7 +42,7 @@ namespace President.Models
         /// </summary>
         public override bool ExecuteImpl(UserModel user)
         {
-            var building = GetValue<BuildingModel>(user.buildings);
+            var building = GetValue(user.buildings);
 
             // 対象リストの振込を時短
             Action emitCallback = () =>

@@ -46,7 +46,7 @@ namespace President.Models
             // 08:00 and the end becomes 10:00.
             model.DevelopBoost(TimeProvider.time - model.remodel.developmentTime);
             building.Emit(BuildingModel.EventType.REMODEL_BOOST, model);
-            user.SetDirty(data: false, bulkBuffer: false);
+            user.SetDirty(false, false);
             return true;
         }
     }

@@ -62,7 +62,7 @@ namespace President.Models
             // changed since then.
             model.DevelopBoost(fastedStartedAt);
             building.Emit(BuildingModel.EventType.REMODEL_BOOST, model);
-            user.SetDirty(data: false, bulkBuffer: false);
+            user.SetDirty(false, false);
             return true;
         }
     }

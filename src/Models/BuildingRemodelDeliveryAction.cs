@@ -51,7 +51,7 @@ namespace President.Models
             var model = currentSession.remodels.Get(m_remodelId.Value);
             model.Delivery(m_price);
             // Only user state is marked dirty, with data and bulk buffer both off.
-            user.SetDirty(data: false, bulkBuffer: false);
+            user.SetDirty(false, false);
             return true;
         }
     }

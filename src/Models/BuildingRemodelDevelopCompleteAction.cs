@@ -29,7 +29,7 @@ namespace President.Models
             user.buildings.RemodelDevelopComplete(building, model);
             // Unlike the start, boost and delivery actions, completion marks both data and the
             // bulk buffer dirty.
-            user.SetDirty(data: true, bulkBuffer: true);
+            user.SetDirty(true, true);
 
             return true;
         }

@@ -40,7 +40,7 @@ namespace President.Models
             model.Develop(TimeProvider.time);
             // The event is sent after Develop, so listeners receive the already started model.
             building.Emit(BuildingModel.EventType.REMODEL_START, model);
-            user.SetDirty(data: false, bulkBuffer: false);
+            user.SetDirty(false, false);
             return true;
         }
     }

@@ -91,7 +91,7 @@ namespace President.Models
 
             currentSession.SetDirty();
 
-            BuildingModel model = GetValue<BuildingModel>(user.buildings);
+            BuildingModel model = GetValue(user.buildings);
 
             // The callback does nothing, and with no second callback, nothing locks or unlocks
             // actions here.

@@ -33,7 +33,7 @@ namespace President.Models
 
         public override bool ExecuteImpl(UserModel user)
         {
-            var buliding = GetValue<BuildingModel>(user.buildings);
+            var buliding = GetValue(user.buildings);
             var skill = buliding.activeSkill as ChangeBuyoutcoinRangeSkill;
 
             // The building's active skill must be a ChangeBuyoutcoinRangeSkill. The ability lasts

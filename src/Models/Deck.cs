@@ -215,14 +215,8 @@ namespace President.Models
                 // An empty deck with num above zero divides by zero here.
                 var building = all [i % all.Count];
 
-                var rsbm = new ReservedStorageBuildingModel ();
-                rsbm.id = Random.Range (1, 10000000);
-                rsbm.start_at = startAt.AddHours (i).UnixTime ();
-                // Example with a 2h duration: i=0 runs from startAt to startAt+3h, and i=1 runs
-                // from startAt+1h to startAt+5h.
-                rsbm.expire_at = (startAt.Add (duration * (i + 1)).AddHours (1).UnixTime ());
-                rsbm.count = 1;
-                rsbm.def = Def<StorageBuildingDef>.Get (building.id);
+                // One copy each, shown an hour apart from startAt.
+                var rsbm = new ReservedStorageBuildingModel (building, 1, startAt.AddHours (i));
 
                 yield return rsbm;
             }
@@ -370,7 +364,8 @@ namespace President.Models
 
             // A type with no entry in deckTypeWeight gets a rate of 1.
             System.Func<BuildingTypeDef, DeckTypeWeightEntry> convert = x => {
-                var fetch = deckTypeWeight.FirstOrDefault (y => y.type.id == x.id);
+                var fetch = ConstantsDef.Instance.deckTypeWeights.FirstOrDefault (y => y.type.id == x.id);
+
                 var entry = new DeckTypeWeightEntry {
                     type = x.Reference,
                     rate = fetch == null ? 1 : fetch.rate

@@ -69,7 +69,7 @@ namespace President.Models
 			// For example, 90 minutes minus 2 hours completes.
 			if (rTime <= TimeSpan.Zero)
 			{
-				using (user.buildings.Modify(building, calculatePopulation: true, eventType: BuildingModel.EventType.NONE))
+				using (user.buildings.Modify(building, true, BuildingModel.EventType.NONE))
 					building.PromotionComplete(user, 0);
 				isCompletedNow = true;
 			}

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using President.App;
+using MainStates = President.App.MainStates;
 
 namespace President.Models
 {

@@ -408,7 +408,7 @@ namespace President.Models
             status.Collect();
             // Removal also covers a collected mission that is still in progress.
             missionsInProgress.Remove(status);
-            user.GetRewards(status.def.rewards, isToast: false);
+            user.GetRewards(status.def.rewards, false);
         }
 
         public void Delivery(MissionModel model, DeliveryItemModel itemModel)
@@ -480,7 +480,7 @@ namespace President.Models
         {
             // The mission stays new until its id is stored as read here.
             AlreadyReadsController.Instance.Add("MissionDef", master.id);
-            user.SetDirty(isEmitUpdate: false, isDirectUpdate: false);
+            user.SetDirty(false, false);
         }
 
         public bool IsNewMission(MissionDef master)
@@ -520,7 +520,7 @@ namespace President.Models
         public void NewMissionCheck()
         {
             newMissionCheckedCount++;
-            user.SetDirty(isEmitUpdate: false, isDirectUpdate: false);
+            user.SetDirty(false, false);
         }
 
         public void ClearNewMissionList()

@@ -1,8 +1,10 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using Serializer = President.Serializer;
+
 
 #if cs
 using System.Linq;
@@ -12,7 +14,7 @@ using System.Linq;
 namespace President.Models
 {
 
-    public class PlayerPrefsModel
+    public partial class PlayerPrefsModel
     {
         private static Logger logger = new Logger("model");
 

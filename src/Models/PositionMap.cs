@@ -19,7 +19,7 @@ namespace President.Models
 
         private T[,] m_dic;
 
-        public PositionMap(Func<T, IArea> retriever)
+        public PositionMap(Func<T, IArea> retriever = null)
             : base(retriever)
         {
             m_dic = new T[SIZE, SIZE];

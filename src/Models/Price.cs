@@ -44,6 +44,11 @@ namespace President.Models
 		{
 		}
 
+		public PriceModel(long coin, int gold)
+			: this(coin, gold, 0)
+		{
+		}
+
 		public PriceModel(long coin, int gold, long point)
 		{
 			this.coin = coin;

@@ -70,7 +70,7 @@ namespace President.Models
                 user.buildings.Add(building);
             }
 
-            self.SetDirty(data: false, bulkBuffer: false);
+            self.SetDirty(false, false);
             return true;
         }
     }

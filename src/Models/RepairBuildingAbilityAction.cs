@@ -67,7 +67,7 @@ namespace President.Models
                 {
                     context.buildings.FinishAbility(building, ability, context);
                     building.Emit(BuildingModel.EventType.NONE);
-                    self.SetDirty(data: true, bulkBuffer: true);
+                    self.SetDirty(true, true);
                 }
                 else
                 {

@@ -28,6 +28,15 @@ namespace President.Models {
 
 		#region 時刻用ラッパー
 
+		/// <summary>
+		/// The scaled span, as the cast gives it.
+		/// </summary>
+		public TimeSpan Value {
+			get {
+				return timeSpan;
+			}
+		}
+
 		public int Days {
 			get {
 				return timeSpan.Days;

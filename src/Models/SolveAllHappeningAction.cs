@@ -109,7 +109,7 @@ namespace President.Models
 						foreach (var targetBuilding_ in targetBuildings)
 						{
 							user.Emit(UserModel.EventType.TROUBLE_END, targetBuilding_);
-							using (user.buildings.Modify(targetBuilding_, calculatePopulation: true, eventType: BuildingModel.EventType.HAPPENING_COMPLETE))
+							using (user.buildings.Modify(targetBuilding_, true, BuildingModel.EventType.HAPPENING_COMPLETE))
 							{
 								// Rewards are gathered from each happening before
 								// CompleteHappening runs on it.
@@ -152,7 +152,7 @@ namespace President.Models
 				// On this path no rewards are granted and no input is locked.
 				foreach (var targetBuilding_ in targetBuildings)
 				{
-					using (user.buildings.Modify(targetBuilding_, calculatePopulation: true, eventType: BuildingModel.EventType.HAPPENING_COMPLETE))
+					using (user.buildings.Modify(targetBuilding_, true, BuildingModel.EventType.HAPPENING_COMPLETE))
 					{
 						self.Emit(UserModel.EventType.TROUBLE_END, targetBuilding_);
 						targetBuilding_.CompleteHappening();

@@ -49,7 +49,7 @@ namespace President.Models
 			// are still updated and raised.
 			if (reserve != null)
 			{
-				using (user.buildings.Modify(targetBuilding, calculatePopulation: true, eventType: BuildingModel.EventType.HAPPENING_START))
+				using (user.buildings.Modify(targetBuilding, true, BuildingModel.EventType.HAPPENING_START))
 				{
 					targetBuilding.StartHappening(new BuildingHappeningModel(
 						reserve.happening, TimeProvider.time, reserve.userHappeningId, targetBuilding.hash,

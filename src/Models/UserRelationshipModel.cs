@@ -116,7 +116,7 @@ namespace President.Models
                     (FriendUserModel m) => {
                         if(callback != null) callback(m);
                         // Runs after the caller's callback has returned.
-                        Session.current.user.missions.CheckCondition<FollowCondition>();
+                        Session.current.user.missions.CheckCondition<FollowCondition>(null);
                     });
             }else{
                 HttpManager.I.Unfollow(

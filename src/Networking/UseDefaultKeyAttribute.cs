@@ -3,9 +3,9 @@ using System;
 namespace President.Networking
 {
 	/// <summary>
-	/// Marks a request sent before the player has a key of their own (asset version, account
-	/// login), so the requester signs it with the application's default key. With
-	/// Credentials.dontEncrypt nothing is signed and the marker has no effect.
+	/// Marks a request that is sent before the player has a key of their own (asset version,
+	/// account login), so it would be signed with the application's default key. Requests go out
+	/// unsigned here (Credentials.dontEncrypt), so ApiRequester does not read the marker.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Class, Inherited = true, AllowMultiple = false)]
 	public class UseDefaultKeyAttribute : Attribute

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Message;
 using President.Models;
+using President.Models.Defs;
 using President.Views;
 
 namespace President.ViewModels
@@ -25,7 +26,7 @@ namespace President.ViewModels
             OTHER,
         }
 
-        protected Defs.BuildingDef m_def;
+        protected Models.Defs.BuildingDef m_def;
         protected IHasBuildingParameter m_parameter;
 
         public BuildingDescriptionViewModel(ViewModel vm, IHasBuildingParameter data) : base(vm)

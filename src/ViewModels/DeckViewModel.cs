@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using President.Models;
 using Message;
+using BuildingType = President.Models.Defs.BuildingTypeDef.buildingTypeId;
 
 namespace President.ViewModels
 {
@@ -380,13 +381,14 @@ namespace President.ViewModels
 			switch (m_currentFilterType)
 			{
 			case FilterType.HOUSE:
-				return building.model.building.type.id == (int)BuildingType.House;
+				return building.model.building.type.id == (int)BuildingType.HOUSE;
 			case FilterType.COMMERCE_PRODUCTION:
-				return building.model.building.type.id == (int)BuildingType.Commerce || building.model.building.type.id == (int)BuildingType.Industry;
+				return building.model.building.type.id == (int)BuildingType.COMMERCE || building.model.building.type.id == (int)BuildingType.PRODUCTION;
 			case FilterType.PARK_PUBLIC:
-				return building.model.building.type.id == (int)BuildingType.Park || building.model.building.type.id == (int)BuildingType.Service;
+				return building.model.building.type.id == (int)BuildingType.PARK || building.model.building.type.id == (int)BuildingType.PUBLIC;
 			case FilterType.ELECTRICITY_WATER:
-				return building.model.building.type.id == (int)BuildingType.Electronics || building.model.building.type.id == (int)BuildingType.Water;
+				return building.model.building.type.id == (int)BuildingType.ELECTRICITY || building.model.building.type.id == (int)BuildingType.WATAR;
+
 			case FilterType.ROAD_PREVENTION:
 				// This category is matched by flags, not by type id.
 				return building.model.building.type.isPrevention || building.model.building.isKindOfRoad;

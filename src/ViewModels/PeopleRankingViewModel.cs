@@ -17,7 +17,7 @@ namespace President.ViewModels
             if (Session.current.missions != null)
             {
                 Session.current.SetFlgRankingOpen();
-                Session.current.missions.CheckCondition<ShowRankingCondition>();
+                Session.current.missions.CheckCondition<ShowRankingCondition>(null);
             }
         }
 

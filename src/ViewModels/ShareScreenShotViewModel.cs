@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using President.Models;
+using Defs = President.Models.Defs;
 
 namespace President.ViewModels
 {

@@ -12,6 +12,15 @@ namespace President.ViewModels
 		List<IViewModelHandler> m_handlers = new List<IViewModelHandler>();
 		ViewModel m_parent;
 
+		public ViewModel()
+		{
+		}
+
+		public ViewModel(ViewModel parent)
+		{
+			m_parent = parent;
+		}
+
 		public ViewModel parent
 		{
 			get { return m_parent; }

@@ -83,6 +83,34 @@ namespace UnityEngine
 			set { s_streamingAssetsPath = value; }
 		}
 
+		/// <summary>
+		/// Folders that stand for parts of the project in Resources.LoadAssetAtPath: a path that starts
+		/// with a key (for instance "Assets/President/ExternalResources") is read from the folder of that
+		/// key, the rest of the path below it; the longest matching key wins. A path no key matches
+		/// reads "Assets/..." under dataPath, as Unity does. Empty by default.
+		/// </summary>
+		public static readonly Dictionary<string, string> assetFolders = new Dictionary<string, string>(StringComparer.Ordinal);
+
+		/// <summary>The file that Resources.LoadAssetAtPath reads for a project path (see assetFolders).</summary>
+		internal static string AssetFile(string assetPath)
+		{
+			string best = null;
+			foreach (var key in assetFolders.Keys) {
+				var prefix = key.TrimEnd('/');
+				if ((assetPath == prefix || assetPath.StartsWith(prefix + "/", StringComparison.Ordinal)) && (best == null || prefix.Length > best.TrimEnd('/').Length)) {
+					best = key;
+				}
+			}
+			if (best != null) {
+				var rest = assetPath.Substring(best.TrimEnd('/').Length).TrimStart('/');
+				return Path.Combine(assetFolders[best], rest);
+			}
+			if (assetPath.StartsWith("Assets/", StringComparison.Ordinal)) {
+				return Path.Combine(dataPath, assetPath.Substring("Assets/".Length));
+			}
+			return assetPath;
+		}
+
 		static string s_playerPrefsPath;
 		/// <summary>The folder PlayerPrefs keeps its file in; default persistentDataPath.</summary>
 		public static string playerPrefsPath

@@ -1,5 +1,6 @@
 // Part of the stand-in for the Unity engine (Unity 4 API as the game calls it).
 using System;
+using System.Linq;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -134,6 +135,11 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>()
 		{
 			return (T)(object)GetComponentInChildren(typeof(T));
+		}
+
+		public T GetComponentInChildren<T>(bool includeInactive)
+		{
+			return includeInactive ? GetComponentsInChildren<T>(true).FirstOrDefault() : GetComponentInChildren<T>();
 		}
 
 		/// <summary>The first match on this object or an active descendant (depth first).</summary>

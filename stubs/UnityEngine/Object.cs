@@ -67,6 +67,11 @@ namespace UnityEngine
 			Destroy(obj, 0f);
 		}
 
+		public static void DestroyObject(Object obj)
+		{
+			Destroy(obj, 0f);
+		}
+
 		public static void DestroyImmediate(Object obj)
 		{
 			if (!IsAlive(obj)) return;

@@ -124,15 +124,13 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Loads a file by its project path ("Assets/..." is read under Engine.dataPath, other paths
-		/// from the current directory); like Load, a file gives a TextAsset.
+		/// Loads a file by its project path (a path under an Engine.assetFolders key is read from that
+		/// folder, other "Assets/..." paths under Engine.dataPath, other paths from the current
+		/// directory); like Load, a file gives a TextAsset.
 		/// </summary>
 		public static Object LoadAssetAtPath(string assetPath, Type type)
 		{
-			string file = assetPath;
-			if (assetPath.StartsWith("Assets/", StringComparison.Ordinal)) {
-				file = Path.Combine(Engine.dataPath, assetPath.Substring("Assets/".Length));
-			}
+			string file = Engine.AssetFile(assetPath);
 			if (!File.Exists(file)) return null;
 			if (type != typeof(Object) && type != typeof(TextAsset)) return null;
 			var asset = new TextAsset(File.ReadAllBytes(file));

@@ -71,6 +71,11 @@ namespace UnityEngine
 			return worldToLocalMatrix.MultiplyPoint3x4(position);
 		}
 
+		public Transform root
+		{
+			get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; }
+		}
+
 		public Transform parent
 		{
 			get { return m_parent; }

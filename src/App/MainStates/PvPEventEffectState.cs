@@ -127,7 +127,7 @@ namespace President.App.MainStates
             // The finalizer runs on normal end and on error. The callback fires before any error
             // is logged, then the next queued event starts with fresh assets or the state returns
             // to play.
-            StartCoroutineWithFinalizer(
+            this.StartCoroutineWithFinalizer(
                     PlayEffect(),
                     (e) =>
                     {

@@ -54,7 +54,7 @@ namespace President.App.MainStates
 			m_basePanel = panels.Show<PanelShareScreenShot>("ShareScreenShotPanel", m_viewModel);
 			(m_basePanel as PanelShareScreenShot).SetTexture (m_texture);
 
-			Model.INativeReceiver.instance.OnScreenShotShareSNS += OnShareSNS;
+			SingletonBehaviour<NativeReceiver>.Instance.OnScreenShotShareSNS += OnShareSNS;
             if (m_model.canReceive)
             {
                 // Store the share id only when this share can still earn a reward.

@@ -10,6 +10,7 @@ using President.Networking;
 using President.Models;
 using President.Models.Apis;
 using President.Models.Actions;
+using President.Models.Actions.Storage;
 using President.Models.Defs;
 using President.Grid;
 using President.Models.WebPage;

@@ -104,33 +104,33 @@ namespace President.Models.Defs
 		#region IBuildingDescDef
 
 		Vector2 IBuildingParameter.shape { get { return this.building.shape; } }
-		int IBuildingParameter.cost { get { return this.building.cost; } }
-		Vector2 IBuildingParameter.effectRange { get { return new Vector2(this.m_effectRangeX, this.m_effectRangeY); } }
+		public int cost { get { return this.building.cost; } }
+		public Vector2 effectRange { get { return new Vector2(this.m_effectRangeX, this.m_effectRangeY); } }
 
-		int IBuildingParameter.electricity { get { return this.m_electricity; } }
-		int IBuildingParameter.water { get { return this.m_water; } }
-		int IBuildingParameter.needElectricity { get { return this.m_needElectricity; } }
-		int IBuildingParameter.needWater { get { return this.m_needWater; } }
-		int IBuildingParameter.peopleCapacity { get { return this.m_peopleCapacity; } }
-		int IBuildingParameter.people { get { return this.m_people; } }
+		public int electricity { get { return this.m_electricity; } }
+		public int water { get { return this.m_water; } }
+		public int needElectricity { get { return this.m_needElectricity; } }
+		public int needWater { get { return this.m_needWater; } }
+		public int peopleCapacity { get { return this.m_peopleCapacity; } }
+		public int people { get { return this.m_people; } }
 
 		/// <summary>
 		/// Reports the stored maximum coin count (maxCoin), widened to double.
 		/// </summary>
-		double IBuildingParameter.increaseCoin { get { return this.m_maxCoin; } }
-		int IBuildingParameter.coin { get { return this.m_coin; } }
-		List<Reward> IBuildingParameter.convertItems { get { return m_convertItems; } }
+		public double increaseCoin { get { return this.m_maxCoin; } }
+		public int coin { get { return this.m_coin; } }
+		public List<Reward> convertItems { get { return m_convertItems; } }
 
-		ScalableTimeSpan IBuildingParameter.buyoutTime { get { return this.m_buyoutTime; } }
+		public ScalableTimeSpan buyoutTime { get { return this.m_buyoutTime; } }
 		/// <summary>
 		/// The buyout price carries coin only; the other two price components are always zero.
 		/// </summary>
 		PriceModel IBuildingParameter.buyoutPrice { get { return new PriceModel(this.m_buyoutCoin, 0, 0); } }
 		BuyoutRateDef IBuildingParameter.buyoutRates { get { return this.m_buyoutRates.Value; } }
 
-		int IBuildingParameter.productItemNum { get { return this.m_productItemNum; } }
+		public int productItemNum { get { return this.m_productItemNum; } }
 
-		ScalableTimeSpan IBuildingParameter.needTime { get { return m_needTime; } }
+		public ScalableTimeSpan needTime { get { return m_needTime; } }
 
 		#endregion
 

@@ -8,7 +8,7 @@ namespace President.Models.Defs
 	/// ビルタイプ定義情報
 	/// </summary>
 	[StaticSerializable]
-	public class BuildingTypeDef : Def<BuildingTypeDef>, IStaticSerializable
+	public partial class BuildingTypeDef : Def<BuildingTypeDef>, IStaticSerializable
 	{
 		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
 		{

@@ -82,9 +82,9 @@ namespace President.Models.Defs
                         // Each element is pushed by index and popped before the next one, so the
                         // list node is back at its own level after the loop.
                         listNode.Push(i);
-                        var element = (President.Models.ItemModel)President.Models.Runtime
+                        var element = (President.Models.ItemModel)President
                                 .ObjSerializer.DeserializeIStaticSerializable(ctx, typeof(President
-                                    .Models.Runtime.ItemModel), listNode);
+                                    .Models.ItemModel), listNode);
                         listNode.Pop();
                         m_items.Add(element);
                     }

@@ -86,7 +86,7 @@ namespace President.Models.Defs
                         listNode.Push(i);
                         // TrainPassiveSkill is abstract, so the concrete subclass has to come from
                         // the "type" string declared by its SuperClass attribute.
-                        var element = (President.Models.Defs.TrainPassiveSkill)President.Models.Runtime
+                        var element = (President.Models.Defs.TrainPassiveSkill)President
                                 .ObjSerializer.DeserializeObject(ctx, typeof(President.Models.Defs
                                     .TrainPassiveSkill), listNode);
                         listNode.Pop();

@@ -70,8 +70,8 @@ namespace President.Models.Defs
             dic.Pop();
             node = dic.Push(__m_skillParam);
             // skillParam is read with Push, so it is expected in the data for this skill.
-            m_skillParam = (President.Models.Defs.TrainPassiveSkill.SkillParam)President.Models
-                .Runtime.ObjSerializer.DeserializeImpl(ctx, typeof(President.Models.Defs
+            m_skillParam = (President.Models.Defs.TrainPassiveSkill.SkillParam)President
+                .ObjSerializer.DeserializeImpl(ctx, typeof(President.Models.Defs
                     .TrainPassiveSkill.SkillParam), node);
 
             dic.Pop();
@@ -109,8 +109,8 @@ namespace President.Models.Defs
                 .DeserializeIObjSerializable(ctx, typeof(President.Models.TranslateModel), node);
             dic.Pop();
             node = dic.Push(__m_skillParam);
-            m_skillParam = (President.Models.Defs.TrainPassiveSkill.SkillParam)President.Models
-                .Runtime.ObjSerializer.DeserializeImpl(ctx, typeof(President.Models.Defs
+            m_skillParam = (President.Models.Defs.TrainPassiveSkill.SkillParam)President
+                .ObjSerializer.DeserializeImpl(ctx, typeof(President.Models.Defs
                     .TrainPassiveSkill.SkillParam), node);
 
             dic.Pop();

@@ -1,4 +1,5 @@
 using President.App;
+using MainStates = President.App.MainStates;
 using President.Models.Defs;
 using System;
 using System.Linq;

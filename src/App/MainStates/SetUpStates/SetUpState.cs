@@ -16,7 +16,7 @@ namespace President.App.MainStates.SetUpStates
     /// Settings screen. Its inner states (security, cache clearing, advanced settings) run in this
     /// state's own holder. OffState means none of them is open.
     /// </summary>
-    public class SetUpState : Base, IHasStateHolder
+    public class SetUpState : MainStates.Base, IHasStateHolder
     {
         public SetUpState()
         {

@@ -5,7 +5,7 @@ namespace President.App.MainStates.TitleStates
 /// <summary>
 /// Empty state that adds nothing to Base beyond a public constructor.
 /// </summary>
-public class TitleMainState : President.App.MainStates.Base
+public class TitleMainState : Base
 {
 	public TitleMainState()
 	{

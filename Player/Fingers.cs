@@ -1,0 +1,171 @@
+// Part of the Player: the touch screen and the keyboard of the device.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+
+namespace President.Player
+{
+	/// <summary>
+	/// The player's fingers, read as lines from standard input (a file of them can be piped in):
+	///   tap NAME     touches the active object of that name (or the end of its hierarchy path,
+	///                "Panel/Button") at its point on the screen: pressed one frame, lifted the
+	///                next, so the game's raycasts find it as on a phone. It waits up to 10 s of
+	///                frames for the object to appear.
+	///   text STRING  types STRING into the open keyboard and closes it.
+	///   wait N       lets N frames pass.
+	/// Empty lines and lines starting with # are skipped. One command is applied per frame.
+	/// </summary>
+	public class Fingers
+	{
+		const int TAP_WAIT_FRAMES = 300;
+
+		readonly TextReader m_input;
+		readonly ConcurrentQueue<string> m_lines = new ConcurrentQueue<string>();
+		string m_current;
+		int m_waited;
+		int m_waitFrames;
+		bool m_lift;
+		Vector2 m_point;
+
+		public Fingers(TextReader input)
+		{
+			m_input = input;
+		}
+
+		public void Start()
+		{
+			var thread = new Thread(Read) { IsBackground = true, Name = "fingers" };
+			thread.Start();
+		}
+
+		void Read()
+		{
+			try
+			{
+				string line;
+				while ((line = m_input.ReadLine()) != null)
+				{
+					m_lines.Enqueue(line);
+				}
+			}
+			catch (IOException)
+			{
+			}
+		}
+
+		/// <summary>
+		/// Called before each frame.
+		/// </summary>
+		public void Apply()
+		{
+			if (m_lift)
+			{
+				Input.SetMouse(m_point, false);
+				m_lift = false;
+				return;
+			}
+			if (m_waitFrames > 0)
+			{
+				m_waitFrames--;
+				return;
+			}
+			if (m_current == null)
+			{
+				if (!m_lines.TryDequeue(out m_current)) return;
+				m_waited = 0;
+				m_current = m_current.Trim();
+				if (m_current.Length == 0 || m_current.StartsWith("#"))
+				{
+					m_current = null;
+					return;
+				}
+			}
+
+			var line = m_current;
+			var space = line.IndexOf(' ');
+			var verb = space < 0 ? line : line.Substring(0, space);
+			var rest = space < 0 ? string.Empty : line.Substring(space + 1).Trim();
+			switch (verb)
+			{
+				case "tap":
+					Tap(rest);
+					return;
+				case "text":
+					Input.SetKeyboard(rest, true, false);
+					Console.WriteLine("text \"{0}\"", rest);
+					break;
+				case "wait":
+					int frames;
+					if (int.TryParse(rest, out frames)) m_waitFrames = frames;
+					else Console.WriteLine("wait: not a number of frames: {0}", rest);
+					break;
+				default:
+					Console.WriteLine("unknown command: {0}", line);
+					break;
+			}
+			m_current = null;
+		}
+
+		void Tap(string name)
+		{
+			var target = Find(name);
+			if (target == null)
+			{
+				if (++m_waited >= TAP_WAIT_FRAMES)
+				{
+					Console.WriteLine("tap {0}: no such object on the screen", name);
+					m_current = null;
+				}
+				return;
+			}
+			m_current = null;
+
+			var camera = CameraOf(target);
+			if (camera == null)
+			{
+				Console.WriteLine("tap {0}: no camera sees it", name);
+				return;
+			}
+			var p = camera.WorldToScreenPoint(target.transform.position);
+			m_point = new Vector2(p.x, p.y);
+			Input.SetMouse(m_point, true);
+			m_lift = true;
+			Console.WriteLine("tap {0} at ({1:0}, {2:0})", name, m_point.x, m_point.y);
+		}
+
+		static GameObject Find(string name)
+		{
+			var path = name.Split('/');
+			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+			{
+				if (Matches(go.transform, path)) return go;
+			}
+			return null;
+		}
+
+		static bool Matches(Transform t, string[] path)
+		{
+			for (int i = path.Length - 1; i >= 0; i--)
+			{
+				if (t == null || t.name != path[i]) return false;
+				t = t.parent;
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// The topmost enabled camera that draws the object's layer, else the main camera.
+		/// </summary>
+		static Camera CameraOf(GameObject go)
+		{
+			var cameras = UnityEngine.Object.FindObjectsOfType(typeof(Camera)).Cast<Camera>()
+				.Where(c => c.enabled && (c.cullingMask & (1 << go.layer)) != 0)
+				.OrderByDescending(c => c.depth);
+			return cameras.FirstOrDefault() ?? Camera.main;
+		}
+	}
+}

@@ -1,0 +1,86 @@
+// The start of the game: a console program that does Unity's part and no more. It registers the
+// scenes with the Unity stand-in, loads "main" (or, with "tests", the scene of the in-game test
+// runner), runs frames headless and prints each main state entered. Standard input is the
+// player's fingers (see Fingers).
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using UnityEngine;
+
+namespace President.Player
+{
+	public static class Program
+	{
+		const string USAGE =
+			"usage: Player [tests] [--frames N] [--seconds S] [--realtime]\n" +
+			"  tests       run the in-game test suites (src/Tests) instead of the game\n" +
+			"  --frames N  stop after N frames (default 900, 30 s of game time)\n" +
+			"  --seconds S stop after S seconds of wall-clock time\n" +
+			"  --realtime  run frames at the pace of the wall clock\n" +
+			"standard input: one command a line: tap NAME | text STRING | wait N";
+
+		public static int Main(string[] args)
+		{
+			bool tests = false;
+			int frames = 0;
+			double seconds = 0;
+			for (int i = 0; i < args.Length; i++)
+			{
+				switch (args[i])
+				{
+					case "tests":
+						tests = true;
+						break;
+					case "--frames":
+						if (++i >= args.Length || !int.TryParse(args[i], out frames)) return Usage();
+						break;
+					case "--seconds":
+						if (++i >= args.Length || !double.TryParse(args[i], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) return Usage();
+						break;
+					case "--realtime":
+						Engine.realTime = true;
+						break;
+					default:
+						return Usage();
+				}
+			}
+			if (frames <= 0 && seconds <= 0)
+			{
+				frames = 900;
+			}
+
+			Scenes.Register();
+			var fingers = new Fingers(Console.In);
+			fingers.Start();
+
+			Application.LoadLevel(tests ? Scenes.TESTS : Scenes.MAIN);
+
+			var clock = Stopwatch.StartNew();
+			string lastState = null;
+			for (int frame = 0; ; frame++)
+			{
+				if (frames > 0 && frame >= frames) break;
+				if (seconds > 0 && clock.Elapsed.TotalSeconds >= seconds) break;
+				if (Engine.quitRequested) break;
+
+				fingers.Apply();
+				Engine.Step();
+
+				var state = Scenes.CurrentMainState();
+				if (state != lastState)
+				{
+					Console.WriteLine("frame {0}: {1}", Time.frameCount, state ?? "(no main state)");
+					lastState = state;
+				}
+			}
+			Console.WriteLine("stopped after {0} frames, {1:0.0} s", Time.frameCount, clock.Elapsed.TotalSeconds);
+			return 0;
+		}
+
+		static int Usage()
+		{
+			Console.Error.WriteLine(USAGE);
+			return 2;
+		}
+	}
+}

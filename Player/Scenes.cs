@@ -1,0 +1,312 @@
+// Part of the Player: the scenes the game loads, which Unity would read from its scene files.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace President.Player
+{
+	/// <summary>
+	/// Builds the scenes "main" (Main and the services the game finds with FindObjectOfType /
+	/// Instance), "game" (the grid, its camera tagged MainCamera, the game UI, the tutorial) and
+	/// "tests" (the services and the in-game TestRunner). The game's types are named, not
+	/// referenced, so the Player builds whatever part of the game compiles; a type that is not in
+	/// the build is reported and left out.
+	/// A scene object's serialized references that nothing set are filled as the scene file
+	/// would have: a singleton with the one in the scene, any other object or component with a
+	/// blank child object (carrying that component), strings with "", lists and arrays empty,
+	/// serializable classes with a new instance.
+	/// </summary>
+	public static class Scenes
+	{
+		public const string MAIN = "main";
+		public const string GAME = "game";
+		public const string TESTS = "tests";
+
+		/// <summary>
+		/// Objects of "main": name, then the components.
+		/// </summary>
+		static readonly string[][] s_services =
+		{
+			new[] { "HTTP", "President.Networking.HTTP" },
+			new[] { "ApiRequester", "President.Networking.ApiRequester" },
+			new[] { "Credentials", "President.Networking.Credentials" },
+			new[] { "ApiRegionManager", "President.ApiRegionManager" },
+			new[] { "ActionSender", "President.ActionSender" },
+			new[] { "AssetLoader", "President.AssetLoader" },
+			new[] { "AssetDownloader", "President.AssetDownloader" },
+			new[] { "DefManager", "President.App.DefManager" },
+			new[] { "NativeReceiver", "President.NativeReceiver" },
+			new[] { "MultiPlayManager", "President.Networking.MultiPlayManager" },
+			new[] { "MultiPlayLogManager", "President.Networking.MultiPlayLogManager" },
+			new[] { "FriendSocialManager", "President.Networking.FriendSocialManager" },
+			new[] { "FramerateController", "President.FramerateController" },
+			new[] { "SoftSleepDetector", "President.SoftSleepDetector" },
+			new[] { "GUIEventQueue", "President.GUIEventQueue" },
+			new[] { "DisplayManager", "DisplayManager" },
+			new[] { "PanelManager", "President.Views.PanelManager" },
+			new[] { "ConnectingView", "ConnectingView" },
+			new[] { "InAppNotificationController", "President.InAppNotificationController" },
+		};
+
+		static readonly string[][] s_game =
+		{
+			new[] { "GridFacade", "President.Grid.GridFacade", "President.Grid.LayerManager", "President.Grid.BackBuildingViewManager",
+			        "President.Grid.BuildingSpriteLoader", "President.Grid.EventPanelEffectController", "President.Grid.HuntEventHandler",
+			        "President.Grid.PopulationVisualizationController", "President.Grid.OutOfBounds", "President.Grid.GridRotator",
+			        "President.Grid.GridSelector", "President.Grid.OverlookController" },
+			new[] { "GridInput", "President.Grid.GridInput" },
+			new[] { "GameUI", "GameUI" },
+			new[] { "TutorialController", "President.Tutorial.TutorialController" },
+			new[] { "BGManager", "BGManager" },
+			new[] { "LayeredBatchingManager", "President.Batchings.LayeredBatchingManager" },
+			new[] { "SlabPacker", "President.SpritePacker.SlabPacker" },
+			new[] { "RendererHookManager", "President.RendererHookManager" },
+			new[] { "SpriteCollectionHolder", "President.SpriteCollectionHolder" },
+			new[] { "AttackerController", "AttackerController" },
+		};
+
+		const int WIRE_DEPTH = 2;
+
+		static Assembly s_gameAssembly;
+		static readonly HashSet<string> s_reported = new HashSet<string>();
+		static Type s_mainType;
+		static MethodInfo s_getCurrentState;
+
+		public static void Register()
+		{
+			s_gameAssembly = Assembly.Load(new AssemblyName("President"));
+
+			Engine.RegisterScene(MAIN, BuildMain);
+			Engine.RegisterScene(GAME, BuildGame);
+			Engine.RegisterScene(TESTS, BuildTests);
+
+			Engine.RegisterPrefab("Common/Fade", go => AddWired(go, "President.Fade"));
+			Engine.RegisterPrefab("Common/LetterBoxCamera", go =>
+			{
+				go.AddComponent<Camera>();
+				AddWired(go, "LetterBox");
+			});
+			// The code casts an untyped Resources.Load of this path to RuntimeAnimatorController.
+			Engine.RegisterResource("MapCharacter/CB_CharaAnim", () => new RuntimeAnimatorController());
+		}
+
+		static void BuildMain()
+		{
+			var objects = new List<GameObject>();
+			objects.Add(Spawn("Main", "President.App.Main"));
+			objects.AddRange(Services());
+			Activate(objects);
+		}
+
+		static void BuildGame()
+		{
+			var objects = new List<GameObject>();
+			var camera = Spawn("GridCamera");
+			camera.tag = "MainCamera";
+			camera.AddComponent<Camera>();
+			Add(camera, "President.Grid.GridCamera");
+			objects.Add(camera);
+			foreach (var spec in s_game)
+			{
+				objects.Add(Spawn(spec[0], spec.Skip(1).ToArray()));
+			}
+			Activate(objects);
+		}
+
+		static void BuildTests()
+		{
+			var objects = Services();
+			objects.Add(Spawn("TestRunner", "President.Tests.TestRunner"));
+			Activate(objects);
+		}
+
+		static List<GameObject> Services()
+		{
+			var objects = new List<GameObject>();
+			var uiCamera = Spawn("UICamera");
+			var camera = uiCamera.AddComponent<Camera>();
+			camera.depth = 10;
+			camera.cullingMask = 1 << LayerMask.NameToLayer("GameUI");
+			Add(uiCamera, "President.Views.UICamera");
+			objects.Add(uiCamera);
+			foreach (var spec in s_services)
+			{
+				objects.Add(Spawn(spec[0], spec.Skip(1).ToArray()));
+			}
+			return objects;
+		}
+
+		/// <summary>
+		/// The name of Main's current state, or null before Main (or its state machine) exists.
+		/// </summary>
+		public static string CurrentMainState()
+		{
+			if (s_mainType == null)
+			{
+				s_mainType = FindType("President.App.Main", false);
+				var extensions = FindType("President.StateExtensions", false);
+				if (s_mainType == null || extensions == null) return null;
+				s_getCurrentState = extensions.GetMethod("GetCurrentState").MakeGenericMethod(s_mainType);
+			}
+			var main = UnityEngine.Object.FindObjectOfType(s_mainType);
+			if (main == null) return null;
+			var state = s_getCurrentState.Invoke(null, new object[] { main });
+			return state == null ? null : state.GetType().Name;
+		}
+
+		#region Objects
+
+		/// <summary>
+		/// A scene object, inactive until the scene is complete (so Awake runs after wiring).
+		/// </summary>
+		static GameObject Spawn(string name, params string[] components)
+		{
+			var go = new GameObject(name);
+			go.SetActive(false);
+			foreach (var component in components)
+			{
+				Add(go, component);
+			}
+			return go;
+		}
+
+		static Component Add(GameObject go, string typeName)
+		{
+			var type = FindType(typeName, true);
+			if (type == null) return null;
+			return go.GetComponent(type) ?? go.AddComponent(type);
+		}
+
+		static void AddWired(GameObject go, string typeName)
+		{
+			var c = Add(go, typeName);
+			if (c != null) Wire(c, c, 0);
+		}
+
+		/// <summary>
+		/// Wires every object of the scene, then activates them in order: Awake and OnEnable now,
+		/// Start on the coming frame.
+		/// </summary>
+		static void Activate(List<GameObject> objects)
+		{
+			foreach (var go in objects)
+			{
+				foreach (var c in go.GetComponents<Component>())
+				{
+					Wire(c, c, 0);
+				}
+			}
+			foreach (var go in objects)
+			{
+				go.SetActive(true);
+			}
+		}
+
+		static Type FindType(string name, bool report)
+		{
+			var type = s_gameAssembly.GetType(name);
+			if (type == null && report && s_reported.Add(name))
+			{
+				Console.Error.WriteLine("player: {0} is not in the build; the scene goes without it", name);
+			}
+			return type;
+		}
+
+		#endregion
+
+		#region Wiring
+
+		/// <summary>
+		/// owner is the component the target belongs to; the blank objects become its children.
+		/// </summary>
+		static void Wire(object target, Component owner, int depth)
+		{
+			foreach (var field in SerializedFields(target.GetType()))
+			{
+				if (field.GetValue(target) != null) continue;
+				var value = Fill(field.FieldType, field.Name, owner, depth);
+				if (value != null) field.SetValue(target, value);
+			}
+		}
+
+		static object Fill(Type type, string name, Component owner, int depth)
+		{
+			if (type == typeof(string)) return string.Empty;
+			if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+			if (typeof(UnityEngine.Object).IsAssignableFrom(type)) return Placeholder(type, name, owner, depth);
+			if (type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && depth < WIRE_DEPTH && type.GetConstructor(Type.EmptyTypes) != null)
+			{
+				var value = Activator.CreateInstance(type);
+				Wire(value, owner, depth + 1);
+				return value;
+			}
+			return null;
+		}
+
+		static object Placeholder(Type type, string name, Component owner, int depth)
+		{
+			if (IsSingleton(type))
+			{
+				return UnityEngine.Object.FindObjectOfType(type);
+			}
+			if (owner == null || depth >= WIRE_DEPTH) return null;
+			if (type == typeof(GameObject) || type == typeof(Transform) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract))
+			{
+				var child = new GameObject(name.TrimStart('_').Replace("m_", string.Empty));
+				child.transform.parent = owner.transform;
+				if (type == typeof(GameObject)) return child;
+				if (type == typeof(Transform)) return child.transform;
+				var c = child.AddComponent(type);
+				if (c != null) Wire(c, c, depth + 1);
+				return c;
+			}
+			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
+			{
+				return ScriptableObject.CreateInstance(type);
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// A type the game finds as the one instance in the scene.
+		/// </summary>
+		static bool IsSingleton(Type type)
+		{
+			for (var t = type; t != null; t = t.BaseType)
+			{
+				if (t.IsGenericType)
+				{
+					var name = t.GetGenericTypeDefinition().Name;
+					if (name == "SingletonBehaviour`1" || name == "InjectableSingletonBehaviour`2") return true;
+				}
+			}
+			const BindingFlags STATIC = BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy;
+			return type.GetFields(STATIC).Any(f => f.Name == "Instance" && f.FieldType == type)
+				|| type.GetProperties(STATIC).Any(p => p.Name == "Instance" && p.PropertyType == type);
+		}
+
+		/// <summary>
+		/// The fields Unity serializes: public or [SerializeField], not static, readonly or
+		/// [NonSerialized], declared below the engine's own classes.
+		/// </summary>
+		static IEnumerable<FieldInfo> SerializedFields(Type type)
+		{
+			for (var t = type; t != null && t.Assembly != typeof(MonoBehaviour).Assembly && t != typeof(object); t = t.BaseType)
+			{
+				foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+					if (!field.IsPublic && !field.IsDefined(typeof(SerializeField), true)) continue;
+					if (field.FieldType.IsInterface || typeof(Delegate).IsAssignableFrom(field.FieldType)) continue;
+					yield return field;
+				}
+			}
+		}
+
+		#endregion
+	}
+}

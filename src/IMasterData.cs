@@ -1,0 +1,7 @@
+/// <summary>
+/// A row of a master table: MasterData&lt;T&gt; keys its rows by ID.
+/// </summary>
+public interface IMasterData
+{
+	int ID { get; }
+}

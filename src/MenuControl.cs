@@ -1,0 +1,6 @@
+/// <summary>
+/// The GameUI's menu button.
+/// </summary>
+public class MenuControl : Control
+{
+}

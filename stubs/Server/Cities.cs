@@ -1,0 +1,188 @@
+// Part of the stand-in for the game's server.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using President.App;
+using President.Models;
+using President.Models.Defs;
+
+namespace President.Server
+{
+	/// <summary>
+	/// The cities of the players, kept as the plain tree of the login answer (a SingleLoginModel
+	/// as ObjSerializer writes it), built and changed with the project's own model classes and
+	/// master data.
+	/// A new player starts at the first level, in the first area, with no buildings, no coin beyond
+	/// the city's start and no gold. Of the actions a client sends, the ones that change what the
+	/// login answer shows are applied: buildings built (paid with coin, or with gold the player
+	/// has), moved and removed. The others are accepted and counted.
+	/// </summary>
+	public class Cities
+	{
+		/// <summary>
+		/// Loads the master data with the project's loader (DefManager), unless it is loaded.
+		/// </summary>
+		public void LoadMasterData()
+		{
+			if (Def<LevelDef>.GetAll().Any())
+			{
+				return;
+			}
+			try
+			{
+				DefManager.LoadFromExternalResources();
+			}
+			catch (Exception e)
+			{
+				Console.Error.WriteLine("game server stand-in: master data not loaded: " + e.Message);
+			}
+		}
+
+		public Dictionary<string, object> NewCity(UserRecord record)
+		{
+			var login = (SingleLoginModel)BlankAnswers.Create(typeof(SingleLoginModel), 0);
+			var city = (Dictionary<string, object>)ObjSerializer.Serialize(login);
+
+			var user = (Dictionary<string, object>)ObjSerializer.Serialize(BlankAnswers.Create(typeof(UserModel), 0));
+			user["id"] = record.id;
+			user["name"] = "Player" + record.id;
+			var level = Def<LevelDef>.GetAll().FirstOrDefault();
+			user["levelId"] = level != null ? level.id : 0;
+			user["gold"] = 0;
+			city["user"] = user;
+			city["buildings"] = new List<object>();
+			city["version"] = 0;
+			city["newsId"] = 0;
+			city["totalPlayDayCount"] = 1;
+			return city;
+		}
+
+		/// <summary>
+		/// The login answer: the kept city, and for a user just made the key ("uh").
+		/// </summary>
+		public object LoginAnswer(UserRecord record, bool created)
+		{
+			var answer = new Dictionary<string, object>(record.city);
+			if (created)
+			{
+				answer["uh"] = record.key;
+			}
+			return answer;
+		}
+
+		public int Gold(UserRecord record)
+		{
+			return Convert.ToInt32(User(record)["gold"]);
+		}
+
+		private static Dictionary<string, object> User(UserRecord record)
+		{
+			return (Dictionary<string, object>)record.city["user"];
+		}
+
+		private static List<object> Buildings(UserRecord record)
+		{
+			return (List<object>)record.city["buildings"];
+		}
+
+		/// <summary>
+		/// Applies the actions of a sent ActionListModel (plain tree) to the player's city.
+		/// </summary>
+		public void Apply(UserRecord record, object data)
+		{
+			var list = data as Dictionary<string, object>;
+			object actions;
+			if (list == null || !list.TryGetValue("actions", out actions) || !(actions is List<object>))
+			{
+				return;
+			}
+			foreach (var item in (List<object>)actions)
+			{
+				var action = item as Dictionary<string, object>;
+				if (action == null)
+				{
+					continue;
+				}
+				record.actionCount++;
+				switch (action["action"] as string)
+				{
+					case "Building_create":
+						Build(record, action, 0);
+						break;
+					case "Building_createWithGold":
+						Build(record, action, Convert.ToInt32(action["gold"]));
+						break;
+					case "Building_update":
+						Move(record, action);
+						break;
+					case "Building_delete":
+						Remove(record, action["hash"] as string);
+						break;
+				}
+			}
+		}
+
+		/// <summary>
+		/// A building of the store entry at x, y, owned by the player and started now. Gold, when
+		/// the build is paid with it, must be in the player's hands and is taken.
+		/// </summary>
+		private void Build(UserRecord record, Dictionary<string, object> action, int gold)
+		{
+			var store = Def<StoreBuildingDef>.SafeGet(Convert.ToInt32(action["storeBuildingId"]));
+			if (store == null)
+			{
+				return;
+			}
+			var user = User(record);
+			if (gold > 0)
+			{
+				if (Convert.ToInt32(user["gold"]) < gold)
+				{
+					return;
+				}
+				user["gold"] = Convert.ToInt32(user["gold"]) - gold;
+			}
+			var building = new BuildingModel(
+				store.building.defaultParam,
+				Convert.ToInt32(action["x"]),
+				Convert.ToInt32(action["y"]),
+				Convert.ToBoolean(action["rotation"]),
+				action["hash"] as string,
+				new Users.Ref(record.id));
+			Buildings(record).Add(ObjSerializer.Serialize(building));
+		}
+
+		private void Move(UserRecord record, Dictionary<string, object> action)
+		{
+			var updates = action["updates"] as List<object>;
+			if (updates == null)
+			{
+				return;
+			}
+			foreach (Dictionary<string, object> update in updates)
+			{
+				var building = Find(record, update["hash"] as string);
+				if (building != null)
+				{
+					building["x"] = update["x"];
+					building["y"] = update["y"];
+					building["rotation"] = update["rotation"];
+				}
+			}
+		}
+
+		private void Remove(UserRecord record, string hash)
+		{
+			var building = Find(record, hash);
+			if (building != null)
+			{
+				Buildings(record).Remove(building);
+			}
+		}
+
+		private static Dictionary<string, object> Find(UserRecord record, string hash)
+		{
+			return Buildings(record).OfType<Dictionary<string, object>>().FirstOrDefault(x => hash != null && (x["hash"] as string) == hash);
+		}
+	}
+}

@@ -1,0 +1,310 @@
+// The stand-in for the game's server: a plain HTTP server on the address of the server setting,
+// answering the paths the client's Api classes post to, for players it keeps in memory. It grants
+// nothing the player did not earn: purchases are refused, no gold is given, and no birthday,
+// parental, spending or key check is passed for the client.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
+using MiniJSON;
+using President.Models;
+using President.Networking;
+
+namespace President.Server
+{
+	/// <summary>
+	/// Requests are POSTs of http://host:port/&lt;region&gt;.&lt;apiHost&gt;&lt;path&gt; (see the client's
+	/// Credentials) with a JSON object of the Api's post parameters; the player is the one whose
+	/// token is in the X-BRAROVIK-PRESIDENT-TOKEN header. Every answer is the client's ApiResponse
+	/// envelope: {"data": ..., "time": ..., "error": ...}. Paths with their own handling are
+	/// listed in Route; any other path of a client Api gets the blank answer of its response type
+	/// (BlankAnswers).
+	/// </summary>
+	public class GameServer
+	{
+		private readonly HttpListener m_listener = new HttpListener();
+		private readonly UserStore m_users = new UserStore();
+		private readonly Channel m_channel = new Channel();
+		private readonly Dictionary<string, Type> m_responseTypes = new Dictionary<string, Type>();
+		private readonly Cities m_cities = new Cities();
+
+		public GameServer(string baseUrl = null)
+		{
+			this.baseUrl = (baseUrl ?? Credentials.ReadServerSetting()).TrimEnd('/');
+			foreach (var type in typeof(Api).Assembly.GetTypes())
+			{
+				var entry = type.GetCustomAttribute<EntryPointAttribute>(true);
+				if (entry == null || type.IsAbstract || !typeof(Api).IsAssignableFrom(type))
+				{
+					continue;
+				}
+				if (!m_responseTypes.ContainsKey(entry.prefixedPartialUrl))
+				{
+					m_responseTypes[entry.prefixedPartialUrl] = ResponseType(type);
+				}
+			}
+		}
+
+		public string baseUrl { get; private set; }
+
+		public UserStore users
+		{
+			get { return m_users; }
+		}
+
+		public void Start()
+		{
+			m_cities.LoadMasterData();
+			m_listener.Prefixes.Add(baseUrl + "/");
+			m_listener.Start();
+			Task.Run(Listen);
+		}
+
+		public void Stop()
+		{
+			m_channel.Close();
+			m_listener.Stop();
+			m_listener.Close();
+		}
+
+		private async Task Listen()
+		{
+			while (m_listener.IsListening)
+			{
+				HttpListenerContext context;
+				try
+				{
+					context = await m_listener.GetContextAsync();
+				}
+				catch (Exception)
+				{
+					return;
+				}
+				var _ = Task.Run(() => Handle(context));
+			}
+		}
+
+		private static Type ResponseType(Type api)
+		{
+			for (var t = api; t != null; t = t.BaseType)
+			{
+				if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Api<>))
+				{
+					return t.GetGenericArguments()[0];
+				}
+			}
+			return typeof(None);
+		}
+
+		/// <summary>
+		/// What a handler answers: data, or an error; headers to add.
+		/// </summary>
+		public class Answer
+		{
+			public object data;
+			public Dictionary<string, object> error;
+			public readonly Dictionary<string, string> headers = new Dictionary<string, string>();
+
+			public void Fail(int id, string message, ErrorType type = ErrorType.NORMAL)
+			{
+				error = new Dictionary<string, object> { { "id", id }, { "message", message }, { "type", type.ToString() } };
+			}
+		}
+
+		private async Task Handle(HttpListenerContext context)
+		{
+			try
+			{
+				var path = context.Request.Url.AbsolutePath;
+				if (path == Channel.PATH && context.Request.IsWebSocketRequest)
+				{
+					await m_channel.Accept(context);
+					return;
+				}
+
+				// "/near.api/users/login": the region and host, then the API path.
+				var slash = path.IndexOf('/', 1);
+				if (slash < 0 || path.IndexOf('.', 1, slash - 1) < 0)
+				{
+					context.Response.StatusCode = 404;
+					context.Response.Close();
+					return;
+				}
+				var region = path.Substring(1, path.IndexOf('.', 1) - 1);
+				var apiPath = path.Substring(slash);
+
+				string body;
+				using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+				{
+					body = reader.ReadToEnd();
+				}
+				var parameters = (string.IsNullOrEmpty(body) ? null : Json.Deserialize(body) as Dictionary<string, object>) ?? new Dictionary<string, object>();
+
+				var answer = new Answer();
+				lock (m_users)
+				{
+					var token = context.Request.Headers[ApiRequester.HEADER_TOKEN];
+					Route(apiPath, region, parameters, token, m_users.ByToken(token), answer);
+				}
+
+				var envelope = new Dictionary<string, object>();
+				envelope[ApiResponse.DATA_KEY] = answer.data;
+				envelope["time"] = ObjSerializer.Serialize(DateTime.UtcNow);
+				if (answer.error != null)
+				{
+					envelope["error"] = answer.error;
+				}
+				var bytes = Encoding.UTF8.GetBytes(Json.Serialize(envelope));
+				foreach (var header in answer.headers)
+				{
+					context.Response.AddHeader(header.Key, header.Value);
+				}
+				context.Response.ContentType = "application/json";
+				context.Response.ContentLength64 = bytes.Length;
+				await context.Response.OutputStream.WriteAsync(bytes, 0, bytes.Length);
+				context.Response.Close();
+			}
+			catch (Exception e)
+			{
+				Console.Error.WriteLine("game server stand-in: " + e);
+				try
+				{
+					context.Response.StatusCode = 500;
+					context.Response.Close();
+				}
+				catch (Exception)
+				{
+				}
+			}
+		}
+
+		private void Route(string path, string region, Dictionary<string, object> parameters, string token, UserRecord user, Answer answer)
+		{
+			switch (path)
+			{
+				case "/regions/index":
+					// Every API is served by the region the player is in.
+					answer.data = new Dictionary<string, object> { { "region", region }, { "apis", new List<object>() }, { "serviceEnd", false } };
+					return;
+
+				case "/users/create":
+					user = m_users.Create(parameters.ContainsKey("deviceId") ? parameters["deviceId"] as string : null);
+					user.city = m_cities.NewCity(user);
+					user.loginCount = 1;
+					answer.data = m_cities.LoginAnswer(user, true);
+					answer.headers[ApiRequester.HEADER_TOKEN] = user.token;
+					answer.headers[ApiRequester.HEADER_REGION] = user.region;
+					answer.headers[ApiRequester.HEADER_DBNO] = user.dbno;
+					answer.headers["Set-Cookie"] = CookieManager.getPtCookieName() + "=" + Guid.NewGuid().ToString("N") + "; Path=/";
+					return;
+			}
+
+			if (user == null && path == "/users/login" && token != null)
+			{
+				// A token from before this server started: the player is kept again from here,
+				// with a new city.
+				user = m_users.Adopt(token);
+				user.city = m_cities.NewCity(user);
+			}
+
+			if (user == null)
+			{
+				if (m_responseTypes.ContainsKey(path) && path != "/users/login")
+				{
+					// Paths asked before logging in (asset version, account login) get their
+					// plain answer.
+					answer.data = BlankAnswers.For(m_responseTypes[path]);
+				}
+				else
+				{
+					answer.Fail(1, "unknown account");
+				}
+				return;
+			}
+
+			switch (path)
+			{
+				case "/users/login":
+					user.loginCount++;
+					answer.data = m_cities.LoginAnswer(user, false);
+					answer.headers[ApiRequester.HEADER_REGION] = user.region;
+					answer.headers[ApiRequester.HEADER_DBNO] = user.dbno;
+					answer.headers["Set-Cookie"] = CookieManager.getPtCookieName() + "=" + Guid.NewGuid().ToString("N") + "; Path=/";
+					return;
+
+				case "/user-actions/send":
+					m_cities.Apply(user, parameters.ContainsKey("data") ? parameters["data"] : null);
+					answer.data = null;
+					return;
+
+				case "/purchase/can-purchase":
+					// Charging is not enabled for anyone on this server.
+					answer.data = new Dictionary<string, object>
+					{
+						{ "productId", parameters.ContainsKey("productId") ? parameters["productId"] : null },
+						{ "result", 0 },
+						{ "reason", "ERR_GOLD_CHARGE_IS_NOT_ENABLED" },
+					};
+					return;
+
+				case "/purchase/current-gold":
+					answer.data = m_cities.Gold(user);
+					return;
+
+				case "/user-present/count":
+					answer.data = new Dictionary<string, object> { { "notice", 0 } };
+					return;
+
+				case "/social/bind":
+					answer.data = ChannelSetting(user, "social:" + Param(parameters, "targetUserId", user.id), true);
+					return;
+
+				case "/multi-plays/bind":
+					answer.data = ChannelSetting(user, "multi:" + Param(parameters, "multiAreaId", 0), false);
+					return;
+
+				case "/user-matchings/bind":
+					answer.data = ChannelSetting(user, "matchmake", false);
+					return;
+			}
+
+			Type responseType;
+			if (m_responseTypes.TryGetValue(path, out responseType))
+			{
+				answer.data = BlankAnswers.For(responseType);
+			}
+			else
+			{
+				answer.Fail(1, "unknown path " + path);
+			}
+		}
+
+		private static string Param(Dictionary<string, object> parameters, string name, object fallback)
+		{
+			object value;
+			return Convert.ToString(parameters.TryGetValue(name, out value) && value != null ? value : fallback);
+		}
+
+		/// <summary>
+		/// Where and with which token to open the channel for room.
+		/// </summary>
+		private Dictionary<string, object> ChannelSetting(UserRecord user, string room, bool social)
+		{
+			var socket = new UriBuilder(baseUrl) { Scheme = "ws", Path = Channel.PATH }.Uri.ToString();
+			var setting = new Dictionary<string, object>
+			{
+				{ "urls", new List<object> { socket } },
+				{ "token", m_channel.Issue(user.id, room) },
+			};
+			if (social)
+			{
+				setting["visitors"] = new List<object>();
+			}
+			return setting;
+		}
+	}
+}

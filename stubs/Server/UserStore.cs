@@ -1,0 +1,73 @@
+// Part of the stand-in for the game's server.
+using System;
+using System.Collections.Generic;
+
+namespace President.Server
+{
+	/// <summary>
+	/// A player the stand-in keeps: the account (token, key, region, database number), the city
+	/// as the login answer gives it (a plain tree of a SingleLoginModel) and the actions accepted.
+	/// </summary>
+	public class UserRecord
+	{
+		public int id;
+		public string token;
+		public string key;
+		public string region = "near";
+		public string dbno = "1";
+		public string deviceId;
+		public Dictionary<string, object> city;
+		public int actionCount;
+		public int loginCount;
+	}
+
+	/// <summary>
+	/// The players of this run, in memory (a restart forgets them; a client that still holds an
+	/// old token is kept again with a new city). Callers lock the store while they use a record.
+	/// </summary>
+	public class UserStore
+	{
+		private readonly Dictionary<string, UserRecord> m_byToken = new Dictionary<string, UserRecord>();
+		private int m_lastId;
+
+		public UserRecord Create(string deviceId)
+		{
+			var user = new UserRecord
+			{
+				id = ++m_lastId,
+				token = Guid.NewGuid().ToString("N"),
+				key = Guid.NewGuid().ToString("N"),
+				deviceId = deviceId,
+			};
+			m_byToken[user.token] = user;
+			return user;
+		}
+
+		/// <summary>
+		/// Keeps a player whose token this store does not know (issued before it started).
+		/// </summary>
+		public UserRecord Adopt(string token)
+		{
+			var user = Create(null);
+			m_byToken.Remove(user.token);
+			user.token = token;
+			m_byToken[token] = user;
+			return user;
+		}
+
+		public UserRecord ByToken(string token)
+		{
+			UserRecord user;
+			if (token != null && m_byToken.TryGetValue(token, out user))
+			{
+				return user;
+			}
+			return null;
+		}
+
+		public IEnumerable<UserRecord> all
+		{
+			get { return m_byToken.Values; }
+		}
+	}
+}
