@@ -24,7 +24,6 @@ namespace President
         }
 
         public static void SafeInvoke<T>(this Action<T> action, T arg)
-
         {
             if (action != null)
             {

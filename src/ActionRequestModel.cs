@@ -42,7 +42,7 @@ namespace President
 				m_coin = (XorLong)context.coin;
 				// Non-User owner types report the player's own id, and User reports the session
 				// user's id.
-				m_ownerUserId = (XorInt)(action.ownerUserType != PresidentAction.OwnerUserType.User ? Session.current.self.id : Session.current.user.id);
+				m_ownerUserId = (XorInt)(action.ownerUserType != PresidentAction.OwnerUserType.USER ? Session.current.self.id : Session.current.user.id);
 				// Always the player's own area, not the acting context's.
 				m_areaId = (XorInt)Session.current.self.area.def.id;
 			}

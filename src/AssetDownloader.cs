@@ -332,6 +332,8 @@ namespace President
                         try
                         {
                             var tempPath = path + "_tmp";
+                            // The cache path mirrors the URL's folders, which may not exist yet.
+                            Directory.CreateDirectory(Path.GetDirectoryName(path));
                             File.WriteAllBytes(tempPath, loadedData);
                             loadedData = null;
                             if (File.Exists(path))

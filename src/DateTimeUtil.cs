@@ -21,7 +21,7 @@ public static partial class DateTimeUtil
   /// </summary>
   public static readonly DateTime Never = DateTime.MaxValue;
 
-  public static DateTime Max(DateTime a, DateTime b)
+  public static DateTime Max(this DateTime a, DateTime b)
   {
     return a > b ? a : b;
   }

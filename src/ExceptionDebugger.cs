@@ -7,7 +7,7 @@ using System;
 /// </summary>
 public static class ExceptionDebugger
 {
-	public static void DetectUnsupportedException(Exception e)
+	public static void DetectUnsupportedException(this Exception e)
 	{
 		if (e is NotSupportedException)
 		{

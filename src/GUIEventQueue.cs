@@ -141,7 +141,7 @@ namespace President
 			if (m_queue.Any () && m_executing == null && !PanelManager.Instance.IsShowing)
 			{
 				// First permitted event in insertion order, so it can overtake refused ones.
-				m_executing = m_queue.Where(x => IsPermission(x.permmison)).FirstOrDefault ();
+				m_executing = m_queue.Where(x => this.IsPermission(x.permmison)).FirstOrDefault ();
 				
 				if (m_executing != null)
 				{

@@ -11,7 +11,7 @@ using Assets.President.ViewModels;
 
 namespace President
 {
-    public class GachaManager : SingletonBehaviour<GachaManager>, IFramerateRequester, IProgressable
+    public partial class GachaManager : SingletonBehaviour<GachaManager>, IFramerateRequester, IProgressable
     {
         private float baseAspect = 1.0f;
 

@@ -1598,7 +1598,7 @@ public class GameUI : Panel, IHasStateHolder
 		return panel;
 	}
 
-	public BasicPanel ShowBuildingInfo(BuildingDef def, BuildingModel model)
+	public BasicPanel ShowBuildingInfo(BuildingDef def, BuildingModel model = null)
 	{
 		var vm = model != null ? new InfoWindowViewModel(facade.currentUser, model) : new InfoWindowViewModel((IHasBuildingParameter)def.GetTemporary());
 		return SingletonBehaviour<PanelManager>.Instance.Show<BasicPanel>("InfoWindowPanel", vm);

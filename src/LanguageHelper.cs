@@ -22,7 +22,7 @@ namespace President
 		/// 1 day 2 hours 5 minutes 9 seconds gives days, hours and minutes, and 0:02:07 gives
 		/// minutes and seconds. A span under one second (or negative) gives 0 seconds.
 		/// </summary>
-		public static string FormatTimeSpan(TimeSpan span, int units)
+		public static string FormatTimeSpan(this TimeSpan span, int units = 3)
 		{
 			if (span < TimeSpan.Zero)
 			{
@@ -53,7 +53,7 @@ namespace President
 		/// <summary>
 		/// Local date and time, e.g. 2015/07/01 09:05.
 		/// </summary>
-		public static string FormatDateTime(DateTime time)
+		public static string FormatDateTime(this DateTime time)
 		{
 			return time.ToLocalTime().ToString("yyyy/MM/dd HH:mm");
 		}

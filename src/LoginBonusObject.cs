@@ -28,6 +28,26 @@ public class LoginBonusObject : MonoBehaviour
 
 	private bool m_visible = true;
 	private Vector3 m_scale = Vector3.one;
+	private tk2dBaseSprite m_sprite;
+
+	/// <summary>
+	/// The object's picture, tinted with the time of day (one is added when it has none).
+	/// </summary>
+	public tk2dBaseSprite Sprite
+	{
+		get
+		{
+			if (m_sprite == null)
+			{
+				m_sprite = GetComponentInChildren<tk2dBaseSprite>(true);
+				if (m_sprite == null)
+				{
+					m_sprite = gameObject.AddComponent<tk2dSprite>();
+				}
+			}
+			return m_sprite;
+		}
+	}
 
 	public virtual void Setup(float positionRate, float hight, Vector3 localScale)
 	{

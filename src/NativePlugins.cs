@@ -23,7 +23,14 @@ public class NativePlugins {
 			s_initialized = true;
 			// Native setup runs core first, then serializer, then compression, and the managed
 			// serializer roots are registered only after all three.
-			InitPresidentNative();
+			try {
+				InitPresidentNative();
+			}
+			catch (System.DllNotFoundException) {
+				// Without the native library nothing ran, so the managed routines stay in use.
+				s_initialized = false;
+				return;
+			}
 			InitNativeSerializer();
 			InitFastZlib();
 			InitAfter();

@@ -595,7 +595,7 @@ namespace President
                         // For a matching type, a score of 1 is returned only when the input is a
                         // BuildingModel whose broken-restore state equals m_broken. Plain
                         // parameter inputs of that type score 0.
-                        if( building != null && building.IsBrokenRestore(disable : false) == m_broken ){
+                        if( building != null && building.IsBrokenRestore(ignoreBreakdown : false) == m_broken ){
                             return 1f;
                         }
                         return 0f;

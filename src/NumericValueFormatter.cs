@@ -8,7 +8,7 @@ namespace President
 	/// </summary>
 	public static class NumericValueFormatter
 	{
-		public static string FormatNumericSeparatorForGameUI(object value)
+		public static string FormatNumericSeparatorForGameUI(this object value)
 		{
 			if (value == null)
 			{

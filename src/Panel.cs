@@ -20,6 +20,7 @@ public class Panel : PanelBase {
         Showed,
         Hideing,
         Hided,
+        Intro,
     }
 
     public enum Layer {

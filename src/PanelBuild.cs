@@ -1221,7 +1221,7 @@ public class PanelBuild : Panel
 				// Buildings the user cannot buy more of are held back in nextItem2. They are keyed
 				// by their next buyable level and compare against the same nextLevel as the stores
 				// above the range.
-				if( building != null && user.GetBuyableNum(building.building) <= 0 ) {
+				if( building != null && user.GetBuyableNum(building.building, Session.current) <= 0 ) {
 					LevelDef lv = LevelBuildingGroupDef.GetNextBuyableLevel(building.building, user, user.level);
 					if( lv != null ) {
 						if (nextLevel == null || nextLevel.value > lv.value)

@@ -58,6 +58,14 @@ namespace President
 		private bool isMoveEndUpperLower = false;
 		private bool isCompleteLowerNameFall = false;
 
+		/// <summary>
+		/// Ratings given as points, as a match result gives them.
+		/// </summary>
+		public void Setup(int beforePoint, int afterPoint)
+		{
+			Setup(RatingModel.FromPoint(beforePoint), RatingModel.FromPoint(afterPoint));
+		}
+
 		public void Setup(RatingModel before, RatingModel after)
 		{
 			this.beforeRating = before;

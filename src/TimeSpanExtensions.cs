@@ -27,6 +27,11 @@ namespace President
 			return span.timeSpan.Mul(value);
 		}
 
+		public static TimeSpan Mul(this ScalableTimeSpan span, double value)
+		{
+			return span.timeSpan.Mul(value);
+		}
+
 		/// <summary>
 		/// Integer division of the ticks, e.g. 1 hour divided by 100 gives 36 seconds.
 		/// </summary>

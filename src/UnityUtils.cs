@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 /// </summary>
 public static class UnityUtils
 {
-	public static T Instantiate<T>(T original) where T : Object
+	public static T Instantiate<T>(this T original) where T : Object
 	{
 		return (T)Object.Instantiate(original);
 	}

@@ -948,7 +948,7 @@ namespace President.App
 			}));
 		}
 
-		public void SinglePlayStart(Panel panel)
+		public void SinglePlayStart(Panel panel = null)
 		{
 			SinglePlayStart(panel, null);
 		}

@@ -30,7 +30,7 @@ namespace President.App
 
 			void ShowTutorialPanel()
 			{
-				var panel = panels.Show("PassportManualPanel");
+				var panel = panels.Show<BasicPanel>("PassportManualPanel");
 				panel.OnRequestClose += () =>
 				{
 					ShowVisitorPanel();
@@ -115,7 +115,7 @@ namespace President.App
 				{
 					var user = target;
 					// The preview starts from the user's current passport values.
-					model.LoadModel(user.passport.passportId, user.passport.variationNum);
+					model.LoadModel(user.passport.passportId, user.passport.variationNum, true);
 				};
 
 				m_basePanel = panel;

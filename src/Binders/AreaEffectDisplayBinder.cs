@@ -149,7 +149,7 @@ namespace President.Binders
 
             var generateItem = BuildingGenerateItemDef.Get(building.buildingParam).FirstOrDefault();
             if (generateItem != null) {
-                var itemAmount = generateItem.GetAmountOfChangeItem(building, generateItem.count);
+                var itemAmount = building.GetAmountOfChangeItem(generateItem.count);
                 if (itemAmount != 0)
                 {
                     types.Add(AreaEffectDisplayType.ITEM);
@@ -161,7 +161,7 @@ namespace President.Binders
             var productItemDefs = BuildingProductItemDef.Get(building.buildingParam).ToList();
             if (productItemDefs.Any())
             {
-                var rate = productItemDefs.GetAmountOfChangeProductItemRate(building);
+                var rate = building.GetAmountOfChangeProductItemRate();
                 // Only rates above 100 are shown, as rate - 100 (rate 130 shows 30), with one
                 // entry per product item def sharing that amount.
                 if (rate > 100)

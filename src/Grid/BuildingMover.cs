@@ -38,8 +38,8 @@ namespace  President.Grid
             return facade.IsPlacable(
                 RectArea.Combine(GenerateUpdate().Select(x=>x.second.GetArea())),
                 GenerateUpdate().Select(x=>x.first).Cast<IBuildingModel>(),
-                forTutorial: false,
-                tapMoving: false
+                false,
+                false
             );
         } }
 

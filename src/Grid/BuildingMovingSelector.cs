@@ -37,7 +37,7 @@ namespace President.Grid
         protected void OnSelect(Building building) {
             // Empty taps and buildings that cannot be moved are ignored.
             if (building == null || !building.isMoveable) { return; }
-            facade.StartMove(building, tapMoving: false);
+            facade.StartMove(building, isDrag: false);
         }
 
         System.Action<Vector2, bool, bool> CreateHandler(Building building, GridFacade facade)

@@ -192,10 +192,10 @@ namespace President.Grid{
 
 		public static FreePointMovement StartFromRandomPointForAnimal()
 		{
-			var pos = SingletonBehaviour<GridFacade>.Instance.GetPlacablePositionForAnimal();
+			var pos = SingletonBehaviour<GridFacade>.Instance.GetPlacablePositionForAnimal(false);
 			var zoffset = GridLayerExtensions.ToVector(GridLayer.BUILDING);
 			var free = new FreePointMovement();
-			free.Initialize(pos, zoffset);
+			free.Initialize(pos, zoffset, false);
 			return free;
 		}
 		public static FreePointMovement StartFromRandomPointForFish(bool isEvent = false)

@@ -3,6 +3,7 @@
 
 using UnityEngine;
 using President.Views;
+using President.Models;
 
 namespace President.Grid {
 /// <summary>
@@ -40,8 +41,8 @@ public class FieldRange : Element
 	{
 		get
 		{
-			// A range tied to a building sits on BUILDING_LEVEL, and a free range sits on GROUND.
-			return m_model == null ? GridLayer.GROUND : GridLayer.BUILDING_LEVEL;
+			// A range tied to a building sits on BUILDING, and a free range sits on GROUND.
+			return m_model == null ? GridLayer.GROUND : GridLayer.BUILDING;
 		}
 	}
 	

@@ -23,11 +23,11 @@ namespace President.Grid
 		
 		public GridEffects.Type type { get; set; }
 		
-		public void Set(Vector2 pos, Rotation rot)
+		public void Set(Vector2 pos, Rotation rot = Rotation.NONE)
 		{
-			// AreaEdgeEffect uses the GridLinesOnTop layer offset and all others use EdgeEffect.
+			// AreaEdgeEffect uses the GROUND_EFFECT_2 layer offset and all others use GROUND_EFFECT.
 			// This sets their draw depth.
-			var fixvec = this is AreaEdgeEffect ? GridLayer.GridLinesOnTop.ToVector() : GridLayer.EdgeEffect.ToVector();
+			var fixvec = this is AreaEdgeEffect ? GridLayer.GROUND_EFFECT_2.ToVector() : GridLayer.GROUND_EFFECT.ToVector();
 			
 			var localPosition = (GridFacade.GridToLocal(pos) + fixvec);
 			this.transform.localPosition = localPosition;

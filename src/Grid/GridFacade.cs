@@ -221,6 +221,11 @@ namespace President.Grid
 
 		public EventQueue eventQueue = new EventQueue();
 
+		public readonly StorageTracker tracker = new StorageTracker();
+
+		/// <summary>The facilities on the grid, inactive ones included.</summary>
+		public List<Facility> FindFacilities() { return GetComponentsInChildren<Facility>(true).ToList(); }
+
 		[SerializeField]
 		private GameObject tileMapRenderDataRoot;
 
@@ -439,7 +444,7 @@ namespace President.Grid
 
 		void HandleSessionEvent(Session.Event evt)
 		{
-			if (evt.type == Session.EventType.STARTING_EFFECT)
+			if (evt.type == Session.EventType.FINISH_PREPARING)
 			{
 				GameUI.Instance.Refresh();
 			}
@@ -582,6 +587,21 @@ namespace President.Grid
 		{
 			modelToBuilding.Remove(building.model);
 			buildings.Remove(building);
+		}
+
+		/// <summary>
+		/// Takes the view of a building off the grid, as for a deleted building; the model itself
+		/// stays (the save-data editor stores it). A model without a view is left alone.
+		/// </summary>
+		public void Remove(BuildingModel model)
+		{
+			var building = Retrieve(model);
+			if (building != null)
+			{
+				RemoveBuilding(building);
+				building.ProcessEvents();
+				DestroyBuilding(building);
+			}
 		}
 
 		public Building CreateBuilding(IBuildingModel model, BuildingConfig config, bool initialBuilding = false)

@@ -87,7 +87,7 @@ namespace President.Grid
 				// Rare drops are spaced at least RareEmitInterval apart: three rare drops at the
 				// same moment play after 0, 0.5 and 1.0 seconds, and a drop arriving after the
 				// queue has drained plays at once.
-				var now		 = SingletonBehaviour<TimeProvider>.Instance.GetTime();
+				var now		 = TimeProvider.Instance.GetTime();
 				var emitTime = m_rareEmitTime + System.TimeSpan.FromSeconds(RareEmitInterval);
 				m_rareEmitTime = now > emitTime ? now : emitTime;
 				var sec = (float)(m_rareEmitTime - now).TotalSeconds;

@@ -32,7 +32,7 @@ namespace President.Grid
 
 		protected StaffDef m_staff;
 
-		public SkillInvokeContext(BuildingModel building, List<BuildingModel> targets, Action complete = null, Action prepare = null)
+		public SkillInvokeContext(BuildingModel building, List<BuildingModel> targets = null, Action complete = null, Action prepare = null)
 		{
 			m_invokeBuilding = building;
 			m_targetBuildings = targets;
@@ -74,6 +74,29 @@ namespace President.Grid
 			{
 				return m_staff;
 			}
+		}
+
+		/// <summary>
+		/// The skill that is used and its level: the invoker's active skill at the invoker's level.
+		/// </summary>
+		public SkillEntry skillEntry
+		{
+			get
+			{
+				return new SkillEntry(invokeBuilding.activeSkill, invokeBuilding.level);
+			}
+		}
+
+		public class SkillEntry
+		{
+			public SkillEntry(BuildingActiveSkill skill, int level)
+			{
+				this.skill = skill;
+				this.level = level;
+			}
+
+			public BuildingActiveSkill skill { get; private set; }
+			public int level { get; private set; }
 		}
 
 		public virtual bool showCutInEffect

@@ -185,6 +185,8 @@ namespace President.Grid
         /// gives 4. floatPos gives the unrounded value.
         /// </summary>
         public Vector2 pos { get { return new Vector2(Mathf.Round(m_pos.x), Mathf.Round(m_pos.y)); } set { if(!m_frozen) m_pos = value;Emit();} }
+        public int mapX { get { return (int)(pos.x * 100); } }
+        public int mapY { get { return (int)(pos.y * 100); } }
         public Vector2 floatPos { get { return m_pos; } set { if(!m_frozen)m_pos = value; Emit(); } }
         public void Rotate() { rotation = !rotation; Emit(); }
         void Emit() { if (OnEvent != null) OnEvent(new BuildingModel.Event(this)); }

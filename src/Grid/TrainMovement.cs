@@ -102,6 +102,7 @@ namespace President.Grid
         public enum RailState
         {
             None = 0,
+            InRail = None,
             EntryEndPoint = 1,
             EndPoint = 2,
         }

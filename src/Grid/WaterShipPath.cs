@@ -18,7 +18,7 @@ namespace President.Grid
 
 		protected bool IsRoad(Vector2 pos)
 		{
-			return SingletonBehaviour<GridFacade>.Instance.IsPlacableForAnimal(pos, isLeader: true);
+			return SingletonBehaviour<GridFacade>.Instance.IsPlacableForAnimal(pos, inWater: true);
 		}
 
 		public void Initialize(Vector3 grid)

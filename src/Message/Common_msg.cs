@@ -845,10 +845,12 @@ namespace Message
 		SHARE_POST_PRESENT,
 		OUT_PERIOD_PURCHASE,
 		SERVICE_END,
+		CONFIRM_RETURN_PAGER,
+		CONFIRM_VIEW_IN_APP_MESSAGE,
 		/// <summary>
-		/// This is not a text key. Its value equals the number of keys before it, which is 778
+		/// This is not a text key. Its value equals the number of keys before it, which is 780
 		/// here. It serves as a count or array size, or as an exclusive upper bound when looping
-		/// over keys. Casting an int to this enum never throws, so only 0..777 are named keys; 778
+		/// over keys. Casting an int to this enum never throws, so only 0..779 are named keys; 780
 		/// and above, and negatives, have no name.
 		/// </summary>
 		MAX_NUM

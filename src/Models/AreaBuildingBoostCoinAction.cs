@@ -44,7 +44,7 @@ namespace President.Models
                 // A DateTime minus a TimeSpan gives a DateTime. For example, an action time of
                 // 12:00 with an increaseTime of 30 minutes gives 11:30.
                 DateTime span = time - model.increaseTime;
-                building.BoostCoin(span);
+                model.BoostCoin(span);
             }
 
             return true;

@@ -386,6 +386,14 @@ namespace President.Models
         }
 
         /// <summary>
+        /// The buildings one attack damages: the target building alone.
+        /// </summary>
+        public List<BuildingModel> GetTargetBuildings(Session session)
+        {
+            return new List<BuildingModel> { this.GetTargetBuilding(session.buildings) };
+        }
+
+        /// <summary>
         /// 攻撃目標を取得（Defender用）
         /// </summary>
         /// <param name="attackers">アタッカー一覧</param>
@@ -738,4 +746,3 @@ namespace President.Models
         }
     }
 }
-

@@ -125,6 +125,14 @@ namespace President.Models
 
 		public bool isFinish { get { return m_isFinish; } }
 
+		public CollectionManager<BuildingModel>.Ref branchHash { get { return m_branchHash; } }
+
+		/// <summary>
+		/// The cooldown that follows a completed buyout: it ends ADD_COOLTIME after completedAt.
+		/// </summary>
+		public static readonly System.TimeSpan ADD_COOLTIME = System.TimeSpan.FromHours(1);
+		public System.DateTime coolTime { get { return m_completedAt + ADD_COOLTIME; } }
+
 		/// <summary>
 		/// The branch owner takes precedence over the stored user.
 		/// </summary>

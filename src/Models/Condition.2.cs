@@ -72,7 +72,7 @@ namespace President.Models
 
 		public override string GetDescription()
 		{
-			var msg = GameString.GetString(mob == null ? Message.Common_msg.MISSION_TRIGGER_MOB_TAP_ANY : Message.Common_msg.MISSION_TRIGGER_MOB_TAP_SPECIAL);
+			var msg = GameString.GetString(mob == null ? Message.Common_msg.MISSION_TRIGGER_MOB_TAP_ANY : Message.Common_msg.MISSION_TRIGGER_MOB_TAP);
 			var desc = string.Format(msg, value);
 
 			return desc;
@@ -102,7 +102,7 @@ namespace President.Models
 
 		public override string GetDescription()
 		{
-			var msg = GameString.GetString(mob == null ? Message.Common_msg.MISSION_TRIGGER_MOB_RECOVERSTALL_ANY : Message.Common_msg.MISSION_TRIGGER_MOB_RECOVERSTALL_SPECIAL);
+			var msg = GameString.GetString(mob == null ? Message.Common_msg.MISSION_TRIGGER_MOB_RECOVER_STALL_ANY : Message.Common_msg.MISSION_TRIGGER_MOB_RECOVER_STALL);
 			var desc = string.Format(msg, value);
 
 			return desc;

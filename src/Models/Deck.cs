@@ -365,7 +365,6 @@ namespace President.Models
             // A type with no entry in deckTypeWeight gets a rate of 1.
             System.Func<BuildingTypeDef, DeckTypeWeightEntry> convert = x => {
                 var fetch = ConstantsDef.Instance.deckTypeWeights.FirstOrDefault (y => y.type.id == x.id);
-
                 var entry = new DeckTypeWeightEntry {
                     type = x.Reference,
                     rate = fetch == null ? 1 : fetch.rate

@@ -1,4 +1,5 @@
 using System;
+using President.Models.Defs;
 
 namespace President.Models
 {

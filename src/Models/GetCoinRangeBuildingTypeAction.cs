@@ -69,7 +69,7 @@ namespace President.Models {
 			var building = GetValue(user.buildings);
 			var skill = building.activeSkill as GetCoinRangeBuildingTypesSkill;
 			var context = new SkillInvokeContext(building, m_targetBuildings, () => {
-				user.GetFee(this.coin);},null);
+				user.GetFee(this.coin, 1);},null);
 			context.time = skill.skillParam.time;
 			context.coinReward = new CoinReward() {
 				value = (XorLong)(long)(int)(long)coin.coin

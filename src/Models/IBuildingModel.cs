@@ -30,6 +30,12 @@ namespace President.Models {
 		Vector2 pos { get; }
 
 		/// <summary>
+		/// The position in hundredths of a cell, as the staff skill effects lay out their copies.
+		/// </summary>
+		int mapX { get; }
+		int mapY { get; }
+
+		/// <summary>
 		/// rotation is a bool, so a building has exactly two orientations.
 		/// </summary>
 		bool rotation { get; }

@@ -68,6 +68,14 @@ namespace President.Models
             [SerializableField("rare")]
             [Optional]
             public XorInt rare;
+
+            /// <summary>
+            /// Values of rare. Normal is also the value of a bonus without one.
+            /// </summary>
+            public static class Rarity
+            {
+                public const int Normal = 0;
+            }
         }
     }
 }

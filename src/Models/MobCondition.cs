@@ -88,8 +88,8 @@ namespace President.Models
 			// With no mob set, the "any mob" text is used. Both texts take the target value as
 			// {0}.
 			var strKey = GameString.GetString(mob != null
-				? Common_msg.WORLD_MISSION_BALLOON_MOB_TYPE_DESCRIPTION
-				: Common_msg.WORLD_MISSION_BALLOON_MOB_ANY_DESCRIPTION
+				? Common_msg.MISSION_TRIGGER_MOB_BALLOON
+				: Common_msg.MISSION_TRIGGER_MOB_BALLOON_ANY
 			);
 
 			var description = string.Format(strKey, value);

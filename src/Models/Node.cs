@@ -41,6 +41,17 @@ namespace President.Models
 			b.Unlink(a);
 		}
 
+		/// <summary>
+		/// Drops every link of this node, on both sides.
+		/// </summary>
+		public void UnlinkFromOthers()
+		{
+			foreach (var other in others)
+			{
+				Unlink((T)this, other);
+			}
+		}
+
 
 	}
 

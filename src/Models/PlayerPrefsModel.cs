@@ -5,7 +5,6 @@ using System.Linq;
 
 using Serializer = President.Serializer;
 
-
 #if cs
 using System.Linq;
 #else //if cs

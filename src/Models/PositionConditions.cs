@@ -585,6 +585,11 @@ namespace President.Models
     [SubClass(ConditionType.SHOP_BUTTON), StaticSerializable]
     public class ViewPageCondition : TargetUserCondtion, IStaticSerializable
     {
+        /// <summary>
+        /// The progress one view of the shop screen adds.
+        /// </summary>
+        public const int SHOP = 1;
+
         private static DicKey __id = new DicKey("id");
         private static DicKey __m_value = new DicKey("value");
         private static DicKey __incrementable = new DicKey("incrementable");

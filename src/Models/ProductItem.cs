@@ -73,7 +73,7 @@ namespace President.Models
 		{
 			// The clock restarts only when the queue is empty, so queuing more does not delay
 			// items already running.
-			if(GetItemNum() == 0) { m_startedAt = SingletonBehaviour<TimeProvider>.Instance.GetTime(); }
+			if(GetItemNum() == 0) { m_startedAt = TimeProvider.Instance.GetTime(); }
 			m_products.Add(new ProductUpgradeItemModel(_ref.Value));
 		}
 
@@ -93,7 +93,7 @@ namespace President.Models
 			if(m_products.Any(p => (p.items == null))) { return false; }
 
 			DateTime span = GetStartedAt(model);
-			DateTime now = SingletonBehaviour<TimeProvider>.Instance.GetTime();
+			DateTime now = TimeProvider.Instance.GetTime();
 			// Times accumulate: started at 10:00 with items of 30 and 20 minutes, index 1
 			// completes at 10:50.
 			for(int i = 0; i <= index; ++i)

@@ -16,7 +16,7 @@ namespace President.Models
         public override string GetDescription()
         {
             //スターター以外が選択されていたときは、昇格時用のmsgを出す
-            var msgId = building.IsStarter() ? Common_msg.MISSION_TRIGGER_CREATE_STARTER_BUILDING : Common_msg.MISSION_TRIGGER_UP_RANK_CREATE_BUILDING;
+            var msgId = building.IsStarter() ? Common_msg.MISSION_TRIGGER_BUILDING : Common_msg.MISSION_TRIGGER_RANKUP_BUILDING;
             var msg = GameString.GetString(msgId);
             // The building name fills the first placeholder of either message.
             return string.Format(msg, building.name);

@@ -1,3 +1,5 @@
+using System.Linq;
+
 namespace President.Models
 {
 	/// <summary>
@@ -30,6 +32,20 @@ namespace President.Models
 			// Points at rating id 1, leaves point unchanged and returns this for chaining.
 			m_def = new Def<Defs.RatingDef>.Ref(1);
 			return this;
+		}
+
+		/// <summary>
+		/// A rating at the given points: the first tier by id whose upPoint is above them, or the
+		/// last tier when none is.
+		/// </summary>
+		public static RatingModel FromPoint(int point)
+		{
+			var defs = Def<Defs.RatingDef>.GetAll().OrderBy(d => d.id).ToList();
+			var def = defs.FirstOrDefault(d => point < d.upPoint) ?? defs.Last();
+			var model = new RatingModel();
+			model.m_def = def.Reference;
+			model.m_point = point;
+			return model;
 		}
 
 		public SpriteRepresentation GetIconBig()

@@ -37,7 +37,7 @@ namespace President.Models
         // Total price is saleCoin times count, e.g. 30 coins for each of 4 items gives 120. The
         // other two amounts are 0.
         var totalPrice = new PriceModel((long)(itemModel.Item.saleCoin * m_sellCount), 0, 0);
-        var fee = context.GetFee(totalPrice);
+        context.GetFee(totalPrice, 1);
       }
 
       return true;

@@ -231,7 +231,7 @@ public class Session : ILockable {
 
 		var chooseEvent = evts.ChooseByWeights();
 		UserModel user = null;
-		if (chooseEvent.targetUser == EventPanel.Target.ALL) {
+		if (chooseEvent.targetUser == EventPanel.TargetUser.ALL) {
 			user = current.allUsers.NotNull().Choose();
 		}
 
@@ -267,7 +267,7 @@ public class Session : ILockable {
 
 		var chooseEvent = evts.Choose();
 		UserModel user = null;
-		if (chooseEvent.targetUser == EventPanel.Target.ALL) {
+		if (chooseEvent.targetUser == EventPanel.TargetUser.ALL) {
 			user = current.allUsers.NotNull().Choose();
 		}
 

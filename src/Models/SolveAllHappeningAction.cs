@@ -139,7 +139,7 @@ namespace President.Models
 						GameUI.Instance.UnlockInput();
 						Session.current.ActionUnlock();
 						user.RecalculatePopulation();
-						Session.current.UpdateAreaPeople(replace: true);
+						Session.current.UpdateAreaPeople(true);
 					},
 					() =>
 					{
@@ -162,7 +162,7 @@ namespace President.Models
 					}
 				}
 				user.RecalculatePopulation();
-				Session.current.UpdateAreaPeople(replace: true);
+				Session.current.UpdateAreaPeople(true);
 			}
 			return true;
 		}

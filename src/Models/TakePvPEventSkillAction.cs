@@ -28,7 +28,7 @@ namespace President.Models
 
     }
 
-    public TakePvPEventSkillAction(BuildingModel building) : base(building)
+    public TakePvPEventSkillAction(BuildingModel building) : base(building, null)
     {
       var param = building.activeSkill as TakeRandomPvpEventSkill;
       // The coin amount is captured when the action is built, so the COIN event pays the skill
@@ -40,7 +40,7 @@ namespace President.Models
     {
       // An event that is already set is kept rather than rolled again, and the coin grant below
       // only runs together with the roll.
-      if (m_eventType == PvPSkillEvent.NONE)
+      if (m_eventType == PvPSkillEvent.LOSING)
       {
         BuildingModel building = GetPrimaryValue(user.buildings);
         var param = (building.activeSkill as TakeRandomPvpEventSkill);
@@ -168,7 +168,7 @@ namespace President.Models
       var values = new List<PvPSkillEvent>();
       foreach (PvPSkillEvent e in Enum.GetValues(typeof(PvPSkillEvent)))
       {
-        if (e != PvPSkillEvent.NONE)
+        if (e != PvPSkillEvent.LOSING)
         {
           values.Add(e);
         }

@@ -7,7 +7,7 @@ using President.Tutorial;
 
 namespace President.Models
 {
-	public class UserModel : ILockable, IHasCompatibleVersion, IHasHash, IHasMoney, IHasRank, IHasTeamId, IHasUserExecutor, IHasUserId,
+	public partial class UserModel : ILockable, IHasCompatibleVersion, IHasHash, IHasMoney, IHasRank, IHasTeamId, IHasUserExecutor, IHasUserId,
 		IMinimumUserModel, IUserRelationshipModel
 	{
 		static Logger s_logger = new Logger("ingame.model.user");
@@ -48,6 +48,7 @@ namespace President.Models
 			SHOW_REMODEL_COMPLETE,  //改装終了演出
 			SHOW_PVP_LIST,          //PvPリスト表示
 			SHOW_CRAFT_LABO,	    //ツム進化リスト
+			PLAY_EFFECT,			// 演出の再生が終わった
 		}
 
 		/// <summary>

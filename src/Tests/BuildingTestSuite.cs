@@ -33,7 +33,7 @@ namespace President.Tests
 
             // Built with an empty price. FlushActions sends it, and DetectNetworkError makes a
             // network error fail the suite in Teardown.
-            user.Build(PriceModel.Empty, store);
+            user.Build(PriceModel.Empty, store, 0, 0, false);
             yield return FlushActions();
         }
 
@@ -45,7 +45,7 @@ namespace President.Tests
             var store = GetSample();
             var initial = user.buildings.Count(x => x.def.id == store.building.id);
 
-            user.Build(PriceModel.Empty, store);
+            user.Build(PriceModel.Empty, store, 0, 0, false);
             yield return FlushActions();
 
             var totalCount = user.buildings.Count();
@@ -62,7 +62,7 @@ namespace President.Tests
 
             var store = GetSample();
 
-            user.Build(PriceModel.Empty, store);
+            user.Build(PriceModel.Empty, store, 0, 0, false);
             yield return FlushActions();
 
             var building = user.buildings.FirstOrDefault(x => x.def.id == store.building.id);

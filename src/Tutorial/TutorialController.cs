@@ -316,7 +316,7 @@ namespace President.Tutorial
             string path;
             switch(presenter)
             {
-            case MessagePresenter.ELIZABETH:
+            case MessagePresenter.PENNY:
                 path = "Elizabeth_test";
                 break;
             case MessagePresenter.BILLBANKS:

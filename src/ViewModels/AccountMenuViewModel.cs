@@ -1,9 +1,10 @@
 using UnityEngine;
 using President.Models;
-using Language = Message.Common_msg;
 
 namespace President.ViewModels
 {
+	using Language = Message.Common_msg;
+
 	/// <summary>
 	/// Read-only account state for the menu. Its commands are raised for the view to handle.
 	/// </summary>

@@ -139,7 +139,7 @@ namespace President.ViewModels
 				if (this.m_building is Models.IBuildingModel)
 				{
 					var placableArea = (Models.IBuildingModel)this.m_building;
-					Models.RectArea area = placableArea.GetEffectArea();
+					Models.RectArea area = (Models.RectArea)placableArea.GetEffectArea();
 					return string.Format("{0}x{1}", area.width, area.height);
 				}
 				else

@@ -1125,7 +1125,7 @@ namespace President.ViewModels
 		{
 			get
 			{
-				return !Session.current.isMulti && Def<OpenUITriggerDef>.Get(GameUIElement.Behaviour.BTN_RANKING) != null;
+				return !Session.current.isMulti && OpenUITriggerDef.Get(GameUIElement.Behaviour.BTN_RANKING) != null;
 			}
 		}
 
@@ -1136,7 +1136,7 @@ namespace President.ViewModels
 		{
 			get
 			{
-				return !Session.current.isMulti && Def<OpenUITriggerDef>.Get(GameUIElement.Behaviour.BTN_RANKING) != null &&
+				return !Session.current.isMulti && OpenUITriggerDef.Get(GameUIElement.Behaviour.BTN_RANKING) != null &&
 				      Session.current.peopleRanking > 0;
 			}
 		}

@@ -459,13 +459,13 @@ namespace President.ViewModels
                 // on both sides of the shape: range 1 and shape 2 give 1*2+2 = 4.
                 if( m_model is IBuildingModel )
                 {
-                    var area = ( (IBuildingModel)m_model ).GetEffectArea();
+                    var area = (RectArea)( (IBuildingModel)m_model ).GetEffectArea();
                     return string.Format( "{0}x{1}", area.width, area.height );
                 }
                 else
                 {
                     var effectRange = m_model.GetEffectRange();
-                    var shape = m_model.GetShape();
+                    var shape = m_model.GetShape(false);
                     return string.Format( "{0}x{1}", effectRange.x * 2 + shape.x, effectRange.y * 2 + shape.y );
                 }
             }

@@ -420,11 +420,11 @@ public MobMessageModel model {
                                                            // エフェクトの表示
                                                            foreach (var reward in responseModel.rewards) {
                                                              if (reward is CoinReward) {
-                                                               ExpStarController.I.AddCoinStar(pos);
+                                                               ExpStarController.I.AddCoinStar(pos, 3);
                                                                CollectCoinEffect.I.ShotCoin(pos, (reward as CoinReward).GetAmount(userModel));
 
                                                              } else if (reward is BattlePointReward) {
-                                                               ExpStarController.I.AddBattlePointStar(pos);
+                                                               ExpStarController.I.AddBattlePointStar(pos, Vector3.zero, 1);
                                                                CollectCoinEffect.I.ShotBattlePoint(pos, reward.GetAmount(userModel));
                                                              } else if (reward is ItemReward) {
                                                                var itemReward = reward as ItemReward;

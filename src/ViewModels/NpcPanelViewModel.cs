@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 using President.Models;
 using President.Models.Apis.Tournament;
 

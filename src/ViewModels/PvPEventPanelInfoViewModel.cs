@@ -185,7 +185,7 @@ namespace President.ViewModels
 
                 if(m_param != null)
                 {
-                    if (m_param.eventPanel.targetObject == EventPanel.TargetObject.ME)
+                    if (m_param.eventPanel.targetObject == EventPanel.TargetObject.COIN)
                     {
                         yield return new PvPEventPanelInfoStringViewModel(GameString.GetString(Message.Common_msg.COIN));
                     }

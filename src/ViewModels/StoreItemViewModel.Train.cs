@@ -74,7 +74,7 @@ namespace President.ViewModels
 			public int itemType {
 				// Always reports TRAIN regardless of the wrapped ItemDef, so the description panel
 				// picks the train layout.
-				get { return (int)STORE_ITEM_TYPE.TRAIN; }
+				get { return (int)ItemDef.TYPE.TRAIN; }
 			}
 
 			public string description {

@@ -9,6 +9,8 @@ namespace President.ViewModels
 	/// </summary>
 	public class ViewModel
 	{
+		protected static Logger logger = new Logger("view model");
+
 		List<IViewModelHandler> m_handlers = new List<IViewModelHandler>();
 		ViewModel m_parent;
 

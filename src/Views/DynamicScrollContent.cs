@@ -10,6 +10,7 @@ namespace President.Views
 	/// onCreate once; onVisible makes the entry when the placeholder comes on screen, onInvisible
 	/// lets it go when it leaves; setting context calls onContextChanged so the entry rebinds.
 	/// The screen is not drawn here, so a placeholder counts as on screen from the start.
+	/// A frozen placeholder keeps its entry as it is: it neither makes nor lets go of it again.
 	/// </summary>
 	public class DynamicScrollContent : MonoBehaviour
 	{
@@ -18,6 +19,7 @@ namespace President.Views
 		private Action<GameObject> m_onInvisible;
 		private Action<GameObject> m_onContextChanged;
 		private bool m_visible;
+		private bool m_frozen;
 
 		public Rect rect { get; private set; }
 
@@ -35,6 +37,16 @@ namespace President.Views
 		}
 
 		public bool isVisible { get { return m_visible; } }
+
+		public bool isFrozen { get { return m_frozen; } }
+
+		/// <summary>
+		/// Keeps the entry as it is from now on.
+		/// </summary>
+		public void Freeze()
+		{
+			m_frozen = true;
+		}
 
 		public static DynamicScrollContent Acquire(int layer, string name, Rect rect, object context,
 			Action<GameObject> onCreate, Action<GameObject> onVisible, Action<GameObject> onInvisible, Action<GameObject> onContextChanged)
@@ -60,7 +72,7 @@ namespace President.Views
 		/// </summary>
 		public void SetVisible(bool visible)
 		{
-			if (m_visible == visible)
+			if (m_visible == visible || m_frozen)
 			{
 				return;
 			}

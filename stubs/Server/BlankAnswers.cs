@@ -21,7 +21,43 @@ namespace President.Server
 		/// </summary>
 		public static object For(Type type)
 		{
-			return ObjSerializer.Serialize(Create(type, 0));
+			return Serialize(Create(type, 0));
+		}
+
+		/// <summary>
+		/// The plain tree of obj, less the optional members that are null, so that the reader
+		/// keeps their initial values.
+		/// </summary>
+		public static object Serialize(object obj)
+		{
+			var tree = ObjSerializer.Serialize(obj);
+			DropNullOptionals(obj, tree);
+			return tree;
+		}
+
+		private static void DropNullOptionals(object obj, object tree)
+		{
+			var dictionary = tree as Dictionary<string, object>;
+			if (obj == null || dictionary == null)
+			{
+				return;
+			}
+			foreach (var field in SerializedFields(obj.GetType()))
+			{
+				var name = ((SerializableFieldAttribute)field.GetCustomAttributes(typeof(SerializableFieldAttribute), true)[0]).fieldName;
+				var value = field.GetValue(obj);
+				if (value == null)
+				{
+					if (field.GetCustomAttributes(typeof(OptionalAttribute), true).Length > 0)
+					{
+						dictionary.Remove(name);
+					}
+				}
+				else if (dictionary.ContainsKey(name) && !(value is IEnumerable))
+				{
+					DropNullOptionals(value, dictionary[name]);
+				}
+			}
 		}
 
 		public static object Create(Type type, int depth)
@@ -55,14 +91,22 @@ namespace President.Server
 			{
 				return obj;
 			}
-			foreach (var field in SerializedFields(type))
+			Fill(obj, depth);
+			return obj;
+		}
+
+		/// <summary>
+		/// Fills the serialized members of obj that are null with blank values.
+		/// </summary>
+		public static void Fill(object obj, int depth)
+		{
+			foreach (var field in SerializedFields(obj.GetType()))
 			{
 				if (field.GetValue(obj) == null)
 				{
 					field.SetValue(obj, Create(field.FieldType, depth + 1));
 				}
 			}
-			return obj;
 		}
 
 		/// <summary>

@@ -12,10 +12,11 @@ namespace President.Server
 	/// The cities of the players, kept as the plain tree of the login answer (a SingleLoginModel
 	/// as ObjSerializer writes it), built and changed with the project's own model classes and
 	/// master data.
-	/// A new player starts at the first level, in the first area, with no buildings, no coin beyond
-	/// the city's start and no gold. Of the actions a client sends, the ones that change what the
-	/// login answer shows are applied: buildings built (paid with coin, or with gold the player
-	/// has), moved and removed. The others are accepted and counted.
+	/// A new player starts at the first level, in one area of the first area kind, with no
+	/// buildings, no coin and no gold. Of the actions a client sends, the ones that change what the
+	/// login answer shows are applied: buildings built (coin is the client's to check; gold must be
+	/// in the player's hands on the server and is taken), moved and removed. The others are
+	/// accepted and counted.
 	/// </summary>
 	public class Cities
 	{
@@ -38,23 +39,42 @@ namespace President.Server
 			}
 		}
 
+		/// <summary>
+		/// The login model of a new player: a user at the first level with no coin and no gold,
+		/// owning one area of the first area kind at its initial size, and nothing built; every
+		/// other member blank.
+		/// </summary>
 		public Dictionary<string, object> NewCity(UserRecord record)
 		{
 			var login = (SingleLoginModel)BlankAnswers.Create(typeof(SingleLoginModel), 0);
-			var city = (Dictionary<string, object>)ObjSerializer.Serialize(login);
 
-			var user = (Dictionary<string, object>)ObjSerializer.Serialize(BlankAnswers.Create(typeof(UserModel), 0));
-			user["id"] = record.id;
-			user["name"] = "Player" + record.id;
-			var level = Def<LevelDef>.GetAll().FirstOrDefault();
-			user["levelId"] = level != null ? level.id : 0;
-			user["gold"] = 0;
-			city["user"] = user;
-			city["buildings"] = new List<object>();
-			city["version"] = 0;
-			city["newsId"] = 0;
+			var areaDef = Def<AreaDef>.GetAll().First();
+			var area = new AreaModel(areaDef, new UserModel(record.id, null));
+			area.range = areaDef.initialSize;
+			var user = new UserModel(record.id, area.hash);
+			BlankAnswers.Fill(user, 0);
+			var areas = new Areas();
+			areas.Add(area);
+
+			Set(login, "user", user);
+			Set(login, "areas", areas);
+			Set(login, "buildings", new Buildings());
+
+			var city = (Dictionary<string, object>)BlankAnswers.Serialize(login);
+			var userTree = (Dictionary<string, object>)city["user"];
+			userTree["name"] = "Player" + record.id;
 			city["totalPlayDayCount"] = 1;
 			return city;
+		}
+
+		/// <summary>
+		/// Sets the member of obj serialized under key.
+		/// </summary>
+		private static void Set(object obj, string key, object value)
+		{
+			var field = BlankAnswers.SerializedFields(obj.GetType())
+				.First(f => ((SerializableFieldAttribute)f.GetCustomAttributes(typeof(SerializableFieldAttribute), true)[0]).fieldName == key);
+			field.SetValue(obj, value);
 		}
 
 		/// <summary>
@@ -149,7 +169,7 @@ namespace President.Server
 				Convert.ToBoolean(action["rotation"]),
 				action["hash"] as string,
 				new Users.Ref(record.id));
-			Buildings(record).Add(ObjSerializer.Serialize(building));
+			Buildings(record).Add(BlankAnswers.Serialize(building));
 		}
 
 		private void Move(UserRecord record, Dictionary<string, object> action)

@@ -80,6 +80,11 @@ namespace UnityEngine
 	{
 	}
 
+	/// <summary>The legacy particle renderer (Unity 4); it keeps enabled and draws nothing.</summary>
+	public class ParticleRenderer : Renderer
+	{
+	}
+
 	public class SkinnedMeshRenderer : Renderer
 	{
 		[SerializeField] Mesh m_Mesh;

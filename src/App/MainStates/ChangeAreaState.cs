@@ -104,7 +104,7 @@ namespace President.App.MainStates {
 		{
 			// Once login completes, the game restarts in single-player mode.
 			Enter<StartingState>(s => {
-				s.Setup (StartingState.LoginType.Single);
+				s.Setup (StartingState.LoginType.Single, false, true);
 			});
 		}
 

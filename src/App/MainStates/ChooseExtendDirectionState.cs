@@ -29,7 +29,7 @@ namespace President.App.MainStates {
 			// the state.
 			m_storedRange = GetRangeImpl();
 			GameUI.Instance.Lock ();
-			SingletonBehaviour<GridInput>.Instance.SetMode (false, false);
+			SingletonBehaviour<GridInput>.Instance.SetMode (false, false, true, true, false);
 			if (!IsPossibleToExtend (Direction.UL) &&
 				!IsPossibleToExtend (Direction.UR) &&
 				!IsPossibleToExtend (Direction.BL) &&

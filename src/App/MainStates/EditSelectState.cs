@@ -309,7 +309,7 @@ namespace President.App.MainStates
             while (updated.Count > 0)
             {
                 var b = updated.First();
-                var building = facade.FindBuildingByModel(b);
+                var building = facade.Retrieve(b);
                 // Clearing the model before setting it again makes the building take up the same
                 // instance anew.
                 building.SetModel(null);
@@ -410,7 +410,7 @@ namespace President.App.MainStates
             tempdata.Remove(s);
             Vector2 shape = b.GetShape(s.rotate);
             RectArea rect = new RectArea(s.x, s.y, (int)shape.x, (int)shape.y);
-            return this.facade.IsPlacable(rect, new List<IBuildingModel>() { b });
+            return this.facade.IsPlacable(rect, new List<IBuildingModel>() { b }).succeeded;
         }
 
         /// <summary>

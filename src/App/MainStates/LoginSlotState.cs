@@ -106,7 +106,7 @@ namespace President.App.MainStates
 					    null
 				);
 
-			m_panel.Stop(get: 0, skill: skill.activeSkill);
+			m_panel.Stop(index: 0, skill: skill.activeSkill);
 
 			yield return new WaitForSeconds(0.5f);
 

@@ -133,7 +133,7 @@ namespace President.App.MainStates
 			// The panel closes and the state returns to in-game before the move from storage
 			// starts.
 			Close();
-			facade.StartMoveFromStorage(model.def , ()=>{});
+			facade.StartMoveFromStorage(model.def , ()=>{}, false, Vector2.zero);
 		}
 
 		protected void Use(ItemModel model)

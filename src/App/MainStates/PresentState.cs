@@ -210,9 +210,9 @@ namespace President.App.MainStates
 
             var dialogP = GameUI.Instance.ShowPresentDialog(
                             message,
-                            onClose: () => { if (m_viewModel.count == 0) Close(); },
-                            onBuildStart: BuildStart,
-                            available: available);
+                            onOk: () => { if (m_viewModel.count == 0) Close(); },
+                            onBuildImmediately: BuildStart,
+                            buildable: available);
             panels.Manage(dialogP);
         }
 
@@ -225,7 +225,7 @@ namespace President.App.MainStates
                 var building = m_lastAcceptedPresent.item as BuildingPresent;
                 if (building != null)
                 {
-                    GridFacade.Instance.StartMoveFromStorage(building.building, () => { }, false);
+                    GridFacade.Instance.StartMoveFromStorage(building.building, () => { }, false, Vector2.zero);
                 }
             });
         }
@@ -281,7 +281,7 @@ namespace President.App.MainStates
                         if (currentCount < (int)addStorageBuilding.count)
                         {
                             GridFacade.Instance.storageBuildings.Add(
-                                building: addStorageBuilding.building,
+                                param: addStorageBuilding.building,
                                 count: (int)addStorageBuilding.count - currentCount);
                         }
                     }

@@ -38,7 +38,7 @@ namespace President.App.MainStates
 
 			// Only buildings with a shipping passive skill can show this screen. Without one, the
 			// state leaves at once. The skill also supplies the panel name.
-			var skill = m_build.availablePassiveSkills.FirstOrDefault(x => x.descDef.identifier == PassiveSkillType.SHIPPING) as Skills.ShippingPassiveSkill;
+			var skill = m_build.availablePassiveSkills.FirstOrDefault(x => x.descDef.identifier == PassiveSkillType.SHIPPING) as Models.Skills.ShippingPassiveSkill;
 
 			if (skill == null) {
 				Close ();
@@ -104,7 +104,7 @@ namespace President.App.MainStates
 							// t is the time from now until startedAt. For example, startedAt ten
 							// minutes ahead gives ten minutes. Nothing is charged or boosted when
 							// the gold price is not above zero.
-							TimeSpan t = s.startedAt - SingletonBehaviour<TimeProvider>.Instance.GetTime();
+							TimeSpan t = s.startedAt - TimeProvider.Instance.GetTime();
 							PriceModel p1 = PriceModel.TimeBoostGold(t);
 							if ((int)p1.gold > 0)
 							{
@@ -112,7 +112,7 @@ namespace President.App.MainStates
 								if ((bool)r) {
 									m_build.shippings.BoostWaitTime(user, s, p1);
 								} else {
-									GameUI.Instance.ShowInsufficient(r, null);
+									GameUI.Instance.ShowInsufficient(r);
 								}
 							}
 						}, 

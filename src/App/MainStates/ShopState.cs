@@ -53,6 +53,14 @@ namespace President.App.MainStates
 
 		public override bool trackable { get { return false; } }
 
+		// True while the application is in the background (e.g. after opening an outside page).
+		private bool paused;
+
+		private void OnApplicationPause(bool pauseStatus)
+		{
+			paused = pauseStatus;
+		}
+
 		public ShopState()
 			: base()
 		{

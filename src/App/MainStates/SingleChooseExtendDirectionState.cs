@@ -53,7 +53,7 @@ namespace President.App.MainStates
 			}
 			var targetCond = currentUser.area.def.GetExtendConditions(nextMaxX, nextMaxY)
 				.OfType<TargetUserCondtion>()
-				.FirstOrDefault(cond => !cond.IsValid(currentUser));
+				.FirstOrDefault(cond => !cond.IsValidWithoutProgress(currentUser));
 			if (targetCond == null) return null;
 			return targetCond.GetDesc();
 		}

@@ -518,6 +518,20 @@ namespace President.App.MainStates
 			}
 		}
 
+		/// <summary>
+		/// The buildings the skill acts on, for placing the use-building effects: the targets the
+		/// skill chose when it was invoked (kept in the context), or the invoker itself for a
+		/// skill without targets.
+		/// </summary>
+		List<Models.BuildingModel> ComputeAffectedBuildingModels(Models.BuildingModel invoker, Models.Defs.BuildingActiveSkill skill, int level)
+		{
+			if (m_context.targetBuildings.IsNullOrEmpty())
+			{
+				return new List<Models.BuildingModel> { invoker };
+			}
+			return m_context.targetBuildings.ToList();
+		}
+
 		class EffectInfo
 		{
 			public enum Target

@@ -1,6 +1,7 @@
 using UnityEngine;
 using President.Models;
 using President.App;
+using President.Models.Defs;
 
 namespace President.Grid.PromotionControllerStates
 {

@@ -21,7 +21,7 @@ namespace President.Grid.PromotionControllerStates
 			PromotionContext context = model.promotionContext;
 			return context.executable && m_user != null
 				&& m_user.IsPayable(context.promotion)
-				&& context.promotion.level <= m_user.level;
+				&& !(context.promotion.level > m_user.level);
 		}
 		
 		protected override void Foward ()

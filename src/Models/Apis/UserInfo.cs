@@ -8,7 +8,7 @@ namespace President.Models.Apis
     [EntryPoint("/user-friends/status")]
     public class UserInfo : Api<UserInfoModel>
     {
-        [SerializableField("userId")]
+        [PostParam("userId")]
         protected XorInt m_userId;
 
         protected string m_userRegion;

@@ -38,6 +38,14 @@ namespace President.Models.Defs
         [SerializableField("notInvokableMessages", "発動できなかったときの警告文"), Optional]
         protected List<TranslateModel> m_notInvokableMessages;
 
+        /// <summary>
+        /// Timing of this staff's skill effects; null when the data has none.
+        /// </summary>
+        [SerializableField("option"), Optional]
+        protected Grid.SkillFXOption m_option;
+
+        public Grid.SkillFXOption option { get { return this.m_option; } }
+
         public string name { get { return this.m_name; } }
 
         public ColorModel effectColor { get { return this.m_effectColor; } }

@@ -7,7 +7,7 @@ using UnityEngine;
 namespace President.Models.Defs
 {
     [StaticSerializable, Indexed(IndexerType = typeof(BuildingIndexer))]
-    public class StoreBuildingDef : StoreDef<StoreBuildingDef>, IHasBuildingParameter, IBelongsToBuilding
+    public class StoreBuildingDef : StoreDef<StoreBuildingDef>, IHasBuildingParameter, IBelongsToBuilding, IBuildingStoreItem
     {
         [SerializableField("coinBase", "上昇ベース")]
         protected XorInt m_coinBase;

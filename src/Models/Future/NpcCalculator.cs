@@ -37,7 +37,7 @@ namespace President.Models.Future
 		/// Placement rules shared by several strategies; the 0.1 weight makes an open position
 		/// count a tenth as much as the other rules.
 		/// </summary>
-		private static Selector<BuildingPlacing>[] s_basicPlacings = new[]
+		private static Selector<BuildingPlacing>[] s_basicPlacings = new Selector<BuildingPlacing>[]
 		{
 			new RejectIfNotPlacable().Weighted(1),
 			new RejectIfRequireRoad().Weighted(1),

@@ -28,7 +28,7 @@ namespace President.Models.Managers
             return 0;
         }
 
-        public BuildingModel GetUnlockedModel() {
+        public override BuildingModel GetUnlockedModel() {
             // Keeps position, hash, owner and version, so the unlocked building replaces the
             // locked one in place.
             var unlock = new BuildingModel( this.buildingParam, this.x, this.y, this.rotation, this.hash, this.user, version );

@@ -72,7 +72,7 @@ namespace President.Models.Npc
                 return new NpcAction("connect road", () =>
                 {
                     user.Execute(new StartBuildingAction(PriceModel.Empty, coinRoad, (int) loc.pos.x, (int) loc.pos.y,
-                        loc.rotation));
+                        loc.rotation, false));
                 });
             }
         }

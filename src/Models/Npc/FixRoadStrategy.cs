@@ -43,7 +43,7 @@ namespace President.Models.Npc
                     // Reaching any tile of the target group ends the search, and the path includes
                     // that last tile.
                     if (bld != null && bld.roadGroup == toGroup) {
-                        path = e.GetPath(exceptLast:false);
+                        path = e.GetPath(true);
                         return BuildingsExtensions.BfsEntry.Result.BREAK;
                     } else if (bld == null) {
                         var newRoad = new BuildingPlacing() {

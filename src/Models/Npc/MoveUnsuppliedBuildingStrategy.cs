@@ -43,7 +43,7 @@ namespace President.Models.Npc
 
             return new NpcAction("move unsupplied", () =>
             {
-                user.Modify(source, loc.pos, loc.rotation);
+                user.Modify(source, loc.pos, loc.rotation, PriceModel.Empty);
             });
         }
     }

@@ -47,7 +47,7 @@ namespace President.Models.Npc
             // The move happens only when the action runs, not when it is chosen.
             return new NpcAction("open road", () =>
             {
-                user.Modify(source, placing.pos, placing.rotation);
+                user.Modify(source, placing.pos, placing.rotation, PriceModel.Empty);
             });
         }
     }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using President.Models.Defs;
 
 namespace President.Models.Npc
 {

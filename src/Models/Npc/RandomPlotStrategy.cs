@@ -71,7 +71,7 @@ namespace President.Models.Npc
             return new NpcAction("build", () =>
             {
                 user.Execute(new StartBuildingAction(PriceModel.Empty, storeBuilding, (int) loc.pos.x, (int) loc.pos.y,
-                    loc.rotation));
+                    loc.rotation, false));
             });
         }
     }

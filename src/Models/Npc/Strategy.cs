@@ -336,7 +336,7 @@ namespace President.Models.Npc
 
 			public NpcAction() {}
 
-			public NpcAction(string label, System.Action action, float rate)
+			public NpcAction(string label, System.Action action, float rate = 1f)
 			{
 				this.label = label;
 				this.actions = new List<System.Action>() { action };

@@ -87,7 +87,7 @@ namespace President.Models.Skills
                 }
                 args.Add(Mathf.RoundToInt(skillParam.value));
 
-                return descDef.GetDescription(args.ToArray(),addRate:false);
+                return descDef.GetDescription(args.ToArray(), false, true);
             }
         }
     }

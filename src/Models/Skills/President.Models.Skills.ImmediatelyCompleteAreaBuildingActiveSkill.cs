@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using President.Models.Defs;
 
 
 namespace President.Models.Skills

@@ -237,8 +237,9 @@ namespace President.Tutorial.Defs
         }
 
         /// <summary>
-        /// Fetches the gacha list and downloads the icon and shared assets. It then reports through
-        /// callback, where true means failure, and only after that loads the animations and assets.
+        /// Fetches the gacha list and downloads what a draw shows: the items' icons, the adverts and
+        /// the specialists' images. It then reports through callback, where true means failure, and
+        /// only after that loads the items' building assets and those downloads.
         /// </summary>
         IEnumerator Download(Action<bool> callback)
         {
@@ -260,11 +261,11 @@ namespace President.Tutorial.Defs
             }
 
             List<AssetLocation> locations = new List<AssetLocation>();
-            foreach (var gacha in list)
-                locations.AddRange(gacha.icons.GetRequiredAssets(AssetBundlePolicy.LargeKilo));
+            foreach (var gacha in list.gachas)
+                locations.AddRange(gacha.gachaItems.Select(x => x.building.icon.location));
 
-            locations.AddRange(AssetBundlePaths.gachaCommonFiles);
-            locations.AddRange(AssetBundlePaths.animationCommonFiles);
+            locations.AddRange(list.gachas.SelectMany(x => x.gachaAds).Select(x => SpriteRepresentation.CreateWith(SpriteCollectionHolder.Type.GACHA_IMAGES, x.adFileName).location));
+            locations.AddRange(list.gachas.SelectMany(x => x.gachaItems).Select(x => x.building.activeSkill).Where(x => x != null && x.descDef != null && x.descDef.staff != null && !string.IsNullOrEmpty(x.descDef.staff.effectFileName)).Select(x => x.descDef.staff.tallImage.location));
 
             var contexts = locations.Select(x=>SingletonBehaviour<AssetDownloader>.Instance.RequestDownload(x, y => { })).ToList();
             yield return UnityUtils.WaitUntil(() => contexts.All(x => x.finished));
@@ -273,18 +274,18 @@ namespace President.Tutorial.Defs
             callback(false);
 
             // ロード
-            foreach (var gacha in list)
+            foreach (var gacha in list.gachas)
             {
-                foreach (var item in gacha.items)
+                foreach (var item in gacha.gachaItems)
                 {
                     // Every gacha item is cast to GachaItemModel, so the list must hold only that
                     // type.
-                    foreach (var asset in ((GachaItemModel)item).animation.GetRequiredAssets(false, AssetBundlePolicy.LargeKilo))
+                    foreach (var asset in ((GachaItemModel)item).building.GetRequiredAssets(false, BuildingModel.isLower))
                     {
                         // One animation pair is loaded per frame, and likewise one location per
                         // frame in the loop below.
                         yield return null;
-                        Debug.LogFormat("gacha animation {0}/{1}", gacha.gacha_id, item.Id);
+                        Debug.LogFormat("gacha animation {0}/{1}", gacha.id, item.buildingId);
                         asset.first.Load();
                         asset.second.Load();
                     }

@@ -24,7 +24,7 @@ namespace President.Tutorial.Defs
       var def = m_store.Value.building;
       var buildingModels = new List<IBuildingModel>() { new Grid.TemporaryBuildingModel(def.defaultParam) };
 
-      FacilityModel model = null;
+      BuildingModel model = null;
       var user = Session.current.RetrieveUser(m_user.id);
 
       // i and j run 25 to 74 and are taken mod 50, so each axis is scanned 25..49 then 0..24,

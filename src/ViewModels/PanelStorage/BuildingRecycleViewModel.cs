@@ -8,7 +8,7 @@ namespace President.ViewModels.PanelStorage {
 	/// A stored building that can be turned into a cube. It uses the parameter def for its stored
 	/// level.
 	/// </summary>
-	public class BuildingRecycleViewModel : ContentRecycleViewModel {
+	public partial class BuildingRecycleViewModel : ContentRecycleViewModel {
 		private RecycleModel m_recycle;
 		private BuildingParameterDef m_param;
 

@@ -42,7 +42,7 @@ namespace Assets.President.ViewModels
         {
             // Needs a slot built from a non-null model, because m_def is only set then. The info
             // window shows the last param of the building.
-            BuildingDef last = m_def.GetLastParam();
+            BuildingParameterDef last = m_def.GetLastParam();
             InfoWindowViewModel vm = new InfoWindowViewModel(last.GetTemporary());
             PanelManager.Instance.Show<BasicPanel>("InfoWindowPanel", vm);
         }

@@ -74,7 +74,7 @@ namespace Game.Scripts.UI
 
 		public void SetText(string message, string bodyAnim, string faceAnim, string voice)
         {
-            m_textSpeechBox.SetText(VariableExpander.defaultExpander.Expand(message));
+            m_textSpeechBox.SetText(VariableExpander.defaultExpander.Expand(message), false, false);
             // Speak needs only the animator found in SetCharacter, and returns quietly without
             // one.
             Speak(0.8f);

@@ -144,8 +144,8 @@ namespace Game.Scripts.UI
 
             // アニメーションを逐次生成
             var anims = GetComponentsInChildren<Animation>()
-                .ToList()
-                .Shuffle();
+                .ToList();
+            anims.Shuffle();
 
             // Plays in random order, 0.03 seconds apart. Ten animations take 0.3 seconds to all
             // start.

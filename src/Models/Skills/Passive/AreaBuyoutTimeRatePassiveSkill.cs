@@ -74,7 +74,7 @@ namespace President.Models.Skills.Passive {
 					args.Add(typeDef.name);
 				}
 				args.Add((int)skillParam.value);
-				return descDef.GetDescription(args.ToArray(), forTip: true);
+				return descDef.GetDescription(args.ToArray(), false, true);
 			}
 		}
 	}

@@ -1,0 +1,369 @@
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+
+using President.Grid;
+using President.Models;
+using President.Models.Defs;
+using President.Models.WebPage;
+using President.Tutorial;
+using President.Views;
+using President.App.MainStates.SetUpStates;
+
+namespace President.App.MainStates
+{
+	/// <summary>
+	/// Normal play in a city. It routes the HUD commands of the game view model and the building
+	/// menus of GameUI to their states, and shows the queued user events (level up, tutorial
+	/// start, skill effects, ...) one at a time whenever nothing else is on screen. Every state
+	/// it opens comes back here when it closes.
+	/// </summary>
+	public class InGameState : PopupProcessableState
+	{
+		protected override void EnterImpl()
+		{
+			var vm = gameViewModel;
+			vm.OnShop += OnShop;
+			vm.OnMission += OnMission;
+			vm.OnItem += OnItem;
+			vm.OnStorage += OnStorage;
+			vm.OnPresent += OnPresent;
+			vm.OnSetUp += OnSetUp;
+			vm.OnSetUpNews += OnSetUpNews;
+			vm.OnSetUpHelp += OnSetUpHelp;
+			vm.OnSetUpHelpForTeamPvP += OnSetUpHelpForTeamPvP;
+			vm.OnShowProgressForTeamPvP += OnShowProgressForTeamPvP;
+			vm.OnBattle += OnBattle;
+			vm.OnRanking += OnRanking;
+			vm.OnPeopleRanking += OnPeopleRanking;
+			vm.OnEdit += OnEdit;
+			vm.OnAreaSelect += OnAreaSelect;
+			vm.OnFriend += OnFriend;
+			vm.OnFollow += OnFollow;
+			vm.OnUnfollow += OnUnfollow;
+			vm.OnHome += OnHome;
+			vm.OnView += OnView;
+			vm.OnCamera += OnCamera;
+			vm.OnAchievement += OnAchievement;
+			vm.OnEventInfomation += OnEventInfomation;
+
+			gameUI.OnShipping += OnShipping;
+			gameUI.OnRemodel += OnRemodel;
+			gameUI.OnStation += OnStation;
+			gameUI.OnInfoWindow += OnInfoWindow;
+			gameUI.OnExchange += OnExchange;
+
+			StartCoroutine(ProcessEvents());
+		}
+
+		protected override void LeaveImpl()
+		{
+			var vm = gameViewModel;
+			if (vm != null)
+			{
+				vm.OnShop -= OnShop;
+				vm.OnMission -= OnMission;
+				vm.OnItem -= OnItem;
+				vm.OnStorage -= OnStorage;
+				vm.OnPresent -= OnPresent;
+				vm.OnSetUp -= OnSetUp;
+				vm.OnSetUpNews -= OnSetUpNews;
+				vm.OnSetUpHelp -= OnSetUpHelp;
+				vm.OnSetUpHelpForTeamPvP -= OnSetUpHelpForTeamPvP;
+				vm.OnShowProgressForTeamPvP -= OnShowProgressForTeamPvP;
+				vm.OnBattle -= OnBattle;
+				vm.OnRanking -= OnRanking;
+				vm.OnPeopleRanking -= OnPeopleRanking;
+				vm.OnEdit -= OnEdit;
+				vm.OnAreaSelect -= OnAreaSelect;
+				vm.OnFriend -= OnFriend;
+				vm.OnFollow -= OnFollow;
+				vm.OnUnfollow -= OnUnfollow;
+				vm.OnHome -= OnHome;
+				vm.OnView -= OnView;
+				vm.OnCamera -= OnCamera;
+				vm.OnAchievement -= OnAchievement;
+				vm.OnEventInfomation -= OnEventInfomation;
+			}
+
+			gameUI.OnShipping -= OnShipping;
+			gameUI.OnRemodel -= OnRemodel;
+			gameUI.OnStation -= OnStation;
+			gameUI.OnInfoWindow -= OnInfoWindow;
+			gameUI.OnExchange -= OnExchange;
+		}
+
+		#region Events
+
+		/// <summary>
+		/// Shows one queued event per turn, and only while nothing else holds the screen: no
+		/// panel showing, no tutorial running, and the queue not locked (a locked queue counts
+		/// zero). The state the event opens comes back here, which starts this again.
+		/// </summary>
+		IEnumerator ProcessEvents()
+		{
+			// Nothing is shown from inside the entering itself.
+			yield return null;
+
+			var queue = manager.eventQueue;
+			while (isActiveState)
+			{
+				if (queue.count > 0
+				    && !SingletonBehaviour<PanelManager>.Instance.IsShowing
+				    && !SingletonBehaviour<TutorialController>.Instance.processing)
+				{
+					var holder = queue.Dequeue();
+					var evt = holder != null ? holder.GetEvent<UserModel.Event>() : null;
+					if (evt != null && HandleEvent(evt))
+					{
+						yield break;
+					}
+				}
+				yield return null;
+			}
+		}
+
+		/// <summary>
+		/// Opens the state that shows the event and answers true, or answers false for an event
+		/// that has nothing to show here.
+		/// </summary>
+		bool HandleEvent(UserModel.Event evt)
+		{
+			switch (evt.type)
+			{
+				case UserModel.EventType.LEVEL_UP:
+				{
+					var level = evt.param as LevelDef;
+					if (level == null) return false;
+					Enter<LevelUpState>(s => s.Setup(level));
+					return true;
+				}
+				case UserModel.EventType.START_TUTORIAL:
+				{
+					var scene = evt.param as SceneDef;
+					if (scene == null) return false;
+					Enter<StartTutorialState>(s => s.Setup(scene));
+					return true;
+				}
+				case UserModel.EventType.SKILL_INVOKE:
+				{
+					var context = evt.param as SkillInvokeContext;
+					if (context == null) return false;
+					Enter<StaffInvokeEffectState>(s => s.Set(context));
+					return true;
+				}
+				case UserModel.EventType.STARCOIN_RANKING_REWAD:
+				{
+					var ranking = evt.param as StarCoinRankingRewardResponseModel;
+					if (ranking == null) return false;
+					Enter<StarCoinRankingRewardState>(s => s.Initalize(ranking));
+					return true;
+				}
+				case UserModel.EventType.SHOW_REMODEL_COMPLETE:
+				{
+					var remodel = evt.param as CTuple<BuildingModel, BuildingRemodelModel>;
+					if (remodel == null) return false;
+					Enter<BuildingRemodelState>(s => s.Setup(remodel.first, remodel.second));
+					return true;
+				}
+				case UserModel.EventType.SHOW_CRAFT_LABO:
+				{
+					var labo = evt.param as BuildingModel;
+					if (labo == null) return false;
+					Enter<BuildingDevelopmentState>(s => s.Setup(labo));
+					return true;
+				}
+				case UserModel.EventType.SHOW_PVP_LIST:
+					Enter<MatchingState>();
+					return true;
+			}
+			return false;
+		}
+
+		#endregion
+
+		#region HUD commands
+
+		void OnShop()
+		{
+			Enter<ShopState>();
+		}
+
+		void OnMission()
+		{
+			Enter<MissionState>();
+		}
+
+		void OnItem()
+		{
+			Enter<ProductDepotState>();
+		}
+
+		void OnStorage()
+		{
+			Enter<StorageState>();
+		}
+
+		void OnPresent()
+		{
+			Enter<PresentState>();
+		}
+
+		void OnSetUp()
+		{
+			Enter<SetUpState>();
+		}
+
+		void OnSetUpNews()
+		{
+			ShowWebView(new News());
+		}
+
+		void OnSetUpHelp()
+		{
+			ShowWebView(new Help());
+		}
+
+		void OnSetUpHelpForTeamPvP()
+		{
+			ShowWebView(new HelpForTeamPvP());
+		}
+
+		void OnShowProgressForTeamPvP()
+		{
+			Enter<ShowProgressTeamMultiState>();
+		}
+
+		void OnBattle()
+		{
+			Enter<MatchingState>();
+		}
+
+		void OnRanking()
+		{
+			Enter<StarCoinRankingState>();
+		}
+
+		void OnPeopleRanking()
+		{
+			Enter<PeopleRankingState>();
+		}
+
+		void OnEdit()
+		{
+			Enter<EditSelectState>();
+		}
+
+		void OnAreaSelect()
+		{
+			Enter<AreaSelectState>();
+		}
+
+		void OnFriend()
+		{
+			Enter<FriendSelectState>();
+		}
+
+		void OnFollow()
+		{
+			Enter<FollowingState>(s => s.SetUp(true));
+		}
+
+		void OnUnfollow()
+		{
+			Enter<FollowingState>(s => s.SetUp(false));
+		}
+
+		/// <summary>
+		/// From a battle the player is asked first; from a visited city the way home is direct.
+		/// </summary>
+		void OnHome()
+		{
+			if (Session.current.isMulti)
+			{
+				Enter<ConfirmReturnToSingleState>();
+			}
+			else
+			{
+				GoToSingle();
+			}
+		}
+
+		/// <summary>
+		/// Shows or hides the buildings behind the city, as the edit screen's view button does.
+		/// </summary>
+		void OnView()
+		{
+			BackBuildingViewManager.Instance.isActive ^= true;
+
+			gameViewModel.SetDirty();
+			gameViewModel.CloseMinorUI();
+		}
+
+		void OnCamera()
+		{
+			var share = Session.current.shareScreenShotModel;
+			if (share == null) return;
+			Enter<ShareScreenShotState>(s => s.Set(share.reward, null, share));
+		}
+
+		void OnAchievement()
+		{
+			Native.Instance.showAchievementsList();
+		}
+
+		/// <summary>
+		/// Opens the page of the first current shop event that has an information image, as the
+		/// event web view tutorial step does.
+		/// </summary>
+		void OnEventInfomation()
+		{
+			var url = Session.current.events.GetCurrentEvents()
+				.OfType<ShopEventModel>()
+				.Where(e => e.infomationImage != null)
+				.Select(e => e.infomationUrl)
+				.FirstOrDefault();
+			if (string.IsNullOrEmpty(url)) return;
+			ShowWebView(new WebPage(url));
+		}
+
+		#endregion
+
+		#region Building menus
+
+		void OnShipping(BuildingModel building)
+		{
+			Enter<ShippingState>(s => s.Setup(building));
+		}
+
+		void OnRemodel(BuildingModel building)
+		{
+			Enter<BuildingRemodelState>(s => s.Setup(building));
+		}
+
+		void OnStation(BuildingModel building)
+		{
+			Enter<BuildingStationState>(s => s.Setup(building));
+		}
+
+		void OnInfoWindow(UserModel user, Building building)
+		{
+			Enter<InfoWindowState>(s => s.Setup(user, building));
+		}
+
+		void OnExchange()
+		{
+			Enter<ExchangeState>();
+		}
+
+		#endregion
+
+		/// <summary>
+		/// Every page opened from the city comes back here when its view closes.
+		/// </summary>
+		void ShowWebView(IWebPage page)
+		{
+			Enter<WebViewState>(s => s.Initialize(page, () => { Enter<InGameState>(); }));
+		}
+	}
+}

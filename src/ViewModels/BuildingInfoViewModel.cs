@@ -1,0 +1,80 @@
+using System;
+using System.Linq;
+using President.Grid;
+using President.Models;
+using President.Models.Defs;
+
+namespace President.ViewModels
+{
+	/// <summary>
+	/// View model of the info balloon of one building. The balloon's buttons call the commands
+	/// below; each raises the matching event, which the building's info controller handles.
+	/// </summary>
+	public class BuildingInfoViewModel : ViewModel
+	{
+		private readonly Building m_building;
+		private readonly UserModel m_user;
+
+		public event Action OnAsset = () => { };
+		public event Action OnProduce = () => { };
+		public event Action OnRelease = () => { };
+		public event Action OnReleaseUseItem = () => { };
+		public event Action OnReleaseUseCoin = () => { };
+		public event Action OnFriendRelease = () => { };
+
+		/// <param name="building">The building shown.</param>
+		/// <param name="user">The building's owner.</param>
+		public BuildingInfoViewModel(Building building, UserModel user)
+		{
+			m_building = building;
+			m_user = user;
+		}
+
+		public BuildingModel model { get { return m_building.buildingModel; } }
+
+		public UserModel user { get { return m_user; } }
+
+		public string name { get { return model.def.name; } }
+
+		public int level { get { return model.level; } }
+
+		/// <summary>
+		/// The def's note; empty when it has none.
+		/// </summary>
+		public string buildingNote
+		{
+			get { return model.def.note ?? string.Empty; }
+		}
+
+		/// <summary>
+		/// For each passive skill of the def, in order, whether the building has it available now.
+		/// </summary>
+		public bool[] skillHold
+		{
+			get
+			{
+				var skills = model.def.passiveSkills;
+				if (skills == null)
+				{
+					return new bool[0];
+				}
+				var available = model.availablePassiveSkills.ToList();
+				return skills.Select(s => available.Contains(s)).ToArray();
+			}
+		}
+
+		// Commands of the balloon's buttons.
+
+		public void Asset() { OnAsset(); }
+
+		public void Produce() { OnProduce(); }
+
+		public void Release() { OnRelease(); }
+
+		public void ReleaseUseItem() { OnReleaseUseItem(); }
+
+		public void ReleaseUseCoin() { OnReleaseUseCoin(); }
+
+		public void FriendRelease() { OnFriendRelease(); }
+	}
+}
