@@ -49,6 +49,7 @@ namespace President.Player
 			new[] { "PanelManager", "President.Views.PanelManager" },
 			new[] { "ConnectingView", "ConnectingView" },
 			new[] { "InAppNotificationController", "President.InAppNotificationController" },
+			new[] { "SoundManager", "SoundManager" },
 		};
 
 		static readonly string[][] s_game =
@@ -59,7 +60,7 @@ namespace President.Player
 			        "President.Grid.GridSelector", "President.Grid.OverlookController" },
 			new[] { "GridInput", "President.Grid.GridInput" },
 			new[] { "GameUI", "GameUI" },
-			new[] { "TutorialController", "President.Tutorial.TutorialController" },
+			new[] { "TutorialController", "President.Tutorial.TutorialController", "President.Tutorial.SpotlightController" },
 			new[] { "BGManager", "BGManager" },
 			new[] { "LayeredBatchingManager", "President.Batchings.LayeredBatchingManager" },
 			new[] { "SlabPacker", "President.SpritePacker.SlabPacker" },
@@ -83,12 +84,46 @@ namespace President.Player
 			Engine.RegisterScene(GAME, BuildGame);
 			Engine.RegisterScene(TESTS, BuildTests);
 
-			Engine.RegisterPrefab("Common/Fade", go => AddWired(go, "President.Fade"));
+			// Fade turns its own camera on and off.
+			Engine.RegisterPrefab("Common/Fade", go =>
+			{
+				go.AddComponent<Camera>();
+				AddWired(go, "President.Fade");
+			});
 			Engine.RegisterPrefab("Common/LetterBoxCamera", go =>
 			{
 				go.AddComponent<Camera>();
 				AddWired(go, "LetterBox");
 			});
+			// The shop panel turns its category menu through the Spinner and SpinnerBinder that its
+			// prefab carries on BuildingMenu (and binds through the prefab's BindingContext); a
+			// blank placeholder would have neither.
+			Engine.RegisterPrefab("Panels/BuildPanel", go =>
+			{
+				var menu = new GameObject("BuildingMenu");
+				menu.transform.parent = go.transform;
+				AddWired(menu, "Spinner");
+				AddWired(menu, "President.Binders.SpinnerBinder");
+				Add(go, "President.Binders.BindingContext");
+				var panel = Add(go, "PanelBuild");
+				if (panel == null) return;
+				panel.GetType().GetField("BuildingMenu").SetValue(panel, menu);
+				Wire(panel, panel, 0);
+			});
+			// The alerts size their background through Foreground, a tk2dSlicedSprite in their prefabs.
+			foreach (var alert in new[] { "Panels/GeneralAlertPanel", "Panels/GeneralRenameAlertPanel" })
+			{
+				Engine.RegisterPrefab(alert, go =>
+				{
+					var background = new GameObject("Foreground");
+					background.transform.parent = go.transform;
+					Add(go, "President.Binders.BindingContext");
+					var panel = Add(go, "President.Views.PanelGeneralAlert");
+					if (panel == null) return;
+					panel.GetType().GetField("Foreground").SetValue(panel, background.AddComponent<tk2dSlicedSprite>());
+					Wire(panel, panel, 0);
+				});
+			}
 			// The code casts an untyped Resources.Load of this path to RuntimeAnimatorController.
 			Engine.RegisterResource("MapCharacter/CB_CharaAnim", () => new RuntimeAnimatorController());
 		}
@@ -114,6 +149,27 @@ namespace President.Player
 				objects.Add(Spawn(spec[0], spec.Skip(1).ToArray()));
 			}
 			Activate(objects);
+			CompleteMessagePanel(objects.FirstOrDefault(x => x.name == "TutorialController"));
+		}
+
+		/// <summary>
+		/// The tutorial's message panel prefab as the wiring leaves it lacks what lies deeper than
+		/// WIRE_DEPTH: the text mesh (and edges, next icon) of its text box, and the camera anchor
+		/// that TutorialController.SayDynamic points at the overlay camera.
+		/// </summary>
+		static void CompleteMessagePanel(GameObject tutorial)
+		{
+			var controllerType = FindType("President.Tutorial.TutorialController", false);
+			var panelType = FindType("President.Tutorial.PanelTutorialMessage", false);
+			if (tutorial == null || controllerType == null || panelType == null) return;
+			var panel = controllerType.GetField("m_tutorialMessagePanel", BindingFlags.Instance | BindingFlags.NonPublic)
+				.GetValue(tutorial.GetComponent(controllerType)) as Component;
+			if (panel == null) return;
+			var box = panelType.GetField("m_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel) as Component;
+			if (box != null) Wire(box, box, 0);
+			var anchor = new GameObject("anchor");
+			anchor.transform.parent = panel.transform;
+			anchor.AddComponent<tk2dCameraAnchor>();
 		}
 
 		static void BuildTests()

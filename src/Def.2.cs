@@ -197,12 +197,9 @@ namespace President
 			}
 			s_all = all;
 			s_table = table;
+			// The indexers ([Indexed] ones too) are built on first use (Indexer<TIdx>): an indexer may
+			// read rows of other tables, which DefManager loads in parallel with this one.
 			s_indexers = new Dictionary<Type, Indexer>();
-
-			foreach (IndexedAttribute attr in typeof(T).GetCustomAttributes(typeof(IndexedAttribute), false))
-			{
-				CreateIndexer(attr.IndexerType);
-			}
 
 			if (ValidationContext.enabled)
 			{

@@ -2,7 +2,8 @@ using System;
 
 namespace President {
 	/// <summary>
-	/// Makes Def&lt;T&gt; build the indexer IndexerType as soon as the table is loaded.
+	/// Names an indexer of the table (IndexerType); Def&lt;T&gt; builds it on first use, after the
+	/// tables it reads have loaded.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = true)]
 	public class IndexedAttribute : Attribute {

@@ -1775,20 +1775,21 @@ namespace President.Models
 		}
 
 		/// <summary>
-		/// Queues item for production; an empty queue starts at once.
+		/// Queues item for production; an empty queue starts at once, without the shortages
+		/// recorded before it.
 		/// </summary>
 		public void StartProduct(UserModel user, Def<BuildingProductItemDef>.Ref item)
 		{
+			if (m_productItem == null || m_productItem.GetItemNum() == 0)
+			{
+				ResetCollectedAtOffset();
+			}
 			if (m_productItem == null)
 			{
 				m_productItem = new ProductItemModel(item.Value);
 			}
 			else
 			{
-				if (m_productItem.GetItemNum() == 0)
-				{
-					ResetCollectedAtOffset();
-				}
 				m_productItem.AddReservingItem(item);
 			}
 			EmitAfterModification(EventType.START_PRODUCE, item.Value);

@@ -170,11 +170,16 @@ namespace President.Views
 			var panel = go.GetComponent<T>();
 			if (panel == null)
 			{
-				// A placeholder prefab: the panel component and blank children for its serialized
-				// references are set up while the object is inactive, so the panel's Awake sees
-				// them.
+				// A placeholder prefab: the panel component, the binding context every panel prefab
+				// carries (callers set a view model on it after Show) and blank children for its
+				// serialized references are set up while the object is inactive, so the panel's
+				// Awake sees them.
 				var wasActive = go.activeSelf;
 				go.SetActive(false);
+				if (go.GetComponent<BindingContext>() == null)
+				{
+					go.AddComponent<BindingContext>();
+				}
 				panel = go.AddComponent<T>();
 				PlaceholderObjects.Fill(panel, PLACEHOLDER_DEPTH);
 				go.SetActive(wasActive);

@@ -35,6 +35,10 @@ namespace President.Server
 		/// </summary>
 		private static readonly Dictionary<string, int> s_folders = new Dictionary<string, int> { { "Def", 1 } };
 
+		// A bundle of no bytes, zlib-compressed as bundles are sent (ZLibStream writes nothing for an
+		// empty input, so the stream is spelled out: header, an empty final block, Adler-32 of nothing).
+		private static readonly Served s_emptyBundle = new Served(new byte[] { 0x78, 0x9C, 0x03, 0x00, 0x00, 0x00, 0x00, 0x01 }, 1);
+
 		private const string INDEX = "index";
 		private const string DEF_SUFFIX = ".def.bytes";
 
@@ -95,6 +99,12 @@ namespace President.Server
 			if (context.Request.HttpMethod == "GET" && parts.Length == 2 && s_folders.ContainsKey(parts[0]))
 			{
 				file = Find(parts[0], Uri.UnescapeDataString(parts[1]));
+			}
+			else if (context.Request.HttpMethod == "GET" && parts.Length >= 2 && parts[parts.Length - 1].Length > 0)
+			{
+				// A bundle of the art and prefabs the project does not ship (Title/TitleBG, ...):
+				// an empty bundle, which the Unity stand-in opens as a blank placeholder.
+				file = s_emptyBundle;
 			}
 
 			if (file == null)

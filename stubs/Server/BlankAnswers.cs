@@ -8,9 +8,10 @@ namespace President.Server
 {
 	/// <summary>
 	/// The plainest answer of a response type: an object made with its own constructor, whose
-	/// serialized members left empty are filled (lists and arrays empty, model objects blank in
-	/// turn, a few levels deep), then written by the project's ObjSerializer. Abstract types,
-	/// references to master data and objects that cannot be made stay null.
+	/// required serialized members left empty are filled (lists and arrays empty, model objects
+	/// blank in turn, a few levels deep), then written by the project's ObjSerializer; optional
+	/// members left empty are not sent. Abstract types, references to master data and objects
+	/// that cannot be made stay null.
 	/// </summary>
 	public static class BlankAnswers
 	{
@@ -96,13 +97,14 @@ namespace President.Server
 		}
 
 		/// <summary>
-		/// Fills the serialized members of obj that are null with blank values.
+		/// Fills the required serialized members of obj that are null with blank values; optional
+		/// ones stay null (absent), so the reader keeps their initial values.
 		/// </summary>
 		public static void Fill(object obj, int depth)
 		{
 			foreach (var field in SerializedFields(obj.GetType()))
 			{
-				if (field.GetValue(obj) == null)
+				if (field.GetValue(obj) == null && field.GetCustomAttributes(typeof(OptionalAttribute), true).Length == 0)
 				{
 					field.SetValue(obj, Create(field.FieldType, depth + 1));
 				}

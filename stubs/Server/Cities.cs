@@ -31,6 +31,9 @@ namespace President.Server
 			}
 			try
 			{
+				// LoadFromExternalResources reads the tables from the project's ExternalResources
+				// folder, which is Resources/ here.
+				UnityEngine.Engine.assetFolders["Assets/President/ExternalResources"] = UnityEngine.Engine.resourcesPath;
 				DefManager.LoadFromExternalResources();
 			}
 			catch (Exception e)

@@ -31,6 +31,7 @@ namespace President.Server
 		private readonly Channel m_channel = new Channel();
 		private readonly Dictionary<string, Type> m_responseTypes = new Dictionary<string, Type>();
 		private readonly Cities m_cities = new Cities();
+		private readonly AssetFiles m_assets = new AssetFiles();
 
 		public GameServer(string baseUrl = null)
 		{
@@ -119,6 +120,10 @@ namespace President.Server
 		{
 			try
 			{
+				if (await m_assets.TryServe(context))
+				{
+					return;
+				}
 				var path = context.Request.Url.AbsolutePath;
 				if (path == Channel.PATH && context.Request.IsWebSocketRequest)
 				{
@@ -154,6 +159,7 @@ namespace President.Server
 				var envelope = new Dictionary<string, object>();
 				envelope[ApiResponse.DATA_KEY] = answer.data;
 				envelope["time"] = ObjSerializer.Serialize(DateTime.UtcNow);
+				envelope["assets"] = m_assets.Versions();
 				if (answer.error != null)
 				{
 					envelope["error"] = answer.error;

@@ -5,14 +5,20 @@ namespace UnityEngine
 {
 	/// <summary>
 	/// A bundle of assets. In this stand-in a bundle's bytes are the bytes of its one main asset, a
-	/// TextAsset; it holds no named assets.
+	/// TextAsset; it holds no named assets. An empty bundle stands for a bundle of art or prefabs
+	/// that the project does not ship: its main asset is a blank placeholder GameObject, as
+	/// Resources.Load gives for a prefab with no file.
 	/// </summary>
 	public sealed class AssetBundle : Object
 	{
-		TextAsset m_mainAsset;
+		Object m_mainAsset;
 
 		AssetBundle(byte[] bytes)
 		{
+			if (bytes.Length == 0) {
+				m_mainAsset = new GameObject("mainAsset", true);
+				return;
+			}
 			m_mainAsset = new TextAsset(bytes);
 			m_mainAsset.name = "mainAsset";
 		}

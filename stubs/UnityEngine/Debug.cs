@@ -23,7 +23,13 @@ namespace UnityEngine
 
 		public static void LogException(Exception exception, Object context)
 		{
-			Application.Emit(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? string.Empty, LogType.Exception);
+			// As Unity does, the exceptions it wraps are shown too.
+			string stack = exception.StackTrace ?? string.Empty;
+			for (var inner = exception.InnerException; inner != null; inner = inner.InnerException)
+			{
+				stack += "\ncaused by " + inner.GetType().Name + ": " + inner.Message + "\n" + (inner.StackTrace ?? string.Empty);
+			}
+			Application.Emit(exception.GetType().Name + ": " + exception.Message, stack, LogType.Exception);
 		}
 
 		public static void Assert(bool condition)

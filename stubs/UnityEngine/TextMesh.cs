@@ -1,7 +1,8 @@
 // Part of the stand-in for the Unity engine (Unity 4 API as the game calls it).
 namespace UnityEngine
 {
-	/// <summary>3D text; draws nothing and keeps what is set on it.</summary>
+	/// <summary>3D text; draws nothing and keeps what is set on it. Like Unity's, it comes with a MeshRenderer.</summary>
+	[RequireComponent(typeof(MeshRenderer))]
 	public sealed class TextMesh : Component
 	{
 		[SerializeField] string m_Text = "Hello World";

@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using President.App;
+using President.Models;
+using President.Models.Defs;
+using President.Networking;
+using President.Server;
+using UnityEngine;
+using Xunit;
+
+namespace President.Tests.Unit
+{
+	/// <summary>
+	/// The client's networking (HttpManager, ApiRequester, Credentials, HTTP over WWW) against
+	/// the game server stand-in (stubs/Server), started in this process on a free port; the
+	/// server setting PRESIDENT_SERVER points the client's Credentials at it. Frames run at the
+	/// pace of the wall clock while requests are out.
+	/// </summary>
+	public class NetworkingTests : IDisposable
+	{
+		/// <summary>
+		/// Main without its start-up (Awake/Start boot the whole game); the requests only need its
+		/// player prefs.
+		/// </summary>
+		public class PrefsOnlyMain : Main
+		{
+			new void Awake() { }
+			new void Start() { }
+		}
+
+		readonly GameServer m_server;
+		readonly Main m_main;
+		readonly string m_prefsFolder;
+
+		public NetworkingTests()
+		{
+			Engine.Reset();
+			Engine.realTime = true;
+			m_prefsFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "president-net-" + Guid.NewGuid().ToString("N"))).FullName;
+			Engine.playerPrefsPath = m_prefsFolder;
+
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			var url = "http://" + IPAddress.Loopback + ":" + port;
+			Environment.SetEnvironmentVariable(Credentials.SETTING_ENVIRONMENT_VARIABLE, url);
+
+			m_server = new GameServer(url);
+			m_server.Start();
+
+			var network = new GameObject("Network");
+			network.AddComponent<HTTP>();
+			network.AddComponent<ApiRequester>();
+			network.AddComponent<Credentials>();
+			network.AddComponent<ApiRegionManager>();
+			network.AddComponent<MultiPlayManager>();
+			m_main = new GameObject("Main").AddComponent<PrefsOnlyMain>();
+			m_main.playerPrefsModel = PlayerPrefsModel.Load();
+		}
+
+		public void Dispose()
+		{
+			m_server.Stop();
+			Environment.SetEnvironmentVariable(Credentials.SETTING_ENVIRONMENT_VARIABLE, null);
+			Engine.Reset();
+			Engine.realTime = false;
+			Engine.playerPrefsPath = null;
+			Directory.Delete(m_prefsFolder, true);
+		}
+
+		/// <summary>
+		/// Sends a request and runs frames until its callback ran.
+		/// </summary>
+		static T Wait<T>(Func<Action<Error, T>, object> request, out Error error)
+		{
+			var done = false;
+			var result = default(T);
+			Error received = null;
+			request((e, r) => { received = e; result = r; done = true; });
+			Assert.True(Engine.RunUntil(() => done, 600), "no answer");
+			error = received;
+			return result;
+		}
+
+		LoginModel Login()
+		{
+			Error error;
+			var login = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			return login;
+		}
+
+		/// <summary>
+		/// Without a token the first login creates a user (UserCreateResponse, token stored); a
+		/// building sent with GenSendAction is in the city of the next login.
+		/// </summary>
+		[Fact]
+		public void ANewUserKeepsTheBuildingItSent()
+		{
+			var first = Login();
+			Assert.IsType<UserCreateResponse>(first);
+			Assert.False(string.IsNullOrEmpty(m_main.playerPrefsModel.token));
+			Assert.Empty(first.buildings);
+
+			var session = first.DeriveSession();
+			var store = Def<StoreBuildingDef>.GetAll().First();
+			var action = new StartBuildingAction(new PriceModel(), store, 4, 6, false, true);
+			action.executingContext = session.self;
+			var list = new ActionListModel(action);
+			Error error;
+			Wait<None>(cb => HttpManager.I.GenSendAction(list, 0).RequestWithRetry(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+
+			var second = Login();
+			Assert.IsType<SingleLoginModel>(second);
+			Assert.Equal(first.self.id, second.self.id);
+			var building = second.buildings.Single();
+			Assert.Equal(store.building.id, building.def.id);
+			Assert.Equal(new Vector2(4, 6), building.pos);
+		}
+
+		/// <summary>
+		/// The server refuses every purchase, and the gold it reports stays at nothing.
+		/// </summary>
+		[Fact]
+		public void PurchasesAreRefusedAndGiveNoGold()
+		{
+			Login();
+			Error error;
+			var check = Wait<CanPurchaseResult>(cb => HttpManager.I.CanPurchase("gold.set01", Native.GetMarketType(), cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.NotEqual(1, check.result);
+			Assert.Equal("ERR_GOLD_CHARGE_IS_NOT_ENABLED", check.reason);
+
+			var gold = Wait<int>(cb => new President.Models.Apis.CurrentGold { productId = "gold.set01" }.Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.Equal(0, gold);
+		}
+	}
+}
