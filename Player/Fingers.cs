@@ -29,6 +29,7 @@ namespace President.Player
 		int m_waited;
 		int m_waitFrames;
 		bool m_lift;
+		bool m_lifted;
 		Vector2 m_point;
 
 		public Fingers(TextReader input)
@@ -64,9 +65,16 @@ namespace President.Player
 		{
 			if (m_lift)
 			{
+				Input.SetTouches(Touch(TouchPhase.Ended));
 				Input.SetMouse(m_point, false);
 				m_lift = false;
+				m_lifted = true;
 				return;
+			}
+			if (m_lifted)
+			{
+				Input.SetTouches();
+				m_lifted = false;
 			}
 			if (m_waitFrames > 0)
 			{
@@ -132,9 +140,16 @@ namespace President.Player
 			}
 			var p = camera.WorldToScreenPoint(target.transform.position);
 			m_point = new Vector2(p.x, p.y);
+			// A phone gives the touch, and the mouse that Unity simulates from it.
+			Input.SetTouches(Touch(TouchPhase.Began));
 			Input.SetMouse(m_point, true);
 			m_lift = true;
 			Console.WriteLine("tap {0} at ({1:0}, {2:0})", name, m_point.x, m_point.y);
+		}
+
+		UnityEngine.Touch Touch(TouchPhase phase)
+		{
+			return new UnityEngine.Touch { fingerId = 0, position = m_point, phase = phase, tapCount = 1 };
 		}
 
 		static GameObject Find(string name)

@@ -54,11 +54,17 @@ namespace President.Player
 
 		static readonly string[][] s_game =
 		{
+			// GridInput wakes first: GridFacade's manipulators set its mode in their Awake.
+			new[] { "GridInput", "President.Grid.GridInput" },
 			new[] { "GridFacade", "President.Grid.GridFacade", "President.Grid.LayerManager", "President.Grid.BackBuildingViewManager",
 			        "President.Grid.BuildingSpriteLoader", "President.Grid.EventPanelEffectController", "President.Grid.HuntEventHandler",
 			        "President.Grid.PopulationVisualizationController", "President.Grid.OutOfBounds", "President.Grid.GridRotator",
-			        "President.Grid.GridSelector", "President.Grid.OverlookController" },
-			new[] { "GridInput", "President.Grid.GridInput" },
+			        "President.Grid.GridSelector", "President.Grid.OverlookController",
+			        // the parts GridFacade finds on its own object
+			        "President.Grid.ActionVisualizer", "President.Grid.BuildingMover", "President.Grid.BuildingPlotter",
+			        "President.Grid.BuildingStorageMover", "President.Grid.GridEffects", "President.Grid.GridManipulators.TemporaryRemover",
+			        "President.Grid.MarkerController", "President.Grid.OverlookViewer", "President.Grid.StaffEffectTotalCollectCoin",
+			        "President.Grid.VirtualBuildingPlacer" },
 			new[] { "GameUI", "GameUI" },
 			new[] { "TutorialController", "President.Tutorial.TutorialController", "President.Tutorial.SpotlightController" },
 			new[] { "BGManager", "BGManager" },
@@ -124,6 +130,26 @@ namespace President.Player
 					Wire(panel, panel, 0);
 				});
 			}
+			// The title panel: its start button sends OnStart to the TitleViewModel (a Button with a
+			// ClickCommander, over a collider on the GameUI layer as the panel's raycast needs), and the
+			// button that skips the opening movie.
+			Engine.RegisterPrefab("Panels/TitlePanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				var panel = Add(go, "President.Views.TitlePanel");
+				if (panel == null) return;
+				var start = UIButton(go, "StartButton");
+				var commander = Add(start, "President.Binders.ClickCommander");
+				commander.GetType().GetField("m_command", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(commander, "OnStart");
+				var skip = UIButton(go, "SkipButton");
+				skip.transform.localPosition = new Vector3(0, -300, 0);
+				panel.GetType().GetField("m_skipButton", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, skip.GetComponent(FindType("Button", true)));
+				Wire(panel, panel, 0);
+				// The prefab names no camera: the panel takes the display manager's UI camera at Start.
+				var guiCamera = panel.GetType().GetField("GUICamera");
+				UnityEngine.Object.DestroyImmediate(((Component)guiCamera.GetValue(panel)).gameObject);
+				guiCamera.SetValue(panel, null);
+			});
 			// The code casts an untyped Resources.Load of this path to RuntimeAnimatorController.
 			Engine.RegisterResource("MapCharacter/CB_CharaAnim", () => new RuntimeAnimatorController());
 		}
@@ -142,7 +168,8 @@ namespace President.Player
 			var camera = Spawn("GridCamera");
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();
-			Add(camera, "President.Grid.GridCamera");
+			var gridCamera = Add(camera, "President.Grid.GridCamera");
+			ScreenEffect(camera, gridCamera);
 			objects.Add(camera);
 			foreach (var spec in s_game)
 			{
@@ -172,6 +199,31 @@ namespace President.Player
 			anchor.AddComponent<tk2dCameraAnchor>();
 		}
 
+		/// <summary>
+		/// The grid camera's screen effect: its own camera, and two planes that draw with a mesh
+		/// renderer in the scene (the title and the opening set their material); its other parts it
+		/// makes itself.
+		/// </summary>
+		static void ScreenEffect(GameObject camera, Component gridCamera)
+		{
+			var type = FindType("President.Grid.ScreenEffectController", true);
+			if (gridCamera == null || type == null) return;
+			var effect = new GameObject("ScreenEffect");
+			effect.transform.parent = camera.transform;
+			effect.AddComponent<Camera>();
+			var controller = effect.AddComponent(type);
+			const BindingFlags FIELD = BindingFlags.Instance | BindingFlags.NonPublic;
+			foreach (var plane in new[] { "m_renderingPlane", "m_monitorFramePlane" })
+			{
+				var go = new GameObject(plane.Substring(2));
+				go.transform.parent = effect.transform;
+				go.AddComponent<MeshFilter>();
+				go.AddComponent<MeshRenderer>();
+				type.GetField(plane, FIELD).SetValue(controller, go);
+			}
+			gridCamera.GetType().GetField("screenEffectController", FIELD).SetValue(gridCamera, controller);
+		}
+
 		static void BuildTests()
 		{
 			var objects = Services();
@@ -186,11 +238,17 @@ namespace President.Player
 			var camera = uiCamera.AddComponent<Camera>();
 			camera.depth = 10;
 			camera.cullingMask = 1 << LayerMask.NameToLayer("GameUI");
-			Add(uiCamera, "President.Views.UICamera");
+			// The UI is drawn by this one orthographic camera, a screen pixel a unit; the UI camera
+			// and the display manager name it.
+			camera.orthographic = true;
+			camera.orthographicSize = Engine.screenHeight / 2f;
+			SetField(Add(uiCamera, "President.Views.UICamera"), "m_mainCamera", camera);
 			objects.Add(uiCamera);
 			foreach (var spec in s_services)
 			{
-				objects.Add(Spawn(spec[0], spec.Skip(1).ToArray()));
+				var go = Spawn(spec[0], spec.Skip(1).ToArray());
+				if (spec[0] == "DisplayManager") SetField(go.GetComponent(FindType("DisplayManager", false)), "m_uiCamera", camera);
+				objects.Add(go);
 			}
 			return objects;
 		}
@@ -234,6 +292,24 @@ namespace President.Player
 			var type = FindType(typeName, true);
 			if (type == null) return null;
 			return go.GetComponent(type) ?? go.AddComponent(type);
+		}
+
+		/// <summary>
+		/// A button of a panel prefab that a tap reaches: a Button over a box collider on the GameUI layer.
+		/// </summary>
+		static GameObject UIButton(GameObject parent, string name)
+		{
+			var button = new GameObject(name);
+			button.transform.parent = parent.transform;
+			button.layer = LayerMask.NameToLayer("GameUI");
+			button.AddComponent<BoxCollider>().size = new Vector3(200, 80, 1);
+			Add(button, "Button");
+			return button;
+		}
+
+		static void SetField(Component c, string field, object value)
+		{
+			if (c != null) c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(c, value);
 		}
 
 		static void AddWired(GameObject go, string typeName)

@@ -19,7 +19,8 @@ public class NativePlugins {
 	public static void Init() {
 		if( !s_initialized ) {
 			// The flag is set before the native calls, so a later Init call never reruns them,
-			// even if one of these calls throws partway.
+			// even if one of these calls throws partway; only a missing native library, with which
+			// nothing ran, clears it again.
 			s_initialized = true;
 			// Native setup runs core first, then serializer, then compression, and the managed
 			// serializer roots are registered only after all three.

@@ -442,7 +442,9 @@ namespace President {
 				if (time.Kind == DateTimeKind.Local) {
 					time = time.ToUniversalTime();
 				}
-				return SecondsToObject((long)Math.Floor((time - s_epoch).TotalSeconds));
+				// Whole seconds by integer ticks: a double rounds DateTime.MaxValue up past the last second.
+				long ticks = time.Ticks - s_epoch.Ticks;
+				return SecondsToObject(ticks / TimeSpan.TicksPerSecond - (ticks % TimeSpan.TicksPerSecond < 0 ? 1 : 0));
 			}
 			if (obj is TimeSpan) {
 				return SecondsToObject((long)((TimeSpan)obj).TotalSeconds);

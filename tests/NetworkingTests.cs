@@ -125,6 +125,61 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
+		/// A production started with GenSendAction in a factory the player built ends on the
+		/// server after its time: the answer to the next request carries the server's results as a
+		/// Product_upgrade action with a sequence number, holding the product's item and count.
+		/// </summary>
+		[Fact]
+		public void AProductionSentFinishesWithTheServersResults()
+		{
+			// The whole shipped master data (other tests load tables of their own).
+			Engine.assetFolders["Assets/President/ExternalResources"] = Engine.resourcesPath;
+			DefManager.LoadFromExternalResources();
+			var first = Login();
+			var store = Def<StoreBuildingDef>.GetAll().First(x => x.building.id == 151);
+			var build = new StartBuildingAction(new PriceModel(), store, 0, 0, false, true);
+			build.executingContext = first.DeriveSession().self;
+			Error error;
+			Wait<None>(cb => HttpManager.I.GenSendAction(new ActionListModel(build), 0).RequestWithRetry(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+
+			var login = Login();
+			var factory = login.buildings.Single();
+			var product = Def<BuildingProductItemDef>.Get(2);
+			var start = new StartProductItemAction(factory, product);
+			start.executingContext = login.DeriveSession().self;
+
+			var received = new List<PresidentAction>();
+			ApiRequester.Instance.OnReceiveResponse += response => received.AddRange(response.actionListModel ?? new List<PresidentAction>());
+			Wait<None>(cb => HttpManager.I.GenSendAction(new ActionListModel(start), 0).RequestWithRetry(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Wait<NoticeModel>(cb => new President.Models.Apis.PresentCount().Request(cb), out error);
+			Assert.Empty(received);
+
+			// The product takes minutes: its end on the server is moved to now.
+			lock (m_server.users)
+			{
+				m_server.users.all.Single().productions.Single().finishAt = DateTime.UtcNow;
+			}
+			Wait<NoticeModel>(cb => new President.Models.Apis.PresentCount().Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+
+			var upgrade = Assert.IsType<UpgradeProductItemAction>(received.Single());
+			Assert.True(upgrade.sequenceId > 0);
+			var tree = (Dictionary<string, object>)ObjSerializer.Serialize(upgrade);
+			Assert.Equal(factory.hash, tree["hash"]);
+			var result = (Dictionary<string, object>)((List<object>)tree["productItems"]).Single();
+			Assert.Equal(product.id, Convert.ToInt32(result["productItemId"]));
+			var item = (Dictionary<string, object>)((List<object>)result["upgradeItems"]).Single();
+			Assert.Equal(product.item.id, Convert.ToInt32(item["itemId"]));
+			Assert.Equal((int)product.count, Convert.ToInt32(item["count"]));
+
+			// Sent once.
+			Wait<NoticeModel>(cb => new President.Models.Apis.PresentCount().Request(cb), out error);
+			Assert.Single(received);
+		}
+
+		/// <summary>
 		/// The server refuses every purchase, and the gold it reports stays at nothing.
 		/// </summary>
 		[Fact]

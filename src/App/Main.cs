@@ -648,18 +648,22 @@ namespace President.App
 			yield return restaurant.Forwarding(session);
 		}
 
+		/// <summary>
+		/// Resources are not dispatched here: no session of this login is current yet. The
+		/// session's Buildings.Initialize and GridFacade dispatch them.
+		/// </summary>
 		private void SetGroundInfo(LoginModel model)
 		{
 			if (model.areaSetting.dontUseGroundInfo)
 			{
-				model.buildings.SetGroundInfo(new NullGroundInformationProvider());
+				model.buildings.SetGroundInfo(new NullGroundInformationProvider(), false);
 			}
 			else
 			{
 				var area = model.areas.GetByHash(model.self.currentAreaHash);
 				FieldTypeGroundInfomationProvider provider = new FieldTypeGroundInfomationProvider();
 				provider.SetUp(area.def, model.areaSetting);
-				model.buildings.SetGroundInfo(provider);
+				model.buildings.SetGroundInfo(provider, false);
 			}
 		}
 

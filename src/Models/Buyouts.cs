@@ -128,9 +128,10 @@ namespace President.Models
 		public CollectionManager<BuildingModel>.Ref branchHash { get { return m_branchHash; } }
 
 		/// <summary>
-		/// The cooldown that follows a completed buyout: it ends ADD_COOLTIME after completedAt.
+		/// The cooldown that follows a completed buyout: it ends ADD_COOLTIME (half an hour, as the
+		/// cool-time bar counts it in CoolTimeBarController) after completedAt.
 		/// </summary>
-		public static readonly System.TimeSpan ADD_COOLTIME = System.TimeSpan.FromHours(1);
+		public static readonly System.TimeSpan ADD_COOLTIME = System.TimeSpan.FromMinutes(30);
 		public System.DateTime coolTime { get { return m_completedAt + ADD_COOLTIME; } }
 
 		/// <summary>

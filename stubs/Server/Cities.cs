@@ -15,8 +15,9 @@ namespace President.Server
 	/// A new player starts at the first level, in one area of the first area kind, with no
 	/// buildings, no coin and no gold. Of the actions a client sends, the ones that change what the
 	/// login answer shows are applied: buildings built (coin is the client's to check; gold must be
-	/// in the player's hands on the server and is taken), moved and removed. The others are
-	/// accepted and counted.
+	/// in the player's hands on the server and is taken), moved and removed. Productions started are
+	/// kept until the player collects them; once one has ended, its results (the product's item and
+	/// count) go to the player as a Product_upgrade action. The others are accepted and counted.
 	/// </summary>
 	public class Cities
 	{
@@ -141,6 +142,15 @@ namespace President.Server
 					case "Building_delete":
 						Remove(record, action["hash"] as string);
 						break;
+					case "Product_create":
+						Produce(record, action, 0);
+						break;
+					case "Product_createWithGold":
+						Produce(record, action, Convert.ToInt32(action["gold"]));
+						break;
+					case "Product_collect":
+						Collect(record, action);
+						break;
 				}
 			}
 		}
@@ -201,6 +211,91 @@ namespace President.Server
 			{
 				Buildings(record).Remove(building);
 			}
+			record.productions.RemoveAll(x => x.hash == hash);
+		}
+
+		/// <summary>
+		/// Queues the product in the building. As the client counts it, a product starts when the
+		/// one queued before it in the building ends, or now when the queue is empty. Gold, when
+		/// the product is paid with it, must be in the player's hands and is taken.
+		/// </summary>
+		private void Produce(UserRecord record, Dictionary<string, object> action, int gold)
+		{
+			var hash = action["hash"] as string;
+			var product = Def<BuildingProductItemDef>.SafeGet(Convert.ToInt32(action["buildingProductItemId"]));
+			if (product == null || Find(record, hash) == null)
+			{
+				return;
+			}
+			if (gold > 0)
+			{
+				var user = User(record);
+				if (Convert.ToInt32(user["gold"]) < gold)
+				{
+					return;
+				}
+				user["gold"] = Convert.ToInt32(user["gold"]) - gold;
+			}
+			var last = record.productions.LastOrDefault(x => x.hash == hash);
+			var start = last != null ? last.finishAt : DateTime.UtcNow;
+			record.productions.Add(new Production
+			{
+				hash = hash,
+				productItemId = product.id,
+				finishAt = start + (TimeSpan)product.time,
+			});
+		}
+
+		/// <summary>
+		/// The player took the first count products of the building; only ones whose results were
+		/// sent can be taken.
+		/// </summary>
+		private void Collect(UserRecord record, Dictionary<string, object> action)
+		{
+			var hash = action["hash"] as string;
+			var count = action.ContainsKey("count") ? Convert.ToInt32(action["count"]) : 0;
+			for (var i = 0; i < count; i++)
+			{
+				var first = record.productions.FirstOrDefault(x => x.hash == hash);
+				if (first == null || !first.sent)
+				{
+					return;
+				}
+				record.productions.Remove(first);
+			}
+		}
+
+		/// <summary>
+		/// For each building with a product that ended and whose results were not sent, a
+		/// Product_upgrade action (plain tree, with the next sequence number) carrying the results
+		/// of the building's queue up to its last ended product: the product's item, as many as
+		/// the master data gives.
+		/// </summary>
+		public List<object> FinishedProductions(UserRecord record)
+		{
+			var now = DateTime.UtcNow;
+			var actions = new List<object>();
+			foreach (var hash in record.productions.Where(x => !x.sent && x.finishAt <= now).Select(x => x.hash).Distinct().ToList())
+			{
+				var ended = record.productions.Where(x => x.hash == hash).TakeWhile(x => x.finishAt <= now).ToList();
+				var products = new List<ProductUpgradeItemModel>();
+				foreach (var production in ended)
+				{
+					var def = Def<BuildingProductItemDef>.Get(production.productItemId);
+					var product = new ProductUpgradeItemModel(def);
+					Set(product, "upgradeItems", new List<UpgradeItemModel> { new UpgradeItemModel(def.item, (int)def.count, 1) });
+					products.Add(product);
+					production.sent = true;
+				}
+				var upgrade = new UpgradeProductItemAction();
+				upgrade.userId = record.id;
+				upgrade.target = new CollectionManager<BuildingModel>.Ref(hash);
+				Set(upgrade, "productItems", products);
+				var tree = (Dictionary<string, object>)BlankAnswers.Serialize(upgrade);
+				tree["sequence"] = ++record.sequence;
+				actions.Add(tree);
+			}
+			return actions;
 		}
 
 		private static Dictionary<string, object> Find(UserRecord record, string hash)

@@ -20,7 +20,9 @@ namespace President.Server
 	/// Requests are POSTs of http://host:port/&lt;region&gt;.&lt;apiHost&gt;&lt;path&gt; (see the client's
 	/// Credentials) with a JSON object of the Api's post parameters; the player is the one whose
 	/// token is in the X-BRAROVIK-PRESIDENT-TOKEN header. Every answer is the client's ApiResponse
-	/// envelope: {"data": ..., "time": ..., "error": ...}. Paths with their own handling are
+	/// envelope: {"data": ..., "time": ..., "error": ...}, and, in an answer to a logged-in player
+	/// (other than the login itself, before which the client has no session to run them), the
+	/// actions the server has for the player under "actions". Paths with their own handling are
 	/// listed in Route; any other path of a client Api gets the blank answer of its response type
 	/// (BlankAnswers).
 	/// </summary>
@@ -150,13 +152,23 @@ namespace President.Server
 				var parameters = (string.IsNullOrEmpty(body) ? null : Json.Deserialize(body) as Dictionary<string, object>) ?? new Dictionary<string, object>();
 
 				var answer = new Answer();
+				List<object> actions = null;
 				lock (m_users)
 				{
 					var token = context.Request.Headers[ApiRequester.HEADER_TOKEN];
 					Route(apiPath, region, parameters, token, m_users.ByToken(token), answer);
+					var user = m_users.ByToken(token);
+					if (user != null && apiPath != "/users/login" && apiPath != "/users/create")
+					{
+						actions = m_cities.FinishedProductions(user);
+					}
 				}
 
 				var envelope = new Dictionary<string, object>();
+				if (actions != null && actions.Count > 0)
+				{
+					envelope["actions"] = actions;
+				}
 				envelope[ApiResponse.DATA_KEY] = answer.data;
 				envelope["time"] = ObjSerializer.Serialize(DateTime.UtcNow);
 				envelope["assets"] = m_assets.Versions();

@@ -6,7 +6,8 @@ namespace President.Server
 {
 	/// <summary>
 	/// A player the stand-in keeps: the account (token, key, region, database number), the city
-	/// as the login answer gives it (a plain tree of a SingleLoginModel) and the actions accepted.
+	/// as the login answer gives it (a plain tree of a SingleLoginModel), the actions accepted and
+	/// the productions under way.
 	/// </summary>
 	public class UserRecord
 	{
@@ -19,6 +20,23 @@ namespace President.Server
 		public Dictionary<string, object> city;
 		public int actionCount;
 		public int loginCount;
+		public readonly List<Production> productions = new List<Production>();
+		/// <summary>
+		/// The sequence number of the last action the server sent to the player.
+		/// </summary>
+		public int sequence;
+	}
+
+	/// <summary>
+	/// A product queued in a building of the player: it ends at finishAt; sent once its results
+	/// went to the player, until the player collects it.
+	/// </summary>
+	public class Production
+	{
+		public string hash;
+		public int productItemId;
+		public DateTime finishAt;
+		public bool sent;
 	}
 
 	/// <summary>

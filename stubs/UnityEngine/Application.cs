@@ -38,11 +38,7 @@ namespace UnityEngine
 		}
 
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static RuntimePlatform platform { get { return Engine.platform; } }
-		public static string version { get { return Engine.version; } }
 
-		public static string persistentDataPath { get { return Engine.persistentDataPath; } }
 		public static string temporaryCachePath { get { return Engine.temporaryCachePath; } }
 		public static string dataPath { get { return Engine.dataPath; } }
 		public static string streamingAssetsPath { get { return Engine.streamingAssetsPath; } }
@@ -76,8 +72,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
-
 		/// <summary>Opens nothing; the URL is kept in Engine.openedUrls.</summary>
 		public static void OpenURL(string url)
 		{
@@ -89,17 +83,6 @@ namespace UnityEngine
 		{
 			Engine.quitRequested = true;
 		}
-	}
-
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13
 	}
 
 	public enum ThreadPriority

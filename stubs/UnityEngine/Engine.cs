@@ -47,7 +47,7 @@ namespace UnityEngine
 		}
 
 		static string s_persistentDataPath;
-		/// <summary>Application.persistentDataPath; default a folder under the temp directory.</summary>
+		/// <summary>The persistent data folder (where PlayerPrefs keep their file); default a folder under the temp directory.</summary>
 		public static string persistentDataPath
 		{
 			get { return s_persistentDataPath ?? (s_persistentDataPath = TempFolder("persistent")); }
@@ -131,12 +131,6 @@ namespace UnityEngine
 
 		/// <summary>Whether Debug.Log* also writes to standard error; default true.</summary>
 		public static bool logToStandardError = true;
-
-		/// <summary>Application.platform; default LinuxPlayer.</summary>
-		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-
-		/// <summary>Application.version.</summary>
-		public static string version = "1.0";
 
 		/// <summary>Screen size in pixels (Screen.width/height); default 640x1136.</summary>
 		public static int screenWidth = 640;

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	/// <summary>
-	/// Touches, mouse, keys and buttons as a run feeds them (SetTouches, SetMouse, SetMouseButton,
-	/// SetKey, SetButton). What is fed takes effect at the start of the next frame and stays until
+	/// Touches, mouse, keys and buttons as a run feeds them (SetTouches, SetMouse, SetKey,
+	/// SetButton). What is fed takes effect at the start of the next frame and stays until
 	/// changed; GetMouseButtonDown/Up and GetKeyDown compare that frame with the one before.
 	/// </summary>
 	public static class Input
@@ -37,11 +37,6 @@ namespace UnityEngine
 		{
 			s_fedMouse = position;
 			s_fedButtons[0] = pressed;
-		}
-
-		public static void SetMouseButton(int button, bool pressed)
-		{
-			s_fedButtons[button] = pressed;
 		}
 
 		public static void SetKey(KeyCode key, bool pressed)

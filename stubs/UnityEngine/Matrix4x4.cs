@@ -100,16 +100,6 @@ namespace UnityEngine
 			return r;
 		}
 
-		public Vector3 MultiplyPoint(Vector3 v)
-		{
-			float x = m00 * v.x + m01 * v.y + m02 * v.z + m03;
-			float y = m10 * v.x + m11 * v.y + m12 * v.z + m13;
-			float z = m20 * v.x + m21 * v.y + m22 * v.z + m23;
-			float w = m30 * v.x + m31 * v.y + m32 * v.z + m33;
-			if (w == 0f) return new Vector3(x, y, z);
-			return new Vector3(x / w, y / w, z / w);
-		}
-
 		public Vector3 MultiplyPoint3x4(Vector3 v)
 		{
 			return new Vector3(

@@ -174,17 +174,9 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Skinning weights of a vertex.</summary>
+	/// <summary>Skinning weights of a vertex; the game only copies them from mesh to mesh, so none are kept.</summary>
 	[Serializable]
 	public struct BoneWeight
 	{
-		public float weight0;
-		public float weight1;
-		public float weight2;
-		public float weight3;
-		public int boneIndex0;
-		public int boneIndex1;
-		public int boneIndex2;
-		public int boneIndex3;
 	}
 }

@@ -10,8 +10,8 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
 	/// <summary>
-	/// A web request made at construction: http(s) through HttpClient (GET, or POST when data or a
-	/// form is given), file:// and plain paths read from disk. Poll isDone or yield it.
+	/// A web request made at construction: http(s) through HttpClient (GET, or POST when data is
+	/// given), file:// and plain paths read from disk. Poll isDone or yield it.
 	/// </summary>
 	public sealed class WWW : IDisposable
 	{
@@ -24,10 +24,6 @@ namespace UnityEngine
 		Dictionary<string, string> m_headers = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, null, null) { }
-
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
@@ -72,14 +68,11 @@ namespace UnityEngine
 			Interlocked.Decrement(ref Engine.s_pendingRequests);
 		}
 
-		public string url { get { return m_url; } }
 		public bool isDone { get { return m_task.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 
 		/// <summary>The error, or null when the request succeeded (null while running).</summary>
 		public string error { get { return isDone ? m_error : null; } }
 
-		public byte[] bytes { get { return isDone ? m_bytes : new byte[0]; } }
 		public string text { get { return isDone ? Encoding.UTF8.GetString(m_bytes) : string.Empty; } }
 		public Dictionary<string, string> responseHeaders { get { return isDone ? m_headers : new Dictionary<string, string>(); } }
 
@@ -93,30 +86,6 @@ namespace UnityEngine
 
 		public void Dispose()
 		{
-		}
-	}
-
-	/// <summary>Form fields for a POST through WWW (application/x-www-form-urlencoded).</summary>
-	public sealed class WWWForm
-	{
-		readonly StringBuilder m_body = new StringBuilder();
-
-		public void AddField(string fieldName, string value)
-		{
-			if (m_body.Length > 0) m_body.Append('&');
-			m_body.Append(Uri.EscapeDataString(fieldName)).Append('=').Append(Uri.EscapeDataString(value ?? string.Empty));
-		}
-
-		public void AddField(string fieldName, int i)
-		{
-			AddField(fieldName, i.ToString());
-		}
-
-		public byte[] data { get { return Encoding.UTF8.GetBytes(m_body.ToString()); } }
-
-		public Dictionary<string, string> headers
-		{
-			get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
 		}
 	}
 }
