@@ -48,14 +48,12 @@ namespace President.Player
 			new[] { "DisplayManager", "DisplayManager" },
 			new[] { "PanelManager", "President.Views.PanelManager" },
 			new[] { "ConnectingView", "ConnectingView" },
-			new[] { "InAppNotificationController", "President.InAppNotificationController" },
+			new[] { "InAppNotificationController", "President.InAppNotificationController", "President.Binders.BindingContext" },
 			new[] { "SoundManager", "SoundManager" },
 		};
 
 		static readonly string[][] s_game =
 		{
-			// GridInput wakes first: GridFacade's manipulators set its mode in their Awake.
-			new[] { "GridInput", "President.Grid.GridInput" },
 			new[] { "GridFacade", "President.Grid.GridFacade", "President.Grid.LayerManager", "President.Grid.BackBuildingViewManager",
 			        "President.Grid.BuildingSpriteLoader", "President.Grid.EventPanelEffectController", "President.Grid.HuntEventHandler",
 			        "President.Grid.PopulationVisualizationController", "President.Grid.OutOfBounds", "President.Grid.GridRotator",
@@ -65,7 +63,7 @@ namespace President.Player
 			        "President.Grid.BuildingStorageMover", "President.Grid.GridEffects", "President.Grid.GridManipulators.TemporaryRemover",
 			        "President.Grid.MarkerController", "President.Grid.OverlookViewer", "President.Grid.StaffEffectTotalCollectCoin",
 			        "President.Grid.VirtualBuildingPlacer" },
-			new[] { "GameUI", "GameUI" },
+			new[] { "GameUI", "GameUI", "President.Binders.BindingContext" },
 			new[] { "TutorialController", "President.Tutorial.TutorialController", "President.Tutorial.SpotlightController" },
 			new[] { "BGManager", "BGManager" },
 			new[] { "LayeredBatchingManager", "President.Batchings.LayeredBatchingManager" },
@@ -73,9 +71,10 @@ namespace President.Player
 			new[] { "RendererHookManager", "President.RendererHookManager" },
 			new[] { "SpriteCollectionHolder", "President.SpriteCollectionHolder" },
 			new[] { "AttackerController", "AttackerController" },
+			new[] { "MobController", "MobController" },
 		};
 
-		const int WIRE_DEPTH = 2;
+		const int WIRE_DEPTH = 3;
 
 		static Assembly s_gameAssembly;
 		static readonly HashSet<string> s_reported = new HashSet<string>();
@@ -150,6 +149,18 @@ namespace President.Player
 				UnityEngine.Object.DestroyImmediate(((Component)guiCamera.GetValue(panel)).gameObject);
 				guiCamera.SetValue(panel, null);
 			});
+			// GridEffects loads its effects' prefabs from "GridEffects/" plus the type's name; each
+			// carries the effect component its users acquire, with blank sprites and renderers.
+			var effectTypes = FindType("President.Grid.GridEffects+Type", true);
+			foreach (var effect in effectTypes == null ? new string[0] : Enum.GetNames(effectTypes))
+			{
+				var component = effect.StartsWith("AREA_EDGE") ? "President.Grid.AreaEdgeEffect"
+					: effect.StartsWith("GROUND_EFFECT") ? "President.Grid.GroundEffect"
+					: effect == "LINE_EFFECT" || effect == "DOTTED_LINE_EFFECT" ? "President.Grid.LineEffect"
+					: effect == "ELECTRICITY_LINE_EFFECT" || effect == "WATER_LINE_EFFECT" ? "President.Grid.ResourceLineEffect"
+					: "President.Grid.GridEffect";
+				Engine.RegisterPrefab("GridEffects/" + effect, go => AddWired(go, component));
+			}
 			// The code casts an untyped Resources.Load of this path to RuntimeAnimatorController.
 			Engine.RegisterResource("MapCharacter/CB_CharaAnim", () => new RuntimeAnimatorController());
 		}
@@ -169,6 +180,12 @@ namespace President.Player
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();
 			var gridCamera = Add(camera, "President.Grid.GridCamera");
+			// The camera's own parts, which it and GridInput find with GetComponent. GridInput wakes
+			// with the camera, first: GridFacade's manipulators set its mode in their Awake.
+			Add(camera, "President.Grid.Blur");
+			var blur = Add(camera, "President.Grid.GridCameraBlurController");
+			if (gridCamera != null) gridCamera.GetType().GetField("blur").SetValue(gridCamera, blur);
+			Add(camera, "President.Grid.GridInput");
 			ScreenEffect(camera, gridCamera);
 			objects.Add(camera);
 			foreach (var spec in s_game)
@@ -177,6 +194,7 @@ namespace President.Player
 			}
 			Activate(objects);
 			CompleteMessagePanel(objects.FirstOrDefault(x => x.name == "TutorialController"));
+			CompleteAreaArrows(objects.FirstOrDefault(x => x.name == "GameUI"));
 		}
 
 		/// <summary>
@@ -197,6 +215,29 @@ namespace President.Player
 			var anchor = new GameObject("anchor");
 			anchor.transform.parent = panel.transform;
 			anchor.AddComponent<tk2dCameraAnchor>();
+		}
+
+		/// <summary>
+		/// The area arrows' button prefab, which AreaDirectionArrowTab copies per direction, holds
+		/// the arrow image (with the area's logo) and the locked and unlocked buttons.
+		/// </summary>
+		static void CompleteAreaArrows(GameObject gameUI)
+		{
+			var uiType = FindType("GameUI", false);
+			var tabType = FindType("AreaDirectionArrowTab", false);
+			if (gameUI == null || uiType == null || tabType == null) return;
+			var tab = uiType.GetField("AreaDirectionArrowButton").GetValue(gameUI.GetComponent(uiType)) as Component;
+			if (tab == null) return;
+			var button = tabType.GetField("arrowButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tab) as GameObject;
+			if (button == null) return;
+			var image = new GameObject("ArrowImage");
+			image.transform.parent = button.transform;
+			image.AddComponent<tk2dSprite>();
+			var logo = new GameObject("LogoImage");
+			logo.transform.parent = image.transform;
+			logo.AddComponent<tk2dSprite>();
+			new GameObject("LockedButton").transform.parent = button.transform;
+			new GameObject("ArrowButton").transform.parent = button.transform;
 		}
 
 		/// <summary>

@@ -59,6 +59,9 @@ namespace President.Tests.Unit
 			network.AddComponent<Credentials>();
 			network.AddComponent<ApiRegionManager>();
 			network.AddComponent<MultiPlayManager>();
+			// Answers carry the asset folders' versions, which the scene's loaders fetch.
+			network.AddComponent<AssetLoader>();
+			network.AddComponent<AssetDownloader>();
 			m_main = new GameObject("Main").AddComponent<PrefsOnlyMain>();
 			m_main.playerPrefsModel = PlayerPrefsModel.Load();
 		}

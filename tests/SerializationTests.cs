@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using MessagePack;
 using MessagePack.Resolvers;
 using President;
+using President.Models;
 using President.Models.Defs;
 using Xunit;
 
@@ -11,8 +13,8 @@ namespace President.Tests.Unit
 {
 	/// <summary>
 	/// A master table read and written through the project's Serializer and Def tables, the way
-	/// DefManager loads it. BuildingTypeDef is read field by field (ObjSerializer), with
-	/// IObjDeserializable members (TranslateModel, ColorModel), an enum by name and optional keys.
+	/// DefManager loads it. BuildingDeleteRewardDef is read field by field (ObjSerializer), with a
+	/// Reward field dispatched to its [SubClass] by "type" and optional keys.
 	/// </summary>
 	public class SerializationTests
 	{
@@ -44,48 +46,74 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
+		/// Removal rewards as shipped: "reward" is read as the Reward subclass its "type" names, and
+		/// "v" and the reward's "coefficient" are optional (only the second row has them).
+		/// </summary>
+		static List<object> RewardRows()
+		{
+			return new List<object> {
+				new Dictionary<string, object> {
+					{ "id", 1 }, { "buildingId", 301 },
+					{ "reward", new Dictionary<string, object> { { "type", "COIN" }, { "value", 10 } } },
+				},
+				new Dictionary<string, object> {
+					{ "id", 2 }, { "v", 1 }, { "buildingId", 302 },
+					{ "reward", new Dictionary<string, object> { { "type", "ITEM" }, { "id", 7 }, { "value", 2 }, { "coefficient", 0.5 } } },
+				},
+			};
+		}
+
+		/// <summary>
 		/// What DefManager does with a table: Unload, then Load with the list read from the data.
 		/// </summary>
 		static void LoadAsDefManager(object list)
 		{
-			typeof(BuildingTypeDef).GetMethod("Unload", flags).Invoke(null, null);
-			typeof(BuildingTypeDef).GetMethod("Load", flags).Invoke(null, new[] { list });
+			typeof(BuildingDeleteRewardDef).GetMethod("Unload", flags).Invoke(null, null);
+			typeof(BuildingDeleteRewardDef).GetMethod("Load", flags).Invoke(null, new[] { list });
 		}
 
 		static void AssertLoaded()
 		{
-			var first = Def<BuildingTypeDef>.Get(1);
-			var second = Def<BuildingTypeDef>.Get(2);
-			Assert.False(first.isRoad);
-			Assert.True(second.isRoad);
-			Assert.Equal(FeelingType.POSITIVE, first.type);
-			Assert.Equal(FeelingType.NEGATIVE, second.type);
-			// placementColor is optional and falls back to the view colour.
-			Assert.Equal(10, ((UnityEngine.Color32)first.placementColor.color).r);
-			Assert.Equal(5, ((UnityEngine.Color32)second.placementColor.color).r);
-			Assert.Same(second, second.Reference.Value);
-			Assert.Null(Def<BuildingTypeDef>.SafeGet(3));
+			var coin = Assert.IsType<CoinReward>(Def<BuildingDeleteRewardDef>.Get(1).reward);
+			var item = Assert.IsType<ItemReward>(Def<BuildingDeleteRewardDef>.Get(2).reward);
+			Assert.Equal(10L, (long)coin.value);
+			Assert.Equal(0f, (float)coin.coefficient);
+			Assert.Equal(2, (int)item.value);
+			Assert.Equal(0.5f, (float)item.coefficient);
+			Assert.Null(Def<BuildingDeleteRewardDef>.SafeGet(3));
 		}
 
 		[Fact]
 		public void MasterTableReadsFromMsgPackAndJsonAndWritesBack()
 		{
-			var bytes = MessagePackSerializer.Serialize<object>(Rows(), ContractlessStandardResolver.Options);
-			var fromMsgPack = Serializer.Deserialize(typeof(List<BuildingTypeDef>), bytes);
-			LoadAsDefManager(fromMsgPack);
-			AssertLoaded();
+			// The table is shared with the tests of the shipped data: its rows are put back at the end.
+			var shipped = Def<BuildingDeleteRewardDef>.GetAll().ToList();
+			try
+			{
+				var bytes = MessagePackSerializer.Serialize<object>(RewardRows(), ContractlessStandardResolver.Options);
+				var fromMsgPack = Serializer.Deserialize(typeof(List<BuildingDeleteRewardDef>), bytes);
+				LoadAsDefManager(fromMsgPack);
+				AssertLoaded();
 
-			var written = (object[])MessagePackSerializer.Deserialize<object>(Serializer.Serialize(fromMsgPack), ContractlessStandardResolver.Options);
-			var row = (IDictionary<object, object>)written[1];
-			Assert.Equal(2, Convert.ToInt32(row["id"]));
-			Assert.Equal("NEGATIVE", row["type"]);
-			Assert.Equal(true, row["isRoad"]);
-			Assert.Equal(5, Convert.ToInt32(((object[])row["placementColor"])[0]));
+				var written = Serializer.Serialize(fromMsgPack);
+				var rows = (object[])MessagePackSerializer.Deserialize<object>(written, ContractlessStandardResolver.Options);
+				var reward = (IDictionary<object, object>)((IDictionary<object, object>)rows[1])["reward"];
+				Assert.Equal(302, Convert.ToInt32(((IDictionary<object, object>)rows[1])["buildingId"]));
+				Assert.Equal("ITEM", reward["type"]);
+				Assert.Equal(7, Convert.ToInt32(reward["id"]));
+				Assert.Equal("COIN", ((IDictionary<object, object>)((IDictionary<object, object>)rows[0])["reward"])["type"]);
+				LoadAsDefManager(Serializer.Deserialize(typeof(List<BuildingDeleteRewardDef>), written));
+				AssertLoaded();
 
-			var json = Serializer.jsonSerializer.Serialize(fromMsgPack);
-			var fromJson = Serializer.jsonSerializer.Deserialize(typeof(List<BuildingTypeDef>), json);
-			LoadAsDefManager(fromJson);
-			AssertLoaded();
+				var json = Serializer.jsonSerializer.Serialize(fromMsgPack);
+				var fromJson = Serializer.jsonSerializer.Deserialize(typeof(List<BuildingDeleteRewardDef>), json);
+				LoadAsDefManager(fromJson);
+				AssertLoaded();
+			}
+			finally
+			{
+				LoadAsDefManager(shipped);
+			}
 		}
 
 		[Fact]

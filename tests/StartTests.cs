@@ -43,6 +43,9 @@ namespace President.Tests.Unit
 		{
 			m_server.Stop();
 			Environment.SetEnvironmentVariable(Credentials.SETTING_ENVIRONMENT_VARIABLE, null);
+			// The game booted through turns the asset indexes' auto update on; the next test starts
+			// without it, as a new process would.
+			Singleton<AssetVersionManager>.Reset();
 			Engine.Reset();
 			Engine.persistentDataPath = null;
 			Engine.temporaryCachePath = null;
@@ -57,9 +60,9 @@ namespace President.Tests.Unit
 			fingers.Start();
 			Application.LoadLevel(Scenes.MAIN);
 
-			// The furthest state the boot reaches today; InGameState follows once StartingState's
-			// setup runs through (see the report of issue 12).
-			const string FURTHEST = "StartingState";
+			// The boot runs through to the game: no login bonus is due, so LoginBonusState goes
+			// straight on to InGameState.
+			const string FURTHEST = "InGameState";
 			var states = new List<string>();
 			var clock = Stopwatch.StartNew();
 			for (int frame = 0; frame < 3000 && clock.Elapsed.TotalSeconds < 60 && !states.Contains(FURTHEST); frame++)
@@ -74,11 +77,11 @@ namespace President.Tests.Unit
 			}
 
 			var seen = string.Join(" -> ", states);
-			foreach (var expected in new[] { "BootState", "TitleState", "PseudoOpeningState", FURTHEST })
+			foreach (var expected in new[] { "BootState", "TitleState", "PseudoOpeningState", "StartingState", "LoginBonusState", FURTHEST })
 			{
 				Assert.True(states.Contains(expected), "the boot did not reach " + expected + ": " + seen);
 			}
-			Assert.Equal(new[] { "BootState", "TitleState", "PseudoOpeningState", FURTHEST }, states.ToArray());
+			Assert.Equal(new[] { "BootState", "TitleState", "PseudoOpeningState", "StartingState", "LoginBonusState", FURTHEST }, states.ToArray());
 		}
 	}
 }

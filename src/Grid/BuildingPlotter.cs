@@ -11,12 +11,9 @@ namespace President.Grid
 	/// another then stay in this mode for the next. Cancelling tells OnComplete it was
 	/// cancelled.
 	/// </summary>
-	public class BuildingPlotter : BuildingManipulator
+	public class BuildingPlotter : GrabbingBuildingManipulator
 	{
 		private IBuildingStoreItem m_store;
-		private bool m_grabbing;
-		private Vector3 m_grabOffset;
-		private Vector2 m_lastPos = new Vector2(-1f, -1f);
 
 		/// <summary>
 		/// position, rotation, cancelled.
@@ -27,9 +24,7 @@ namespace President.Grid
 		{
 			SingletonBehaviour<LayerManager>.Instance.PlottingMode();
 			gridInput.SetMode(true, true, true, true, true);
-			gridInput.OnGrabBuilding += OnGrab;
-			gridInput.OnRelease += OnRelease;
-			gridInput.OnSelectField += OnSelectField;
+			SubscribeGrab();
 			InjectHandler(GameUI.Instance.ConstructButton.Attept, "__OnAttept");
 			InjectHandler(GameUI.Instance.ConstructButton.Cancel, "__OnCancel");
 			InjectHandler(GameUI.Instance.ConstructButton.Rotation, "__OnRotate");
@@ -49,9 +44,7 @@ namespace President.Grid
 
 		protected override void LeaveImpl()
 		{
-			gridInput.OnGrabBuilding -= OnGrab;
-			gridInput.OnRelease -= OnRelease;
-			gridInput.OnSelectField -= OnSelectField;
+			UnsubscribeGrab();
 			GameUI.Instance.ConstructButton.Hide();
 			Singleton<MobController>.Instance.ShowAllMob();
 			if (m_temporaryBuilding != null)
@@ -99,59 +92,6 @@ namespace President.Grid
 		protected virtual void __OnCancel()
 		{
 			OnComplete(m_model.pos, m_model.rotation, true);
-		}
-
-		protected virtual void __OnRotate()
-		{
-			m_model.Rotate();
-			RequestUpdateState();
-			Singleton<SoundManager>.Instance.PlaySE("051_e_build_rotate");
-		}
-
-		private void OnGrab(Building building, Vector2 screenPos)
-		{
-			var grab = building == m_temporaryBuilding;
-			if (!m_grabbing && grab)
-			{
-				var point = gridCamera.ScreenToWorld(screenPos);
-				m_grabOffset = GridFacade.GridToWorld(building.pos) - (Vector3)point;
-				m_grabOffset.z = 0f;
-			}
-			m_grabbing = grab;
-		}
-
-		private void OnRelease()
-		{
-			m_grabbing = false;
-			RequestUpdateState();
-		}
-
-		private void OnSelectField(global::Grid g)
-		{
-			if (g == null)
-			{
-				return;
-			}
-			m_model.pos = ClampPosition(new Vector2(g.X, g.Y));
-			RequestUpdateState();
-		}
-
-		public override void Update()
-		{
-			base.Update();
-			if (!m_grabbing || gridInput.lastTouches == null || gridInput.lastTouches.Length == 0)
-			{
-				return;
-			}
-			Vector3 world = gridCamera.ScreenToWorld(gridInput.lastTouches[0].position);
-			world += m_grabOffset;
-			m_model.floatPos = ClampPosition(GridFacade.WorldToGrid(world));
-			if (m_lastPos != m_model.pos)
-			{
-				m_lastPos = m_model.pos;
-				RequestUpdateState();
-				Singleton<SoundManager>.Instance.PlaySE("050_e_build_move");
-			}
 		}
 	}
 }

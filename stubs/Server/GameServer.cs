@@ -273,6 +273,11 @@ namespace President.Server
 					answer.data = m_cities.Gold(user);
 					return;
 
+				case "/login-bonus/index":
+					// No login bonus is due: the client goes on without its panel.
+					answer.data = null;
+					return;
+
 				case "/user-present/count":
 					answer.data = new Dictionary<string, object> { { "notice", 0 } };
 					return;
