@@ -11,7 +11,7 @@ namespace President.Player
 	/// <summary>
 	/// Builds the scenes "main" (Main and the services the game finds with FindObjectOfType /
 	/// Instance), "game" (the grid, its camera tagged MainCamera, the game UI, the tutorial) and
-	/// "tests" (the services and the in-game TestRunner). The game's types are named, not
+	/// "tests" (Main, the services and the in-game TestRunner). The game's types are named, not
 	/// referenced, so the Player builds whatever part of the game compiles; a type that is not in
 	/// the build is reported and left out.
 	/// A scene object's serialized references that nothing set are filled as the scene file
@@ -192,9 +192,26 @@ namespace President.Player
 			{
 				objects.Add(Spawn(spec[0], spec.Skip(1).ToArray()));
 			}
+			HudElements(objects.FirstOrDefault(x => x.name == "GameUI"));
 			Activate(objects);
 			CompleteMessagePanel(objects.FirstOrDefault(x => x.name == "TutorialController"));
 			CompleteAreaArrows(objects.FirstOrDefault(x => x.name == "GameUI"));
+			TakeUICamera(objects.FirstOrDefault(x => x.name == "GameUI"), "GameUI");
+		}
+
+		/// <summary>
+		/// The scene names no camera for the panel: it takes the display manager's UI camera at
+		/// Start, which its taps are cast through.
+		/// </summary>
+		static void TakeUICamera(GameObject go, string panelType)
+		{
+			var type = FindType(panelType, false);
+			var panel = go == null || type == null ? null : go.GetComponent(type);
+			if (panel == null) return;
+			var guiCamera = panel.GetType().GetField("GUICamera");
+			var camera = guiCamera.GetValue(panel) as Component;
+			if (camera != null) UnityEngine.Object.DestroyImmediate(camera.gameObject);
+			guiCamera.SetValue(panel, null);
 		}
 
 		/// <summary>
@@ -215,6 +232,42 @@ namespace President.Player
 			var anchor = new GameObject("anchor");
 			anchor.transform.parent = panel.transform;
 			anchor.AddComponent<tk2dCameraAnchor>();
+		}
+
+		/// <summary>
+		/// The HUD's elements, one a behaviour, each named after it; the buttons of the screens a
+		/// player opens send their command to the game view model (a Button with a ClickCommander),
+		/// each at its own place so a tap reaches it.
+		/// </summary>
+		static void HudElements(GameObject gameUI)
+		{
+			var behaviours = FindType("GameUIElement+Behaviour", false);
+			if (gameUI == null || behaviours == null) return;
+			var commands = new Dictionary<string, string>
+			{
+				{ "BTN_BUILD", "OnShop" }, { "STORAGE", "OnStorage" }, { "BTN_CONFIG", "OnSetUp" },
+				{ "BTN_MISSION", "OnMission" }, { "BTN_PRESENT", "OnPresent" }, { "BTN_ITEM", "OnItem" },
+			};
+			var row = 0;
+			foreach (var name in Enum.GetNames(behaviours))
+			{
+				GameObject element;
+				string command;
+				if (commands.TryGetValue(name, out command))
+				{
+					element = UIButton(gameUI, name);
+					element.transform.localPosition = new Vector3(0, 450 - 100 * row++, 0);
+					var commander = Add(element, "President.Binders.ClickCommander");
+					commander.GetType().GetField("m_command", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(commander, command);
+				}
+				else
+				{
+					element = new GameObject(name);
+					element.transform.parent = gameUI.transform;
+				}
+				var component = Add(element, "GameUIElement");
+				component.GetType().GetField("behaviour").SetValue(component, Enum.Parse(behaviours, name));
+			}
 		}
 
 		/// <summary>
@@ -267,7 +320,14 @@ namespace President.Player
 
 		static void BuildTests()
 		{
-			var objects = Services();
+			// The suites load the master data with DefManager.LoadFromExternalResources, which reads
+			// the project's ExternalResources folder: Resources/ here.
+			Engine.assetFolders["Assets/President/ExternalResources"] = Engine.resourcesPath;
+			// They log in through HttpManager, which reads Main's player prefs: the scene holds Main
+			// and the services as "main" does, and the runner.
+			var objects = new List<GameObject>();
+			objects.Add(Spawn("Main", "President.App.Main"));
+			objects.AddRange(Services());
 			objects.Add(Spawn("TestRunner", "President.Tests.TestRunner"));
 			Activate(objects);
 		}

@@ -68,6 +68,8 @@ namespace President.Server
 			var userTree = (Dictionary<string, object>)city["user"];
 			userTree["name"] = "Player" + record.id;
 			city["totalPlayDayCount"] = 1;
+			// A new player has every scene still to play.
+			city["scenes"] = Def<SceneDef>.GetAll().Select(x => (object)x.id).ToList();
 			return city;
 		}
 
@@ -150,6 +152,9 @@ namespace President.Server
 						break;
 					case "Product_collect":
 						Collect(record, action);
+						break;
+					case "Scene_complete":
+						((List<object>)record.city["scenes"]).RemoveAll(x => Convert.ToInt32(x) == Convert.ToInt32(action["sceneId"]));
 						break;
 				}
 			}
