@@ -16,20 +16,25 @@ namespace President.Player
 	///                next, so the game's raycasts find it as on a phone. It waits up to 10 s of
 	///                frames for the object to appear.
 	///   text STRING  types STRING into the open keyboard and closes it.
+	///   key NAME     presses the key of that KeyCode name for one frame and lifts it the next
+	///                ("key Escape" is the Android back key, which the game reads as its back).
 	///   wait N       lets N frames pass.
 	/// Empty lines and lines starting with # are skipped. One command is applied per frame.
 	/// </summary>
 	public class Fingers
 	{
 		const int TAP_WAIT_FRAMES = 300;
+		const int TAP_SETTLE_FRAMES = 30;
 
 		readonly TextReader m_input;
 		readonly ConcurrentQueue<string> m_lines = new ConcurrentQueue<string>();
 		string m_current;
 		int m_waited;
+		int m_settled;
 		int m_waitFrames;
 		bool m_lift;
 		bool m_lifted;
+		KeyCode? m_key;
 		Vector2 m_point;
 
 		public Fingers(TextReader input)
@@ -76,6 +81,12 @@ namespace President.Player
 				Input.SetTouches();
 				m_lifted = false;
 			}
+			if (m_key.HasValue)
+			{
+				Input.SetKey(m_key.Value, false);
+				m_key = null;
+				return;
+			}
 			if (m_waitFrames > 0)
 			{
 				m_waitFrames--;
@@ -106,6 +117,16 @@ namespace President.Player
 					Input.SetKeyboard(rest, true, false);
 					Console.WriteLine("text \"{0}\"", rest);
 					break;
+				case "key":
+					KeyCode key;
+					if (Enum.TryParse(rest, out key))
+					{
+						Input.SetKey(key, true);
+						m_key = key;
+						Console.WriteLine("key {0}", key);
+					}
+					else Console.WriteLine("key: no such key: {0}", rest);
+					break;
 				case "wait":
 					int frames;
 					if (int.TryParse(rest, out frames)) m_waitFrames = frames;
@@ -130,6 +151,10 @@ namespace President.Player
 				}
 				return;
 			}
+			// An object that came up only now is touched once it has settled: a panel ignores
+			// touches while it animates in.
+			if (m_waited > 0 && m_settled++ < TAP_SETTLE_FRAMES) return;
+			m_settled = 0;
 			m_current = null;
 
 			var camera = CameraOf(target);

@@ -1,10 +1,11 @@
 // The start of the game: a console program that does Unity's part and no more. It registers the
 // scenes with the Unity stand-in, loads "main" (or, with "tests", the scene of the in-game test
-// runner), runs frames headless and prints each main state entered. Standard input is the
-// player's fingers (see Fingers).
+// runner), runs frames headless and prints each main state entered and each panel opened and
+// closed. Standard input is the player's fingers (see Fingers).
 using System;
 using System.Diagnostics;
 using System.Globalization;
+using System.Reflection;
 using UnityEngine;
 
 namespace President.Player
@@ -17,7 +18,7 @@ namespace President.Player
 			"  --frames N  stop after N frames (default 900, 30 s of game time)\n" +
 			"  --seconds S stop after S seconds of wall-clock time\n" +
 			"  --realtime  run frames at the pace of the wall clock\n" +
-			"standard input: one command a line: tap NAME | text STRING | wait N";
+			"standard input: one command a line: tap NAME | text STRING | key NAME | wait N";
 
 		public static int Main(string[] args)
 		{
@@ -65,6 +66,7 @@ namespace President.Player
 
 				fingers.Apply();
 				Engine.Step();
+				WatchPanels();
 
 				var state = Scenes.CurrentMainState();
 				if (state != lastState)
@@ -75,6 +77,38 @@ namespace President.Player
 			}
 			Console.WriteLine("stopped after {0} frames, {1:0.0} s", Time.frameCount, clock.Elapsed.TotalSeconds);
 			return 0;
+		}
+
+		static UnityEngine.Object s_panelManager;
+
+		/// <summary>
+		/// Prints each panel that the game's PanelManager opens or discards.
+		/// </summary>
+		static void WatchPanels()
+		{
+			if (s_panelManager != null) return;
+			var type = Type.GetType("President.Views.PanelManager, President");
+			if (type == null) return;
+			s_panelManager = UnityEngine.Object.FindObjectOfType(type);
+			if (s_panelManager == null) return;
+			Watch(type.GetEvent("OnPanelShow"), "PanelShown");
+			Watch(type.GetEvent("OnPanelHide"), "PanelClosed");
+		}
+
+		static void Watch(EventInfo evt, string handler)
+		{
+			var method = typeof(Program).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Static);
+			evt.AddEventHandler(s_panelManager, Delegate.CreateDelegate(evt.EventHandlerType, method));
+		}
+
+		static void PanelShown(Component panel)
+		{
+			Console.WriteLine("frame {0}: panel {1} opens", Time.frameCount, panel.name);
+		}
+
+		static void PanelClosed(Component panel)
+		{
+			Console.WriteLine("frame {0}: panel {1} closed", Time.frameCount, panel.name);
 		}
 
 		static int Usage()

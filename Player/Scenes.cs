@@ -19,7 +19,7 @@ namespace President.Player
 	/// blank child object (carrying that component), strings with "", lists and arrays empty,
 	/// serializable classes with a new instance.
 	/// </summary>
-	public static class Scenes
+	public static partial class Scenes
 	{
 		public const string MAIN = "main";
 		public const string GAME = "game";
@@ -48,7 +48,6 @@ namespace President.Player
 			new[] { "DisplayManager", "DisplayManager" },
 			new[] { "PanelManager", "President.Views.PanelManager" },
 			new[] { "ConnectingView", "ConnectingView" },
-			new[] { "InAppNotificationController", "President.InAppNotificationController", "President.Binders.BindingContext" },
 			new[] { "SoundManager", "SoundManager" },
 		};
 
@@ -57,12 +56,13 @@ namespace President.Player
 			new[] { "GridFacade", "President.Grid.GridFacade", "President.Grid.LayerManager", "President.Grid.BackBuildingViewManager",
 			        "President.Grid.BuildingSpriteLoader", "President.Grid.EventPanelEffectController", "President.Grid.HuntEventHandler",
 			        "President.Grid.PopulationVisualizationController", "President.Grid.OutOfBounds", "President.Grid.GridRotator",
-			        "President.Grid.GridSelector", "President.Grid.OverlookController",
-			        // the parts GridFacade finds on its own object
-			        "President.Grid.ActionVisualizer", "President.Grid.BuildingMover", "President.Grid.BuildingPlotter",
-			        "President.Grid.BuildingStorageMover", "President.Grid.GridEffects", "President.Grid.GridManipulators.TemporaryRemover",
-			        "President.Grid.MarkerController", "President.Grid.OverlookViewer", "President.Grid.StaffEffectTotalCollectCoin",
+			        "President.Grid.GridSelector",
+			        // the parts GridFacade finds on its own object (it adds its MarkerController itself, and
+			        // its modes, the manipulators, as it enters them)
+			        "President.Grid.ActionVisualizer", "President.Grid.GridEffects", "President.Grid.StaffEffectTotalCollectCoin",
 			        "President.Grid.VirtualBuildingPlacer" },
+			// GameUI.ShowOverlook binds the overlook view model through the controller's BindingContext.
+			new[] { "OverlookController", "President.Grid.OverlookController", "President.Binders.BindingContext" },
 			new[] { "GameUI", "GameUI", "President.Binders.BindingContext" },
 			new[] { "TutorialController", "President.Tutorial.TutorialController", "President.Tutorial.SpotlightController" },
 			new[] { "BGManager", "BGManager" },
@@ -100,6 +100,22 @@ namespace President.Player
 				go.AddComponent<Camera>();
 				AddWired(go, "LetterBox");
 			});
+			// MobController copies its mob prefab for each mob; the mob copies its message and event
+			// prefabs and binds them through the BindingContext they carry.
+			Engine.RegisterPrefab("Player/MobMessage", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				AddWired(go, "President.Grid.MobMessage");
+			});
+			Engine.RegisterPrefab("Player/MobEvent", go => Add(go, "President.Binders.BindingContext"));
+			Engine.RegisterPrefab("Player/Mob", go =>
+			{
+				var mob = Add(go, "President.Grid.Mob");
+				if (mob == null) return;
+				SetField(mob, "MessagePrefab", Resources.Load("Player/MobMessage", FindType("President.Grid.MobMessage", false)));
+				mob.GetType().GetField("EventPrefab").SetValue(mob, Resources.Load("Player/MobEvent"));
+				Wire(mob, mob, 0);
+			});
 			// The shop panel turns its category menu through the Spinner and SpinnerBinder that its
 			// prefab carries on BuildingMenu (and binds through the prefab's BindingContext); a
 			// blank placeholder would have neither.
@@ -126,9 +142,25 @@ namespace President.Player
 					var panel = Add(go, "President.Views.PanelGeneralAlert");
 					if (panel == null) return;
 					panel.GetType().GetField("Foreground").SetValue(panel, background.AddComponent<tk2dSlicedSprite>());
+					// OK is a button of the prefab that calls the alert's Ok, below the buttons of the
+					// panels it covers.
+					var ok = UIButton(go, "okButton");
+					SendsTo(ok, go, "Ok", -450);
+					SetField(panel, "okButton", ok.GetComponent(FindType("Button", true)));
 					Wire(panel, panel, 0);
+					UseUICamera(panel);
 				});
 			}
+			// The mission panel names the marker of the HUD's mission button, which it shrinks into
+			// as it closes.
+			Engine.RegisterPrefab("Panels/MissionPanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				var panel = Add(go, "PanelMission");
+				if (panel == null) return;
+				SetField(panel, "m_containerMarker", "BTN_MISSION");
+				Wire(panel, panel, 0);
+			});
 			// The title panel: its start button sends OnStart to the TitleViewModel (a Button with a
 			// ClickCommander, over a collider on the GameUI layer as the panel's raycast needs), and the
 			// button that skips the opening movie.
@@ -161,6 +193,13 @@ namespace President.Player
 					: "President.Grid.GridEffect";
 				Engine.RegisterPrefab("GridEffects/" + effect, go => AddWired(go, component));
 			}
+			RegisterNamePanels();
+			// The talking characters (the level-up's announcer...) carry Character, and the Animator
+			// of their body that the wiring gives it.
+			foreach (var character in new[] { "Elizabeth_test", "BB", "Talkman" })
+			{
+				Engine.RegisterPrefab("TalkCharacters/" + character, go => AddWired(go, "President.TalkChara.Character"));
+			}
 			// The code casts an untyped Resources.Load of this path to RuntimeAnimatorController.
 			Engine.RegisterResource("MapCharacter/CB_CharaAnim", () => new RuntimeAnimatorController());
 		}
@@ -188,14 +227,22 @@ namespace President.Player
 			Add(camera, "President.Grid.GridInput");
 			ScreenEffect(camera, gridCamera);
 			objects.Add(camera);
+			// The overlook camera, which OverlookController names and turns on in place of the grid
+			// camera; it wakes now, so the wiring finds it as the scene's one.
+			var overlook = new GameObject("OverlookCamera");
+			overlook.AddComponent<Camera>();
+			Add(overlook, "President.Grid.OverlookCamera");
 			foreach (var spec in s_game)
 			{
 				objects.Add(Spawn(spec[0], spec.Skip(1).ToArray()));
 			}
 			HudElements(objects.FirstOrDefault(x => x.name == "GameUI"));
+			GameUIParts(objects.FirstOrDefault(x => x.name == "GameUI"), objects);
+			MobPrefab(objects.FirstOrDefault(x => x.name == "MobController"));
 			Activate(objects);
 			CompleteMessagePanel(objects.FirstOrDefault(x => x.name == "TutorialController"));
 			CompleteAreaArrows(objects.FirstOrDefault(x => x.name == "GameUI"));
+			ModifyButton(objects.FirstOrDefault(x => x.name == "GameUI"));
 			TakeUICamera(objects.FirstOrDefault(x => x.name == "GameUI"), "GameUI");
 		}
 
@@ -212,6 +259,40 @@ namespace President.Player
 			var camera = guiCamera.GetValue(panel) as Component;
 			if (camera != null) UnityEngine.Object.DestroyImmediate(camera.gameObject);
 			guiCamera.SetValue(panel, null);
+		}
+
+		/// <summary>
+		/// GameUI's parts the wiring leaves out: the confetti of its snow effect, whose particles it
+		/// slows at Awake, and the in-app notification banner, which reads the login's settings each
+		/// frame and so runs only once GridFacade.Activate shows the UI.
+		/// </summary>
+		static void GameUIParts(GameObject gameUI, List<GameObject> objects)
+		{
+			var type = FindType("GameUI", false);
+			if (gameUI == null || type == null) return;
+			var part = gameUI.transform;
+			foreach (var name in new[] { "snowEffect", "Panel", "Confetti", "particleA" })
+			{
+				var child = new GameObject(name);
+				child.transform.parent = part;
+				part = child.transform;
+			}
+			part.gameObject.AddComponent<ParticleSystem>();
+			SetField(gameUI.GetComponent(type), "snowEffect", gameUI.transform.Find("snowEffect").gameObject);
+			var notification = Spawn("InAppNotificationController", "President.InAppNotificationController", "President.Binders.BindingContext");
+			notification.transform.parent = gameUI.transform;
+			objects.Add(notification);
+		}
+
+		/// <summary>
+		/// MobController's mob prefab is a prefab ("Player/Mob"), not a scene object.
+		/// </summary>
+		static void MobPrefab(GameObject mobController)
+		{
+			var type = FindType("MobController", false);
+			var mobType = FindType("President.Grid.Mob", false);
+			if (mobController == null || type == null || mobType == null) return;
+			type.GetField("MobPrefab").SetValue(mobController.GetComponent(type), Resources.Load("Player/Mob", mobType));
 		}
 
 		/// <summary>
@@ -265,9 +346,27 @@ namespace President.Player
 					element = new GameObject(name);
 					element.transform.parent = gameUI.transform;
 				}
+				if (name == "BTN_MISSION") Add(element, "President.TransformMarker");
 				var component = Add(element, "GameUIElement");
 				component.GetType().GetField("behaviour").SetValue(component, Enum.Parse(behaviours, name));
 			}
+		}
+
+		/// <summary>
+		/// GameUI's move button, outside the HUD elements: it sends BuildingModify to GameUI, which
+		/// starts moving buildings, the mode in which GameUI shows the storage button.
+		/// </summary>
+		static void ModifyButton(GameObject gameUI)
+		{
+			var uiType = FindType("GameUI", false);
+			if (gameUI == null || uiType == null) return;
+			var button = uiType.GetField("BtnBuildingModity", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gameUI.GetComponent(uiType)) as Component;
+			if (button == null) return;
+			button.gameObject.layer = LayerMask.NameToLayer("GameUI");
+			button.gameObject.AddComponent<BoxCollider>().size = new Vector3(200, 80, 1);
+			button.transform.localPosition = new Vector3(0, -250, 0);
+			button.GetType().GetField("Receiver").SetValue(button, gameUI);
+			button.GetType().GetField("Method").SetValue(button, "BuildingModify");
 		}
 
 		/// <summary>
@@ -494,6 +593,8 @@ namespace President.Player
 				if (type == typeof(GameObject)) return child;
 				if (type == typeof(Transform)) return child.transform;
 				var c = child.AddComponent(type);
+				// A field range's mesh draws through the MeshFilter and MeshRenderer beside it.
+				if (type.Name == "FieldMeshCreater") { child.AddComponent<MeshFilter>(); child.AddComponent<MeshRenderer>(); }
 				if (c != null) Wire(c, c, depth + 1);
 				return c;
 			}

@@ -14,7 +14,8 @@ namespace President.Tests.Unit
 	/// The screens a job opens, opened as the states open them: through PanelManager.Show&lt;T&gt;
 	/// with the prefab name ("Panels/&lt;name&gt;") and the view model. Prefabs the project does not
 	/// ship are blank placeholders of the Unity stand-in, which get the panel component from the
-	/// manager. The scene holds only what PanelManager needs: its own object.
+	/// manager. The scene holds only what PanelManager needs: its own object, and the display
+	/// manager whose UI camera the panels the Player gives take.
 	/// </summary>
 	public class PanelTests
 	{
@@ -23,6 +24,9 @@ namespace President.Tests.Unit
 		static PanelManager NewScene()
 		{
 			Engine.Reset();
+			var display = new GameObject("DisplayManager").AddComponent<DisplayManager>();
+			typeof(DisplayManager).GetField("m_uiCamera", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.SetValue(display, display.gameObject.AddComponent<Camera>());
 			var manager = new GameObject("PanelManager").AddComponent<PanelManager>();
 			Engine.RunFrames(1);
 			return manager;

@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using President.Models;
+using President.Models.Defs;
 using President.Networking;
 using President.Player;
 using President.Server;
@@ -53,6 +56,28 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void ABuildingTakenOutOfStorageGoesDownInTheCity()
+		{
+			Assert.True(Play(NAME, () => Scenes.CurrentMainState() == "InGameState" && Session.current.self.name == "Mayor"), "the first tutorial scene took no name");
+			var facade = Grid.GridFacade.Instance;
+			// The city is shown once its opening effect hands over to the normal view, and the
+			// first tutorial scene has ended.
+			Engine.RunUntil(() => facade.GetCurrentState() is Grid.GridViewer && !Tutorial.TutorialController.Instance.processing, 600);
+			var road = Def<Models.Defs.BuildingParameterDef>.Get(11);
+			facade.currentUser.storageBuildings.Add(road);
+
+			// The mover looks for a free spot and then confirms it, as the construct button's OK does.
+			facade.StartMoveFromStorage(road, () => { }, false, Vector2.zero);
+			Engine.RunFrames(2);
+			facade.gameObject.SendMessage("__OnAttept", null);
+			Engine.RunFrames(2);
+
+			Assert.IsType<Grid.GridViewer>(facade.GetCurrentState());
+			Assert.Equal(0, facade.currentUser.storageBuildings.Count(road));
+			Assert.Contains(facade.currentUser.buildings, x => x.buildingParam == road);
+		}
+
+		[Fact]
 		public void NewUserBootsPastTitleAndLogsIn()
 		{
 			Scenes.Register();
@@ -82,6 +107,92 @@ namespace President.Tests.Unit
 				Assert.True(states.Contains(expected), "the boot did not reach " + expected + ": " + seen);
 			}
 			Assert.Equal(new[] { "BootState", "TitleState", "PseudoOpeningState", "StartingState", "LoginBonusState", FURTHEST }, states.ToArray());
+		}
+
+		/// <summary>
+		/// The new mayor's name, which the first tutorial scene asks before the HUD takes taps.
+		/// </summary>
+		const string NAME = "wait 200\ntap InputButton\ntext Mayor\ntap OkButton\nwait 300\n";
+
+		[Fact]
+		public void TheMoveButtonShowsTheStorageButtonWhichOpensTheStorageScreen()
+		{
+			// GameUI hides the storage button in the normal view and shows it while buildings move.
+			Assert.True(Play(NAME + "tap BtnBuildingModity\nwait 30\ntap STORAGE\n", () => Scenes.CurrentMainState() == "StorageState"),
+				"no StorageState: " + Scenes.CurrentMainState());
+			Engine.RunFrames(2);
+			var panel = Views.PanelManager.Instance.GetPanel("StoragePanel");
+			Assert.True(panel != null && panel.gameObject.activeInHierarchy, "the storage panel is not shown");
+			Assert.IsType<ViewModels.PanelStorage.PanelStorageViewModel>(panel.GetComponent<Binders.BindingContext>().viewModel);
+		}
+
+		[Fact]
+		public void TheLevelUpButtonOfATappedBuildingLeadsToTheBuildingInfo()
+		{
+			// The first tutorial scene's reward is the coin a house costs.
+			var house = Def<StoreBuildingDef>.Get(2);
+			Assert.True(Play(NAME, () => Scenes.CurrentMainState() == "InGameState" && (bool)Session.current.user.IsPayable(house.GetPrice(Session.current.user))),
+				"no coin for a house in InGameState: " + Scenes.CurrentMainState());
+			// The house is built as ShopState builds a placed one, then tapped on the grid.
+			var user = Session.current.user;
+			var buyNow = !Grid.GridFacade.Instance.features[FeatureType.BUY_FREE];
+			user.Execute(new StartBuildingAction(house.GetPrice(user), house, 14, 14, false, buyNow));
+			Engine.RunFrames(2);
+			Grid.GridInput.Instance.SelectBuilding(Grid.GridFacade.Instance.buildings.Single(), true);
+
+			// The building menu's level-up button and the level-up screen's info button send
+			// their commands to the bound view models.
+			GameUI.Instance.GetComponent<Binders.BindingContext>().Invoke("OnLevelUp", null);
+			Engine.RunFrames(2);
+			Assert.Equal("BuildingLevelUpState", Scenes.CurrentMainState());
+			Views.PanelManager.Instance.GetPanel("BuildingLevelUpPanel").GetComponent<Binders.BindingContext>().Invoke("OnClickInfo", null);
+			Engine.RunFrames(2);
+			var panel = Views.PanelManager.Instance.GetPanel("InfoWindowPanel");
+			Assert.True(panel != null && panel.gameObject.activeInHierarchy, "the building info is not shown");
+			Assert.IsType<ViewModels.InfoWindowViewModel>(panel.GetComponent<Binders.BindingContext>().viewModel);
+		}
+
+		[Fact]
+		public void ALevelUpOpensTheLevelUpScreenAndItsCloseReturnsToTheGame()
+		{
+			Assert.True(Play("", () => Scenes.CurrentMainState() == "InGameState"), "no InGameState: " + Scenes.CurrentMainState());
+
+			// As user.TryLevelUp (LevelUpActionExtensions) does it.
+			var user = Session.current.user;
+			var next = user.level.GetNextLevel();
+			user.Execute(new LevelUpAction(next));
+
+			PlayerLevelupPanel panel = null;
+			Engine.RunUntil(() => (panel = (PlayerLevelupPanel)UnityEngine.Object.FindObjectOfType(typeof(PlayerLevelupPanel))) != null && panel.isAvailable, 600);
+			Assert.Equal("LevelUpState", Scenes.CurrentMainState());
+			Assert.Same(next, user.level);
+			Assert.True(panel == Views.PanelManager.Instance.GetPanel("PlayerLevelupPanel"));
+			Assert.Same(panel.viewModel, panel.GetComponent<Binders.BindingContext>().viewModel);
+			Assert.Equal(next.value, panel.viewModel.levelValue);
+
+			// Its close button asks the view model to close.
+			panel.viewModel.OnRequestClose();
+			Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState", 600);
+			Assert.Equal("InGameState", Scenes.CurrentMainState());
+			Assert.False(Views.PanelManager.Instance.HasPanel("PlayerLevelupPanel"));
+		}
+
+		/// <summary>
+		/// Boots a new user to the game and plays the taps after it until done.
+		/// </summary>
+		static bool Play(string taps, Func<bool> done)
+		{
+			Scenes.Register();
+			var fingers = new Fingers(new StringReader("wait 150\ntap StartButton\nwait 200\ntap SkipButton\n" + taps));
+			fingers.Start();
+			Application.LoadLevel(Scenes.MAIN);
+			var clock = Stopwatch.StartNew();
+			for (int frame = 0; frame < 3000 && clock.Elapsed.TotalSeconds < 60 && !done(); frame++)
+			{
+				fingers.Apply();
+				Engine.Step();
+			}
+			return done();
 		}
 	}
 }

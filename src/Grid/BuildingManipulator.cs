@@ -78,8 +78,9 @@ namespace President.Grid
 		{
 			get
 			{
-				var excepts = sourceModel != null ? new[] { sourceModel } : new IBuildingModel[0];
-				return facade.IsPlacable(m_model, excepts, false);
+				// The session checks the rules against the building placed (never none): the placed
+				// one it stands for, else the new model.
+				return facade.IsPlacable(m_model, new[] { sourceModel ?? m_model }, false);
 			}
 		}
 

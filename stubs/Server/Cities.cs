@@ -57,6 +57,8 @@ namespace President.Server
 			area.range = areaDef.initialSize;
 			var user = new UserModel(record.id, area.hash);
 			BlankAnswers.Fill(user, 0);
+			// The profile shows the player's visitor: the first passport, not yet chosen.
+			Set(user, "passport", new PassportModel());
 			var areas = new Areas();
 			areas.Add(area);
 
@@ -152,6 +154,10 @@ namespace President.Server
 						break;
 					case "Product_collect":
 						Collect(record, action);
+						break;
+					case "User_levelup":
+						// The level reached, which the next login answer carries.
+						User(record)["levelId"] = action["levelId"];
 						break;
 					case "Scene_complete":
 						((List<object>)record.city["scenes"]).RemoveAll(x => Convert.ToInt32(x) == Convert.ToInt32(action["sceneId"]));

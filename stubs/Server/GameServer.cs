@@ -278,6 +278,22 @@ namespace President.Server
 					answer.data = null;
 					return;
 
+				case "/users/rename":
+				{
+					// The name is kept for the next login. A name left empty or longer than the
+					// client's keyboard takes (10 characters, RenameManager) is refused.
+					var name = Param(parameters, "name", string.Empty).Trim();
+					if (name.Length == 0 || name.Length > 10)
+					{
+						answer.Fail(1, "the name must be 1 to 10 characters");
+						return;
+					}
+					var userTree = (Dictionary<string, object>)user.city["user"];
+					userTree["name"] = name;
+					answer.data = new Dictionary<string, object> { { "changeNameFreeCount", userTree["changeNameFreeCount"] }, { "changeNameGold", userTree["changeNameGold"] } };
+					return;
+				}
+
 				case "/user-present/count":
 					answer.data = new Dictionary<string, object> { { "notice", 0 } };
 					return;

@@ -27,6 +27,8 @@ namespace President.App.MainStates
 			vm.OnMission += OnMission;
 			vm.OnItem += OnItem;
 			vm.OnStorage += OnStorage;
+			vm.OnLevelUp += OnLevelUp;
+			vm.OnUpgrade += OnUpgrade;
 			vm.OnPresent += OnPresent;
 			vm.OnSetUp += OnSetUp;
 			vm.OnSetUpNews += OnSetUpNews;
@@ -65,6 +67,8 @@ namespace President.App.MainStates
 				vm.OnMission -= OnMission;
 				vm.OnItem -= OnItem;
 				vm.OnStorage -= OnStorage;
+				vm.OnLevelUp -= OnLevelUp;
+				vm.OnUpgrade -= OnUpgrade;
 				vm.OnPresent -= OnPresent;
 				vm.OnSetUp -= OnSetUp;
 				vm.OnSetUpNews -= OnSetUpNews;
@@ -202,6 +206,19 @@ namespace President.App.MainStates
 		void OnStorage()
 		{
 			Enter<StorageState>();
+		}
+
+		/// <summary>
+		/// The building menu's level-up and rank-up buttons: the states take the selected building.
+		/// </summary>
+		void OnLevelUp()
+		{
+			Enter<BuildingLevelUpState>();
+		}
+
+		void OnUpgrade()
+		{
+			Enter<BuildingUpgradeState>();
 		}
 
 		void OnPresent()

@@ -51,7 +51,7 @@ namespace President.App.MainStates
 			{
 				m_viewModel.FirstViewDetailPage(currentUser, m_mission);
 			}
-			m_panel = panels.Show<PanelMission>("MissionPanel", m_viewModel);
+			m_basePanel = m_panel = panels.Show<PanelMission>("MissionPanel", m_viewModel);
 		}
 
 		/// <summary>
