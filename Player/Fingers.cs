@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -13,8 +14,9 @@ namespace President.Player
 	/// The player's fingers, read as lines from standard input (a file of them can be piped in):
 	///   tap NAME     touches the active object of that name (or the end of its hierarchy path,
 	///                "Panel/Button") at its point on the screen: pressed one frame, lifted the
-	///                next, so the game's raycasts find it as on a phone. It waits up to 10 s of
-	///                frames for the object to appear.
+	///                next, so the game's raycasts find it as on a phone. It waits for the object
+	///                to appear (300 frames and at least 10 s), then 30 frames for it to settle.
+	///   tap X Y      touches that point of the screen (pixels from the bottom left).
 	///   text STRING  types STRING into the open keyboard and closes it.
 	///   key NAME     presses the key of that KeyCode name for one frame and lifts it the next
 	///                ("key Escape" is the Android back key, which the game reads as its back).
@@ -24,12 +26,14 @@ namespace President.Player
 	public class Fingers
 	{
 		const int TAP_WAIT_FRAMES = 300;
+		const double TAP_WAIT_SECONDS = 10;
 		const int TAP_SETTLE_FRAMES = 30;
 
 		readonly TextReader m_input;
 		readonly ConcurrentQueue<string> m_lines = new ConcurrentQueue<string>();
 		string m_current;
 		int m_waited;
+		readonly System.Diagnostics.Stopwatch m_waitClock = new System.Diagnostics.Stopwatch();
 		int m_settled;
 		int m_waitFrames;
 		bool m_lift;
@@ -141,19 +145,35 @@ namespace President.Player
 
 		void Tap(string name)
 		{
+			// "tap X Y" touches that point of the screen: the city's ground, which has no name.
+			var xy = name.Split(' ');
+			float x, y;
+			if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+				&& float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+			{
+				m_current = null;
+				m_point = new Vector2(x, y);
+				Input.SetTouches(Touch(TouchPhase.Began));
+				Input.SetMouse(m_point, true);
+				m_lift = true;
+				Console.WriteLine("tap at ({0:0}, {1:0})", x, y);
+				return;
+			}
 			var target = Find(name);
 			if (target == null)
 			{
-				if (++m_waited >= TAP_WAIT_FRAMES)
+				// The frames may run faster than the game loads what it shows: the wait is at least
+				// as long in seconds.
+				if (m_waited++ == 0) m_waitClock.Restart();
+				if (m_waited >= TAP_WAIT_FRAMES && m_waitClock.Elapsed.TotalSeconds >= TAP_WAIT_SECONDS)
 				{
 					Console.WriteLine("tap {0}: no such object on the screen", name);
 					m_current = null;
 				}
 				return;
 			}
-			// An object that came up only now is touched once it has settled: a panel ignores
-			// touches while it animates in.
-			if (m_waited > 0 && m_settled++ < TAP_SETTLE_FRAMES) return;
+			// The object is touched once it has settled: a panel ignores touches while it animates in.
+			if (m_settled++ < TAP_SETTLE_FRAMES) return;
 			m_settled = 0;
 			m_current = null;
 
@@ -198,13 +218,14 @@ namespace President.Player
 		}
 
 		/// <summary>
-		/// The topmost enabled camera that draws the object's layer, else the main camera.
+		/// The topmost enabled camera that draws the object's layer (the main camera first among
+		/// equals), else the main camera.
 		/// </summary>
 		static Camera CameraOf(GameObject go)
 		{
 			var cameras = UnityEngine.Object.FindObjectsOfType(typeof(Camera)).Cast<Camera>()
 				.Where(c => c.enabled && (c.cullingMask & (1 << go.layer)) != 0)
-				.OrderByDescending(c => c.depth);
+				.OrderByDescending(c => c.depth).ThenByDescending(c => c == Camera.main);
 			return cameras.FirstOrDefault() ?? Camera.main;
 		}
 	}

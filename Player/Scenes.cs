@@ -130,6 +130,7 @@ namespace President.Player
 				if (panel == null) return;
 				panel.GetType().GetField("BuildingMenu").SetValue(panel, menu);
 				Wire(panel, panel, 0);
+				UseUICamera(panel);
 			});
 			// The alerts size their background through Foreground, a tk2dSlicedSprite in their prefabs.
 			foreach (var alert in new[] { "Panels/GeneralAlertPanel", "Panels/GeneralRenameAlertPanel" })
@@ -194,6 +195,7 @@ namespace President.Player
 				Engine.RegisterPrefab("GridEffects/" + effect, go => AddWired(go, component));
 			}
 			RegisterNamePanels();
+			RegisterBuildingParts();
 			// The talking characters (the level-up's announcer...) carry Character, and the Animator
 			// of their body that the wiring gives it.
 			foreach (var character in new[] { "Elizabeth_test", "BB", "Talkman" })
@@ -202,6 +204,7 @@ namespace President.Player
 			}
 			// The code casts an untyped Resources.Load of this path to RuntimeAnimatorController.
 			Engine.RegisterResource("MapCharacter/CB_CharaAnim", () => new RuntimeAnimatorController());
+			RegisterShop();
 		}
 
 		static void BuildMain()
@@ -217,14 +220,16 @@ namespace President.Player
 			var objects = new List<GameObject>();
 			var camera = Spawn("GridCamera");
 			camera.tag = "MainCamera";
-			camera.AddComponent<Camera>();
+			// The city is drawn orthographically: GridCamera zooms through the orthographic size,
+			// within its pinch limits.
+			camera.AddComponent<Camera>().orthographic = true;
 			var gridCamera = Add(camera, "President.Grid.GridCamera");
-			// The camera's own parts, which it and GridInput find with GetComponent. GridInput wakes
-			// with the camera, first: GridFacade's manipulators set its mode in their Awake.
+			SetField(gridCamera, "m_pinchMin", 100f);
+			SetField(gridCamera, "m_pinchMax", 400f);
+			// The camera's own parts, which it and GridInput find with GetComponent.
 			Add(camera, "President.Grid.Blur");
 			var blur = Add(camera, "President.Grid.GridCameraBlurController");
 			if (gridCamera != null) gridCamera.GetType().GetField("blur").SetValue(gridCamera, blur);
-			Add(camera, "President.Grid.GridInput");
 			ScreenEffect(camera, gridCamera);
 			objects.Add(camera);
 			// The overlook camera, which OverlookController names and turns on in place of the grid
@@ -236,13 +241,20 @@ namespace President.Player
 			{
 				objects.Add(Spawn(spec[0], spec.Skip(1).ToArray()));
 			}
+			// GridInput wakes with the camera, first (GridFacade's manipulators set its mode in their
+			// Awake), but updates after GameUI: it reads whether the UI took this frame's touch.
+			Add(camera, "President.Grid.GridInput");
 			HudElements(objects.FirstOrDefault(x => x.name == "GameUI"));
+			InformationButtons(objects.FirstOrDefault(x => x.name == "GameUI"));
 			GameUIParts(objects.FirstOrDefault(x => x.name == "GameUI"), objects);
 			MobPrefab(objects.FirstOrDefault(x => x.name == "MobController"));
+			BuildingPrefab(objects.FirstOrDefault(x => x.name == "GridFacade"));
 			Activate(objects);
 			CompleteMessagePanel(objects.FirstOrDefault(x => x.name == "TutorialController"));
 			CompleteAreaArrows(objects.FirstOrDefault(x => x.name == "GameUI"));
 			ModifyButton(objects.FirstOrDefault(x => x.name == "GameUI"));
+			ConstructButtons(objects.FirstOrDefault(x => x.name == "GameUI"));
+			TemporaryBuilding(objects.FirstOrDefault(x => x.name == "GridFacade"));
 			TakeUICamera(objects.FirstOrDefault(x => x.name == "GameUI"), "GameUI");
 		}
 

@@ -99,8 +99,9 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// Without a token the first login creates a user (UserCreateResponse, token stored); a
-		/// building sent with GenSendAction is in the city of the next login.
+		/// Without a token the first login creates a user (UserCreateResponse, token stored) whose
+		/// city holds its head office; a building sent with GenSendAction is in the city of the next
+		/// login.
 		/// </summary>
 		[Fact]
 		public void ANewUserKeepsTheBuildingItSent()
@@ -108,7 +109,7 @@ namespace President.Tests.Unit
 			var first = Login();
 			Assert.IsType<UserCreateResponse>(first);
 			Assert.False(string.IsNullOrEmpty(m_main.playerPrefsModel.token));
-			Assert.Empty(first.buildings);
+			Assert.True(first.buildings.Single().def.type.isHead);
 
 			var session = first.DeriveSession();
 			var store = Def<StoreBuildingDef>.GetAll().First();
@@ -122,7 +123,7 @@ namespace President.Tests.Unit
 			var second = Login();
 			Assert.IsType<SingleLoginModel>(second);
 			Assert.Equal(first.self.id, second.self.id);
-			var building = second.buildings.Single();
+			var building = second.buildings.Single(x => !x.def.type.isHead);
 			Assert.Equal(store.building.id, building.def.id);
 			Assert.Equal(new Vector2(4, 6), building.pos);
 		}
@@ -147,7 +148,7 @@ namespace President.Tests.Unit
 			Assert.False(error.hasError, error.ToString());
 
 			var login = Login();
-			var factory = login.buildings.Single();
+			var factory = login.buildings.Single(x => !x.def.type.isHead);
 			var product = Def<BuildingProductItemDef>.Get(2);
 			var start = new StartProductItemAction(factory, product);
 			start.executingContext = login.DeriveSession().self;

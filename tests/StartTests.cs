@@ -138,7 +138,7 @@ namespace President.Tests.Unit
 			var buyNow = !Grid.GridFacade.Instance.features[FeatureType.BUY_FREE];
 			user.Execute(new StartBuildingAction(house.GetPrice(user), house, 14, 14, false, buyNow));
 			Engine.RunFrames(2);
-			Grid.GridInput.Instance.SelectBuilding(Grid.GridFacade.Instance.buildings.Single(), true);
+			Grid.GridInput.Instance.SelectBuilding(Grid.GridFacade.Instance.buildings.Single(x => !x.model.def.type.isHead), true);
 
 			// The building menu's level-up button and the level-up screen's info button send
 			// their commands to the bound view models.
@@ -150,6 +150,18 @@ namespace President.Tests.Unit
 			var panel = Views.PanelManager.Instance.GetPanel("InfoWindowPanel");
 			Assert.True(panel != null && panel.gameObject.activeInHierarchy, "the building info is not shown");
 			Assert.IsType<ViewModels.InfoWindowViewModel>(panel.GetComponent<Binders.BindingContext>().viewModel);
+		}
+
+		[Fact]
+		public void AHouseChosenInTheShopIsPlacedAndConfirmedWithTaps()
+		{
+			// The shop opens on its first category, whose house the first tutorial scene's reward
+			// pays for; a tap on the ground moves the house off the middle of the screen, where the
+			// head office may stand, and the placement's OK confirms it there.
+			Func<bool> built = () => Grid.GridFacade.Instance != null && Grid.GridFacade.Instance.buildings.Any(x => x.model.def == Def<StoreBuildingDef>.Get(2).building);
+			Assert.True(Play(NAME + "tap BTN_BUILD\ntap BUILDING_HOUSE\nwait 100\ntap 320 400\ntap Attept\n", built), "no house: " + Scenes.CurrentMainState());
+			Assert.Equal(0, (long)Session.current.user.coin);
+			Assert.IsType<Grid.GridViewer>(Grid.GridFacade.Instance.GetCurrentState());
 		}
 
 		[Fact]

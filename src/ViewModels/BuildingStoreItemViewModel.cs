@@ -23,7 +23,7 @@ namespace President.ViewModels
 
 		public override bool IsLimitedByBuyableCountAndLevel
 		{
-			get { return m_user.HasBuyableLimit(m_building.building, Session.current, null); }
+			get { return m_user.HasBuyableLimit(m_building.building, Session.current, null) && m_user.GetBuyableNum(m_building.building, Session.current, null) <= 0; }
 		}
 
 		private PriceModel finalPrice { get { return m_user.GetFinalPrice(price); } }

@@ -12,12 +12,13 @@ namespace President.Server
 	/// The cities of the players, kept as the plain tree of the login answer (a SingleLoginModel
 	/// as ObjSerializer writes it), built and changed with the project's own model classes and
 	/// master data.
-	/// A new player starts at the first level, in one area of the first area kind, with no
-	/// buildings, no coin and no gold. Of the actions a client sends, the ones that change what the
-	/// login answer shows are applied: buildings built (coin is the client's to check; gold must be
-	/// in the player's hands on the server and is taken), moved and removed. Productions started are
-	/// kept until the player collects them; once one has ended, its results (the product's item and
-	/// count) go to the player as a Product_upgrade action. The others are accepted and counted.
+	/// A new player starts at the first level, in one area of the first area kind, with its head
+	/// office and no other buildings, no coin and no gold. Of the actions a client sends, the ones
+	/// that change what the login answer shows are applied: buildings built (coin is the client's
+	/// to check; gold must be in the player's hands on the server and is taken), moved and
+	/// removed. Productions started are kept until the player collects them; once one has ended,
+	/// its results (the product's item and count) go to the player as a Product_upgrade action.
+	/// The others are accepted and counted.
 	/// </summary>
 	public class Cities
 	{
@@ -45,8 +46,8 @@ namespace President.Server
 
 		/// <summary>
 		/// The login model of a new player: a user at the first level with no coin and no gold,
-		/// owning one area of the first area kind at its initial size, and nothing built; every
-		/// other member blank.
+		/// owning one area of the first area kind at its initial size, and its head office in the
+		/// middle of it; every other member blank.
 		/// </summary>
 		public Dictionary<string, object> NewCity(UserRecord record)
 		{
@@ -67,6 +68,14 @@ namespace President.Server
 			Set(login, "buildings", new Buildings());
 
 			var city = (Dictionary<string, object>)BlankAnswers.Serialize(login);
+			// Every city has its head office (the camera centres on it): built, in the middle of
+			// the area.
+			var headDef = Def<BuildingDef>.GetAll().First(x => x.type.isHead);
+			var x = area.range.x + (area.range.width - (int)headDef.shape.x) / 2;
+			var y = area.range.y + (area.range.height - (int)headDef.shape.y) / 2;
+			var head = new BuildingModel(headDef.defaultParam, x, y, false, null, new Users.Ref(record.id));
+			head.completed = true;
+			((List<object>)city["buildings"]).Add(BlankAnswers.Serialize(head));
 			var userTree = (Dictionary<string, object>)city["user"];
 			userTree["name"] = "Player" + record.id;
 			city["totalPlayDayCount"] = 1;

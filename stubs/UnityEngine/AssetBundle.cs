@@ -7,16 +7,19 @@ namespace UnityEngine
 	/// A bundle of assets. In this stand-in a bundle's bytes are the bytes of its one main asset, a
 	/// TextAsset; it holds no named assets. An empty bundle stands for a bundle of art or prefabs
 	/// that the project does not ship: its main asset is a blank placeholder GameObject, as
-	/// Resources.Load gives for a prefab with no file.
+	/// Resources.Load gives for a prefab with no file, and it holds every named asset asked of it,
+	/// each a blank placeholder GameObject named after it, as Resources.Load gives untyped.
 	/// </summary>
 	public sealed class AssetBundle : Object
 	{
 		Object m_mainAsset;
+		bool m_blank;
 
 		AssetBundle(byte[] bytes)
 		{
 			if (bytes.Length == 0) {
 				m_mainAsset = new GameObject("mainAsset", true);
+				m_blank = true;
 				return;
 			}
 			m_mainAsset = new TextAsset(bytes);
@@ -46,12 +49,12 @@ namespace UnityEngine
 
 		public bool Contains(string name)
 		{
-			return false;
+			return m_blank;
 		}
 
 		public Object Load(string name)
 		{
-			return null;
+			return m_blank ? new GameObject(name, true) : null;
 		}
 
 		/// <summary>Unloads the bundle; with true the main asset is destroyed too.</summary>
