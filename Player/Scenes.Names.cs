@@ -57,15 +57,8 @@ namespace President.Player
 		}
 
 		/// <summary>
-		/// The prefabs name no camera: the panel takes the display manager's UI camera at Start.
+		/// Places the button at height y on its panel and has its click call the receiver's method.
 		/// </summary>
-		static void UseUICamera(Component panel)
-		{
-			var guiCamera = panel.GetType().GetField("GUICamera");
-			UnityEngine.Object.DestroyImmediate(((Component)guiCamera.GetValue(panel)).gameObject);
-			guiCamera.SetValue(panel, null);
-		}
-
 		static void SendsTo(GameObject button, GameObject receiver, string method, float y)
 		{
 			button.transform.localPosition = new Vector3(0, y, 0);

@@ -177,10 +177,7 @@ namespace President.Player
 				skip.transform.localPosition = new Vector3(0, -300, 0);
 				panel.GetType().GetField("m_skipButton", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, skip.GetComponent(FindType("Button", true)));
 				Wire(panel, panel, 0);
-				// The prefab names no camera: the panel takes the display manager's UI camera at Start.
-				var guiCamera = panel.GetType().GetField("GUICamera");
-				UnityEngine.Object.DestroyImmediate(((Component)guiCamera.GetValue(panel)).gameObject);
-				guiCamera.SetValue(panel, null);
+				UseUICamera(panel);
 			});
 			// GridEffects loads its effects' prefabs from "GridEffects/" plus the type's name; each
 			// carries the effect component its users acquire, with blank sprites and renderers.
@@ -255,18 +252,15 @@ namespace President.Player
 			ModifyButton(objects.FirstOrDefault(x => x.name == "GameUI"));
 			ConstructButtons(objects.FirstOrDefault(x => x.name == "GameUI"));
 			TemporaryBuilding(objects.FirstOrDefault(x => x.name == "GridFacade"));
-			TakeUICamera(objects.FirstOrDefault(x => x.name == "GameUI"), "GameUI");
+			UseUICamera(objects.First(x => x.name == "GameUI").GetComponent(FindType("GameUI", true)));
 		}
 
 		/// <summary>
-		/// The scene names no camera for the panel: it takes the display manager's UI camera at
-		/// Start, which its taps are cast through.
+		/// The prefab or scene names no camera for the panel: it takes the display manager's UI
+		/// camera at Start, which its taps are cast through.
 		/// </summary>
-		static void TakeUICamera(GameObject go, string panelType)
+		static void UseUICamera(Component panel)
 		{
-			var type = FindType(panelType, false);
-			var panel = go == null || type == null ? null : go.GetComponent(type);
-			if (panel == null) return;
 			var guiCamera = panel.GetType().GetField("GUICamera");
 			var camera = guiCamera.GetValue(panel) as Component;
 			if (camera != null) UnityEngine.Object.DestroyImmediate(camera.gameObject);
