@@ -47,6 +47,45 @@ namespace President.Server
 			return token;
 		}
 
+		/// <summary>
+		/// The ids of the users connected to room.
+		/// </summary>
+		public List<int> Members(string room)
+		{
+			lock (m_lock)
+			{
+				return m_members.Where(x => x.room == room).Select(x => x.userId).ToList();
+			}
+		}
+
+		/// <summary>
+		/// Whether the user has a channel open.
+		/// </summary>
+		public bool IsOnline(int userId)
+		{
+			lock (m_lock)
+			{
+				return m_members.Any(x => x.userId == userId);
+			}
+		}
+
+		/// <summary>
+		/// Sends msg (a plain tree) to everyone in room.
+		/// </summary>
+		public void Send(string room, object msg)
+		{
+			var text = Json.Serialize(msg);
+			List<Member> members;
+			lock (m_lock)
+			{
+				members = m_members.Where(x => x.room == room).ToList();
+			}
+			foreach (var member in members)
+			{
+				Task.Run(() => Send(member, text));
+			}
+		}
+
 		public async Task Accept(HttpListenerContext context)
 		{
 			var membership = default(KeyValuePair<int, string>);

@@ -78,6 +78,9 @@ namespace President.Server
 			((List<object>)city["buildings"]).Add(BlankAnswers.Serialize(head));
 			var userTree = (Dictionary<string, object>)city["user"];
 			userTree["name"] = "Player" + record.id;
+			// A new player starts in the lowest rating, and is found by its invite code.
+			((Dictionary<string, object>)userTree["rating"])["id"] = Def<RatingDef>.GetAll().OrderBy(x => x.id).Select(x => (object)x.id).FirstOrDefault();
+			((Dictionary<string, object>)city["setting"])["inviteCode"] = Friends.InviteCode(record);
 			city["totalPlayDayCount"] = 1;
 			// A new player has every scene still to play.
 			city["scenes"] = Def<SceneDef>.GetAll().Select(x => (object)x.id).ToList();
@@ -168,6 +171,16 @@ namespace President.Server
 						// The level reached, which the next login answer carries.
 						User(record)["levelId"] = action["levelId"];
 						break;
+					case "Social_recvBoost":
+					{
+						// A visitor's help: the building's work started an hour earlier.
+						var building = Find(record, action["hash"] as string);
+						if (building != null && Convert.ToInt64(building["completedAt"]) <= Convert.ToInt64(ObjSerializer.Serialize(DateTimeUtil.NotStarted)))
+						{
+							building["buildStartedAt"] = Convert.ToInt64(building["buildStartedAt"]) - 3600;
+						}
+						break;
+					}
 					case "Scene_complete":
 						((List<object>)record.city["scenes"]).RemoveAll(x => Convert.ToInt32(x) == Convert.ToInt32(action["sceneId"]));
 						break;

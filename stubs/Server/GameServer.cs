@@ -34,10 +34,12 @@ namespace President.Server
 		private readonly Dictionary<string, Type> m_responseTypes = new Dictionary<string, Type>();
 		private readonly Cities m_cities = new Cities();
 		private readonly AssetFiles m_assets = new AssetFiles();
+		private readonly Friends m_friends;
 
 		public GameServer(string baseUrl = null)
 		{
 			this.baseUrl = (baseUrl ?? Credentials.ReadServerSetting()).TrimEnd('/');
+			m_friends = new Friends(m_users, m_channel);
 			foreach (var type in typeof(Api).Assembly.GetTypes())
 			{
 				var entry = type.GetCustomAttribute<EntryPointAttribute>(true);
@@ -255,9 +257,13 @@ namespace President.Server
 					return;
 
 				case "/user-actions/send":
-					m_cities.Apply(user, parameters.ContainsKey("data") ? parameters["data"] : null);
+				{
+					var data = parameters.ContainsKey("data") ? parameters["data"] : null;
+					m_cities.Apply(user, data);
+					Relay(user, data as Dictionary<string, object>, Convert.ToInt32(Param(parameters, "multiAreaId", 0)));
 					answer.data = null;
 					return;
+				}
 
 				case "/purchase/can-purchase":
 					// Charging is not enabled for anyone on this server.
@@ -294,21 +300,35 @@ namespace President.Server
 					return;
 				}
 
+				case "/users/set-comment":
+					user.comment = Param(parameters, "comment", string.Empty);
+					Trees.User(user)["comment"] = user.comment;
+					answer.data = new Dictionary<string, object>();
+					return;
+
 				case "/user-present/count":
 					answer.data = new Dictionary<string, object> { { "notice", 0 } };
 					return;
 
 				case "/social/bind":
-					answer.data = ChannelSetting(user, "social:" + Param(parameters, "targetUserId", user.id), true);
+				{
+					var target = Convert.ToInt32(Param(parameters, "targetUserId", user.id));
+					answer.data = ChannelSetting(user, Friends.SocialRoom(target), m_friends.Visitors(user, target));
 					return;
+				}
 
 				case "/multi-plays/bind":
-					answer.data = ChannelSetting(user, "multi:" + Param(parameters, "multiAreaId", 0), false);
+					answer.data = ChannelSetting(user, "multi:" + Param(parameters, "multiAreaId", 0), null);
 					return;
 
 				case "/user-matchings/bind":
-					answer.data = ChannelSetting(user, "matchmake", false);
+					answer.data = ChannelSetting(user, "matchmake", null);
 					return;
+			}
+
+			if (m_friends.Route(path, parameters, user, answer))
+			{
+				return;
 			}
 
 			Type responseType;
@@ -322,7 +342,29 @@ namespace President.Server
 			}
 		}
 
-		private static string Param(Dictionary<string, object> parameters, string name, object fallback)
+		/// <summary>
+		/// Actions sent in a battle area, or in another player's city, go to the players in its
+		/// room (the sender too, whose copy ends its wait) as an ActionMsg, outside the sequence of
+		/// the server's own actions.
+		/// </summary>
+		private void Relay(UserRecord user, Dictionary<string, object> list, int multiAreaId)
+		{
+			object status, actions;
+			if (list == null || !list.TryGetValue("actions", out actions) || !list.TryGetValue("status", out status))
+			{
+				return;
+			}
+			var owner = Convert.ToInt32(((Dictionary<string, object>)status)["ownerUserId"]);
+			string room = multiAreaId != 0 ? "multi:" + multiAreaId : owner != user.id ? Friends.SocialRoom(owner) : null;
+			if (room == null)
+			{
+				return;
+			}
+			var relayed = ((List<object>)actions).OfType<Dictionary<string, object>>().Select(x => (object)new Dictionary<string, object>(x) { ["sequence"] = 0 }).ToList();
+			m_channel.Send(room, new Dictionary<string, object> { { "c", (int)MsgType.ACTION }, { "am", relayed } });
+		}
+
+		public static string Param(Dictionary<string, object> parameters, string name, object fallback)
 		{
 			object value;
 			return Convert.ToString(parameters.TryGetValue(name, out value) && value != null ? value : fallback);
@@ -331,7 +373,7 @@ namespace President.Server
 		/// <summary>
 		/// Where and with which token to open the channel for room.
 		/// </summary>
-		private Dictionary<string, object> ChannelSetting(UserRecord user, string room, bool social)
+		private Dictionary<string, object> ChannelSetting(UserRecord user, string room, List<object> visitors)
 		{
 			var socket = new UriBuilder(baseUrl) { Scheme = "ws", Path = Channel.PATH }.Uri.ToString();
 			var setting = new Dictionary<string, object>
@@ -339,9 +381,9 @@ namespace President.Server
 				{ "urls", new List<object> { socket } },
 				{ "token", m_channel.Issue(user.id, room) },
 			};
-			if (social)
+			if (visitors != null)
 			{
-				setting["visitors"] = new List<object>();
+				setting["visitors"] = visitors;
 			}
 			return setting;
 		}

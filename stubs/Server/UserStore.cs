@@ -1,6 +1,7 @@
 // Part of the stand-in for the game's server.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace President.Server
 {
@@ -25,6 +26,18 @@ namespace President.Server
 		/// The sequence number of the last action the server sent to the player.
 		/// </summary>
 		public int sequence;
+		/// <summary>
+		/// The ids of the players this player follows.
+		/// </summary>
+		public readonly HashSet<int> follows = new HashSet<int>();
+		/// <summary>
+		/// The profile's comment; null until the player sets one.
+		/// </summary>
+		public string comment;
+		/// <summary>
+		/// The "good"s the player gave to cities visited.
+		/// </summary>
+		public int goods;
 	}
 
 	/// <summary>
@@ -81,6 +94,11 @@ namespace President.Server
 				return user;
 			}
 			return null;
+		}
+
+		public UserRecord ById(int id)
+		{
+			return m_byToken.Values.FirstOrDefault(x => x.id == id);
 		}
 
 		public IEnumerable<UserRecord> all
