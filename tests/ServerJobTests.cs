@@ -148,5 +148,48 @@ namespace President.Tests.Unit
 			Wait<UserMinListModel>(cb => UserMinListModel.SearchFromCode("000-000-000", cb), out error);
 			Assert.True(error.hasError);
 		}
+
+		/// <summary>
+		/// A running tournament is listed; an entry with no other player waiting is matched, after
+		/// the tournament's standby time, against a computer's mayor: the matchmaking channel gets
+		/// MatchingCompleteMsg, the battle's login holds both players' head offices and the
+		/// tournament's coin, and the finish ranks the player first by the people reported.
+		/// </summary>
+		[Fact]
+		public void AnEntryIsMatchedAgainstTheComputerAndFinishes()
+		{
+			var login = NewPlayer();
+			Error error;
+			var tournaments = Wait<List<TournamentModel>>(cb => new President.Models.Apis.Tournament.List().Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			var open = tournaments.First(x => x.Is1on1() && !x.isPractice);
+			Assert.True(open.startAt <= DateTime.UtcNow && DateTime.UtcNow < open.endAt);
+
+			var connected = false;
+			var completed = false;
+			MultiPlayManager.Instance.Use(MultiPlayManager.Usage.MATCHMAKE, e => connected = !e.hasError);
+			Assert.True(Engine.RunUntil(() => connected, 600), "no matchmaking channel");
+			MultiPlayManager.Instance.OnReceiveMsg += msg => msg.Dispatch<MatchingCompleteMsg>(m => completed = true);
+			var match = Wait<MatchMakingModel>(cb => new President.Models.Apis.MatchMaking.Start(open, string.Empty).Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.Equal(login.self.id, match.users.Single().id);
+			Assert.True(Engine.RunUntil(() => completed, 2000), "no MatchingCompleteMsg");
+
+			Wait<None>(cb => new President.Models.Apis.MatchMaking.Finish().Request(cb), out error);
+			var area = Wait<MultiAreaModel>(cb => new President.Models.Apis.MultiPlay.GetMultiArea().Request(cb), out error);
+			Assert.Equal(2, area.users.Count);
+			var battle = Wait<MultiLoginModel>(cb => new President.Models.Apis.MultiPlay.Start(area.multiAreaId, 0).Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.Equal(open.coin, battle.user.coin);
+			Assert.True(battle.otherUsers.Single().isNpc);
+			Assert.Equal(2, battle.buildings.Count(x => x.def.type.isHead));
+
+			var mine = battle.areas.Get(battle.user);
+			mine.people = 10;
+			var finish = Wait<FinishModel>(cb => new President.Models.Apis.MultiPlay.Finish(battle.areas.ToList()).Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.Equal(1, finish.rank);
+			Assert.True(finish.afterRate > finish.beforeRate);
+		}
 	}
 }

@@ -74,11 +74,19 @@ namespace President.Server
 		/// </summary>
 		public void Send(string room, object msg)
 		{
+			SendTo(room, null, msg);
+		}
+
+		/// <summary>
+		/// Sends msg (a plain tree) to the user (everyone when null) in room.
+		/// </summary>
+		public void SendTo(string room, int? userId, object msg)
+		{
 			var text = Json.Serialize(msg);
 			List<Member> members;
 			lock (m_lock)
 			{
-				members = m_members.Where(x => x.room == room).ToList();
+				members = m_members.Where(x => x.room == room && (userId == null || x.userId == userId)).ToList();
 			}
 			foreach (var member in members)
 			{

@@ -35,11 +35,13 @@ namespace President.Server
 		private readonly Cities m_cities = new Cities();
 		private readonly AssetFiles m_assets = new AssetFiles();
 		private readonly Friends m_friends;
+		private readonly Battles m_battles;
 
 		public GameServer(string baseUrl = null)
 		{
 			this.baseUrl = (baseUrl ?? Credentials.ReadServerSetting()).TrimEnd('/');
 			m_friends = new Friends(m_users, m_channel);
+			m_battles = new Battles(m_users, m_channel, m_cities);
 			foreach (var type in typeof(Api).Assembly.GetTypes())
 			{
 				var entry = type.GetCustomAttribute<EntryPointAttribute>(true);
@@ -326,7 +328,7 @@ namespace President.Server
 					return;
 			}
 
-			if (m_friends.Route(path, parameters, user, answer))
+			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer))
 			{
 				return;
 			}

@@ -38,6 +38,10 @@ namespace President.Server
 		/// The "good"s the player gave to cities visited.
 		/// </summary>
 		public int goods;
+		/// <summary>
+		/// The computer's mayors (indexes in the settings) the player has beaten.
+		/// </summary>
+		public readonly HashSet<int> npcsBeaten = new HashSet<int>();
 	}
 
 	/// <summary>
