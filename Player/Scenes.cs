@@ -423,20 +423,6 @@ namespace President.Player
 			gridCamera.GetType().GetField("screenEffectController", FIELD).SetValue(gridCamera, controller);
 		}
 
-		static void BuildTests()
-		{
-			// The suites load the master data with DefManager.LoadFromExternalResources, which reads
-			// the project's ExternalResources folder: Resources/ here.
-			Engine.assetFolders["Assets/President/ExternalResources"] = Engine.resourcesPath;
-			// They log in through HttpManager, which reads Main's player prefs: the scene holds Main
-			// and the services as "main" does, and the runner.
-			var objects = new List<GameObject>();
-			objects.Add(Spawn("Main", "President.App.Main"));
-			objects.AddRange(Services());
-			objects.Add(Spawn("TestRunner", "President.Tests.TestRunner"));
-			Activate(objects);
-		}
-
 		static List<GameObject> Services()
 		{
 			var objects = new List<GameObject>();
