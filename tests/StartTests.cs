@@ -160,7 +160,8 @@ namespace President.Tests.Unit
 			// head office may stand, and the placement's OK confirms it there.
 			Func<bool> built = () => Grid.GridFacade.Instance != null && Grid.GridFacade.Instance.buildings.Any(x => x.model.def == Def<StoreBuildingDef>.Get(2).building);
 			Assert.True(Play(NAME + "tap BTN_BUILD\ntap BUILDING_HOUSE\nwait 100\ntap 320 400\ntap Attept\n", built), "no house: " + Scenes.CurrentMainState());
-			Assert.Equal(0, (long)Session.current.user.coin);
+			// The scene's 100 coin less the house's price (a second house costs what the first did).
+			Assert.Equal(100 - (long)Def<StoreBuildingDef>.Get(2).GetPrice(Session.current.user).coin, (long)Session.current.user.coin);
 			Assert.IsType<Grid.GridViewer>(Grid.GridFacade.Instance.GetCurrentState());
 		}
 
