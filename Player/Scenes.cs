@@ -153,13 +153,14 @@ namespace President.Player
 				});
 			}
 			// The mission panel names the marker of the HUD's mission button, which it shrinks into
-			// as it closes.
+			// as it closes, and the curve that scales the marker back up after.
 			Engine.RegisterPrefab("Panels/MissionPanel", go =>
 			{
 				Add(go, "President.Binders.BindingContext");
 				var panel = Add(go, "PanelMission");
 				if (panel == null) return;
 				SetField(panel, "m_containerMarker", "BTN_MISSION");
+				SetField(panel, "m_containerAnimation", AnimationCurve.Linear(0, 0, 1, 1));
 				Wire(panel, panel, 0);
 			});
 			// The title panel: its start button sends OnStart to the TitleViewModel (a Button with a

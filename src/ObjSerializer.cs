@@ -519,10 +519,11 @@ namespace President {
 
 		/// <summary>
 		/// Logs how many objects of each type were read field by field (types that have no
-		/// Deserialize of their own), most first.
+		/// Deserialize of their own), most first. It counts a snapshot: the asset loader's threads
+		/// may still be reading, and sorting the live dictionary as it grows throws.
 		/// </summary>
 		public static void Dump() {
-			foreach (var kv in s_reflectionReads.OrderByDescending(x => x.Value)) {
+			foreach (var kv in s_reflectionReads.ToArray().OrderByDescending(x => x.Value)) {
 				Debug.Log(string.Format("ObjSerializer: {0} read by reflection {1} times", kv.Key.FullName, kv.Value));
 			}
 		}

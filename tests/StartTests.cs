@@ -112,7 +112,7 @@ namespace President.Tests.Unit
 		/// <summary>
 		/// The new mayor's name, which the first tutorial scene asks before the HUD takes taps.
 		/// </summary>
-		const string NAME = "wait 200\ntap InputButton\ntext Mayor\ntap OkButton\nwait 300\n";
+		internal const string NAME = "wait 200\ntap InputButton\ntext Mayor\ntap OkButton\nwait 300\n";
 
 		[Fact]
 		public void TheMoveButtonShowsTheStorageButtonWhichOpensTheStorageScreen()
@@ -192,7 +192,7 @@ namespace President.Tests.Unit
 		/// <summary>
 		/// Boots a new user to the game and plays the taps after it until done.
 		/// </summary>
-		static bool Play(string taps, Func<bool> done)
+		internal static bool Play(string taps, Func<bool> done)
 		{
 			Scenes.Register();
 			var fingers = new Fingers(new StringReader("wait 150\ntap StartButton\nwait 200\ntap SkipButton\n" + taps));

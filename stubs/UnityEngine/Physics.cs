@@ -97,6 +97,8 @@ namespace UnityEngine
 				if (!col.LocalBox(out box)) continue;
 				var toWorld = col.transform.localToWorldMatrix;
 				var toLocal = toWorld.inverse;
+				// A collider scaled to nothing has no inverse (all zeros): no ray hits it.
+				if (toLocal.m33 == 0f) continue;
 				Vector3 localOrigin = toLocal.MultiplyPoint3x4(ray.origin);
 				Vector3 localDir = toLocal.MultiplyVector(ray.direction);
 				if (radius > 0f) {
