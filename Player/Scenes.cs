@@ -202,6 +202,7 @@ namespace President.Player
 			// The code casts an untyped Resources.Load of this path to RuntimeAnimatorController.
 			Engine.RegisterResource("MapCharacter/CB_CharaAnim", () => new RuntimeAnimatorController());
 			RegisterShop();
+			RegisterCommands();
 		}
 
 		static void BuildMain()
@@ -242,6 +243,7 @@ namespace President.Player
 			// Awake), but updates after GameUI: it reads whether the UI took this frame's touch.
 			Add(camera, "President.Grid.GridInput");
 			HudElements(objects.FirstOrDefault(x => x.name == "GameUI"));
+			objects.First(x => x.name == "GameUI").AddComponent<CommandButtons>();
 			InformationButtons(objects.FirstOrDefault(x => x.name == "GameUI"));
 			GameUIParts(objects.FirstOrDefault(x => x.name == "GameUI"), objects);
 			MobPrefab(objects.FirstOrDefault(x => x.name == "MobController"));
@@ -454,6 +456,7 @@ namespace President.Player
 			{
 				var go = Spawn(spec[0], spec.Skip(1).ToArray());
 				if (spec[0] == "DisplayManager") SetField(go.GetComponent(FindType("DisplayManager", false)), "m_uiCamera", camera);
+				if (spec[0] == "PanelManager") go.AddComponent<PanelCommands>();
 				objects.Add(go);
 			}
 			return objects;

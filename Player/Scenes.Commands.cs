@@ -1,0 +1,183 @@
+// Part of the Player: the buttons that the prefabs of the panels, of the lists' items and of the
+// HUD hold for their view model's commands, which Unity would read from those prefabs.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using President.Binders;
+using President.ViewModels;
+using President.Views;
+using UnityEngine;
+
+namespace President.Player
+{
+	public static partial class Scenes
+	{
+		const BindingFlags MEMBERS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
+
+		/// <summary>
+		/// The item prefab of the lists that CommandButtons gives a panel: the BindingContext the
+		/// ListBinder binds, and the buttons of the item's commands.
+		/// </summary>
+		static void RegisterCommands()
+		{
+			Engine.RegisterPrefab("Player/ListItem", go =>
+			{
+				go.AddComponent<BindingContext>();
+				go.AddComponent<CommandButtons>();
+			});
+		}
+
+		/// <summary>
+		/// The commands a view model of that type offers, as BindingContext.Invoke finds them: its
+		/// Command and CommandWithArg fields, and its public On... methods without arguments.
+		/// </summary>
+		static IEnumerable<string> Commands(Type type)
+		{
+			return type.GetFields(MEMBERS).Where(f => f.FieldType == typeof(Command) || f.FieldType == typeof(CommandWithArg)).Select(f => f.Name)
+				.Concat(type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
+					.Where(m => m.Name.StartsWith("On") && !m.IsSpecialName && m.GetParameters().Length == 0 && m.DeclaringType != typeof(ViewModel)).Select(m => m.Name))
+				.Distinct();
+		}
+
+		/// <summary>
+		/// Gives each panel that PanelManager shows its CommandButtons.
+		/// </summary>
+		class PanelCommands : MonoBehaviour
+		{
+			void Awake()
+			{
+				GetComponent<PanelManager>().OnPanelShow += panel =>
+				{
+					if (panel.GetComponent<CommandButtons>() == null) panel.gameObject.AddComponent<CommandButtons>();
+				};
+			}
+		}
+
+		/// <summary>
+		/// What a prefab holds for the view model bound above it, made when a model of a new type
+		/// is bound: a button (a Button and a ClickCommander over a collider on the GameUI layer)
+		/// for each command the model offers, named after it, unless a button of the prefab sends
+		/// it already. On a panel, its fields that hold buttons are made tappable, each sending the
+		/// command named after it (m_push: OnPush) if there is one, and each list of view models
+		/// the model holds is listed by a ListBinder whose items are "Player/ListItem". A list
+		/// item names itself after its item (the model's name). A panel's buttons take the free
+		/// places of a grid over the screen, an item's buttons lines of four in its row.
+		/// </summary>
+		public class CommandButtons : President.Binders.Binder
+		{
+			const float WIDTH = 150, HEIGHT = 50, STEP = 60;
+			static readonly float[] s_columns = { -240, -80, 80, 240 };
+			static readonly FieldInfo s_command = typeof(Commander).GetField("m_command", BindingFlags.Instance | BindingFlags.NonPublic);
+
+			Type m_type;
+			List<GameObject> m_made = new List<GameObject>();
+			float m_bottom;
+
+			public override IEnumerable<string> GetTargets()
+			{
+				yield return string.Empty;
+			}
+
+			public override void Refresh()
+			{
+				var model = m_context.viewModel;
+				var panel = GetComponent<PanelBase>();
+				var name = model == null || panel != null ? null : model.GetType().GetProperties(MEMBERS).FirstOrDefault(p => p.Name == "name" && p.PropertyType == typeof(string));
+				if (name != null && !string.IsNullOrEmpty((string)name.GetValue(model))) gameObject.name = (string)name.GetValue(model);
+				if (model == null || model.GetType() == m_type) return;
+				m_type = model.GetType();
+				var old = m_made;
+				old.ForEach(Destroy);
+				m_made = new List<GameObject>();
+				m_bottom = 500 + STEP;
+				var commands = Commands(m_type).ToList();
+				if (panel != null) FieldButtons(panel, commands);
+				var sent = GetComponentsInChildren<Commander>(true).Where(c => !old.Contains(c.gameObject)).Select(c => (string)s_command.GetValue(c));
+				foreach (var command in commands.Except(sent.ToList()))
+				{
+					var button = UIButton(gameObject, command);
+					button.GetComponent<BoxCollider>().size = new Vector3(WIDTH, HEIGHT, 1);
+					button.AddComponent<ClickCommander>().Set(command);
+					if (panel != null) Place(button);
+					else button.transform.localPosition = new Vector3(s_columns[m_made.Count % 4], -STEP * (m_made.Count / 4), 0);
+					m_made.Add(button);
+				}
+				if (panel != null) Lists();
+			}
+
+			/// <summary>
+			/// The panel's Button fields, and its GameObject fields named ...Button, that have no
+			/// collider yet.
+			/// </summary>
+			void FieldButtons(PanelBase panel, List<string> commands)
+			{
+				foreach (var field in SerializedFields(panel.GetType()))
+				{
+					var value = field.GetValue(panel);
+					var go = value is Button ? ((Button)value).gameObject : field.Name.EndsWith("Button") ? value as GameObject : null;
+					if (go == null || go.GetComponent<Collider>() != null) continue;
+					go.name = field.Name.TrimStart('_').Replace("m_", string.Empty);
+					go.layer = LayerMask.NameToLayer("GameUI");
+					go.AddComponent<BoxCollider>().size = new Vector3(WIDTH, HEIGHT, 1);
+					if (go.GetComponent<Button>() == null) go.AddComponent<Button>();
+					var command = commands.FirstOrDefault(x => string.Equals(x, "On" + go.name, StringComparison.OrdinalIgnoreCase));
+					if (command != null) go.AddComponent<ClickCommander>().Set(command);
+					Place(go);
+				}
+			}
+
+			/// <summary>
+			/// A ListBinder over a Scroller below the panel's buttons for each property that lists
+			/// view models, its items a row of buttons high each.
+			/// </summary>
+			void Lists()
+			{
+				foreach (var property in m_type.GetProperties(MEMBERS).Where(p => p.GetIndexParameters().Length == 0))
+				{
+					var item = property.PropertyType == typeof(string) ? null : property.PropertyType.GetInterfaces().Concat(new[] { property.PropertyType })
+						.Where(t => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(IEnumerable<>))
+						.Select(t => t.GetGenericArguments()[0]).FirstOrDefault(t => typeof(ViewModel).IsAssignableFrom(t));
+					if (item == null) continue;
+					var lines = item == typeof(ViewModel) ? 3 : Math.Max(1, (Commands(item).Count() + 3) / 4);
+					var list = new GameObject(property.Name);
+					list.SetActive(false);
+					list.transform.parent = transform;
+					list.transform.localPosition = new Vector3(0, m_bottom - STEP, 0);
+					list.AddComponent<BoxCollider>().size = new Vector3(640, 0, 1);
+					var target = new GameObject("Items");
+					target.transform.parent = list.transform;
+					var scroller = list.AddComponent<Scroller>();
+					scroller.ScrollTarget = target;
+					scroller.Vartical = true;
+					var binder = list.AddComponent<ListBinder>();
+					SetField(binder, "m_targetPath", property.Name);
+					SetField(binder, "m_elementPrefab", Resources.Load("Player/ListItem"));
+					SetField(binder, "m_size", STEP * lines);
+					list.SetActive(true);
+					m_made.Add(list);
+				}
+			}
+
+			/// <summary>
+			/// Puts the button at the first place of the grid where it covers no other button on
+			/// the screen (those of the HUD only on the HUD, which is locked while a panel shows).
+			/// </summary>
+			void Place(GameObject button)
+			{
+				var hud = GameUI.Instance;
+				var others = GetComponentsInChildren<BoxCollider>(true).Concat(FindObjectsOfType(typeof(BoxCollider)).Cast<BoxCollider>()
+					.Where(c => c.gameObject.layer == button.layer && (hud == null || hud.gameObject == gameObject || !c.transform.IsChildOf(hud.transform))))
+					.Where(c => c.gameObject != button).ToList();
+				for (var i = 0; ; i++)
+				{
+					var place = transform.position + new Vector3(s_columns[i % 4], 500 - STEP * (i / 4), 0);
+					if (others.Any(c => Math.Abs(c.transform.position.x + c.center.x - place.x) * 2 < c.size.x + WIDTH && Math.Abs(c.transform.position.y + c.center.y - place.y) * 2 < c.size.y + HEIGHT)) continue;
+					button.transform.position = place;
+					m_bottom = Math.Min(m_bottom, place.y - transform.position.y);
+					return;
+				}
+			}
+		}
+	}
+}
