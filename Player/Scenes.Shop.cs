@@ -1,7 +1,10 @@
 // Part of the Player: the shop's list item, the building shown while placing one and the buttons
 // that confirm the placement, which Unity would read from their prefabs and from the scene "game".
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using President.Models.Defs;
 using UnityEngine;
 
 namespace President.Player
@@ -41,6 +44,45 @@ namespace President.Player
 		}
 
 		/// <summary>
+		/// The shop's category menu: a Spinner that turns to a category and then sends its index
+		/// to the panel's Menu, over one item per category group (a SpinnerItem and a button named
+		/// after the group), each at the slot of its distance from the chosen one: a grid below
+		/// the shop's list, so that every item stays in reach.
+		/// </summary>
+		static void ShopMenu(GameObject menu, GameObject panel)
+		{
+			var spinner = menu.AddComponent<Spinner>();
+			SetField(spinner, "Receiver", panel);
+			SetField(spinner, "Method", "Menu");
+			SetField(spinner, "SpinDamping", AnimationCurve.Linear(0, 0, 1, 1));
+			// Slow enough that the turn stops on the chosen item rather than past it.
+			SetField(spinner, "ScrollToSpeed", 2f);
+			var groups = Def<StoreCategoryGroupDef>.GetAll().ToList();
+			// An item stays in its slot while the slot beyond it (the way the menu turns) exists.
+			var slots = groups.Count + 1;
+			spinner.SpinPosition = new Transform[2 * slots];
+			for (var i = -slots; i < slots; i++)
+			{
+				var slot = new GameObject("Slot" + i).transform;
+				slot.parent = menu.transform;
+				slot.localPosition = new Vector3(-240 + 160 * ((i + slots) % 4), -150 - 60 * ((i + slots) / 4), 0);
+				spinner.SpinPosition[i < 0 ? spinner.SpinPosition.Length + i : i] = slot;
+			}
+			var items = new List<GameObject>();
+			foreach (var group in groups)
+			{
+				var item = UIButton(menu, group.name);
+				item.transform.parent = null;
+				item.GetComponent<BoxCollider>().size = new Vector3(150, 50, 1);
+				item.AddComponent<SpinnerItem>();
+				item.AddComponent<MenuItem>().index = items.Count;
+				items.Add(item);
+			}
+			SetField(spinner, "__objects", items);
+			Wire(spinner, spinner, 0);
+		}
+
+		/// <summary>
 		/// GameUI's confirm, cancel and rotate buttons of a placement, below the HUD, each a
 		/// button on the GameUI layer that the placing mode injects its handler into.
 		/// </summary>
@@ -74,6 +116,23 @@ namespace President.Player
 			SetField(facade, "m_temporaryBuildingPrefab", Resources.Load("Player/TemporaryBuilding", buildingType));
 			var parameters = type.GetField("m_buildingParameters", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(facade);
 			Wire(parameters.GetType().GetField("buildingAnimationPlayer").GetValue(parameters), facade, 0);
+		}
+	}
+
+	/// <summary>
+	/// One category of the shop's menu, at its index and named after it: a click hands its Button to the shop
+	/// panel's OnMenu, which turns the menu to it.
+	/// </summary>
+	public class MenuItem : MonoBehaviour
+	{
+		public int index;
+
+		void Awake()
+		{
+			GetComponent<SpinnerItem>().index = index;
+			name = name.Replace("(Clone)", string.Empty);
+			var button = GetComponent<Button>();
+			button.OnClicked += () => GetComponentInParent<PanelBuild>().gameObject.SendMessage("OnMenu", button);
 		}
 	}
 

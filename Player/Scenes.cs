@@ -123,7 +123,7 @@ namespace President.Player
 			{
 				var menu = new GameObject("BuildingMenu");
 				menu.transform.parent = go.transform;
-				AddWired(menu, "Spinner");
+				ShopMenu(menu, go);
 				AddWired(menu, "President.Binders.SpinnerBinder");
 				Add(go, "President.Binders.BindingContext");
 				var panel = Add(go, "PanelBuild");
