@@ -123,7 +123,7 @@ namespace President.Player
 			{
 				var menu = new GameObject("BuildingMenu");
 				menu.transform.parent = go.transform;
-				AddWired(menu, "Spinner");
+				ShopMenu(menu, go);
 				AddWired(menu, "President.Binders.SpinnerBinder");
 				Add(go, "President.Binders.BindingContext");
 				var panel = Add(go, "PanelBuild");
@@ -203,6 +203,7 @@ namespace President.Player
 			// The code casts an untyped Resources.Load of this path to RuntimeAnimatorController.
 			Engine.RegisterResource("MapCharacter/CB_CharaAnim", () => new RuntimeAnimatorController());
 			RegisterShop();
+			RegisterCommands();
 		}
 
 		static void BuildMain()
@@ -243,6 +244,7 @@ namespace President.Player
 			// Awake), but updates after GameUI: it reads whether the UI took this frame's touch.
 			Add(camera, "President.Grid.GridInput");
 			HudElements(objects.FirstOrDefault(x => x.name == "GameUI"));
+			objects.First(x => x.name == "GameUI").AddComponent<CommandButtons>();
 			InformationButtons(objects.FirstOrDefault(x => x.name == "GameUI"));
 			GameUIParts(objects.FirstOrDefault(x => x.name == "GameUI"), objects);
 			MobPrefab(objects.FirstOrDefault(x => x.name == "MobController"));
@@ -441,6 +443,7 @@ namespace President.Player
 			{
 				var go = Spawn(spec[0], spec.Skip(1).ToArray());
 				if (spec[0] == "DisplayManager") SetField(go.GetComponent(FindType("DisplayManager", false)), "m_uiCamera", camera);
+				if (spec[0] == "PanelManager") go.AddComponent<PanelCommands>();
 				objects.Add(go);
 			}
 			return objects;
