@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using President.App;
 using President.Models;
+using President.Models.Defs;
 using President.Networking;
 using President.Server;
 using UnityEngine;
@@ -190,6 +191,74 @@ namespace President.Tests.Unit
 			Assert.False(error.hasError, error.ToString());
 			Assert.Equal(1, finish.rank);
 			Assert.True(finish.afterRate > finish.beforeRate);
+		}
+
+		/// <summary>
+		/// Sends actions as the player of login.
+		/// </summary>
+		void Send(LoginModel login, params PresidentAction[] actions)
+		{
+			var session = login.DeriveSession();
+			foreach (var action in actions)
+			{
+				action.executingContext = session.self;
+			}
+			var list = new ActionListModel(actions[0]);
+			foreach (var action in actions.Skip(1))
+			{
+				list.Pack(action, true);
+			}
+			Error error;
+			Wait<None>(cb => HttpManager.I.GenSendAction(list, 0).RequestWithRetry(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+		}
+
+		/// <summary>
+		/// No login bonus while the first tutorial scene plays; once it is played, the day's first
+		/// login gets one (an item, put in the present box) and the next login of the day none. The
+		/// present is accepted into the player's items.
+		/// </summary>
+		[Fact]
+		public void TheDaysLoginBonusIsAPresentThatIsAccepted()
+		{
+			var login = NewPlayer();
+			Error error;
+			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error));
+			Send(login, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
+
+			var bonus = Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			var reward = Assert.IsType<ItemReward>(bonus.bonus.reward);
+			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error));
+
+			Assert.Equal(1, Wait<NoticeModel>(cb => new President.Models.Apis.PresentCount().Request(cb), out error).notice);
+			var present = Wait<List<PresentModel>>(cb => new President.Models.Apis.PresentList(0, 5).Request(cb), out error).Single();
+			Assert.IsType<ItemPresent>(present.item);
+			var accepted = Wait<AcceptModel>(cb => HttpManager.I.AcceptPresent(present.id, cb));
+			Assert.Equal(1, accepted.accpetNum);
+			Assert.Equal(0, accepted.notice);
+			Assert.Equal(1, accepted.user.defaultItems.Single(x => x.Item.id == reward.item.id).count);
+			Assert.Equal(0, Wait<AcceptModel>(cb => HttpManager.I.AcceptPresent(present.id, cb)).accpetNum);
+		}
+
+		/// <summary>
+		/// A new player has every mission of the master data; one the client reports cleared is
+		/// gone from the mission list and from the next login.
+		/// </summary>
+		[Fact]
+		public void AClearedMissionLeavesTheList()
+		{
+			var login = (SingleLoginModel)NewPlayer();
+			Assert.Equal(Def<MissionDef>.GetAll().Count(), login.missions.Count());
+			var mission = login.missions.First();
+			Send(login, new StartMissionAction(mission), new FinishMissionAction(mission));
+
+			Error error;
+			var missions = Wait<List<MissionModel>>(cb => HttpManager.I.MissionList(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.DoesNotContain(missions, x => x.defId == mission.defId);
+			var again = (SingleLoginModel)Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Equal(login.missions.Count() - 1, again.missions.Count());
 		}
 	}
 }

@@ -82,8 +82,9 @@ namespace President.Server
 			((Dictionary<string, object>)userTree["rating"])["id"] = Def<RatingDef>.GetAll().OrderBy(x => x.id).Select(x => (object)x.id).FirstOrDefault();
 			((Dictionary<string, object>)city["setting"])["inviteCode"] = Friends.InviteCode(record);
 			city["totalPlayDayCount"] = 1;
-			// A new player has every scene still to play.
+			// A new player has every scene still to play, and every mission.
 			city["scenes"] = Def<SceneDef>.GetAll().Select(x => (object)x.id).ToList();
+			city["missions"] = Presents.Missions(record);
 			return city;
 		}
 
@@ -136,7 +137,13 @@ namespace President.Server
 			{
 				return;
 			}
-			foreach (var item in (List<object>)actions)
+			object status;
+			if (list.TryGetValue("status", out status) && status is Dictionary<string, object>)
+			{
+				// The coin the player reports having.
+				User(record)["coin"] = ((Dictionary<string, object>)status)["coin"];
+			}
+			foreach (var item in Flatten((List<object>)actions))
 			{
 				var action = item as Dictionary<string, object>;
 				if (action == null)
@@ -181,9 +188,50 @@ namespace President.Server
 						}
 						break;
 					}
+					case "Mission_start":
+					{
+						var mission = Mission(record, action);
+						if (mission != null)
+						{
+							mission["startedAt"] = action["time"];
+						}
+						break;
+					}
+					case "Mission_complete":
+					{
+						var mission = Mission(record, action);
+						if (mission != null)
+						{
+							record.missionsCleared.Add(Convert.ToInt32(mission["missionId"]));
+							Trees.List(record.city, "missions").Remove(mission);
+						}
+						break;
+					}
 					case "Scene_complete":
 						((List<object>)record.city["scenes"]).RemoveAll(x => Convert.ToInt32(x) == Convert.ToInt32(action["sceneId"]));
 						break;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The actions of a list, those packed into a Combined action in their place.
+		/// </summary>
+		private static IEnumerable<object> Flatten(List<object> actions)
+		{
+			foreach (var item in actions)
+			{
+				var action = item as Dictionary<string, object>;
+				if (action != null && (action["action"] as string) == "Combined" && action.ContainsKey("actions") && action["actions"] is List<object>)
+				{
+					foreach (var inner in Flatten((List<object>)action["actions"]))
+					{
+						yield return inner;
+					}
+				}
+				else
+				{
+					yield return item;
 				}
 			}
 		}
@@ -295,6 +343,15 @@ namespace President.Server
 					return;
 				}
 				record.productions.Remove(first);
+				var product = Def<BuildingProductItemDef>.Get(first.productItemId);
+				var items = Trees.List(User(record), "items");
+				var held = items.OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["itemId"]) == product.item.id);
+				if (held == null)
+				{
+					held = new Dictionary<string, object> { { "itemId", product.item.id }, { "count", 0 } };
+					items.Add(held);
+				}
+				held["count"] = Convert.ToInt32(held["count"]) + (int)product.count;
 			}
 		}
 
@@ -329,6 +386,11 @@ namespace President.Server
 				actions.Add(tree);
 			}
 			return actions;
+		}
+
+		private static Dictionary<string, object> Mission(UserRecord record, Dictionary<string, object> action)
+		{
+			return Trees.List(record.city, "missions").OfType<Dictionary<string, object>>().FirstOrDefault(x => (x["hash"] as string) == (action["hash"] as string));
 		}
 
 		private static Dictionary<string, object> Find(UserRecord record, string hash)

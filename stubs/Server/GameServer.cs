@@ -36,12 +36,14 @@ namespace President.Server
 		private readonly AssetFiles m_assets = new AssetFiles();
 		private readonly Friends m_friends;
 		private readonly Battles m_battles;
+		private readonly Presents m_presents;
 
 		public GameServer(string baseUrl = null)
 		{
 			this.baseUrl = (baseUrl ?? Credentials.ReadServerSetting()).TrimEnd('/');
 			m_friends = new Friends(m_users, m_channel);
 			m_battles = new Battles(m_users, m_channel, m_cities);
+			m_presents = new Presents(m_users);
 			foreach (var type in typeof(Api).Assembly.GetTypes())
 			{
 				var entry = type.GetCustomAttribute<EntryPointAttribute>(true);
@@ -261,8 +263,13 @@ namespace President.Server
 				case "/user-actions/send":
 				{
 					var data = parameters.ContainsKey("data") ? parameters["data"] : null;
-					m_cities.Apply(user, data);
-					Relay(user, data as Dictionary<string, object>, Convert.ToInt32(Param(parameters, "multiAreaId", 0)));
+					var multiAreaId = Convert.ToInt32(Param(parameters, "multiAreaId", 0));
+					if (multiAreaId == 0)
+					{
+						// Actions of a battle change the battle, not the player's city.
+						m_cities.Apply(user, data);
+					}
+					Relay(user, data as Dictionary<string, object>, multiAreaId);
 					answer.data = null;
 					return;
 				}
@@ -279,11 +286,6 @@ namespace President.Server
 
 				case "/purchase/current-gold":
 					answer.data = m_cities.Gold(user);
-					return;
-
-				case "/login-bonus/index":
-					// No login bonus is due: the client goes on without its panel.
-					answer.data = null;
 					return;
 
 				case "/users/rename":
@@ -308,10 +310,6 @@ namespace President.Server
 					answer.data = new Dictionary<string, object>();
 					return;
 
-				case "/user-present/count":
-					answer.data = new Dictionary<string, object> { { "notice", 0 } };
-					return;
-
 				case "/social/bind":
 				{
 					var target = Convert.ToInt32(Param(parameters, "targetUserId", user.id));
@@ -328,7 +326,7 @@ namespace President.Server
 					return;
 			}
 
-			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer))
+			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer) || m_presents.Route(path, parameters, user, answer))
 			{
 				return;
 			}

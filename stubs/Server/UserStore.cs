@@ -42,6 +42,19 @@ namespace President.Server
 		/// The computer's mayors (indexes in the settings) the player has beaten.
 		/// </summary>
 		public readonly HashSet<int> npcsBeaten = new HashSet<int>();
+		/// <summary>
+		/// The present box: PresentModel trees, oldest first.
+		/// </summary>
+		public readonly List<Dictionary<string, object>> presents = new List<Dictionary<string, object>>();
+		/// <summary>
+		/// The day of the last login bonus, and how many the player had.
+		/// </summary>
+		public DateTime? lastBonusDay;
+		public int bonusDays;
+		/// <summary>
+		/// The ids of the missions the player cleared.
+		/// </summary>
+		public readonly HashSet<int> missionsCleared = new HashSet<int>();
 	}
 
 	/// <summary>
