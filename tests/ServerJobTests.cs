@@ -260,5 +260,44 @@ namespace President.Tests.Unit
 			var again = (SingleLoginModel)Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
 			Assert.Equal(login.missions.Count() - 1, again.missions.Count());
 		}
+
+		/// <summary>
+		/// Once the player reaches the trouble level of the master data, a login reserves a trouble
+		/// for a kind of building the city has (a house built); the client's start of it takes the reservation.
+		/// </summary>
+		[Fact]
+		public void ATroubleIsReservedAtTheTroubleLevel()
+		{
+			var login = NewPlayer();
+			Error error;
+			var trigger = Def<ConstantsDef>.GetAll().First().happeningTriggerLevel;
+			Assert.Empty(login.reservedHappening);
+			var houses = Def<StoreBuildingDef>.GetAll().First(x => HappeningTargetDef.GetAll().Any(t => t.buildingType == x.building.type));
+			Send(login, new StartBuildingAction(new PriceModel(), houses, 0, 0, false, true), new LevelUpAction(trigger));
+
+			var again = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			var reserve = again.reservedHappening.Single();
+			var house = again.buildings.Single(x => !x.def.type.isHead);
+			Assert.Contains(HappeningTargetDef.Get(reserve.happening.happeningDef), x => x == house.def.type);
+			Assert.True(again.happeningMaxNum > 0);
+
+			Send(again, new StartHappeningAction(house, reserve));
+			var later = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.NotEqual(reserve.userHappeningId, later.reservedHappening.Single().userHappeningId);
+		}
+
+		/// <summary>
+		/// Every third login brings a gold mine that pays coin.
+		/// </summary>
+		[Fact]
+		public void AGoldMineComesEveryThirdLogin()
+		{
+			NewPlayer();
+			Error error;
+			Assert.Null(Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error).surprise);
+			var third = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Equal(SurpriseModel.Type.COIN, third.surprise.type);
+			Assert.IsType<CoinReward>(third.surprise.defaultReward);
+		}
 	}
 }

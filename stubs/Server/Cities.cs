@@ -207,6 +207,13 @@ namespace President.Server
 						}
 						break;
 					}
+					case "Happening_create":
+					case "Happening_cancel":
+					case "Happening_prevention":
+					case "Happening_movableCreate":
+						// The reserved trouble has been taken.
+						Trees.List(record.city, "reservedHappenings").RemoveAll(x => Convert.ToInt32(((Dictionary<string, object>)x)["userHappeningId"]) == Convert.ToInt32(action["userHappeningId"]));
+						break;
 					case "Scene_complete":
 						((List<object>)record.city["scenes"]).RemoveAll(x => Convert.ToInt32(x) == Convert.ToInt32(action["sceneId"]));
 						break;

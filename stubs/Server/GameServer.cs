@@ -37,6 +37,7 @@ namespace President.Server
 		private readonly Friends m_friends;
 		private readonly Battles m_battles;
 		private readonly Presents m_presents;
+		private readonly LoginExtras m_extras;
 
 		public GameServer(string baseUrl = null)
 		{
@@ -44,6 +45,7 @@ namespace President.Server
 			m_friends = new Friends(m_users, m_channel);
 			m_battles = new Battles(m_users, m_channel, m_cities);
 			m_presents = new Presents(m_users);
+			m_extras = new LoginExtras(m_users);
 			foreach (var type in typeof(Api).Assembly.GetTypes())
 			{
 				var entry = type.GetCustomAttribute<EntryPointAttribute>(true);
@@ -212,7 +214,7 @@ namespace President.Server
 			{
 				case "/regions/index":
 					// Every API is served by the region the player is in.
-					answer.data = new Dictionary<string, object> { { "region", region }, { "apis", new List<object>() }, { "serviceEnd", false } };
+					answer.data = new Dictionary<string, object> { { "region", region }, { "apis", new List<object>() }, { "serviceEnd", Settings.Flag("serviceEnd") } };
 					return;
 
 				case "/users/create":
@@ -255,6 +257,7 @@ namespace President.Server
 				case "/users/login":
 					user.loginCount++;
 					answer.data = m_cities.LoginAnswer(user, false);
+					m_extras.Fill(user, (Dictionary<string, object>)answer.data);
 					answer.headers[ApiRequester.HEADER_REGION] = user.region;
 					answer.headers[ApiRequester.HEADER_DBNO] = user.dbno;
 					answer.headers["Set-Cookie"] = CookieManager.getPtCookieName() + "=" + Guid.NewGuid().ToString("N") + "; Path=/";
@@ -301,6 +304,20 @@ namespace President.Server
 					var userTree = (Dictionary<string, object>)user.city["user"];
 					userTree["name"] = name;
 					answer.data = new Dictionary<string, object> { { "changeNameFreeCount", userTree["changeNameFreeCount"] }, { "changeNameGold", userTree["changeNameGold"] } };
+					return;
+				}
+
+				case "/surprise/create":
+					// The gold mine a tutorial step asks for, lasting its timer.
+					answer.data = m_extras.GoldMine(Convert.ToInt32(Trees.User(user)["levelId"]), Convert.ToInt32(Param(parameters, "timer", 60)));
+					return;
+
+				case "/user-share/default":
+				{
+					// The share reward is the player's once a day.
+					var today = DateTime.UtcNow.ToString("yyyy-MM-dd");
+					user.lastShareDate = today;
+					answer.data = new Dictionary<string, object> { { "shareReward", new Dictionary<string, object> { { "reward", new List<object>() }, { "canReceive", false }, { "lastSwitchDate", today } } } };
 					return;
 				}
 

@@ -55,6 +55,25 @@ namespace President.Server
 		/// The ids of the missions the player cleared.
 		/// </summary>
 		public readonly HashSet<int> missionsCleared = new HashSet<int>();
+		/// <summary>
+		/// The item the player asks others for, while asked; null when none.
+		/// </summary>
+		public ExchangeRequest exchangeRequest;
+		/// <summary>
+		/// The day (yyyy-MM-dd) the player last shared a picture.
+		/// </summary>
+		public string lastShareDate;
+	}
+
+	/// <summary>
+	/// An item a player asks the others for; each other player gives once.
+	/// </summary>
+	public class ExchangeRequest
+	{
+		public long id;
+		public int itemId;
+		public DateTime createdAt;
+		public readonly HashSet<int> donors = new HashSet<int>();
 	}
 
 	/// <summary>

@@ -1,0 +1,139 @@
+// Part of the stand-in for the game's server.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using President.Models.Defs;
+
+namespace President.Server
+{
+	/// <summary>
+	/// What a login carries besides the city: a trouble reserved when the player has reached the
+	/// master data's trouble level and has a building one of its troubles strikes (the client picks
+	/// the building; the trouble cap as the constants give it), the laboratories the city holds (the
+	/// buildings the settings name as develop and recycle laboratories), whether another player asks
+	/// for an item, a gold mine on every third login, and the day's share reward.
+	/// </summary>
+	public class LoginExtras
+	{
+		/// <summary>
+		/// A gold mine comes on every this many logins.
+		/// </summary>
+		private const int SURPRISE_EVERY = 3;
+
+		private readonly UserStore m_users;
+		private int m_lastHappeningId;
+		private int m_lastSurpriseId;
+
+		public LoginExtras(UserStore users)
+		{
+			m_users = users;
+		}
+
+		public void Fill(UserRecord record, Dictionary<string, object> login)
+		{
+			var constants = Def<ConstantsDef>.GetAll().FirstOrDefault();
+			var user = Trees.User(record);
+			var level = Convert.ToInt32(user["levelId"]);
+			ReserveTrouble(record, constants, level);
+			login["reservedHappenings"] = record.city["reservedHappenings"];
+			if (constants != null)
+			{
+				login["happeningMaxNum"] = constants.diseaseMaxCount;
+				// As the trouble calculator's own example: one trouble a ten cells of buildings.
+				login["happeningCoefficient"] = 0.1f;
+			}
+			login["developLaboParamIds"] = Labos(record, "develop");
+			login["recycleLaboParamIds"] = Labos(record, "recycle");
+			login["hasExchangeRequest"] = m_users.all.Any(x => x != record && x.exchangeRequest != null && !x.exchangeRequest.donors.Contains(record.id));
+			if (record.loginCount % SURPRISE_EVERY == 0)
+			{
+				login["surprise"] = GoldMine(level, 60);
+			}
+			var today = DateTime.UtcNow.ToString("yyyy-MM-dd");
+			login["shareReward"] = new Dictionary<string, object>
+			{
+				{ "reward", new List<object> { Coin(level) } },
+				{ "canReceive", record.lastShareDate != today },
+				{ "lastSwitchDate", today },
+			};
+		}
+
+		private static Dictionary<string, object> Coin(int level)
+		{
+			return new Dictionary<string, object> { { "type", "COIN" }, { "value", 10 * level } };
+		}
+
+		/// <summary>
+		/// A gold mine (SurpriseModel) that pays coin by the player's level, for duration seconds.
+		/// </summary>
+		public Dictionary<string, object> GoldMine(int level, int duration)
+		{
+			return new Dictionary<string, object>
+			{
+				{ "hash", Guid.NewGuid().ToString("N") },
+				{ "version", 0 },
+				{ "id", ++m_lastSurpriseId },
+				{ "position", 0 },
+				{ "type", "COIN" },
+				{ "maxCount", 30 },
+				{ "totalCount", 0 },
+				{ "startAt", Trees.Time(DateTime.UtcNow) },
+				{ "duration", duration },
+				{ "defaultReward", Coin(level) },
+				{ "bonusRewards", new List<object>() },
+				{ "mission", null },
+				{ "fileName", string.Empty },
+			};
+		}
+
+		/// <summary>
+		/// Reserves a trouble, when none is reserved, the player's level has reached the trouble
+		/// level and one of the master data's troubles strikes a kind of building the city has.
+		/// </summary>
+		private void ReserveTrouble(UserRecord record, ConstantsDef constants, int level)
+		{
+			var reserved = Trees.List(record.city, "reservedHappenings");
+			if (reserved.Count > 0 || constants == null || constants.happeningTriggerLevel == null || level < constants.happeningTriggerLevel.id)
+			{
+				return;
+			}
+			var types = Trees.List(record.city, "buildings").OfType<Dictionary<string, object>>()
+				.Select(x => Def<BuildingDef>.SafeGet(Convert.ToInt32(x["buildingId"]))).Where(x => x != null).Select(x => x.type.id).ToList();
+			var target = Def<HappeningTargetDef>.GetAll().OrderBy(x => x.id).FirstOrDefault(x => types.Contains(x.buildingType.id));
+			var param = target == null ? null : Def<HappeningParamDef>.GetAll().OrderBy(x => x.id).FirstOrDefault(x => x.happeningDef == target.happening);
+			if (param == null)
+			{
+				return;
+			}
+			var id = ++m_lastHappeningId;
+			reserved.Add(new Dictionary<string, object>
+			{
+				{ "userHappeningId", id },
+				{ "happeningParamId", param.id },
+				{ "startedAt", Trees.Time(DateTime.UtcNow) },
+				{ "rewards", new List<object> { Coin(level) } },
+				{ "preventionRewards", new List<object>() },
+				{ "friendReward", new Dictionary<string, object> { { "visitorRewards", new List<object>() } } },
+				{ "randSeed", id },
+			});
+		}
+
+		/// <summary>
+		/// The parameter rows of the city's buildings that the settings' "laboratories" name under
+		/// kind.
+		/// </summary>
+		private static List<object> Labos(UserRecord record, string kind)
+		{
+			object labs, ids;
+			if (!Settings.all.TryGetValue("laboratories", out labs) || !((Dictionary<string, object>)labs).TryGetValue(kind, out ids))
+			{
+				return new List<object>();
+			}
+			var buildingIds = ((List<object>)ids).Select(Convert.ToInt32).ToList();
+			return Trees.List(record.city, "buildings").OfType<Dictionary<string, object>>()
+				.Where(x => buildingIds.Contains(Convert.ToInt32(x["buildingId"])))
+				.Select(x => Def<BuildingParameterDef>.GetAll().FirstOrDefault(p => p.building.id == Convert.ToInt32(x["buildingId"]) && p.level == Convert.ToInt32(x["level"])))
+				.Where(x => x != null).Select(x => (object)x.id).Distinct().ToList();
+		}
+	}
+}
