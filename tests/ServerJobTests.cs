@@ -299,5 +299,51 @@ namespace President.Tests.Unit
 			Assert.Equal(SurpriseModel.Type.COIN, third.surprise.type);
 			Assert.IsType<CoinReward>(third.surprise.defaultReward);
 		}
+
+		/// <summary>
+		/// The gachas are listed with master-data buildings as prizes; the item-paid one draws a
+		/// prize into storage for the piece of wood the first login bonus gave, and refuses once it
+		/// is spent; the gold-paid one is refused.
+		/// </summary>
+		[Fact]
+		public void AGachaDrawsABuildingForItsItem()
+		{
+			var login = NewPlayer();
+			Send(login, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
+			Error error;
+			Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error);
+			Wait<AcceptModel>(cb => HttpManager.I.AcceptAllPresent(cb));
+
+			var gachas = Wait<GachaListModel>(cb => HttpManager.I.GachaList(cb), out error).gachas;
+			var byItem = gachas.Single(x => x.isItemGacha);
+			Assert.All(byItem.gachaItems, x => Assert.NotNull(Def<BuildingDef>.SafeGet(x.buildingId)));
+			var ids = byItem.gachaSets.Select(x => x.id).ToList();
+			var drawn = Wait<GachaDrawModel>(cb => HttpManager.I.GachaDrawPrice(byItem.id, ids, cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.Contains(drawn.items.Single().buildingId, byItem.gachaItems.Select(x => x.buildingId));
+			Wait<GachaDrawModel>(cb => HttpManager.I.GachaDrawPrice(byItem.id, ids, cb), out error);
+			Assert.True(error.hasError);
+
+			var byGold = gachas.Single(x => !x.isItemGacha);
+			Wait<GachaDrawModel>(cb => HttpManager.I.GachaDraw(byGold.id, byGold.gachaSets.Select(x => x.id).ToList(), 0, byGold.needGold, cb), out error);
+			Assert.True(error.hasError);
+		}
+
+		/// <summary>
+		/// The gold packs of the settings are on sale, so the client's purchase gates run, and the
+		/// server still refuses to charge.
+		/// </summary>
+		[Fact]
+		public void GoldPacksAreListedButNotSold()
+		{
+			NewPlayer();
+			Error error;
+			var packs = Wait<PurchaseListResult>(cb => HttpManager.I.PurchaseList(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			var pack = packs.items.First();
+			Assert.True(pack.gold > 0);
+			var check = Wait<CanPurchaseResult>(cb => HttpManager.I.CanPurchase(pack.productId, Native.GetMarketType(), cb), out error);
+			Assert.NotEqual(1, check.result);
+		}
 	}
 }

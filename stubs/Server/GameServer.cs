@@ -38,6 +38,7 @@ namespace President.Server
 		private readonly Battles m_battles;
 		private readonly Presents m_presents;
 		private readonly LoginExtras m_extras;
+		private readonly Shop m_shop = new Shop();
 
 		public GameServer(string baseUrl = null)
 		{
@@ -343,7 +344,8 @@ namespace President.Server
 					return;
 			}
 
-			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer) || m_presents.Route(path, parameters, user, answer))
+			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer) || m_presents.Route(path, parameters, user, answer)
+				|| m_shop.Route(path, parameters, user, answer))
 			{
 				return;
 			}
