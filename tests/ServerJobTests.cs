@@ -345,5 +345,51 @@ namespace President.Tests.Unit
 			var check = Wait<CanPurchaseResult>(cb => HttpManager.I.CanPurchase(pack.productId, Native.GetMarketType(), cb), out error);
 			Assert.NotEqual(1, check.result);
 		}
+
+		/// <summary>
+		/// A player registers an e-mail account; on another device (a new player there) a wrong
+		/// password is refused and the right one hands over the player's token, whose login is
+		/// the first player's city.
+		/// </summary>
+		[Fact]
+		public void AnEmailAccountLogsInOnAnotherDevice()
+		{
+			var first = NewPlayer();
+			Error error;
+			Wait<None>(cb => new Models.Apis.SetUp.RegisterEmailAccount("mayor@example.org", "secret", "secret", 1, "Oak").Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+
+			NewPlayer();
+			Wait<AdvancedLoginResponse>(cb => new Models.Apis.SetUp.AdvancedLogin("mayor@example.org", "wrong", "other-device").Request(cb), out error);
+			Assert.True(error.hasError);
+			var done = false;
+			new Models.Apis.SetUp.AdvancedLogin("mayor@example.org", "secret", "other-device").Request((Error e, AdvancedLoginResponse response, Dictionary<string, string> headers) =>
+			{
+				Assert.False(e.hasError, e.ToString());
+				HttpManager.I.StoreAuthInfo(headers[ApiRequester.HEADER_TOKEN], response.key);
+				done = true;
+			});
+			Assert.True(Engine.RunUntil(() => done, 600), "no answer");
+			var login = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Equal(first.self.id, login.self.id);
+		}
+
+		/// <summary>
+		/// The parental password is set (a confirmation that differs is refused), checked (a wrong
+		/// one fails) and reset, and the login's setting shows the lock.
+		/// </summary>
+		[Fact]
+		public void TheParentalPasswordIsSetCheckedAndReset()
+		{
+			NewPlayer();
+			Error error;
+			Assert.False(Wait<SuccessModel>(cb => new Models.Apis.SetUp.SetParentalPassword("1234", "4321").Request(cb), out error).success);
+			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.SetUp.SetParentalPassword("1234", "1234").Request(cb), out error).success);
+			Assert.True(((SingleLoginModel)Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error)).setting.enableSecurity);
+			Assert.False(Wait<SuccessModel>(cb => new Models.Apis.SetUp.CheckParentalPassword("0000").Request(cb), out error).success);
+			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.SetUp.CheckParentalPassword("1234").Request(cb), out error).success);
+			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.SetUp.ResetParentalPassword("1234").Request(cb), out error).success);
+			Assert.False(((SingleLoginModel)Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error)).setting.enableSecurity);
+		}
 	}
 }

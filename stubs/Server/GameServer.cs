@@ -39,6 +39,7 @@ namespace President.Server
 		private readonly Presents m_presents;
 		private readonly LoginExtras m_extras;
 		private readonly Shop m_shop = new Shop();
+		private readonly Accounts m_accounts;
 
 		public GameServer(string baseUrl = null)
 		{
@@ -47,6 +48,7 @@ namespace President.Server
 			m_battles = new Battles(m_users, m_channel, m_cities);
 			m_presents = new Presents(m_users);
 			m_extras = new LoginExtras(m_users);
+			m_accounts = new Accounts(m_users);
 			foreach (var type in typeof(Api).Assembly.GetTypes())
 			{
 				var entry = type.GetCustomAttribute<EntryPointAttribute>(true);
@@ -158,6 +160,20 @@ namespace President.Server
 				{
 					body = reader.ReadToEnd();
 				}
+				if (apiPath == "/serial")
+				{
+					// The serial code page the settings' web view opens: a form, and its answer.
+					string page;
+					lock (m_users)
+					{
+						page = m_presents.SerialPage(m_users.ByToken(context.Request.Headers[ApiRequester.HEADER_TOKEN]), WebUtility.UrlDecode(body.StartsWith("code=") ? body.Substring(5) : string.Empty));
+					}
+					var html = Encoding.UTF8.GetBytes(page);
+					context.Response.ContentType = "text/html; charset=utf-8";
+					await context.Response.OutputStream.WriteAsync(html, 0, html.Length);
+					context.Response.Close();
+					return;
+				}
 				var parameters = (string.IsNullOrEmpty(body) ? null : Json.Deserialize(body) as Dictionary<string, object>) ?? new Dictionary<string, object>();
 
 				var answer = new Answer();
@@ -236,6 +252,12 @@ namespace President.Server
 				// with a new city.
 				user = m_users.Adopt(token);
 				user.city = m_cities.NewCity(user);
+			}
+
+			if (m_accounts.RouteWithoutUser(path, parameters, answer))
+			{
+				// An account's login, from whichever device.
+				return;
 			}
 
 			if (user == null)
@@ -345,7 +367,7 @@ namespace President.Server
 			}
 
 			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer) || m_presents.Route(path, parameters, user, answer)
-				|| m_shop.Route(path, parameters, user, answer))
+				|| m_shop.Route(path, parameters, user, answer) || m_accounts.Route(path, parameters, user, answer))
 			{
 				return;
 			}

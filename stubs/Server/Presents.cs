@@ -95,6 +95,29 @@ namespace President.Server
 		}
 
 		/// <summary>
+		/// The serial code page for the player: a form, and for a code posted, whether it is one of
+		/// the settings' codes (each gives its item to the present box, once a player) or refused.
+		/// </summary>
+		public string SerialPage(UserRecord record, string code)
+		{
+			var message = string.Empty;
+			if (code.Length > 0)
+			{
+				var known = Settings.List("serialCodes").FirstOrDefault(x => (string)x["code"] == code.Trim());
+				if (record == null || known == null || !record.serialCodes.Add(code.Trim()))
+				{
+					message = "<p>The code is not valid.</p>";
+				}
+				else
+				{
+					Give(record, "ITEM", known["itemId"] + "," + known["count"], "Serial code");
+					message = "<p>The present is in your present box.</p>";
+				}
+			}
+			return "<html><body>" + message + "<form method=\"post\" action=\"serial\"><input name=\"code\"><input type=\"submit\"></form></body></html>";
+		}
+
+		/// <summary>
 		/// Takes the presents out of the box into the player's city; the AcceptModel.
 		/// </summary>
 		private Dictionary<string, object> Accept(UserRecord record, List<Dictionary<string, object>> presents)

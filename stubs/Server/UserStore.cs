@@ -63,6 +63,18 @@ namespace President.Server
 		/// The day (yyyy-MM-dd) the player last shared a picture.
 		/// </summary>
 		public string lastShareDate;
+		/// <summary>
+		/// The parental password, while one is set.
+		/// </summary>
+		public string parentalPassword;
+		/// <summary>
+		/// The e-mail account that moves the player to another device, once registered.
+		/// </summary>
+		public Accounts.Account account;
+		/// <summary>
+		/// The serial codes the player has used.
+		/// </summary>
+		public readonly HashSet<string> serialCodes = new HashSet<string>();
 	}
 
 	/// <summary>
