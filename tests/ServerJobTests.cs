@@ -391,5 +391,24 @@ namespace President.Tests.Unit
 			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.SetUp.ResetParentalPassword("1234").Request(cb), out error).success);
 			Assert.False(((SingleLoginModel)Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error)).setting.enableSecurity);
 		}
+
+		/// <summary>
+		/// The people ranking lists every player; the star-coin ranking lists the player and
+		/// those they follow.
+		/// </summary>
+		[Fact]
+		public void RankingsListThePlayers()
+		{
+			var first = NewPlayer();
+			var second = NewPlayer();
+			var people = Wait<PeopleRankingResponseModel>(cb => HttpManager.I.GetPeopleRanking(cb));
+			Assert.Equal(new[] { first.self.id, second.self.id }, people.ranking.Select(x => x.userId).OrderBy(x => x));
+			Assert.Single(Wait<StarCoinRankingResponseModel>(cb => HttpManager.I.GetStarCoinRanking(cb)).ranking);
+
+			Wait<FriendUserModel>(cb => HttpManager.I.Follow(first.self.id, cb));
+			var starCoin = Wait<StarCoinRankingResponseModel>(cb => HttpManager.I.GetStarCoinRanking(cb));
+			Assert.Equal(2, starCoin.ranking.Count);
+			Assert.True(starCoin.endAt > DateTime.UtcNow);
+		}
 	}
 }

@@ -140,8 +140,14 @@ namespace President.Server
 			object status;
 			if (list.TryGetValue("status", out status) && status is Dictionary<string, object>)
 			{
-				// The coin the player reports having.
-				User(record)["coin"] = ((Dictionary<string, object>)status)["coin"];
+				// The coin the player reports having, and the people of the area they are in.
+				var reported = (Dictionary<string, object>)status;
+				User(record)["coin"] = reported["coin"];
+				var area = Trees.List(record.city, "areas").OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["areaId"]) == Convert.ToInt32(reported["areaId"]));
+				if (area != null && Convert.ToInt32(reported["ownerUserId"]) == record.id)
+				{
+					area["people"] = reported["people"];
+				}
 			}
 			foreach (var item in Flatten((List<object>)actions))
 			{

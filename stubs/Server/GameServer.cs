@@ -40,6 +40,7 @@ namespace President.Server
 		private readonly LoginExtras m_extras;
 		private readonly Shop m_shop = new Shop();
 		private readonly Accounts m_accounts;
+		private readonly Rankings m_rankings;
 
 		public GameServer(string baseUrl = null)
 		{
@@ -49,6 +50,7 @@ namespace President.Server
 			m_presents = new Presents(m_users);
 			m_extras = new LoginExtras(m_users);
 			m_accounts = new Accounts(m_users);
+			m_rankings = new Rankings(m_users, m_presents);
 			foreach (var type in typeof(Api).Assembly.GetTypes())
 			{
 				var entry = type.GetCustomAttribute<EntryPointAttribute>(true);
@@ -367,7 +369,8 @@ namespace President.Server
 			}
 
 			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer) || m_presents.Route(path, parameters, user, answer)
-				|| m_shop.Route(path, parameters, user, answer) || m_accounts.Route(path, parameters, user, answer))
+				|| m_shop.Route(path, parameters, user, answer) || m_accounts.Route(path, parameters, user, answer)
+				|| m_rankings.Route(path, parameters, user, answer))
 			{
 				return;
 			}
