@@ -410,5 +410,37 @@ namespace President.Tests.Unit
 			Assert.Equal(2, starCoin.ranking.Count);
 			Assert.True(starCoin.endAt > DateTime.UtcNow);
 		}
+
+		/// <summary>
+		/// A player asks for an item; another sees the request at login and in the exchange list,
+		/// gives one of theirs (the wood of a login bonus), and the item is in the asker's present
+		/// box; a second gift to the same request is refused.
+		/// </summary>
+		[Fact]
+		public void AnItemAskedForIsGivenByAnotherPlayer()
+		{
+			var asker = NewPlayer();
+			Error error;
+			var wood = Def<ItemDef>.Get(1);
+			Wait<SocialExchangeInfoModel>(cb => new Models.Apis.RequestExchange(wood).Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+
+			var giver = NewPlayer();
+			Send(giver, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
+			var login = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.True(login.hasExchangeRequest);
+			Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error);
+			Wait<AcceptModel>(cb => HttpManager.I.AcceptAllPresent(cb));
+			var request = Wait<SocialExchangeInfoModel>(cb => new Models.Apis.Exchange().Request(cb), out error).requests.Single();
+			Assert.Equal(asker.self.id, request.user.id);
+			Wait<None>(cb => new Models.Apis.Donate(request.id, request.rewardPoint).Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Wait<None>(cb => new Models.Apis.Donate(request.id, request.rewardPoint).Request(cb), out error);
+			Assert.True(error.hasError);
+
+			m_main.playerPrefsModel.token = m_server.users.ById(asker.self.id).token;
+			var present = Wait<List<PresentModel>>(cb => new Models.Apis.PresentList(0, 5).Request(cb), out error).Single();
+			Assert.IsType<ItemPresent>(present.item);
+		}
 	}
 }

@@ -41,6 +41,7 @@ namespace President.Server
 		private readonly Shop m_shop = new Shop();
 		private readonly Accounts m_accounts;
 		private readonly Rankings m_rankings;
+		private readonly Exchanges m_exchanges;
 
 		public GameServer(string baseUrl = null)
 		{
@@ -51,6 +52,7 @@ namespace President.Server
 			m_extras = new LoginExtras(m_users);
 			m_accounts = new Accounts(m_users);
 			m_rankings = new Rankings(m_users, m_presents);
+			m_exchanges = new Exchanges(m_users, m_friends, m_presents);
 			foreach (var type in typeof(Api).Assembly.GetTypes())
 			{
 				var entry = type.GetCustomAttribute<EntryPointAttribute>(true);
@@ -370,7 +372,7 @@ namespace President.Server
 
 			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer) || m_presents.Route(path, parameters, user, answer)
 				|| m_shop.Route(path, parameters, user, answer) || m_accounts.Route(path, parameters, user, answer)
-				|| m_rankings.Route(path, parameters, user, answer))
+				|| m_rankings.Route(path, parameters, user, answer) || m_exchanges.Route(path, parameters, user, answer))
 			{
 				return;
 			}

@@ -44,7 +44,7 @@ namespace President.Server
 			}
 			login["developLaboParamIds"] = Labos(record, "develop");
 			login["recycleLaboParamIds"] = Labos(record, "recycle");
-			login["hasExchangeRequest"] = m_users.all.Any(x => x != record && x.exchangeRequest != null && !x.exchangeRequest.donors.Contains(record.id));
+			login["hasExchangeRequest"] = m_users.all.Any(x => x != record && Exchanges.Open(x.exchangeRequest) && !x.exchangeRequest.donors.Contains(record.id));
 			if (record.loginCount % SURPRISE_EVERY == 0)
 			{
 				login["surprise"] = GoldMine(level, 60);

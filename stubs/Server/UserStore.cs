@@ -75,6 +75,10 @@ namespace President.Server
 		/// The serial codes the player has used.
 		/// </summary>
 		public readonly HashSet<string> serialCodes = new HashSet<string>();
+		/// <summary>
+		/// The points the player earned giving items asked for.
+		/// </summary>
+		public int exchangePoints;
 	}
 
 	/// <summary>
