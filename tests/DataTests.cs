@@ -252,6 +252,58 @@ namespace President.Tests.Unit
 			}
 		}
 
+		/// <summary>
+		/// A new player's city (the server stand-in's login answer) as the game derives it.
+		/// </summary>
+		static UserModel NewPlayer()
+		{
+			Engine.Reset();
+			LoadAll();
+			// The services of the scene "main" that a session talks to.
+			new GameObject("MultiPlayManager").AddComponent<President.Networking.MultiPlayManager>();
+			new GameObject("ApiRequester").AddComponent<President.Networking.ApiRequester>();
+			var city = new President.Server.Cities().NewCity(new President.Server.UserStore().Create("data"));
+			var login = (SingleLoginModel)ObjSerializer.Deserialize(typeof(SingleLoginModel), new DeserializationRoot(city));
+			return login.DeriveSession().user;
+		}
+
+		/// <summary>
+		/// A new player has the coin of the first tutorial scene: each building the shop offers at
+		/// the first level costs no more, and works without power and water.
+		/// </summary>
+		[Fact]
+		public void EveryFirstLevelShopBuildingIsAffordableAfterTheFirstScene()
+		{
+			var user = NewPlayer();
+			var coin = user.coin + Def<SceneDef>.Get(1).rewards.OfType<CoinReward>().Sum(x => (long)x.value);
+			foreach (var store in Def<StoreBuildingDef>.GetAll().Where(x => x.requiredLevel.id == 1))
+			{
+				Assert.True(store.GetPrice(user).coin <= coin, store.building.name + " costs more than " + coin);
+				var param = store.building.defaultParam;
+				Assert.True(param.needElectricity == 0 && param.needWater == 0, store.building.name + " needs power or water");
+			}
+		}
+
+		/// <summary>
+		/// The people a level needs live in the buildings the shop offers, and lets the player
+		/// own, at the level before; a building houses up to its capacity, supplied by itself.
+		/// </summary>
+		[Fact]
+		public void EveryLevelsPeopleFitInTheBuildingsOfTheLevelBefore()
+		{
+			NewPlayer();
+			foreach (var before in Def<LevelDef>.GetAll().Where(x => x.GetNextLevel() != null))
+			{
+				var level = before.GetNextLevel();
+				var people = Def<StoreBuildingDef>.GetAll()
+					.Where(x => x.requiredLevel.id <= before.id)
+					.Select(x => x.building.defaultParam)
+					.Where(x => x.needElectricity == 0 && x.needWater == 0)
+					.Sum(x => (long)Math.Min(x.peopleCapacity, x.people) * Math.Min(LevelBuildingGroupDef.GetBuyableNum(x.building, before), 100));
+				Assert.True(people >= level.people, "level " + level.id + " needs " + level.people + " people, the buildings of level " + before.id + " house " + people);
+			}
+		}
+
 		[Fact]
 		public void DefAssetIndexListsEveryTable()
 		{
