@@ -1,4 +1,5 @@
 using System;
+using President.Models;
 using President.Player;
 using Xunit;
 
@@ -17,6 +18,16 @@ namespace President.Tests.Unit
 			m_start.Dispose();
 		}
 
+		/// <summary>
+		/// The new mayor is named and the first tutorial scene has ended: the city takes the HUD's
+		/// taps and shows its queued events.
+		/// </summary>
+		static bool InCity()
+		{
+			return Scenes.CurrentMainState() == "InGameState" && Session.current.self.name == "Mayor"
+				&& !Tutorial.TutorialController.Instance.processing && !Views.PanelManager.Instance.IsShowing;
+		}
+
 		[Fact]
 		public void TheShopButtonOpensTheShopAfterTheMissionScreenClosed()
 		{
@@ -24,6 +35,30 @@ namespace President.Tests.Unit
 			// button back up after; the shop button beside it then still opens the shop.
 			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_MISSION\nwait 300\nkey Escape\nwait 500\ntap BTN_BUILD\n",
 				() => Scenes.CurrentMainState() == "ShopState"), "no ShopState: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void ThePictureBookButtonOpensThePictureBook()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, InCity),
+				"no InGameState: " + Scenes.CurrentMainState());
+			// The HUD button's method, which sends OnOpenPictureBook to the game view model.
+			GameUI.Instance.OpenPictureBook();
+			UnityEngine.Engine.RunFrames(2);
+			var panel = Views.PanelManager.Instance.GetPanel("PictureBookPanel");
+			Assert.True(panel is PanelPictureBook && panel.gameObject.activeInHierarchy, "the picture book is not shown");
+		}
+
+		[Fact]
+		public void ACompletedHuntShowsItsRewardsOverTheCity()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, InCity),
+				"no InGameState: " + Scenes.CurrentMainState());
+			// As a hunt's last capture completes it (HuntingModel.CaptureTarget).
+			Session.current.user.CompleteHunt(new HuntingModel());
+			UnityEngine.Engine.RunUntil(() => Views.PanelManager.Instance.HasPanel("HappeningCompletePanel"), 100);
+			Assert.True(Views.PanelManager.Instance.GetPanel("HappeningCompletePanel") is HappeningCompletePanel, "no hunt reward panel " + App.Main.Instance.eventQueue.count + " " + Views.PanelManager.Instance.IsShowing + " " + Tutorial.TutorialController.Instance.processing);
+			Assert.Equal("InGameState", Scenes.CurrentMainState());
 		}
 	}
 }

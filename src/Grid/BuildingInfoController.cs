@@ -3,6 +3,7 @@ using System.Linq;
 using President.Models;
 using President.Models.Defs;
 using President.ViewModels;
+using President.Models.Skills;
 using President.App.MainStates;
 using System.Collections.Generic;
 using System;
@@ -10,8 +11,9 @@ using System;
 namespace President.Grid
 {
 	/// <summary>
-	/// Info panel shown on selection; routes its buttons to the depot, the produce panel and the
-	/// gold, item and coin removal flows.
+	/// Info panel shown on selection; routes its buttons to the depot, the produce panel, the
+	/// gold, item and coin removal flows, and the screens of its sections (shipping, station,
+	/// exchange, casino, remodel, the recycle and development labos).
 	/// </summary>
 	public class BuildingInfoController : BuildingHandler {
 		[Serializable]
@@ -39,6 +41,13 @@ namespace President.Grid
 			viewModel.OnReleaseUseItem += OnReleaseUseItemButton;
 			viewModel.OnReleaseUseCoin += OnReleaseUseCoinButton;
 			viewModel.OnFriendRelease += OnFriendReleaseButton;
+			viewModel.OnShipping += () => GameUI.Instance.ShowShipping(building.buildingModel);
+			viewModel.OnStation += () => GameUI.Instance.ShowStation(building.buildingModel);
+			viewModel.OnExchange += () => GameUI.Instance.ShowExchange();
+			viewModel.OnCasino += () => building.buildingModel.availablePassiveSkills.GetCasinoSkill().Invoke(building.buildingModel);
+			viewModel.OnRemodel += () => GameUI.Instance.ShowRemodel(building.buildingModel);
+			viewModel.OnExpansionConvert += () => SingletonBehaviour<App.Main>.Instance.State().Enter<ExpansionConvertState>(s => s.Setup(building.buildingModel));
+			viewModel.OnBuildingDevelopment += () => SingletonBehaviour<App.Main>.Instance.State().Enter<BuildingDevelopmentState>(s => s.Setup(building.buildingModel));
 			buildingInfoView.SetBuildingInfo(building, viewModel);
 			// Parented under the game UI, not the building.
 			buildingInfoView.transform.parent = GameUI.Instance.transform;

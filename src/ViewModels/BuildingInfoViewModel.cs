@@ -21,6 +21,13 @@ namespace President.ViewModels
 		public event Action OnReleaseUseItem = () => { };
 		public event Action OnReleaseUseCoin = () => { };
 		public event Action OnFriendRelease = () => { };
+		public event Action OnShipping = () => { };
+		public event Action OnStation = () => { };
+		public event Action OnExchange = () => { };
+		public event Action OnCasino = () => { };
+		public event Action OnRemodel = () => { };
+		public event Action OnExpansionConvert = () => { };
+		public event Action OnBuildingDevelopment = () => { };
 
 		/// <param name="building">The building shown.</param>
 		/// <param name="user">The building's owner.</param>
@@ -76,5 +83,21 @@ namespace President.ViewModels
 		public void ReleaseUseCoin() { OnReleaseUseCoin(); }
 
 		public void FriendRelease() { OnFriendRelease(); }
+
+		// Those of the balloon's sections, each named after its section's tag.
+
+		public void Shipping() { OnShipping(); }
+
+		public void Station() { OnStation(); }
+
+		public void Exchange() { OnExchange(); }
+
+		public void Casino() { OnCasino(); }
+
+		public void Remodel() { OnRemodel(); }
+
+		public void ExpansionConvert() { OnExpansionConvert(); }
+
+		public void BuildingDevelopment() { OnBuildingDevelopment(); }
 	}
 }

@@ -48,6 +48,7 @@ namespace President.App.MainStates
 			vm.OnCamera += OnCamera;
 			vm.OnAchievement += OnAchievement;
 			vm.OnEventInfomation += OnEventInfomation;
+			vm.OnOpenPictureBook += OnOpenPictureBook;
 
 			gameUI.OnShipping += OnShipping;
 			gameUI.OnRemodel += OnRemodel;
@@ -88,6 +89,7 @@ namespace President.App.MainStates
 				vm.OnCamera -= OnCamera;
 				vm.OnAchievement -= OnAchievement;
 				vm.OnEventInfomation -= OnEventInfomation;
+				vm.OnOpenPictureBook -= OnOpenPictureBook;
 			}
 
 			gameUI.OnShipping -= OnShipping;
@@ -129,7 +131,8 @@ namespace President.App.MainStates
 
 		/// <summary>
 		/// Opens the state that shows the event and answers true, or answers false for an event
-		/// that has nothing to show here.
+		/// that has nothing to show here or only a panel over the city (the next event waits for
+		/// it to close).
 		/// </summary>
 		bool HandleEvent(UserModel.Event evt)
 		{
@@ -180,6 +183,18 @@ namespace President.App.MainStates
 				case UserModel.EventType.SHOW_PVP_LIST:
 					Enter<MatchingState>();
 					return true;
+				case UserModel.EventType.TROUBLE_REWARD:
+				{
+					var happening = evt.param as HappeningModel;
+					if (happening != null) gameUI.ShowHappeningComplete(happening, null, null);
+					return false;
+				}
+				case UserModel.EventType.HUNT_COMPLETE:
+				{
+					var hunt = evt.param as HuntingModel;
+					if (hunt != null) gameUI.ShowHuntComplete(hunt.completeReward, null, null, null);
+					return false;
+				}
 			}
 			return false;
 		}
@@ -322,6 +337,14 @@ namespace President.App.MainStates
 			var share = Session.current.shareScreenShotModel;
 			if (share == null) return;
 			Enter<ShareScreenShotState>(s => s.Set(share.reward, null, share));
+		}
+
+		/// <summary>
+		/// The panel shows over the city; the back key closes it.
+		/// </summary>
+		void OnOpenPictureBook()
+		{
+			gameUI.ShowPictureBook();
 		}
 
 		void OnAchievement()
