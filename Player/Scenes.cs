@@ -239,6 +239,8 @@ namespace President.Player
 			{
 				objects.Add(Spawn(spec[0], spec.Skip(1).ToArray()));
 			}
+			// The overlook starts as the city is zoomed out to the grid camera's pinch limit.
+			SetField(objects.First(x => x.name == "OverlookController").GetComponent(FindType("President.Grid.OverlookController", true)), "m_overLookStart", 400f);
 			// GridInput wakes with the camera, first (GridFacade's manipulators set its mode in their
 			// Awake), but updates after GameUI: it reads whether the UI took this frame's touch.
 			Add(camera, "President.Grid.GridInput");

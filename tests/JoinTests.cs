@@ -50,6 +50,19 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void ZoomingTheCityOutOffersTheOverlook()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, InCity), "no InGameState: " + Scenes.CurrentMainState());
+			// A pinch outwards, past the controller's overlook start.
+			var camera = Grid.GridCamera.Instance;
+			camera.zoomValue += 100;
+			UnityEngine.Engine.RunUntil(() => Views.PanelManager.Instance.HasPanel("OverlookPanel"), 100);
+			var panel = Views.PanelManager.Instance.GetPanel("OverlookPanel") as PanelOverlook;
+			Assert.True(panel != null, "no overlook panel");
+			Assert.IsType<Grid.GridViewer>(Grid.GridFacade.Instance.GetCurrentState());
+		}
+
+		[Fact]
 		public void ACompletedHuntShowsItsRewardsOverTheCity()
 		{
 			Assert.True(StartTests.Play(StartTests.NAME, InCity),

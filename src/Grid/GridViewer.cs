@@ -3,9 +3,10 @@ namespace President.Grid
 	/// <summary>
 	/// The normal mode of the city: the player scrolls, zooms and taps balloons; tapping a
 	/// building selects it and brings up its buttons, holding a movable building long enough
-	/// starts moving it.
+	/// starts moving it. Zooming out past the overlook start offers the overview map, which comes
+	/// back here when it ends.
 	/// </summary>
-	public class GridViewer : GridManipulator
+	public class GridViewer : OverlookToggleable
 	{
 		private Building m_selected;
 
@@ -14,8 +15,9 @@ namespace President.Grid
 			gridInput.SetMode(true, true, true, true, false);
 		}
 
-		public void Initialize()
+		public override void Initialize()
 		{
+			base.Initialize();
 			gridInput.OnSelectBuilding += OnSelectBuilding;
 			gridInput.OnHoldBuilding += OnHoldBuilding;
 		}
@@ -26,6 +28,11 @@ namespace President.Grid
 			gridInput.OnHoldBuilding -= OnHoldBuilding;
 			Select(null);
 			base.LeaveImpl();
+		}
+
+		protected override void OverlookCallback()
+		{
+			facade.StartNormal();
 		}
 
 		protected virtual void OnSelectBuilding(Building building)
