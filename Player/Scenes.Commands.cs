@@ -41,7 +41,8 @@ namespace President.Player
 		}
 
 		/// <summary>
-		/// Gives each panel that PanelManager shows its CommandButtons.
+		/// Gives each panel that PanelManager shows its CommandButtons, and a panel made from a
+		/// blank placeholder the UI camera in place of the blank one it was given.
 		/// </summary>
 		class PanelCommands : MonoBehaviour
 		{
@@ -49,6 +50,7 @@ namespace President.Player
 			{
 				GetComponent<PanelManager>().OnPanelShow += panel =>
 				{
+					if (panel.GUICamera != null && panel.GUICamera.transform.IsChildOf(panel.transform)) UseUICamera(panel);
 					if (panel.GetComponent<CommandButtons>() == null) panel.gameObject.AddComponent<CommandButtons>();
 				};
 			}
@@ -60,7 +62,8 @@ namespace President.Player
 		/// for each command the model offers, named after it, unless a button of the prefab sends
 		/// it already. On a panel, its fields that hold buttons are made tappable, each sending the
 		/// command named after it (m_push: OnPush) if there is one, and each list of view models
-		/// the model holds is listed by a ListBinder whose items are "Player/ListItem". A list
+		/// the model holds is listed by a ListBinder whose items are "Player/ListItem", and the
+		/// methods its buttons call get a button each. A list
 		/// item names itself after its item (the model's name). A panel's buttons take the free
 		/// places of a grid over the screen, an item's buttons lines of four in its row.
 		/// </summary>
@@ -104,6 +107,31 @@ namespace President.Player
 					m_made.Add(button);
 				}
 				if (panel != null) Lists();
+			}
+
+			void Start()
+			{
+				var panel = GetComponent<PanelBase>();
+				if (panel != null) Receivers(panel);
+			}
+
+			/// <summary>
+			/// A button for each method that the panel's class gives its buttons to call (a
+			/// protected one without arguments: PanelGeneralConfirm's Ok, Ok2 and Cancel), named
+			/// after it.
+			/// </summary>
+			void Receivers(PanelBase panel)
+			{
+				var messages = new[] { "Awake", "Start", "Update", "LateUpdate", "OnEnable", "OnDisable", "OnDestroy" };
+				foreach (var method in panel.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
+					.Where(m => m.IsFamily && !m.IsVirtual && m.GetParameters().Length == 0 && !messages.Contains(m.Name)
+						&& m.DeclaringType != typeof(PanelBase) && m.DeclaringType != typeof(Panel) && m.DeclaringType != typeof(BasicPanel)))
+				{
+					var button = UIButton(gameObject, method.Name);
+					button.GetComponent<BoxCollider>().size = new Vector3(WIDTH, HEIGHT, 1);
+					button.GetComponent<Button>().InjectHandler(gameObject, method.Name);
+					Place(button);
+				}
 			}
 
 			/// <summary>
