@@ -153,13 +153,14 @@ namespace President.Player
 				});
 			}
 			// The mission panel names the marker of the HUD's mission button, which it shrinks into
-			// as it closes.
+			// as it closes, and the curve that scales the marker back up after.
 			Engine.RegisterPrefab("Panels/MissionPanel", go =>
 			{
 				Add(go, "President.Binders.BindingContext");
 				var panel = Add(go, "PanelMission");
 				if (panel == null) return;
 				SetField(panel, "m_containerMarker", "BTN_MISSION");
+				SetField(panel, "m_containerAnimation", AnimationCurve.Linear(0, 0, 1, 1));
 				Wire(panel, panel, 0);
 			});
 			// The title panel: its start button sends OnStart to the TitleViewModel (a Button with a
@@ -423,20 +424,6 @@ namespace President.Player
 				type.GetField(plane, FIELD).SetValue(controller, go);
 			}
 			gridCamera.GetType().GetField("screenEffectController", FIELD).SetValue(gridCamera, controller);
-		}
-
-		static void BuildTests()
-		{
-			// The suites load the master data with DefManager.LoadFromExternalResources, which reads
-			// the project's ExternalResources folder: Resources/ here.
-			Engine.assetFolders["Assets/President/ExternalResources"] = Engine.resourcesPath;
-			// They log in through HttpManager, which reads Main's player prefs: the scene holds Main
-			// and the services as "main" does, and the runner.
-			var objects = new List<GameObject>();
-			objects.Add(Spawn("Main", "President.App.Main"));
-			objects.AddRange(Services());
-			objects.Add(Spawn("TestRunner", "President.Tests.TestRunner"));
-			Activate(objects);
 		}
 
 		static List<GameObject> Services()
