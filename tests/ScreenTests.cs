@@ -1,0 +1,87 @@
+using System;
+using System.Linq;
+using President.Models;
+using President.Player;
+using President.Views;
+using Xunit;
+
+namespace President.Tests.Unit
+{
+	/// <summary>
+	/// Jobs that the buttons of the Player's panels, lists and HUD (a button for each command of
+	/// a bound view model, named after it) make reachable, played by taps from the Player's start
+	/// as StartTests plays it.
+	/// </summary>
+	public class ScreenTests : IDisposable
+	{
+		readonly StartTests m_start = new StartTests();
+
+		public void Dispose()
+		{
+			m_start.Dispose();
+		}
+
+		static bool Showing(string panel)
+		{
+			return PanelManager.Instance != null && PanelManager.Instance.HasPanel(panel);
+		}
+
+		[Fact]
+		public void AShopCategoryChosenByTapListsItsItems()
+		{
+			// The shop opens on the houses; the road category lists the road.
+			Func<bool> roads = () =>
+			{
+				var shop = Showing("BuildPanel") ? (PanelBuild)PanelManager.Instance.GetPanel("BuildPanel") : null;
+				return shop != null && shop.BuildingList.GetObjects().Any(x => x.GetDynamicScrollContext() is IStoreItem && ((IStoreItem)x.GetDynamicScrollContext()).name == "BUILDING_ROAD");
+			};
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_BUILD\nwait 300\ntap STORE_GROUP_ROAD\n", roads), "no road listed: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void TheSettingsPushToggleOpensThePushSettings()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_CONFIG\nwait 100\ntap SetUpPanel/push\n", () => Scenes.CurrentMainState() == "PushSettingsState"),
+				"no PushSettingsState: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void TheSettingsAccountCommandOpensTheAccountMenu()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_CONFIG\nwait 100\ntap OnAccount\n", () => Scenes.CurrentMainState() == "AccountMenuState"),
+				"no AccountMenuState: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void TheSettingsCacheClearConfirmedRebootsToTheTitle()
+		{
+			var confirmed = false;
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_CONFIG\nwait 100\ntap OnClearCache\nwait 100\ntap Ok\n",
+				() => (confirmed |= Showing("GeneralConfirmPanel")) && Scenes.CurrentMainState() == "TitleState"), "no reboot after the confirm: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void TheLevelUpScreensUpgradeChecksTheCoin()
+		{
+			// A new city's head office costs more coin than the start's to raise.
+			Assert.True(StartTests.Play(StartTests.NAME + "tap b_BUILDING_HEAD_OFFICE_11\nwait 30\ntap levelup\nwait 100\ntap OnClickUpgrade\n", () => Showing("InsufficientPanel")),
+				"no coin shortage shown: " + Scenes.CurrentMainState());
+			Assert.Equal("BuildingLevelUpState", Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void ThePresentBoxAcceptsAll()
+		{
+			// The answer of the accept-all request opens its confirmation.
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_PRESENT\nwait 300\ntap OnAcceptAll\n", () => Showing("PresentConfirmPanel")),
+				"no accept-all answer: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void TheHudsRankingCommandOpensTheRanking()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME + "tap OnRanking\n", () => Scenes.CurrentMainState() == "StarCoinRankingState"),
+				"no StarCoinRankingState: " + Scenes.CurrentMainState());
+		}
+	}
+}
