@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using President.App;
 using President.Models;
+using President.Models.Defs;
 using President.Networking;
 using President.Server;
 using UnityEngine;
@@ -190,6 +191,159 @@ namespace President.Tests.Unit
 			Assert.False(error.hasError, error.ToString());
 			Assert.Equal(1, finish.rank);
 			Assert.True(finish.afterRate > finish.beforeRate);
+		}
+
+		/// <summary>
+		/// Sends actions as the player of login.
+		/// </summary>
+		void Send(LoginModel login, params PresidentAction[] actions)
+		{
+			var session = login.DeriveSession();
+			foreach (var action in actions)
+			{
+				action.executingContext = session.self;
+			}
+			var list = new ActionListModel(actions[0]);
+			foreach (var action in actions.Skip(1))
+			{
+				list.Pack(action, true);
+			}
+			Error error;
+			Wait<None>(cb => HttpManager.I.GenSendAction(list, 0).RequestWithRetry(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+		}
+
+		/// <summary>
+		/// No login bonus while the first tutorial scene plays; once it is played, the day's first
+		/// login gets one (an item, put in the present box) and the next login of the day none. The
+		/// present is accepted into the player's items.
+		/// </summary>
+		[Fact]
+		public void TheDaysLoginBonusIsAPresentThatIsAccepted()
+		{
+			var login = NewPlayer();
+			Error error;
+			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error));
+			Send(login, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
+
+			var bonus = Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			var reward = Assert.IsType<ItemReward>(bonus.bonus.reward);
+			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error));
+
+			Assert.Equal(1, Wait<NoticeModel>(cb => new President.Models.Apis.PresentCount().Request(cb), out error).notice);
+			var present = Wait<List<PresentModel>>(cb => new President.Models.Apis.PresentList(0, 5).Request(cb), out error).Single();
+			Assert.IsType<ItemPresent>(present.item);
+			var accepted = Wait<AcceptModel>(cb => HttpManager.I.AcceptPresent(present.id, cb));
+			Assert.Equal(1, accepted.accpetNum);
+			Assert.Equal(0, accepted.notice);
+			Assert.Equal(1, accepted.user.defaultItems.Single(x => x.Item.id == reward.item.id).count);
+			Assert.Equal(0, Wait<AcceptModel>(cb => HttpManager.I.AcceptPresent(present.id, cb)).accpetNum);
+		}
+
+		/// <summary>
+		/// A new player has every mission of the master data; one the client reports cleared is
+		/// gone from the mission list and from the next login.
+		/// </summary>
+		[Fact]
+		public void AClearedMissionLeavesTheList()
+		{
+			var login = (SingleLoginModel)NewPlayer();
+			Assert.Equal(Def<MissionDef>.GetAll().Count(), login.missions.Count());
+			var mission = login.missions.First();
+			Send(login, new StartMissionAction(mission), new FinishMissionAction(mission));
+
+			Error error;
+			var missions = Wait<List<MissionModel>>(cb => HttpManager.I.MissionList(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.DoesNotContain(missions, x => x.defId == mission.defId);
+			var again = (SingleLoginModel)Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Equal(login.missions.Count() - 1, again.missions.Count());
+		}
+
+		/// <summary>
+		/// Once the player reaches the trouble level of the master data, a login reserves a trouble
+		/// for a kind of building the city has (a house built); the client's start of it takes the reservation.
+		/// </summary>
+		[Fact]
+		public void ATroubleIsReservedAtTheTroubleLevel()
+		{
+			var login = NewPlayer();
+			Error error;
+			var trigger = Def<ConstantsDef>.GetAll().First().happeningTriggerLevel;
+			Assert.Empty(login.reservedHappening);
+			var houses = Def<StoreBuildingDef>.GetAll().First(x => HappeningTargetDef.GetAll().Any(t => t.buildingType == x.building.type));
+			Send(login, new StartBuildingAction(new PriceModel(), houses, 0, 0, false, true), new LevelUpAction(trigger));
+
+			var again = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			var reserve = again.reservedHappening.Single();
+			var house = again.buildings.Single(x => !x.def.type.isHead);
+			Assert.Contains(HappeningTargetDef.Get(reserve.happening.happeningDef), x => x == house.def.type);
+			Assert.True(again.happeningMaxNum > 0);
+
+			Send(again, new StartHappeningAction(house, reserve));
+			var later = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.NotEqual(reserve.userHappeningId, later.reservedHappening.Single().userHappeningId);
+		}
+
+		/// <summary>
+		/// Every third login brings a gold mine that pays coin.
+		/// </summary>
+		[Fact]
+		public void AGoldMineComesEveryThirdLogin()
+		{
+			NewPlayer();
+			Error error;
+			Assert.Null(Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error).surprise);
+			var third = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Equal(SurpriseModel.Type.COIN, third.surprise.type);
+			Assert.IsType<CoinReward>(third.surprise.defaultReward);
+		}
+
+		/// <summary>
+		/// The gachas are listed with master-data buildings as prizes; the item-paid one draws a
+		/// prize into storage for the piece of wood the first login bonus gave, and refuses once it
+		/// is spent; the gold-paid one is refused.
+		/// </summary>
+		[Fact]
+		public void AGachaDrawsABuildingForItsItem()
+		{
+			var login = NewPlayer();
+			Send(login, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
+			Error error;
+			Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error);
+			Wait<AcceptModel>(cb => HttpManager.I.AcceptAllPresent(cb));
+
+			var gachas = Wait<GachaListModel>(cb => HttpManager.I.GachaList(cb), out error).gachas;
+			var byItem = gachas.Single(x => x.isItemGacha);
+			Assert.All(byItem.gachaItems, x => Assert.NotNull(Def<BuildingDef>.SafeGet(x.buildingId)));
+			var ids = byItem.gachaSets.Select(x => x.id).ToList();
+			var drawn = Wait<GachaDrawModel>(cb => HttpManager.I.GachaDrawPrice(byItem.id, ids, cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.Contains(drawn.items.Single().buildingId, byItem.gachaItems.Select(x => x.buildingId));
+			Wait<GachaDrawModel>(cb => HttpManager.I.GachaDrawPrice(byItem.id, ids, cb), out error);
+			Assert.True(error.hasError);
+
+			var byGold = gachas.Single(x => !x.isItemGacha);
+			Wait<GachaDrawModel>(cb => HttpManager.I.GachaDraw(byGold.id, byGold.gachaSets.Select(x => x.id).ToList(), 0, byGold.needGold, cb), out error);
+			Assert.True(error.hasError);
+		}
+
+		/// <summary>
+		/// The gold packs of the settings are on sale, so the client's purchase gates run, and the
+		/// server still refuses to charge.
+		/// </summary>
+		[Fact]
+		public void GoldPacksAreListedButNotSold()
+		{
+			NewPlayer();
+			Error error;
+			var packs = Wait<PurchaseListResult>(cb => HttpManager.I.PurchaseList(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			var pack = packs.items.First();
+			Assert.True(pack.gold > 0);
+			var check = Wait<CanPurchaseResult>(cb => HttpManager.I.CanPurchase(pack.productId, Native.GetMarketType(), cb), out error);
+			Assert.NotEqual(1, check.result);
 		}
 	}
 }
