@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using President.Models;
 using President.Player;
 using Xunit;
@@ -60,6 +62,28 @@ namespace President.Tests.Unit
 			var panel = Views.PanelManager.Instance.GetPanel("OverlookPanel") as PanelOverlook;
 			Assert.True(panel != null, "no overlook panel");
 			Assert.IsType<Grid.GridViewer>(Grid.GridFacade.Instance.GetCurrentState());
+		}
+
+		[Fact]
+		public void AMissionMobsBalloonHoldsTheCityUntilTheMobLeaves()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, InCity), "no InGameState: " + Scenes.CurrentMainState());
+			// A friend's event mission walks out of a building, as Base.FriendEvent sends it.
+			var mission = new DummyMissionModel(Def<Models.Defs.MissionDef>.GetAll().First(), 0);
+			mission.parent = new Missions();
+			MobController.Instance.AddMob(new List<Models.Defs.MobDef> { Def<Models.Defs.MobDef>.Get(1) }, Session.current.user.buildings.First(), mission);
+			Grid.Mob mob = null;
+			UnityEngine.Engine.RunUntil(() => (mob = MobController.Instance.mobs.FirstOrDefault(x => x.mission != null && x.charactor != null)) != null, 300);
+			Assert.NotNull(mob);
+
+			// Its balloon is tapped.
+			mob.mission.OnBalloon();
+			UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "MobMessageState", 100);
+			Assert.Equal("MobMessageState", Scenes.CurrentMainState());
+			// The mob leaves as its closed balloon takes it away.
+			MobController.Instance.RemoveMob(mob, true);
+			UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState", 100);
+			Assert.Equal("InGameState", Scenes.CurrentMainState());
 		}
 
 		[Fact]

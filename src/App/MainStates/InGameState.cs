@@ -55,6 +55,7 @@ namespace President.App.MainStates
 			gameUI.OnStation += OnStation;
 			gameUI.OnInfoWindow += OnInfoWindow;
 			gameUI.OnExchange += OnExchange;
+			MobController.Instance.OnEvent += OnMobEvent;
 
 			StartCoroutine(ProcessEvents());
 		}
@@ -97,6 +98,7 @@ namespace President.App.MainStates
 			gameUI.OnStation -= OnStation;
 			gameUI.OnInfoWindow -= OnInfoWindow;
 			gameUI.OnExchange -= OnExchange;
+			if (MobController.Instance != null) MobController.Instance.OnEvent -= OnMobEvent;
 		}
 
 		#region Events
@@ -394,6 +396,27 @@ namespace President.App.MainStates
 		void OnExchange()
 		{
 			Enter<ExchangeState>();
+		}
+
+		#endregion
+
+		#region Mobs
+
+		/// <summary>
+		/// A mob's opened balloon holds the city until the mob leaves: a hunt helper's until it is
+		/// answered, a mission mob's until its balloon closes and takes the mob away.
+		/// </summary>
+		void OnMobEvent(MobController.MobEvent e)
+		{
+			if (e.type != MobController.MobEvent.Type.OPEN_BALLOON) return;
+			if (e.mob.message != null && e.mob.message.isHelp)
+			{
+				Enter<HuntHelpMobMessageState>(s => s.Setup(e.mob, null));
+			}
+			else if (e.mob.mission != null)
+			{
+				Enter<MobMessageState>(s => s.Setup(e.mob, e.mob.mission.missionMessage.mission));
+			}
 		}
 
 		#endregion
