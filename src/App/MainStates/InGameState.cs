@@ -404,11 +404,12 @@ namespace President.App.MainStates
 
 		/// <summary>
 		/// A mob's opened balloon holds the city until the mob leaves: a hunt helper's until it is
-		/// answered, a mission mob's until its balloon closes and takes the mob away.
+		/// answered, a mission mob's until its balloon closes and takes the mob away. The controller
+		/// outlives the scene, so a state destroyed without leaving still hears it, and ignores it.
 		/// </summary>
 		void OnMobEvent(MobController.MobEvent e)
 		{
-			if (e.type != MobController.MobEvent.Type.OPEN_BALLOON) return;
+			if (e.type != MobController.MobEvent.Type.OPEN_BALLOON || !isActiveState) return;
 			if (e.mob.message != null && e.mob.message.isHelp)
 			{
 				Enter<HuntHelpMobMessageState>(s => s.Setup(e.mob, null));
