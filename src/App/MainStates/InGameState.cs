@@ -106,7 +106,9 @@ namespace President.App.MainStates
 		/// <summary>
 		/// Shows one queued event per turn, and only while nothing else holds the screen: no
 		/// panel showing, no tutorial running, and the queue not locked (a locked queue counts
-		/// zero). The state the event opens comes back here, which starts this again.
+		/// zero). The state the event opens comes back here, which starts this again. A battle
+		/// whose session has finished (its calculators finish it at the end time, or when one
+		/// team is left) goes on to its results.
 		/// </summary>
 		IEnumerator ProcessEvents()
 		{
@@ -116,6 +118,14 @@ namespace President.App.MainStates
 			var queue = manager.eventQueue;
 			while (isActiveState)
 			{
+				var session = Session.current;
+				if (session.isMulti && session.isFinished)
+				{
+					if (session.isTeamMulti || session.isNpcMulti) Enter<TeamFinishEffectState>();
+					else if (session.isPseudo) Enter<PseudoResultState>();
+					else Enter<ResultState>();
+					yield break;
+				}
 				if (queue.count > 0
 				    && !SingletonBehaviour<PanelManager>.Instance.IsShowing
 				    && !SingletonBehaviour<TutorialController>.Instance.processing)
