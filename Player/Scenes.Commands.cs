@@ -24,25 +24,27 @@ namespace President.Player
 			Engine.RegisterPrefab("Player/ListItem", go =>
 			{
 				go.AddComponent<BindingContext>();
-				go.AddComponent<CommandButtons>();
+				go.AddComponent<CommandButtons>().item = true;
 			});
 		}
 
 		/// <summary>
 		/// The commands a view model of that type offers, as BindingContext.Invoke finds them: its
-		/// Command and CommandWithArg fields, and its public On... methods without arguments.
+		/// Command and CommandWithArg fields, and its On... methods without arguments.
 		/// </summary>
 		static IEnumerable<string> Commands(Type type)
 		{
 			return type.GetFields(MEMBERS).Where(f => f.FieldType == typeof(Command) || f.FieldType == typeof(CommandWithArg)).Select(f => f.Name)
-				.Concat(type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
-					.Where(m => m.Name.StartsWith("On") && !m.IsSpecialName && m.GetParameters().Length == 0 && m.DeclaringType != typeof(ViewModel)).Select(m => m.Name))
+				.Concat(type.GetMethods(MEMBERS)
+					.Where(m => m.Name.StartsWith("On") && !m.IsSpecialName && m.GetParameters().Length == 0 && m.DeclaringType != typeof(ViewModel) && m.DeclaringType != typeof(object)).Select(m => m.Name))
 				.Distinct();
 		}
 
 		/// <summary>
-		/// Gives each panel that PanelManager shows its CommandButtons, and a panel made from a
-		/// blank placeholder the UI camera in place of the blank one it was given.
+		/// Gives each panel that PanelManager shows its CommandButtons, and so the parts of it
+		/// that its code binds (its GameObject fields named ...Panel) with their BindingContext;
+		/// and a panel made from a blank placeholder the UI camera in place of the blank one it
+		/// was given.
 		/// </summary>
 		class PanelCommands : MonoBehaviour
 		{
@@ -52,6 +54,13 @@ namespace President.Player
 				{
 					if (panel.GUICamera != null && panel.GUICamera.transform.IsChildOf(panel.transform)) UseUICamera(panel);
 					if (panel.GetComponent<CommandButtons>() == null) panel.gameObject.AddComponent<CommandButtons>();
+					foreach (var field in SerializedFields(panel.GetType()).Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Panel")))
+					{
+						var part = field.GetValue(panel) as GameObject;
+						if (part == null || part.GetComponent<BindingContext>() != null) continue;
+						part.AddComponent<BindingContext>();
+						part.AddComponent<CommandButtons>();
+					}
 				};
 			}
 		}
@@ -61,17 +70,19 @@ namespace President.Player
 		/// is bound: a button (a Button and a ClickCommander over a collider on the GameUI layer)
 		/// for each command the model offers, named after it, unless a button of the prefab sends
 		/// it already. On a panel, its fields that hold buttons are made tappable, each sending the
-		/// command named after it (m_push: OnPush) if there is one, and each list of view models
-		/// the model holds is listed by a ListBinder whose items are "Player/ListItem", and the
-		/// methods its buttons call get a button each. A list
+		/// command named after it (m_push: OnPush) if there is one, and the methods its buttons
+		/// call get a button each. Each list of view models that the model holds is listed by a
+		/// ListBinder whose items are "Player/ListItem". A list
 		/// item names itself after its item (the model's name). A panel's buttons take the free
-		/// places of a grid over the screen, an item's buttons lines of four in its row.
+		/// places of a grid over the screen, an item's buttons lines of four from its left.
 		/// </summary>
 		public class CommandButtons : President.Binders.Binder
 		{
 			const float WIDTH = 150, HEIGHT = 50, STEP = 60;
 			static readonly float[] s_columns = { -240, -80, 80, 240 };
 			static readonly FieldInfo s_command = typeof(Commander).GetField("m_command", BindingFlags.Instance | BindingFlags.NonPublic);
+
+			public bool item;
 
 			Type m_type;
 			List<GameObject> m_made = new List<GameObject>();
@@ -86,14 +97,14 @@ namespace President.Player
 			{
 				var model = m_context.viewModel;
 				var panel = GetComponent<PanelBase>();
-				var name = model == null || panel != null ? null : model.GetType().GetProperties(MEMBERS).FirstOrDefault(p => p.Name == "name" && p.PropertyType == typeof(string));
+				var name = model == null || !item ? null : model.GetType().GetProperties(MEMBERS).FirstOrDefault(p => p.Name == "name" && p.PropertyType == typeof(string));
 				if (name != null && !string.IsNullOrEmpty((string)name.GetValue(model))) gameObject.name = (string)name.GetValue(model);
 				if (model == null || model.GetType() == m_type) return;
 				m_type = model.GetType();
 				var old = m_made;
 				old.ForEach(Destroy);
 				m_made = new List<GameObject>();
-				m_bottom = 500 + STEP;
+				m_bottom = item ? STEP : 500 + STEP;
 				var commands = Commands(m_type).ToList();
 				if (panel != null) FieldButtons(panel, commands);
 				var sent = GetComponentsInChildren<Commander>(true).Where(c => !old.Contains(c.gameObject)).Select(c => (string)s_command.GetValue(c));
@@ -102,11 +113,11 @@ namespace President.Player
 					var button = UIButton(gameObject, command);
 					button.GetComponent<BoxCollider>().size = new Vector3(WIDTH, HEIGHT, 1);
 					button.AddComponent<ClickCommander>().Set(command);
-					if (panel != null) Place(button);
-					else button.transform.localPosition = new Vector3(s_columns[m_made.Count % 4], -STEP * (m_made.Count / 4), 0);
+					if (!item) Place(button);
+					else button.transform.localPosition = new Vector3(160 * (m_made.Count % 4), m_bottom = -STEP * (m_made.Count / 4), 0);
 					m_made.Add(button);
 				}
-				if (panel != null) Lists();
+				Lists();
 			}
 
 			void Start()
@@ -156,32 +167,34 @@ namespace President.Player
 			}
 
 			/// <summary>
-			/// A ListBinder over a Scroller below the panel's buttons for each property that lists
-			/// view models, its items a row of buttons high each.
+			/// A ListBinder over a Scroller below the buttons for each property that lists view
+			/// models: on a panel a column of rows as high as their buttons, from the grid's left
+			/// edge; in a list item (a row of cells) a line of cells beside each other.
 			/// </summary>
 			void Lists()
 			{
 				foreach (var property in m_type.GetProperties(MEMBERS).Where(p => p.GetIndexParameters().Length == 0))
 				{
-					var item = property.PropertyType == typeof(string) ? null : property.PropertyType.GetInterfaces().Concat(new[] { property.PropertyType })
+					var element = property.PropertyType == typeof(string) ? null : property.PropertyType.GetInterfaces().Concat(new[] { property.PropertyType })
 						.Where(t => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(IEnumerable<>))
 						.Select(t => t.GetGenericArguments()[0]).FirstOrDefault(t => typeof(ViewModel).IsAssignableFrom(t));
-					if (item == null) continue;
-					var lines = item == typeof(ViewModel) ? 3 : Math.Max(1, (Commands(item).Count() + 3) / 4);
+					if (element == null) continue;
+					var lines = element == typeof(ViewModel) ? 3 : Math.Max(1, (Commands(element).Count() + 3) / 4);
 					var list = new GameObject(property.Name);
 					list.SetActive(false);
 					list.transform.parent = transform;
 					list.transform.localPosition = new Vector3(0, m_bottom - STEP, 0);
-					list.AddComponent<BoxCollider>().size = new Vector3(640, 0, 1);
+					list.AddComponent<BoxCollider>().size = Vector3.zero;
 					var target = new GameObject("Items");
 					target.transform.parent = list.transform;
 					var scroller = list.AddComponent<Scroller>();
 					scroller.ScrollTarget = target;
-					scroller.Vartical = true;
+					scroller.Vartical = !item;
 					var binder = list.AddComponent<ListBinder>();
 					SetField(binder, "m_targetPath", property.Name);
 					SetField(binder, "m_elementPrefab", Resources.Load("Player/ListItem"));
-					SetField(binder, "m_size", STEP * lines);
+					SetField(binder, "m_offset", new Vector3(item ? -80 : -240, 0, 0));
+					SetField(binder, "m_size", item ? 160 : STEP * lines);
 					list.SetActive(true);
 					m_made.Add(list);
 				}
@@ -195,8 +208,8 @@ namespace President.Player
 			{
 				var hud = GameUI.Instance;
 				var others = GetComponentsInChildren<BoxCollider>(true).Concat(FindObjectsOfType(typeof(BoxCollider)).Cast<BoxCollider>()
-					.Where(c => c.gameObject.layer == button.layer && (hud == null || hud.gameObject == gameObject || !c.transform.IsChildOf(hud.transform))))
-					.Where(c => c.gameObject != button).ToList();
+					.Where(c => hud == null || hud.gameObject == gameObject || !c.transform.IsChildOf(hud.transform)))
+					.Where(c => c.gameObject != button && c.gameObject.layer == button.layer).ToList();
 				for (var i = 0; ; i++)
 				{
 					var place = transform.position + new Vector3(s_columns[i % 4], 500 - STEP * (i / 4), 0);

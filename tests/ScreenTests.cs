@@ -39,6 +39,29 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void AStoredBuildingsCellTakesItOutAndPlacesIt()
+		{
+			// A road goes into the new city's storage once the game runs; its cell in the storage
+			// screen is selected, taken out and placed with the placement's OK.
+			var stored = false;
+			Models.Defs.BuildingParameterDef road = null;
+			Func<bool> placed = () =>
+			{
+				var user = Scenes.CurrentMainState() == "InGameState" ? Grid.GridFacade.Instance.currentUser : null;
+				if (!stored && user != null)
+				{
+					// The tables the boot loaded.
+					road = Def<Models.Defs.BuildingParameterDef>.Get(11);
+					user.storageBuildings.Add(road);
+					stored = true;
+				}
+				return stored && user != null && user.storageBuildings.Count(road) == 0 && user.buildings.Any(x => x.buildingParam == road);
+			};
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BtnBuildingModity\nwait 30\ntap STORAGE\ntap BUILDING_ROAD/OnSelect\ntap OnTake\ntap Attept\n", placed),
+				"the road was not placed: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
 		public void TheSettingsPushToggleOpensThePushSettings()
 		{
 			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_CONFIG\nwait 100\ntap SetUpPanel/push\n", () => Scenes.CurrentMainState() == "PushSettingsState"),
