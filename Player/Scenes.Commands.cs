@@ -135,7 +135,7 @@ namespace President.Player
 			{
 				var messages = new[] { "Awake", "Start", "Update", "LateUpdate", "OnEnable", "OnDisable", "OnDestroy" };
 				foreach (var method in panel.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
-					.Where(m => m.IsFamily && !m.IsVirtual && m.GetParameters().Length == 0 && !messages.Contains(m.Name)
+					.Where(m => m.IsFamily && !m.IsVirtual && !m.IsSpecialName && m.GetParameters().Length == 0 && !messages.Contains(m.Name)
 						&& m.DeclaringType != typeof(PanelBase) && m.DeclaringType != typeof(Panel) && m.DeclaringType != typeof(BasicPanel)))
 				{
 					var button = UIButton(gameObject, method.Name);

@@ -192,6 +192,20 @@ namespace President.Player
 					: "President.Grid.GridEffect";
 				Engine.RegisterPrefab("GridEffects/" + effect, go => AddWired(go, component));
 			}
+			// The product-use screen's tab sets its info button (a Button over a sprite) back to
+			// its normal view as it takes the item.
+			Engine.RegisterPrefab("Panels/ProductUsePanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				var panel = Add(go, "PanelProductUse");
+				if (panel == null) return;
+				Wire(panel, panel, 0);
+				var tab = (Component)panel.GetType().GetField("ProductTab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+				var info = (GameObject)tab.GetType().GetField("InfoButton").GetValue(tab);
+				Add(info, "Button");
+				info.AddComponent<tk2dSprite>();
+				UseUICamera(panel);
+			});
 			RegisterNamePanels();
 			RegisterBuildingParts();
 			// The talking characters (the level-up's announcer...) carry Character, and the Animator

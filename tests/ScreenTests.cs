@@ -29,13 +29,16 @@ namespace President.Tests.Unit
 		[Fact]
 		public void AShopCategoryChosenByTapListsItsItems()
 		{
-			// The shop opens on the houses; the road category lists the road.
-			Func<bool> roads = () =>
+			// The shop opens on the houses; the road category lists the road, and the house
+			// category the house again (the shop opens on the last category chosen).
+			Func<string, bool> lists = name =>
 			{
 				var shop = Showing("BuildPanel") ? (PanelBuild)PanelManager.Instance.GetPanel("BuildPanel") : null;
-				return shop != null && shop.BuildingList.GetObjects().Any(x => x.GetDynamicScrollContext() is IStoreItem && ((IStoreItem)x.GetDynamicScrollContext()).name == "BUILDING_ROAD");
+				return shop != null && shop.BuildingList.GetObjects().Any(x => x.GetDynamicScrollContext() is IStoreItem && ((IStoreItem)x.GetDynamicScrollContext()).name == name);
 			};
-			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_BUILD\nwait 300\ntap STORE_GROUP_ROAD\n", roads), "no road listed: " + Scenes.CurrentMainState());
+			var roads = false;
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_BUILD\nwait 300\ntap STORE_GROUP_ROAD\nwait 100\ntap STORE_GROUP_HOUSE\n", () => (roads |= lists("BUILDING_ROAD")) && lists("BUILDING_HOUSE")),
+				"roads listed: " + roads + ", " + Scenes.CurrentMainState());
 		}
 
 		[Fact]
@@ -59,6 +62,25 @@ namespace President.Tests.Unit
 			};
 			Assert.True(StartTests.Play(StartTests.NAME + "tap BtnBuildingModity\nwait 30\ntap STORAGE\ntap BUILDING_ROAD/OnSelect\ntap OnTake\ntap Attept\n", placed),
 				"the road was not placed: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void AnItemsCellInTheDepotIsUsed()
+		{
+			// Two woods go into the new city's depot once the game runs; the wood's cell is used,
+			// which asks for the product-use screen with the wood.
+			var given = false;
+			Func<bool> using_ = () =>
+			{
+				if (!given && Scenes.CurrentMainState() == "InGameState")
+				{
+					Grid.GridFacade.Instance.currentUser.items.Add(Def<Models.Defs.ItemDef>.Get(1), 2);
+					given = true;
+				}
+				var use = Showing("ProductUsePanel") ? (PanelProductUse)PanelManager.Instance.GetPanel("ProductUsePanel") : null;
+				return use != null && use.UseItem.item.name == "ITEM_WOOD";
+			};
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_ITEM\ntap ITEM_WOOD/OnUse\n", using_), "the wood was not used: " + Scenes.CurrentMainState());
 		}
 
 		[Fact]
