@@ -1,5 +1,8 @@
 // Part of the Player: the city's building view, its button row and the level-up screen, which
 // Unity would read from their prefabs.
+using System;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace President.Player
@@ -17,16 +20,48 @@ namespace President.Player
 			{
 				go.layer = LayerMask.NameToLayer("Grid");
 				go.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
-				AddWired(go, "President.Grid.Building");
+				BuildingView(go);
 			});
 			// The level-up screen's info button sends OnClickInfo to its view model.
 			Engine.RegisterPrefab("Panels/BuildingLevelUpPanel", go => CommandPanel(go, "President.Views.PanelBuildingLevelUp", "info", "OnClickInfo"));
 		}
 
 		/// <summary>
-		/// The button row GameUI shows over a selected building (InformationButtons): a button a
-		/// command, tagged with the name GameUI shows it by, each sending its command to the game
-		/// view model. The row collects its buttons as it wakes, so they are made with the scene.
+		/// A building's view: the Building and every BuildingHandler the game has (the most derived
+		/// of each line), which the Building keeps for the models each is capable for; the coin
+		/// and area effects the code finds beside them; the renderer hook of its art.
+		/// </summary>
+		static void BuildingView(GameObject go)
+		{
+			AddWired(go, "President.Grid.Building");
+			var handler = FindType("President.Grid.BuildingHandler", true);
+			if (handler == null) return;
+			var handlers = s_gameAssembly.GetTypes().Where(t => handler.IsAssignableFrom(t) && !t.IsAbstract).ToList();
+			foreach (var type in handlers.Where(t => !handlers.Any(d => d.BaseType == t)))
+			{
+				AddWired(go, type.FullName);
+			}
+			// The gold mine's host is the mine that claims the building as it comes, no part of it.
+			var mine = go.GetComponent(FindType("President.Grid.GoldMineController", true));
+			if (mine != null)
+			{
+				UnityEngine.Object.DestroyImmediate(go.transform.Find("host").gameObject);
+				mine.GetType().GetField("host").SetValue(mine, null);
+			}
+			AddWired(go, "President.Grid.CoinEffectController");
+			AddWired(go, "President.Grid.AreaEffectAnimator");
+			AddWired(go, "President.Grid.BuildingHandlers.MoveArrowViewController");
+			var hook = new GameObject("RendererHook");
+			hook.transform.parent = go.transform;
+			Add(hook, "President.RendererHook");
+		}
+
+		/// <summary>
+		/// The button row GameUI shows over a selected building (InformationButtons): a button for
+		/// each tag GameUI.ShowInformationButtons shows, named and tagged after it. The level-up and
+		/// upgrade buttons send their command to the game view model, the others call the GameUI
+		/// method of their act on the selected building. The row collects its buttons as it wakes,
+		/// so they are made with the scene.
 		/// </summary>
 		static void InformationButtons(GameObject gameUI)
 		{
@@ -40,35 +75,74 @@ namespace President.Player
 			SetField(buttons, "m_curve", AnimationCurve.Linear(0, 0, 1, 1));
 			SetField(buttons, "m_curveback", AnimationCurve.Linear(0, 0, 1, 1));
 			SetField(gameUI.GetComponent(uiType), "InformationButtons", buttons);
-			var commands = new[] { "levelup", "OnLevelUp", "levelup2", "OnLevelUp", "upgrade", "OnUpgrade", "upgrade2", "OnUpgrade" };
+			var commands = new[]
+			{
+				"levelup", "OnLevelUp", "levelup2", "OnLevelUp", "upgrade", "OnUpgrade", "upgrade2", "OnUpgrade",
+				"move", "BuildingMove", "storage", "BuildingStorage", "complete", "ConfirmBoostBuilding",
+				"full", "CoinBoostBuilding", "buyout", "BuildingBuyout", "stop", "ConfirmCancelBuilding",
+				"recovery", "ConfirmRecoveryBuilding",
+			};
 			for (int i = 0; i < commands.Length; i += 2)
 			{
 				var button = UIButton(row, commands[i]);
 				button.tag = commands[i];
+				// Out of view until the row shows it, as Reposition leaves it.
+				button.transform.localPosition = new Vector3(0, -2000, 0);
 				// A click on the row is no click on the panel, which would drop the selection the
 				// command acts on.
 				var control = button.GetComponent(FindType("Button", true));
 				control.GetType().GetField("DisablePanelClick").SetValue(control, true);
 				var animated = Add(button, "President.UI.AnimatedButton");
 				animated.GetType().GetField("order").SetValue(animated, i / 2);
-				var commander = Add(button, "President.Binders.ClickCommander");
-				commander.GetType().GetMethod("Set").Invoke(commander, new object[] { commands[i + 1] });
+				var command = commands[i + 1];
+				if (command.StartsWith("On"))
+				{
+					var commander = Add(button, "President.Binders.ClickCommander");
+					commander.GetType().GetMethod("Set").Invoke(commander, new object[] { command });
+				}
+				else
+				{
+					// GameUI's acts take the clicked button.
+					Action click = () => gameUI.SendMessage(command, control);
+					control.GetType().GetMethod("InjectHandler", new[] { typeof(Action) }).Invoke(control, new object[] { click });
+				}
 			}
-			// Placed once its buttons are made at its origin (a child keeps its world point as it is
-			// parented).
+			// Placed once its buttons are made (a child keeps its world point as it is parented).
 			row.transform.localPosition = new Vector3(0, -400, 0);
 		}
 
 		/// <summary>
 		/// GridFacade copies the building prefab, a prefab and not a scene object, for each
-		/// building of the city.
+		/// building of the city (and of its objects). The handlers' prefabs in its building
+		/// parameters (bars, buttons, effects) are wired whole.
 		/// </summary>
 		static void BuildingPrefab(GameObject gridFacade)
 		{
 			var type = FindType("President.Grid.GridFacade", false);
 			var buildingType = FindType("President.Grid.Building", false);
 			if (gridFacade == null || type == null || buildingType == null) return;
-			SetField(gridFacade.GetComponent(type), "m_buildingPrefab", Resources.Load("Player/Building", buildingType));
+			var facade = gridFacade.GetComponent(type);
+			Wire(facade, facade, 0);
+			var parameters = type.GetField("m_buildingParameters", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(facade);
+			foreach (var block in parameters.GetType().GetFields().Select(f => f.GetValue(parameters)))
+			{
+				Wire(block, facade, 0);
+				foreach (var prefab in block.GetType().GetFields().Select(f => f.GetValue(block)).OfType<Component>())
+				{
+					Wire(prefab, prefab, 0);
+					// A time bar reads the ProgressBar below it, on its bar.
+					var bar = prefab.GetType().GetField("ProgressBar");
+					if (bar != null) AddWired(((Transform)bar.GetValue(prefab)).gameObject, "ProgressBar");
+					// A bar's complete button shows with its complete icon.
+					var icon = prefab.GetType().GetField("CompleteIcon");
+					var button = prefab.GetType().GetField("CompleteButton");
+					if (icon != null && button != null) ((Component)button.GetValue(prefab)).transform.parent = ((GameObject)icon.GetValue(prefab)).transform;
+				}
+			}
+			foreach (var field in new[] { "m_buildingPrefab", "m_objectBuildingPrefab" })
+			{
+				SetField(gridFacade.GetComponent(type), field, Resources.Load("Player/Building", buildingType));
+			}
 		}
 	}
 }

@@ -27,22 +27,14 @@ namespace President.Player
 				SetField(commander, "m_command", "OnSelect");
 				select.AddComponent<NamedAfterItem>();
 			});
-			// The building a bought one shows while it is placed: the buy and drop animations play
-			// on its sprite (whose art loads only once its renderer hook is seen).
-			Engine.RegisterPrefab("Player/TemporaryBuilding", go =>
-			{
-				AddWired(go, "President.Grid.Building");
-				AddWired(go, "President.Grid.SpriteController");
-				AddWired(go, "President.Grid.BuildingAnimationPlayer");
-				var hook = new GameObject("RendererHook");
-				hook.transform.parent = go.transform;
-				Add(hook, "President.RendererHook");
-			});
+			// The building a bought one shows while it is placed is a building view as the city's are.
+			Engine.RegisterPrefab("Player/TemporaryBuilding", BuildingView);
 		}
 
 		/// <summary>
-		/// GameUI's confirm, cancel and rotate buttons of a placement, below the HUD, each a
-		/// button on the GameUI layer that the placing mode injects its handler into.
+		/// GameUI's confirm, cancel, rotate, store, stop and complete-now buttons of a placement,
+		/// below the HUD, each a button on the GameUI layer that the placing mode injects its
+		/// handler into.
 		/// </summary>
 		static void ConstructButtons(GameObject gameUI)
 		{
@@ -50,14 +42,16 @@ namespace President.Player
 			if (gameUI == null || uiType == null) return;
 			var buttons = uiType.GetField("ConstructButton").GetValue(gameUI.GetComponent(uiType)) as Component;
 			if (buttons == null) return;
-			var x = -200;
-			foreach (var name in new[] { "Attept", "Cancel", "Rotation" })
+			// Attept, Cancel and Rotation, then Storage, Stop and CompleteNow above them.
+			var i = 0;
+			foreach (var field in buttons.GetType().GetFields())
 			{
-				var button = buttons.GetType().GetField(name).GetValue(buttons) as Component;
+				var button = field.GetValue(buttons) as Component;
+				if (button == null) continue;
 				button.gameObject.layer = LayerMask.NameToLayer("GameUI");
 				button.gameObject.AddComponent<BoxCollider>().size = new Vector3(180, 80, 1);
-				button.transform.localPosition = new Vector3(x, -490, 0);
-				x += 200;
+				button.transform.localPosition = new Vector3(-200 + 200 * (i % 3), -490 + 100 * (i / 3), 0);
+				i++;
 			}
 		}
 

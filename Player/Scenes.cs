@@ -193,6 +193,7 @@ namespace President.Player
 			}
 			RegisterNamePanels();
 			RegisterBuildingParts();
+			RegisterPrefabs();
 			// The talking characters (the level-up's announcer...) carry Character, and the Animator
 			// of their body that the wiring gives it.
 			foreach (var character in new[] { "Elizabeth_test", "BB", "Talkman" })
@@ -246,6 +247,7 @@ namespace President.Player
 			GameUIParts(objects.FirstOrDefault(x => x.name == "GameUI"), objects);
 			MobPrefab(objects.FirstOrDefault(x => x.name == "MobController"));
 			BuildingPrefab(objects.FirstOrDefault(x => x.name == "GridFacade"));
+			SceneSingletons(objects);
 			Activate(objects);
 			CompleteMessagePanel(objects.FirstOrDefault(x => x.name == "TutorialController"));
 			CompleteAreaArrows(objects.FirstOrDefault(x => x.name == "GameUI"));

@@ -2,15 +2,21 @@ using UnityEngine;
 
 namespace President {
   public class Singleton<T> where T : new() {
+    // A scene component (a global Singleton<T> named from inside President) is not made: it is
+    // the one in the scene.
+    private static readonly bool s_inScene = typeof(Object).IsAssignableFrom(typeof(T));
     private static T s_instance;
 
     static Singleton() {
       // For reference types default(T) is null, so an instance is created. Value types keep their
       // default value.
-      s_instance = default(T) == null ? new T() : default(T);
+      s_instance = default(T) == null && !s_inScene ? new T() : default(T);
     }
     public static T Instance {
       get {
+        if (s_inScene && s_instance as Object == null) {
+          s_instance = (T)(object)Object.FindObjectOfType(typeof(T));
+        }
         return s_instance;
       }
     }
@@ -21,7 +27,7 @@ namespace President {
     }
 
     public static void Reset() {
-      s_instance = default(T) == null ? new T() : default(T);
+      s_instance = default(T) == null && !s_inScene ? new T() : default(T);
     }
   }
 

@@ -63,11 +63,12 @@ namespace President.Grid
 		}
 
 		/// <summary>
-		/// Attached to buildings that have a next level or any promotion definitions.
+		/// Attached to buildings of the session (its states read them) that have a next level or
+		/// any promotion definitions.
 		/// </summary>
 		public override bool IsCapableFor(IBuildingModel model)
 		{
-			return model.buildingParam.GetNext() != null || BuildingPromotionDef.GetAll(model.def).Any();
+			return model is BuildingModel && (model.buildingParam.GetNext() != null || BuildingPromotionDef.GetAll(model.def).Any());
 		}
 
 		/// <summary>

@@ -13,11 +13,9 @@ namespace President.Grid {
 		public override void Initialize(IBuildingModel model)
 		{
 			BuildingModel buildingModel = model as BuildingModel;
-			if (buildingModel != null) {
-				// Only a BuildingModel can set the flag; for any other model type invalidated
-				// stays false. It is true when the building lacks the shipping skill.
-				m_invalidated = !buildingModel.HasShippingSkill();
-			}
+			// True when the building lacks the shipping skill, and for a temporary model, which
+			// ships nothing.
+			m_invalidated = buildingModel == null || !buildingModel.HasShippingSkill();
 		}
 		//-------------------------------------------------
 		public override void OnUpdateBuilding (BuildingModel.Event evt) {

@@ -18,12 +18,12 @@ namespace President.Grid.BuildingHandlers
         private bool isPop;
 
         /// <summary>
-        /// Reads this handler's own building model, not the argument.
+        /// Reads this handler's own building model, not the argument (none for a temporary one).
         /// </summary>
         public override bool IsCapableFor(IBuildingModel model)
         {
             BuildingModel modelElement = building.buildingModel;
-            return modelElement.isLabo;
+            return modelElement != null && modelElement.isLabo;
         }
 
         // 開始

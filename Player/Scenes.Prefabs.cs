@@ -1,0 +1,72 @@
+// Part of the Player: the prefabs the game loads by name and the scene singletons of "game" that
+// show effects and alerts, which Unity would read from their prefabs and the scene.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace President.Player
+{
+	public static partial class Scenes
+	{
+		/// <summary>
+		/// The alert messages AlertLog copies: a text mesh AlertMessage fades out.
+		/// </summary>
+		static void RegisterPrefabs()
+		{
+			Engine.RegisterPrefab("Player/AlertMessage", go =>
+			{
+				go.AddComponent<TextMesh>();
+				var helper = Add(go, "TextMeshHelper");
+				var message = Add(go, "AlertMessage");
+				SetField(message, "textMeshHelper", helper);
+			});
+			// The confirm of a complete-now (ConfirmBoostBuilding): its background is sized through
+			// Foreground, a tk2dSlicedSprite, and its OK and cancel buttons call Ok and Cancel.
+			Engine.RegisterPrefab("Panels/ConfirmBoostBuildingPanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				var panel = Add(go, "President.Views.PanelConfirmBoostBuilding");
+				if (panel == null) return;
+				var background = new GameObject("Foreground");
+				background.transform.parent = go.transform;
+				panel.GetType().GetField("Foreground").SetValue(panel, background.AddComponent<tk2dSlicedSprite>());
+				SendsTo(UIButton(go, "OkButton"), go, "Ok", -150);
+				SendsTo(UIButton(go, "CancelButton"), go, "Cancel", -250);
+				Wire(panel, panel, 0);
+				UseUICamera(panel);
+			});
+		}
+
+		/// <summary>
+		/// The scene singletons of "game" that the code names through Singleton&lt;T&gt;: the alert
+		/// log with its message prefabs, and the coin and star effects, whose coins are particle
+		/// systems.
+		/// </summary>
+		static void SceneSingletons(List<GameObject> objects)
+		{
+			var log = Spawn("AlertLog", "AlertLog");
+			var logType = FindType("AlertLog", true);
+			var messageType = FindType("AlertMessage", true);
+			if (logType != null && messageType != null)
+			{
+				foreach (var field in new[] { "AlertMessage", "FloatAlertMessage" })
+				{
+					logType.GetField(field).SetValue(log.GetComponent(logType), Resources.Load("Player/AlertMessage", messageType));
+				}
+			}
+			objects.Add(log);
+			var stars = Spawn("ExpStarController", "ExpStarController");
+			var coin = FindType("Coin", true);
+			var starsType = FindType("ExpStarController", true);
+			if (coin != null && starsType != null)
+			{
+				Wire(stars.GetComponent(starsType), stars.GetComponent(starsType), 0);
+				foreach (var c in stars.GetComponentsInChildren(coin, true))
+				{
+					c.gameObject.AddComponent<ParticleSystem>();
+				}
+			}
+			objects.Add(stars);
+			objects.Add(Spawn("CollectCoinEffect", "CollectCoinEffect"));
+		}
+	}
+}
