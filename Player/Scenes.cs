@@ -123,7 +123,7 @@ namespace President.Player
 			{
 				var menu = new GameObject("BuildingMenu");
 				menu.transform.parent = go.transform;
-				AddWired(menu, "Spinner");
+				ShopMenu(menu, go);
 				AddWired(menu, "President.Binders.SpinnerBinder");
 				Add(go, "President.Binders.BindingContext");
 				var panel = Add(go, "PanelBuild");
@@ -153,13 +153,14 @@ namespace President.Player
 				});
 			}
 			// The mission panel names the marker of the HUD's mission button, which it shrinks into
-			// as it closes.
+			// as it closes, and the curve that scales the marker back up after.
 			Engine.RegisterPrefab("Panels/MissionPanel", go =>
 			{
 				Add(go, "President.Binders.BindingContext");
 				var panel = Add(go, "PanelMission");
 				if (panel == null) return;
 				SetField(panel, "m_containerMarker", "BTN_MISSION");
+				SetField(panel, "m_containerAnimation", AnimationCurve.Linear(0, 0, 1, 1));
 				Wire(panel, panel, 0);
 			});
 			// The title panel: its start button sends OnStart to the TitleViewModel (a Button with a
@@ -203,6 +204,7 @@ namespace President.Player
 			// The code casts an untyped Resources.Load of this path to RuntimeAnimatorController.
 			Engine.RegisterResource("MapCharacter/CB_CharaAnim", () => new RuntimeAnimatorController());
 			RegisterShop();
+			RegisterCommands();
 		}
 
 		static void BuildMain()
@@ -239,10 +241,13 @@ namespace President.Player
 			{
 				objects.Add(Spawn(spec[0], spec.Skip(1).ToArray()));
 			}
+			// The overlook starts as the city is zoomed out to the grid camera's pinch limit.
+			SetField(objects.First(x => x.name == "OverlookController").GetComponent(FindType("President.Grid.OverlookController", true)), "m_overLookStart", 400f);
 			// GridInput wakes with the camera, first (GridFacade's manipulators set its mode in their
 			// Awake), but updates after GameUI: it reads whether the UI took this frame's touch.
 			Add(camera, "President.Grid.GridInput");
 			HudElements(objects.FirstOrDefault(x => x.name == "GameUI"));
+			objects.First(x => x.name == "GameUI").AddComponent<CommandButtons>();
 			InformationButtons(objects.FirstOrDefault(x => x.name == "GameUI"));
 			GameUIParts(objects.FirstOrDefault(x => x.name == "GameUI"), objects);
 			MobPrefab(objects.FirstOrDefault(x => x.name == "MobController"));
@@ -425,20 +430,6 @@ namespace President.Player
 			gridCamera.GetType().GetField("screenEffectController", FIELD).SetValue(gridCamera, controller);
 		}
 
-		static void BuildTests()
-		{
-			// The suites load the master data with DefManager.LoadFromExternalResources, which reads
-			// the project's ExternalResources folder: Resources/ here.
-			Engine.assetFolders["Assets/President/ExternalResources"] = Engine.resourcesPath;
-			// They log in through HttpManager, which reads Main's player prefs: the scene holds Main
-			// and the services as "main" does, and the runner.
-			var objects = new List<GameObject>();
-			objects.Add(Spawn("Main", "President.App.Main"));
-			objects.AddRange(Services());
-			objects.Add(Spawn("TestRunner", "President.Tests.TestRunner"));
-			Activate(objects);
-		}
-
 		static List<GameObject> Services()
 		{
 			var objects = new List<GameObject>();
@@ -456,6 +447,7 @@ namespace President.Player
 			{
 				var go = Spawn(spec[0], spec.Skip(1).ToArray());
 				if (spec[0] == "DisplayManager") SetField(go.GetComponent(FindType("DisplayManager", false)), "m_uiCamera", camera);
+				if (spec[0] == "PanelManager") go.AddComponent<PanelCommands>();
 				objects.Add(go);
 			}
 			return objects;

@@ -112,7 +112,7 @@ namespace President.Tests.Unit
 		/// <summary>
 		/// The new mayor's name, which the first tutorial scene asks before the HUD takes taps.
 		/// </summary>
-		const string NAME = "wait 200\ntap InputButton\ntext Mayor\ntap OkButton\nwait 300\n";
+		internal const string NAME = "wait 200\ntap InputButton\ntext Mayor\ntap OkButton\nwait 300\n";
 
 		[Fact]
 		public void TheMoveButtonShowsTheStorageButtonWhichOpensTheStorageScreen()
@@ -160,7 +160,8 @@ namespace President.Tests.Unit
 			// head office may stand, and the placement's OK confirms it there.
 			Func<bool> built = () => Grid.GridFacade.Instance != null && Grid.GridFacade.Instance.buildings.Any(x => x.model.def == Def<StoreBuildingDef>.Get(2).building);
 			Assert.True(Play(NAME + "tap BTN_BUILD\ntap BUILDING_HOUSE\nwait 100\ntap 320 400\ntap Attept\n", built), "no house: " + Scenes.CurrentMainState());
-			Assert.Equal(0, (long)Session.current.user.coin);
+			// The scene's 100 coin less the house's price (a second house costs what the first did).
+			Assert.Equal(100 - (long)Def<StoreBuildingDef>.Get(2).GetPrice(Session.current.user).coin, (long)Session.current.user.coin);
 			Assert.IsType<Grid.GridViewer>(Grid.GridFacade.Instance.GetCurrentState());
 		}
 
@@ -192,7 +193,7 @@ namespace President.Tests.Unit
 		/// <summary>
 		/// Boots a new user to the game and plays the taps after it until done.
 		/// </summary>
-		static bool Play(string taps, Func<bool> done)
+		internal static bool Play(string taps, Func<bool> done)
 		{
 			Scenes.Register();
 			var fingers = new Fingers(new StringReader("wait 150\ntap StartButton\nwait 200\ntap SkipButton\n" + taps));
