@@ -287,12 +287,13 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// Every third login brings a gold mine that pays coin.
+		/// Once the first tutorial scene is played, every third login brings a gold mine that pays
+		/// coin.
 		/// </summary>
 		[Fact]
 		public void AGoldMineComesEveryThirdLogin()
 		{
-			NewPlayer();
+			Send(NewPlayer(), new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
 			Error error;
 			Assert.Null(Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error).surprise);
 			var third = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);

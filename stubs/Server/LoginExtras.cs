@@ -11,7 +11,7 @@ namespace President.Server
 	/// master data's trouble level and has a building one of its troubles strikes (the client picks
 	/// the building; the trouble cap as the constants give it), the laboratories the city holds (the
 	/// buildings the settings name as develop and recycle laboratories), whether another player asks
-	/// for an item, a gold mine on every third login, and the day's share reward.
+	/// for an item, a gold mine on every third login once the first tutorial scene is played, and the day's share reward.
 	/// </summary>
 	public class LoginExtras
 	{
@@ -45,7 +45,8 @@ namespace President.Server
 			login["developLaboParamIds"] = Labos(record, "develop");
 			login["recycleLaboParamIds"] = Labos(record, "recycle");
 			login["hasExchangeRequest"] = m_users.all.Any(x => x != record && Exchanges.Open(x.exchangeRequest) && !x.exchangeRequest.donors.Contains(record.id));
-			if (record.loginCount % SURPRISE_EVERY == 0)
+			var first = Def<SceneDef>.GetAll().OrderBy(x => x.id).FirstOrDefault();
+			if (record.loginCount % SURPRISE_EVERY == 0 && (first == null || !Trees.List(record.city, "scenes").Any(x => Convert.ToInt32(x) == first.id)))
 			{
 				login["surprise"] = GoldMine(level, 60);
 			}
