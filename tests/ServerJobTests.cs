@@ -443,5 +443,25 @@ namespace President.Tests.Unit
 			var present = Wait<List<PresentModel>>(cb => new Models.Apis.PresentList(0, 5).Request(cb), out error).Single();
 			Assert.IsType<ItemPresent>(present.item);
 		}
+
+		/// <summary>
+		/// No hunt comes before the tutorial scene that opens hunts is played; after it, the answer
+		/// carries a Hunt_sync action, once while the hunt runs.
+		/// </summary>
+		[Fact]
+		public void AHuntComesOnceItsTutorialSceneIsPlayed()
+		{
+			var login = NewPlayer();
+			var received = new List<PresidentAction>();
+			ApiRequester.Instance.OnReceiveResponse += response => received.AddRange(response.actionListModel ?? new List<PresidentAction>());
+			Error error;
+			Wait<NoticeModel>(cb => new Models.Apis.PresentCount().Request(cb), out error);
+			Assert.Empty(received);
+
+			Send(login, new CompleteSceneAction(SceneDef.Get("TUTORIAL_FRIEND_TOWN_INSTRUCTION")));
+			Assert.IsType<HuntSyncAction>(received.Single());
+			Wait<NoticeModel>(cb => new Models.Apis.PresentCount().Request(cb), out error);
+			Assert.Single(received);
+		}
 	}
 }

@@ -42,6 +42,7 @@ namespace President.Server
 		private readonly Accounts m_accounts;
 		private readonly Rankings m_rankings;
 		private readonly Exchanges m_exchanges;
+		private readonly Hunts m_hunts = new Hunts();
 
 		public GameServer(string baseUrl = null)
 		{
@@ -190,6 +191,7 @@ namespace President.Server
 					if (user != null && apiPath != "/users/login" && apiPath != "/users/create")
 					{
 						actions = m_cities.FinishedProductions(user);
+						actions.AddRange(m_hunts.Due(user));
 					}
 				}
 
@@ -372,7 +374,8 @@ namespace President.Server
 
 			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer) || m_presents.Route(path, parameters, user, answer)
 				|| m_shop.Route(path, parameters, user, answer) || m_accounts.Route(path, parameters, user, answer)
-				|| m_rankings.Route(path, parameters, user, answer) || m_exchanges.Route(path, parameters, user, answer))
+				|| m_rankings.Route(path, parameters, user, answer) || m_exchanges.Route(path, parameters, user, answer)
+				|| m_hunts.Route(path, parameters, user, answer))
 			{
 				return;
 			}

@@ -79,6 +79,10 @@ namespace President.Server
 		/// The points the player earned giving items asked for.
 		/// </summary>
 		public int exchangePoints;
+		/// <summary>
+		/// The end of the player's running hunt.
+		/// </summary>
+		public DateTime huntUntil;
 	}
 
 	/// <summary>
