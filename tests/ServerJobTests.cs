@@ -463,5 +463,28 @@ namespace President.Tests.Unit
 			Wait<NoticeModel>(cb => new Models.Apis.PresentCount().Request(cb), out error);
 			Assert.Single(received);
 		}
+
+		/// <summary>
+		/// A player moves to a second area of the master data: the next login is there, with its
+		/// own head office; moving back shows the house built in the first.
+		/// </summary>
+		[Fact]
+		public void APlayerMovesToAnotherAreaAndBack()
+		{
+			var login = NewPlayer();
+			var store = Def<StoreBuildingDef>.GetAll().First(x => !x.building.type.isHead);
+			Send(login, new StartBuildingAction(new PriceModel(), store, 12, 12, false, true));
+			var second = Def<AreaDef>.GetAll().First(x => x.id != login.self.area.def.id);
+			Error error;
+			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.AreaMove(second.id).Request(cb), out error).success);
+
+			var there = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Equal(second.id, there.areas.Single().def.id);
+			Assert.True(there.buildings.Single().def.type.isHead);
+
+			Wait<SuccessModel>(cb => new Models.Apis.AreaMove(login.self.area.def.id).Request(cb), out error);
+			var back = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Contains(back.buildings, x => x.def.id == store.building.id);
+		}
 	}
 }

@@ -68,14 +68,7 @@ namespace President.Server
 			Set(login, "buildings", new Buildings());
 
 			var city = (Dictionary<string, object>)BlankAnswers.Serialize(login);
-			// Every city has its head office (the camera centres on it): built, in the middle of
-			// the area.
-			var headDef = Def<BuildingDef>.GetAll().First(x => x.type.isHead);
-			var x = area.range.x + (area.range.width - (int)headDef.shape.x) / 2;
-			var y = area.range.y + (area.range.height - (int)headDef.shape.y) / 2;
-			var head = new BuildingModel(headDef.defaultParam, x, y, false, null, new Users.Ref(record.id));
-			head.completed = true;
-			((List<object>)city["buildings"]).Add(BlankAnswers.Serialize(head));
+			((List<object>)city["buildings"]).Add(HeadOffice(record, area));
 			var userTree = (Dictionary<string, object>)city["user"];
 			userTree["name"] = "Player" + record.id;
 			// A new player starts in the lowest rating, and is found by its invite code.
@@ -86,6 +79,53 @@ namespace President.Server
 			city["scenes"] = Def<SceneDef>.GetAll().Select(x => (object)x.id).ToList();
 			city["missions"] = Presents.Missions(record);
 			return city;
+		}
+
+		/// <summary>
+		/// Every city has its head office (the camera centres on it): built, in the middle of the
+		/// area.
+		/// </summary>
+		private static object HeadOffice(UserRecord record, AreaModel area)
+		{
+			var headDef = Def<BuildingDef>.GetAll().First(x => x.type.isHead);
+			var x = area.range.x + (area.range.width - (int)headDef.shape.x) / 2;
+			var y = area.range.y + (area.range.height - (int)headDef.shape.y) / 2;
+			var head = new BuildingModel(headDef.defaultParam, x, y, false, null, new Users.Ref(record.id));
+			head.completed = true;
+			return BlankAnswers.Serialize(head);
+		}
+
+		/// <summary>
+		/// Takes the player to their area of the kind areaId: the area left is kept aside with its
+		/// buildings, and the one entered shown (the login holds the area the player is in). An
+		/// area of a kind the player has none of is opened when the kind is open and the player's
+		/// points reach its price, at its initial size with a head office. False when the move
+		/// cannot be made.
+		/// </summary>
+		public bool MoveArea(UserRecord record, int areaId)
+		{
+			var def = Def<AreaDef>.SafeGet(areaId);
+			var user = User(record);
+			var current = Convert.ToInt32(user["areaId"]);
+			KeyValuePair<Dictionary<string, object>, List<object>> target;
+			var kept = record.otherAreas.TryGetValue(areaId, out target);
+			if (def == null || areaId == current || !kept && (!def.IsOpened() || Convert.ToInt64(user["point"]) < def.point))
+			{
+				return false;
+			}
+			if (!kept)
+			{
+				var area = new AreaModel(def, new UserModel(record.id, null));
+				area.range = def.initialSize;
+				target = new KeyValuePair<Dictionary<string, object>, List<object>>((Dictionary<string, object>)BlankAnswers.Serialize(area), new List<object> { HeadOffice(record, area) });
+			}
+			record.otherAreas[current] = new KeyValuePair<Dictionary<string, object>, List<object>>((Dictionary<string, object>)Trees.List(record.city, "areas")[0], Buildings(record));
+			record.otherAreas.Remove(areaId);
+			record.city["areas"] = new List<object> { target.Key };
+			record.city["buildings"] = target.Value;
+			user["areaId"] = areaId;
+			user["currentArea"] = target.Key["hash"];
+			return true;
 		}
 
 		/// <summary>
@@ -295,6 +335,29 @@ namespace President.Server
 					building["y"] = update["y"];
 					building["rotation"] = update["rotation"];
 				}
+			}
+		}
+
+		/// <summary>
+		/// Places the buildings (LayoutBuildingModel trees) of a layout sent, and the people it
+		/// gives the area.
+		/// </summary>
+		public void Lay(UserRecord record, List<object> buildings, object people)
+		{
+			foreach (var laid in (buildings ?? new List<object>()).OfType<Dictionary<string, object>>())
+			{
+				var building = Find(record, laid["hash"] as string);
+				if (building != null)
+				{
+					building["x"] = laid["x"];
+					building["y"] = laid["y"];
+					building["rotation"] = laid["rotation"];
+				}
+			}
+			var area = Trees.List(record.city, "areas").OfType<Dictionary<string, object>>().FirstOrDefault(x => (x["hash"] as string) == (User(record)["currentArea"] as string));
+			if (area != null && people != null)
+			{
+				area["people"] = people;
 			}
 		}
 

@@ -44,6 +44,8 @@ namespace President.Server
 		private readonly Exchanges m_exchanges;
 		private readonly Hunts m_hunts = new Hunts();
 
+		private const int LAYOUT_BATCH = 20;
+
 		public GameServer(string baseUrl = null)
 		{
 			this.baseUrl = (baseUrl ?? Credentials.ReadServerSetting()).TrimEnd('/');
@@ -349,6 +351,51 @@ namespace President.Server
 					answer.data = new Dictionary<string, object> { { "shareReward", new Dictionary<string, object> { { "reward", new List<object>() }, { "canReceive", false }, { "lastSwitchDate", today } } } };
 					return;
 				}
+
+				case "/users/move-area":
+				case "/users/create-area":
+				{
+					var moved = m_cities.MoveArea(user, Convert.ToInt32(Param(parameters, "areaId", 0)));
+					answer.data = path == "/users/move-area"
+						? new Dictionary<string, object> { { "success", moved ? 1 : 0 }, { "reason", moved ? string.Empty : "the area cannot be entered" } }
+						: (object)new Dictionary<string, object> { { "user", Trees.User(user) } };
+					if (!moved)
+					{
+						answer.Fail(1, "the area cannot be entered");
+					}
+					return;
+				}
+
+				case "/users/add-building-storage-capacity":
+				case "/users/add-item-storage-capacity":
+				{
+					// A storage grows by its step for its price in gold, which must be in the
+					// player's hands.
+					var kind = path.Contains("building") ? "building" : "item";
+					var capacity = (Dictionary<string, object>)Trees.User(user)["capacity"];
+					var gold = Convert.ToInt32(Param(parameters, "gold", 0));
+					if (gold <= 0 || gold != Convert.ToInt32(capacity[kind + "Cost"]) || m_cities.Gold(user) < gold
+						|| Convert.ToInt32(capacity[kind]) + Convert.ToInt32(capacity[kind + "Extend"]) > Convert.ToInt32(capacity[kind + "Max"]))
+					{
+						answer.Fail(1, "not enough gold");
+						return;
+					}
+					Trees.User(user)["gold"] = m_cities.Gold(user) - gold;
+					capacity[kind] = Convert.ToInt32(capacity[kind]) + Convert.ToInt32(capacity[kind + "Extend"]);
+					answer.data = new Dictionary<string, object> { { "capacity", capacity } };
+					return;
+				}
+
+				case "/layouts/start":
+					// The new layout comes in batches of this many buildings, one after the other.
+					answer.data = new Dictionary<string, object> { { "sendCount", LAYOUT_BATCH }, { "delayTime", 0 } };
+					return;
+
+				case "/layouts/update":
+					// The buildings of the batch take their places in the layout sent.
+					m_cities.Lay(user, parameters.ContainsKey("buildings") ? parameters["buildings"] as List<object> : null, parameters.ContainsKey("people") ? parameters["people"] : null);
+					answer.data = new Dictionary<string, object> { { "command", 0 } };
+					return;
 
 				case "/users/set-comment":
 					user.comment = Param(parameters, "comment", string.Empty);

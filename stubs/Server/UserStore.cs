@@ -83,6 +83,10 @@ namespace President.Server
 		/// The end of the player's running hunt.
 		/// </summary>
 		public DateTime huntUntil;
+		/// <summary>
+		/// The player's areas other than the one they are in, with their buildings, by area kind.
+		/// </summary>
+		public readonly Dictionary<int, KeyValuePair<Dictionary<string, object>, List<object>>> otherAreas = new Dictionary<int, KeyValuePair<Dictionary<string, object>, List<object>>>();
 	}
 
 	/// <summary>
