@@ -486,5 +486,27 @@ namespace President.Tests.Unit
 			var back = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
 			Assert.Contains(back.buildings, x => x.def.id == store.building.id);
 		}
+
+		/// <summary>
+		/// A building lists its shipping orders; one shipped without its items is refused, one
+		/// paid with gold too, and one cancelled gives way to a new order after a wait.
+		/// </summary>
+		[Fact]
+		public void ShippingOrdersAreShippedOnlyWithTheirItems()
+		{
+			var head = NewPlayer().buildings.Single();
+			Error error;
+			var orders = Wait<List<ShippingModel>>(cb => new Models.Apis.Shipping.ShippingList(head).Request(cb), out error);
+			Assert.Equal(3, orders.Count);
+			Wait<ShippingModel>(cb => new Models.Apis.Shipping.Ship(head, orders[0]).Request(cb), out error);
+			Assert.True(error.hasError);
+			Wait<ShippingModel>(cb => new Models.Apis.Shipping.ShipWithGold(head, orders[0], 10).Request(cb), out error);
+			Assert.True(error.hasError);
+
+			var next = Wait<ShippingModel>(cb => new Models.Apis.Shipping.Cancel(head, orders[0]).Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.NotEqual(orders[0].hash, next.hash);
+			Assert.True(next.startedAt > DateTime.UtcNow);
+		}
 	}
 }

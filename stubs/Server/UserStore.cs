@@ -84,6 +84,10 @@ namespace President.Server
 		/// </summary>
 		public DateTime huntUntil;
 		/// <summary>
+		/// The shipping orders of the player's buildings, by building hash.
+		/// </summary>
+		public readonly Dictionary<string, List<Dictionary<string, object>>> shippings = new Dictionary<string, List<Dictionary<string, object>>>();
+		/// <summary>
 		/// The player's areas other than the one they are in, with their buildings, by area kind.
 		/// </summary>
 		public readonly Dictionary<int, KeyValuePair<Dictionary<string, object>, List<object>>> otherAreas = new Dictionary<int, KeyValuePair<Dictionary<string, object>, List<object>>>();
