@@ -36,12 +36,17 @@ namespace President.Server
 		private readonly AssetFiles m_assets = new AssetFiles();
 		private readonly Friends m_friends;
 		private readonly Battles m_battles;
+		private readonly Presents m_presents;
+		private readonly LoginExtras m_extras;
+		private readonly Shop m_shop = new Shop();
 
 		public GameServer(string baseUrl = null)
 		{
 			this.baseUrl = (baseUrl ?? Credentials.ReadServerSetting()).TrimEnd('/');
 			m_friends = new Friends(m_users, m_channel);
 			m_battles = new Battles(m_users, m_channel, m_cities);
+			m_presents = new Presents(m_users);
+			m_extras = new LoginExtras(m_users);
 			foreach (var type in typeof(Api).Assembly.GetTypes())
 			{
 				var entry = type.GetCustomAttribute<EntryPointAttribute>(true);
@@ -210,7 +215,7 @@ namespace President.Server
 			{
 				case "/regions/index":
 					// Every API is served by the region the player is in.
-					answer.data = new Dictionary<string, object> { { "region", region }, { "apis", new List<object>() }, { "serviceEnd", false } };
+					answer.data = new Dictionary<string, object> { { "region", region }, { "apis", new List<object>() }, { "serviceEnd", Settings.Flag("serviceEnd") } };
 					return;
 
 				case "/users/create":
@@ -253,6 +258,7 @@ namespace President.Server
 				case "/users/login":
 					user.loginCount++;
 					answer.data = m_cities.LoginAnswer(user, false);
+					m_extras.Fill(user, (Dictionary<string, object>)answer.data);
 					answer.headers[ApiRequester.HEADER_REGION] = user.region;
 					answer.headers[ApiRequester.HEADER_DBNO] = user.dbno;
 					answer.headers["Set-Cookie"] = CookieManager.getPtCookieName() + "=" + Guid.NewGuid().ToString("N") + "; Path=/";
@@ -261,8 +267,13 @@ namespace President.Server
 				case "/user-actions/send":
 				{
 					var data = parameters.ContainsKey("data") ? parameters["data"] : null;
-					m_cities.Apply(user, data);
-					Relay(user, data as Dictionary<string, object>, Convert.ToInt32(Param(parameters, "multiAreaId", 0)));
+					var multiAreaId = Convert.ToInt32(Param(parameters, "multiAreaId", 0));
+					if (multiAreaId == 0)
+					{
+						// Actions of a battle change the battle, not the player's city.
+						m_cities.Apply(user, data);
+					}
+					Relay(user, data as Dictionary<string, object>, multiAreaId);
 					answer.data = null;
 					return;
 				}
@@ -281,11 +292,6 @@ namespace President.Server
 					answer.data = m_cities.Gold(user);
 					return;
 
-				case "/login-bonus/index":
-					// No login bonus is due: the client goes on without its panel.
-					answer.data = null;
-					return;
-
 				case "/users/rename":
 				{
 					// The name is kept for the next login. A name left empty or longer than the
@@ -302,14 +308,24 @@ namespace President.Server
 					return;
 				}
 
+				case "/surprise/create":
+					// The gold mine a tutorial step asks for, lasting its timer.
+					answer.data = m_extras.GoldMine(Convert.ToInt32(Trees.User(user)["levelId"]), Convert.ToInt32(Param(parameters, "timer", 60)));
+					return;
+
+				case "/user-share/default":
+				{
+					// The share reward is the player's once a day.
+					var today = DateTime.UtcNow.ToString("yyyy-MM-dd");
+					user.lastShareDate = today;
+					answer.data = new Dictionary<string, object> { { "shareReward", new Dictionary<string, object> { { "reward", new List<object>() }, { "canReceive", false }, { "lastSwitchDate", today } } } };
+					return;
+				}
+
 				case "/users/set-comment":
 					user.comment = Param(parameters, "comment", string.Empty);
 					Trees.User(user)["comment"] = user.comment;
 					answer.data = new Dictionary<string, object>();
-					return;
-
-				case "/user-present/count":
-					answer.data = new Dictionary<string, object> { { "notice", 0 } };
 					return;
 
 				case "/social/bind":
@@ -328,7 +344,8 @@ namespace President.Server
 					return;
 			}
 
-			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer))
+			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer) || m_presents.Route(path, parameters, user, answer)
+				|| m_shop.Route(path, parameters, user, answer))
 			{
 				return;
 			}

@@ -42,6 +42,38 @@ namespace President.Server
 		/// The computer's mayors (indexes in the settings) the player has beaten.
 		/// </summary>
 		public readonly HashSet<int> npcsBeaten = new HashSet<int>();
+		/// <summary>
+		/// The present box: PresentModel trees, oldest first.
+		/// </summary>
+		public readonly List<Dictionary<string, object>> presents = new List<Dictionary<string, object>>();
+		/// <summary>
+		/// The day of the last login bonus, and how many the player had.
+		/// </summary>
+		public DateTime? lastBonusDay;
+		public int bonusDays;
+		/// <summary>
+		/// The ids of the missions the player cleared.
+		/// </summary>
+		public readonly HashSet<int> missionsCleared = new HashSet<int>();
+		/// <summary>
+		/// The item the player asks others for, while asked; null when none.
+		/// </summary>
+		public ExchangeRequest exchangeRequest;
+		/// <summary>
+		/// The day (yyyy-MM-dd) the player last shared a picture.
+		/// </summary>
+		public string lastShareDate;
+	}
+
+	/// <summary>
+	/// An item a player asks the others for; each other player gives once.
+	/// </summary>
+	public class ExchangeRequest
+	{
+		public long id;
+		public int itemId;
+		public DateTime createdAt;
+		public readonly HashSet<int> donors = new HashSet<int>();
 	}
 
 	/// <summary>

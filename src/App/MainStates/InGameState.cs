@@ -55,6 +55,7 @@ namespace President.App.MainStates
 			gameUI.OnStation += OnStation;
 			gameUI.OnInfoWindow += OnInfoWindow;
 			gameUI.OnExchange += OnExchange;
+			MobController.Instance.OnEvent += OnMobEvent;
 
 			StartCoroutine(ProcessEvents());
 		}
@@ -97,6 +98,7 @@ namespace President.App.MainStates
 			gameUI.OnStation -= OnStation;
 			gameUI.OnInfoWindow -= OnInfoWindow;
 			gameUI.OnExchange -= OnExchange;
+			if (MobController.Instance != null) MobController.Instance.OnEvent -= OnMobEvent;
 		}
 
 		#region Events
@@ -104,7 +106,9 @@ namespace President.App.MainStates
 		/// <summary>
 		/// Shows one queued event per turn, and only while nothing else holds the screen: no
 		/// panel showing, no tutorial running, and the queue not locked (a locked queue counts
-		/// zero). The state the event opens comes back here, which starts this again.
+		/// zero). The state the event opens comes back here, which starts this again. A battle
+		/// whose session has finished (its calculators finish it at the end time, or when one
+		/// team is left) goes on to its results.
 		/// </summary>
 		IEnumerator ProcessEvents()
 		{
@@ -114,6 +118,14 @@ namespace President.App.MainStates
 			var queue = manager.eventQueue;
 			while (isActiveState)
 			{
+				var session = Session.current;
+				if (session.isMulti && session.isFinished)
+				{
+					if (session.isTeamMulti || session.isNpcMulti) Enter<TeamFinishEffectState>();
+					else if (session.isPseudo) Enter<PseudoResultState>();
+					else Enter<ResultState>();
+					yield break;
+				}
 				if (queue.count > 0
 				    && !SingletonBehaviour<PanelManager>.Instance.IsShowing
 				    && !SingletonBehaviour<TutorialController>.Instance.processing)
@@ -394,6 +406,28 @@ namespace President.App.MainStates
 		void OnExchange()
 		{
 			Enter<ExchangeState>();
+		}
+
+		#endregion
+
+		#region Mobs
+
+		/// <summary>
+		/// A mob's opened balloon holds the city until the mob leaves: a hunt helper's until it is
+		/// answered, a mission mob's until its balloon closes and takes the mob away. The controller
+		/// outlives the scene, so a state destroyed without leaving still hears it, and ignores it.
+		/// </summary>
+		void OnMobEvent(MobController.MobEvent e)
+		{
+			if (e.type != MobController.MobEvent.Type.OPEN_BALLOON || !isActiveState) return;
+			if (e.mob.message != null && e.mob.message.isHelp)
+			{
+				Enter<HuntHelpMobMessageState>(s => s.Setup(e.mob, null));
+			}
+			else if (e.mob.mission != null)
+			{
+				Enter<MobMessageState>(s => s.Setup(e.mob, e.mob.mission.missionMessage.mission));
+			}
 		}
 
 		#endregion
