@@ -213,10 +213,7 @@ namespace President.Models.Defs
 		{
 			get
 			{
-				if (logoImage != null)
-				{
-					yield return logoImage.location;
-				}
+				// The logo collection is part of the scene and has no bundle to download.
 				if (logoCommonImage != null)
 				{
 					yield return logoCommonImage.location;
