@@ -36,7 +36,8 @@ public abstract class Singleton<T> : MonoBehaviour where T : class
 				}
 				else
 				{
-					s_instance = typeof(President.Singleton<>).MakeGenericType(typeof(T))
+					// Not kept here, so a President.Singleton<T>.Reset is seen through this name too.
+					return typeof(President.Singleton<>).MakeGenericType(typeof(T))
 						.GetProperty("Instance").GetValue(null, null) as T;
 				}
 			}

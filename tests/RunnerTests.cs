@@ -16,6 +16,13 @@ namespace President.Tests.Unit
 	{
 		readonly StartTests m_start = new StartTests();
 
+		public RunnerTests()
+		{
+			// The suites wait for HttpManager to go idle; a request of an earlier test, cut off by
+			// its engine's reset, would keep it busy (a new process starts with a new one).
+			Singleton<HttpManager>.Reset();
+		}
+
 		public void Dispose()
 		{
 			m_start.Dispose();

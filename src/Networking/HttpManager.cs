@@ -19,13 +19,13 @@ namespace President
 		private static Logger logger = new Logger("http");
 
 		/// <summary>
-		/// Requests sent through this manager and not answered yet (shared by every instance).
+		/// Requests sent through this manager and not answered yet.
 		/// </summary>
-		private static int s_working;
+		private int m_working;
 
 		public bool isWorking
 		{
-			get { return s_working > 0; }
+			get { return m_working > 0; }
 		}
 
 		#region Login
@@ -433,10 +433,10 @@ namespace President
 
 		private YieldInstruction Send<T>(Api<T> api, Action<Error, T, Dictionary<string, string>> callback)
 		{
-			++s_working;
+			++m_working;
 			return api.RequestWithRetry((Error error, T response, Dictionary<string, string> headers) =>
 			{
-				--s_working;
+				--m_working;
 				callback(error, response, headers);
 			});
 		}
