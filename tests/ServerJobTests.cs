@@ -287,12 +287,13 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// Every third login brings a gold mine that pays coin.
+		/// Once the first tutorial scene is played, every third login brings a gold mine that pays
+		/// coin.
 		/// </summary>
 		[Fact]
 		public void AGoldMineComesEveryThirdLogin()
 		{
-			NewPlayer();
+			Send(NewPlayer(), new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
 			Error error;
 			Assert.Null(Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error).surprise);
 			var third = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
@@ -344,6 +345,123 @@ namespace President.Tests.Unit
 			Assert.True(pack.gold > 0);
 			var check = Wait<CanPurchaseResult>(cb => HttpManager.I.CanPurchase(pack.productId, Native.GetMarketType(), cb), out error);
 			Assert.NotEqual(1, check.result);
+		}
+
+		/// <summary>
+		/// A player registers an e-mail account; on another device (a new player there) a wrong
+		/// password is refused and the right one hands over the player's token, whose login is
+		/// the first player's city.
+		/// </summary>
+		[Fact]
+		public void AnEmailAccountLogsInOnAnotherDevice()
+		{
+			var first = NewPlayer();
+			Error error;
+			Wait<None>(cb => new Models.Apis.SetUp.RegisterEmailAccount("mayor@example.org", "secret", "secret", 1, "Oak").Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+
+			NewPlayer();
+			Wait<AdvancedLoginResponse>(cb => new Models.Apis.SetUp.AdvancedLogin("mayor@example.org", "wrong", "other-device").Request(cb), out error);
+			Assert.True(error.hasError);
+			var done = false;
+			new Models.Apis.SetUp.AdvancedLogin("mayor@example.org", "secret", "other-device").Request((Error e, AdvancedLoginResponse response, Dictionary<string, string> headers) =>
+			{
+				Assert.False(e.hasError, e.ToString());
+				HttpManager.I.StoreAuthInfo(headers[ApiRequester.HEADER_TOKEN], response.key);
+				done = true;
+			});
+			Assert.True(Engine.RunUntil(() => done, 600), "no answer");
+			var login = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Equal(first.self.id, login.self.id);
+		}
+
+		/// <summary>
+		/// The parental password is set (a confirmation that differs is refused), checked (a wrong
+		/// one fails) and reset, and the login's setting shows the lock.
+		/// </summary>
+		[Fact]
+		public void TheParentalPasswordIsSetCheckedAndReset()
+		{
+			NewPlayer();
+			Error error;
+			Assert.False(Wait<SuccessModel>(cb => new Models.Apis.SetUp.SetParentalPassword("1234", "4321").Request(cb), out error).success);
+			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.SetUp.SetParentalPassword("1234", "1234").Request(cb), out error).success);
+			Assert.True(((SingleLoginModel)Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error)).setting.enableSecurity);
+			Assert.False(Wait<SuccessModel>(cb => new Models.Apis.SetUp.CheckParentalPassword("0000").Request(cb), out error).success);
+			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.SetUp.CheckParentalPassword("1234").Request(cb), out error).success);
+			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.SetUp.ResetParentalPassword("1234").Request(cb), out error).success);
+			Assert.False(((SingleLoginModel)Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error)).setting.enableSecurity);
+		}
+
+		/// <summary>
+		/// The people ranking lists every player; the star-coin ranking lists the player and
+		/// those they follow.
+		/// </summary>
+		[Fact]
+		public void RankingsListThePlayers()
+		{
+			var first = NewPlayer();
+			var second = NewPlayer();
+			var people = Wait<PeopleRankingResponseModel>(cb => HttpManager.I.GetPeopleRanking(cb));
+			Assert.Equal(new[] { first.self.id, second.self.id }, people.ranking.Select(x => x.userId).OrderBy(x => x));
+			Assert.Single(Wait<StarCoinRankingResponseModel>(cb => HttpManager.I.GetStarCoinRanking(cb)).ranking);
+
+			Wait<FriendUserModel>(cb => HttpManager.I.Follow(first.self.id, cb));
+			var starCoin = Wait<StarCoinRankingResponseModel>(cb => HttpManager.I.GetStarCoinRanking(cb));
+			Assert.Equal(2, starCoin.ranking.Count);
+			Assert.True(starCoin.endAt > DateTime.UtcNow);
+		}
+
+		/// <summary>
+		/// A player asks for an item; another sees the request at login and in the exchange list,
+		/// gives one of theirs (the wood of a login bonus), and the item is in the asker's present
+		/// box; a second gift to the same request is refused.
+		/// </summary>
+		[Fact]
+		public void AnItemAskedForIsGivenByAnotherPlayer()
+		{
+			var asker = NewPlayer();
+			Error error;
+			var wood = Def<ItemDef>.Get(1);
+			Wait<SocialExchangeInfoModel>(cb => new Models.Apis.RequestExchange(wood).Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+
+			var giver = NewPlayer();
+			Send(giver, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
+			var login = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.True(login.hasExchangeRequest);
+			Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error);
+			Wait<AcceptModel>(cb => HttpManager.I.AcceptAllPresent(cb));
+			var request = Wait<SocialExchangeInfoModel>(cb => new Models.Apis.Exchange().Request(cb), out error).requests.Single();
+			Assert.Equal(asker.self.id, request.user.id);
+			Wait<None>(cb => new Models.Apis.Donate(request.id, request.rewardPoint).Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Wait<None>(cb => new Models.Apis.Donate(request.id, request.rewardPoint).Request(cb), out error);
+			Assert.True(error.hasError);
+
+			m_main.playerPrefsModel.token = m_server.users.ById(asker.self.id).token;
+			var present = Wait<List<PresentModel>>(cb => new Models.Apis.PresentList(0, 5).Request(cb), out error).Single();
+			Assert.IsType<ItemPresent>(present.item);
+		}
+
+		/// <summary>
+		/// No hunt comes before the tutorial scene that opens hunts is played; after it, the answer
+		/// carries a Hunt_sync action, once while the hunt runs.
+		/// </summary>
+		[Fact]
+		public void AHuntComesOnceItsTutorialSceneIsPlayed()
+		{
+			var login = NewPlayer();
+			var received = new List<PresidentAction>();
+			ApiRequester.Instance.OnReceiveResponse += response => received.AddRange(response.actionListModel ?? new List<PresidentAction>());
+			Error error;
+			Wait<NoticeModel>(cb => new Models.Apis.PresentCount().Request(cb), out error);
+			Assert.Empty(received);
+
+			Send(login, new CompleteSceneAction(SceneDef.Get("TUTORIAL_FRIEND_TOWN_INSTRUCTION")));
+			Assert.IsType<HuntSyncAction>(received.Single());
+			Wait<NoticeModel>(cb => new Models.Apis.PresentCount().Request(cb), out error);
+			Assert.Single(received);
 		}
 	}
 }
