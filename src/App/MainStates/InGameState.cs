@@ -419,7 +419,7 @@ namespace President.App.MainStates
 		/// </summary>
 		void OnMobEvent(MobController.MobEvent e)
 		{
-			if (e.type != MobController.MobEvent.Type.OPEN_BALLOON || !isActiveState) return;
+			if (e.type != MobController.MobEvent.Type.OPEN_BALLOON || !this || !isActiveState) return;
 			if (e.mob.message != null && e.mob.message.isHelp)
 			{
 				Enter<HuntHelpMobMessageState>(s => s.Setup(e.mob, null));
