@@ -1,7 +1,10 @@
 // Part of the Player: the shop's list item, the building shown while placing one and the buttons
 // that confirm the placement, which Unity would read from their prefabs and from the scene "game".
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using President.Models.Defs;
 using UnityEngine;
 
 namespace President.Player
@@ -27,22 +30,53 @@ namespace President.Player
 				SetField(commander, "m_command", "OnSelect");
 				select.AddComponent<NamedAfterItem>();
 			});
-			// The building a bought one shows while it is placed: the buy and drop animations play
-			// on its sprite (whose art loads only once its renderer hook is seen).
-			Engine.RegisterPrefab("Player/TemporaryBuilding", go =>
-			{
-				AddWired(go, "President.Grid.Building");
-				AddWired(go, "President.Grid.SpriteController");
-				AddWired(go, "President.Grid.BuildingAnimationPlayer");
-				var hook = new GameObject("RendererHook");
-				hook.transform.parent = go.transform;
-				Add(hook, "President.RendererHook");
-			});
+			// The building a bought one shows while it is placed is a building view as the city's are.
+			Engine.RegisterPrefab("Player/TemporaryBuilding", BuildingView);
 		}
 
 		/// <summary>
-		/// GameUI's confirm, cancel and rotate buttons of a placement, below the HUD, each a
-		/// button on the GameUI layer that the placing mode injects its handler into.
+		/// The shop's category menu: a Spinner that turns to a category and then sends its index
+		/// to the panel's Menu, over one item per category group (a SpinnerItem and a button named
+		/// after the group), each at the slot of its distance from the chosen one: a grid below
+		/// the shop's list, so that every item stays in reach.
+		/// </summary>
+		static void ShopMenu(GameObject menu, GameObject panel)
+		{
+			var spinner = menu.AddComponent<Spinner>();
+			SetField(spinner, "Receiver", panel);
+			SetField(spinner, "Method", "Menu");
+			SetField(spinner, "SpinDamping", AnimationCurve.Linear(0, 0, 1, 1));
+			// Slow enough that the turn stops on the chosen item rather than past it.
+			SetField(spinner, "ScrollToSpeed", 2f);
+			var groups = Def<StoreCategoryGroupDef>.GetAll().ToList();
+			// An item stays in its slot while the slot beyond it (the way the menu turns) exists.
+			var slots = groups.Count + 1;
+			spinner.SpinPosition = new Transform[2 * slots];
+			for (var i = -slots; i < slots; i++)
+			{
+				var slot = new GameObject("Slot" + i).transform;
+				slot.parent = menu.transform;
+				slot.localPosition = new Vector3(-240 + 160 * ((i + slots) % 4), -150 - 60 * ((i + slots) / 4), 0);
+				spinner.SpinPosition[i < 0 ? spinner.SpinPosition.Length + i : i] = slot;
+			}
+			var items = new List<GameObject>();
+			foreach (var group in groups)
+			{
+				var item = UIButton(menu, group.name);
+				item.transform.parent = null;
+				item.GetComponent<BoxCollider>().size = new Vector3(150, 50, 1);
+				item.AddComponent<SpinnerItem>();
+				item.AddComponent<MenuItem>().index = items.Count;
+				items.Add(item);
+			}
+			SetField(spinner, "__objects", items);
+			Wire(spinner, spinner, 0);
+		}
+
+		/// <summary>
+		/// GameUI's confirm, cancel, rotate, store, stop and complete-now buttons of a placement,
+		/// below the HUD, each a button on the GameUI layer that the placing mode injects its
+		/// handler into.
 		/// </summary>
 		static void ConstructButtons(GameObject gameUI)
 		{
@@ -50,14 +84,16 @@ namespace President.Player
 			if (gameUI == null || uiType == null) return;
 			var buttons = uiType.GetField("ConstructButton").GetValue(gameUI.GetComponent(uiType)) as Component;
 			if (buttons == null) return;
-			var x = -200;
-			foreach (var name in new[] { "Attept", "Cancel", "Rotation" })
+			// Attept, Cancel and Rotation, then Storage, Stop and CompleteNow above them.
+			var i = 0;
+			foreach (var field in buttons.GetType().GetFields())
 			{
-				var button = buttons.GetType().GetField(name).GetValue(buttons) as Component;
+				var button = field.GetValue(buttons) as Component;
+				if (button == null) continue;
 				button.gameObject.layer = LayerMask.NameToLayer("GameUI");
 				button.gameObject.AddComponent<BoxCollider>().size = new Vector3(180, 80, 1);
-				button.transform.localPosition = new Vector3(x, -490, 0);
-				x += 200;
+				button.transform.localPosition = new Vector3(-200 + 200 * (i % 3), -490 + 100 * (i / 3), 0);
+				i++;
 			}
 		}
 
@@ -74,6 +110,23 @@ namespace President.Player
 			SetField(facade, "m_temporaryBuildingPrefab", Resources.Load("Player/TemporaryBuilding", buildingType));
 			var parameters = type.GetField("m_buildingParameters", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(facade);
 			Wire(parameters.GetType().GetField("buildingAnimationPlayer").GetValue(parameters), facade, 0);
+		}
+	}
+
+	/// <summary>
+	/// One category of the shop's menu, at its index and named after it: a click hands its Button to the shop
+	/// panel's OnMenu, which turns the menu to it.
+	/// </summary>
+	public class MenuItem : MonoBehaviour
+	{
+		public int index;
+
+		void Awake()
+		{
+			GetComponent<SpinnerItem>().index = index;
+			name = name.Replace("(Clone)", string.Empty);
+			var button = GetComponent<Button>();
+			button.OnClicked += () => GetComponentInParent<PanelBuild>().gameObject.SendMessage("OnMenu", button);
 		}
 	}
 

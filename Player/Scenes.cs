@@ -123,7 +123,7 @@ namespace President.Player
 			{
 				var menu = new GameObject("BuildingMenu");
 				menu.transform.parent = go.transform;
-				AddWired(menu, "Spinner");
+				ShopMenu(menu, go);
 				AddWired(menu, "President.Binders.SpinnerBinder");
 				Add(go, "President.Binders.BindingContext");
 				var panel = Add(go, "PanelBuild");
@@ -192,8 +192,23 @@ namespace President.Player
 					: "President.Grid.GridEffect";
 				Engine.RegisterPrefab("GridEffects/" + effect, go => AddWired(go, component));
 			}
+			// The product-use screen's tab sets its info button (a Button over a sprite) back to
+			// its normal view as it takes the item.
+			Engine.RegisterPrefab("Panels/ProductUsePanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				var panel = Add(go, "PanelProductUse");
+				if (panel == null) return;
+				Wire(panel, panel, 0);
+				var tab = (Component)panel.GetType().GetField("ProductTab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+				var info = (GameObject)tab.GetType().GetField("InfoButton").GetValue(tab);
+				Add(info, "Button");
+				info.AddComponent<tk2dSprite>();
+				UseUICamera(panel);
+			});
 			RegisterNamePanels();
 			RegisterBuildingParts();
+			RegisterPrefabs();
 			// The talking characters (the level-up's announcer...) carry Character, and the Animator
 			// of their body that the wiring gives it.
 			foreach (var character in new[] { "Elizabeth_test", "BB", "Talkman" })
@@ -203,6 +218,7 @@ namespace President.Player
 			// The code casts an untyped Resources.Load of this path to RuntimeAnimatorController.
 			Engine.RegisterResource("MapCharacter/CB_CharaAnim", () => new RuntimeAnimatorController());
 			RegisterShop();
+			RegisterCommands();
 		}
 
 		static void BuildMain()
@@ -245,10 +261,12 @@ namespace President.Player
 			// Awake), but updates after GameUI: it reads whether the UI took this frame's touch.
 			Add(camera, "President.Grid.GridInput");
 			HudElements(objects.FirstOrDefault(x => x.name == "GameUI"));
+			objects.First(x => x.name == "GameUI").AddComponent<CommandButtons>();
 			InformationButtons(objects.FirstOrDefault(x => x.name == "GameUI"));
 			GameUIParts(objects.FirstOrDefault(x => x.name == "GameUI"), objects);
 			MobPrefab(objects.FirstOrDefault(x => x.name == "MobController"));
 			BuildingPrefab(objects.FirstOrDefault(x => x.name == "GridFacade"));
+			SceneSingletons(objects);
 			Activate(objects);
 			CompleteMessagePanel(objects.FirstOrDefault(x => x.name == "TutorialController"));
 			CompleteAreaArrows(objects.FirstOrDefault(x => x.name == "GameUI"));
@@ -426,20 +444,6 @@ namespace President.Player
 			gridCamera.GetType().GetField("screenEffectController", FIELD).SetValue(gridCamera, controller);
 		}
 
-		static void BuildTests()
-		{
-			// The suites load the master data with DefManager.LoadFromExternalResources, which reads
-			// the project's ExternalResources folder: Resources/ here.
-			Engine.assetFolders["Assets/President/ExternalResources"] = Engine.resourcesPath;
-			// They log in through HttpManager, which reads Main's player prefs: the scene holds Main
-			// and the services as "main" does, and the runner.
-			var objects = new List<GameObject>();
-			objects.Add(Spawn("Main", "President.App.Main"));
-			objects.AddRange(Services());
-			objects.Add(Spawn("TestRunner", "President.Tests.TestRunner"));
-			Activate(objects);
-		}
-
 		static List<GameObject> Services()
 		{
 			var objects = new List<GameObject>();
@@ -457,6 +461,7 @@ namespace President.Player
 			{
 				var go = Spawn(spec[0], spec.Skip(1).ToArray());
 				if (spec[0] == "DisplayManager") SetField(go.GetComponent(FindType("DisplayManager", false)), "m_uiCamera", camera);
+				if (spec[0] == "PanelManager") go.AddComponent<PanelCommands>();
 				objects.Add(go);
 			}
 			return objects;

@@ -1,6 +1,7 @@
 // Part of the stand-in for the game's server.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace President.Server
 {
@@ -25,6 +26,54 @@ namespace President.Server
 		/// The sequence number of the last action the server sent to the player.
 		/// </summary>
 		public int sequence;
+		/// <summary>
+		/// The ids of the players this player follows.
+		/// </summary>
+		public readonly HashSet<int> follows = new HashSet<int>();
+		/// <summary>
+		/// The profile's comment; null until the player sets one.
+		/// </summary>
+		public string comment;
+		/// <summary>
+		/// The "good"s the player gave to cities visited.
+		/// </summary>
+		public int goods;
+		/// <summary>
+		/// The computer's mayors (indexes in the settings) the player has beaten.
+		/// </summary>
+		public readonly HashSet<int> npcsBeaten = new HashSet<int>();
+		/// <summary>
+		/// The present box: PresentModel trees, oldest first.
+		/// </summary>
+		public readonly List<Dictionary<string, object>> presents = new List<Dictionary<string, object>>();
+		/// <summary>
+		/// The day of the last login bonus, and how many the player had.
+		/// </summary>
+		public DateTime? lastBonusDay;
+		public int bonusDays;
+		/// <summary>
+		/// The ids of the missions the player cleared.
+		/// </summary>
+		public readonly HashSet<int> missionsCleared = new HashSet<int>();
+		/// <summary>
+		/// The item the player asks others for, while asked; null when none.
+		/// </summary>
+		public ExchangeRequest exchangeRequest;
+		/// <summary>
+		/// The day (yyyy-MM-dd) the player last shared a picture.
+		/// </summary>
+		public string lastShareDate;
+	}
+
+	/// <summary>
+	/// An item a player asks the others for; each other player gives once.
+	/// </summary>
+	public class ExchangeRequest
+	{
+		public long id;
+		public int itemId;
+		public DateTime createdAt;
+		public readonly HashSet<int> donors = new HashSet<int>();
 	}
 
 	/// <summary>
@@ -81,6 +130,11 @@ namespace President.Server
 				return user;
 			}
 			return null;
+		}
+
+		public UserRecord ById(int id)
+		{
+			return m_byToken.Values.FirstOrDefault(x => x.id == id);
 		}
 
 		public IEnumerable<UserRecord> all

@@ -1,0 +1,349 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using President.App;
+using President.Models;
+using President.Models.Defs;
+using President.Networking;
+using President.Server;
+using UnityEngine;
+using Xunit;
+
+namespace President.Tests.Unit
+{
+	/// <summary>
+	/// The jobs that wait on the server, through the client's own requests (HttpManager and the
+	/// Api classes) against the game server stand-in started in this process on a free port, with
+	/// the shipped master data. A second player is a second login with the player prefs emptied.
+	/// </summary>
+	public class ServerJobTests : IDisposable
+	{
+		readonly GameServer m_server;
+		readonly Main m_main;
+		readonly string m_prefsFolder;
+
+		public ServerJobTests()
+		{
+			Engine.Reset();
+			Engine.realTime = true;
+			m_prefsFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "president-jobs-" + Guid.NewGuid().ToString("N"))).FullName;
+			Engine.playerPrefsPath = m_prefsFolder;
+			Engine.assetFolders["Assets/President/ExternalResources"] = Engine.resourcesPath;
+			DefManager.LoadFromExternalResources();
+
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			var url = "http://" + IPAddress.Loopback + ":" + ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			Environment.SetEnvironmentVariable(Credentials.SETTING_ENVIRONMENT_VARIABLE, url);
+			m_server = new GameServer(url);
+			m_server.Start();
+
+			var network = new GameObject("Network");
+			network.AddComponent<HTTP>();
+			network.AddComponent<ApiRequester>();
+			network.AddComponent<Credentials>();
+			network.AddComponent<ApiRegionManager>();
+			network.AddComponent<MultiPlayManager>();
+			network.AddComponent<AssetLoader>();
+			network.AddComponent<AssetDownloader>();
+			m_main = new GameObject("Main").AddComponent<NetworkingTests.PrefsOnlyMain>();
+			m_main.playerPrefsModel = PlayerPrefsModel.Load();
+		}
+
+		public void Dispose()
+		{
+			m_server.Stop();
+			Environment.SetEnvironmentVariable(Credentials.SETTING_ENVIRONMENT_VARIABLE, null);
+			Engine.Reset();
+			Engine.realTime = false;
+			Engine.playerPrefsPath = null;
+			Directory.Delete(m_prefsFolder, true);
+		}
+
+		/// <summary>
+		/// Sends a request whose callback takes no error, and runs frames until it answered.
+		/// </summary>
+		static T Wait<T>(Func<Action<T>, object> request)
+		{
+			var done = false;
+			var result = default(T);
+			request(r => { result = r; done = true; });
+			Assert.True(Engine.RunUntil(() => done, 600), "no answer");
+			return result;
+		}
+
+		static T Wait<T>(Func<Action<Error, T>, object> request, out Error error)
+		{
+			var done = false;
+			var result = default(T);
+			Error received = null;
+			request((e, r) => { received = e; result = r; done = true; });
+			Assert.True(Engine.RunUntil(() => done, 600), "no answer");
+			error = received;
+			return result;
+		}
+
+		/// <summary>
+		/// Logs in as a new player (the prefs emptied first) and sets the player as Main's.
+		/// </summary>
+		LoginModel NewPlayer()
+		{
+			m_main.playerPrefsModel.token = null;
+			Error error;
+			var login = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			m_main.loginUserModel = login.self;
+			return login;
+		}
+
+		/// <summary>
+		/// A second player finds the first among the recommended users, follows them (the first
+		/// then lists the second as a follower) and visits their city, whose owner and head office
+		/// the visit's login holds.
+		/// </summary>
+		[Fact]
+		public void APlayerIsRecommendedFollowedAndVisited()
+		{
+			var first = NewPlayer();
+			var second = NewPlayer();
+			var recommended = Wait<UserMinListModel>(cb => UserMinListModel.SearchRecomend(cb));
+			var other = recommended.users.Single();
+			Assert.Equal(first.self.id, other.id);
+			Assert.False(other.follow);
+
+			var friends = Wait<FriendUserModel>(cb => HttpManager.I.Follow(other.id, cb));
+			Assert.Equal(first.self.id, friends.follows.Single().id);
+			Assert.Empty(Wait<UserMinListModel>(cb => UserMinListModel.SearchRecomend(cb)).users);
+
+			Error error;
+			var visit = Wait<FriendLoginModel>(cb => HttpManager.I.ShowUser(cb, other.id), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.Equal(first.self.id, visit.self.id);
+			Assert.True(visit.isFollowed);
+			Assert.True(visit.buildings.Single().def.type.isHead);
+
+			// The first player's friend page shows the follower.
+			m_main.playerPrefsModel.token = m_server.users.ById(first.self.id).token;
+			var page = Wait<FriendUserModel>(cb => FriendUserModel.Load(cb));
+			Assert.Equal(second.self.id, page.followers.Single().id);
+			Assert.True(page.followers.Single().follower);
+		}
+
+		/// <summary>
+		/// A player is found by the invite code its settings show; a code nobody has is refused.
+		/// </summary>
+		[Fact]
+		public void APlayerIsFoundByInviteCode()
+		{
+			var first = (SingleLoginModel)NewPlayer();
+			NewPlayer();
+			Error error;
+			var found = Wait<UserMinListModel>(cb => UserMinListModel.SearchFromCode(first.setting.inviteCode, cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.Equal(first.self.id, found.users.Single().id);
+
+			Wait<UserMinListModel>(cb => UserMinListModel.SearchFromCode("000-000-000", cb), out error);
+			Assert.True(error.hasError);
+		}
+
+		/// <summary>
+		/// A running tournament is listed; an entry with no other player waiting is matched, after
+		/// the tournament's standby time, against a computer's mayor: the matchmaking channel gets
+		/// MatchingCompleteMsg, the battle's login holds both players' head offices and the
+		/// tournament's coin, and the finish ranks the player first by the people reported.
+		/// </summary>
+		[Fact]
+		public void AnEntryIsMatchedAgainstTheComputerAndFinishes()
+		{
+			var login = NewPlayer();
+			Error error;
+			var tournaments = Wait<List<TournamentModel>>(cb => new President.Models.Apis.Tournament.List().Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			var open = tournaments.First(x => x.Is1on1() && !x.isPractice);
+			Assert.True(open.startAt <= DateTime.UtcNow && DateTime.UtcNow < open.endAt);
+
+			var connected = false;
+			var completed = false;
+			MultiPlayManager.Instance.Use(MultiPlayManager.Usage.MATCHMAKE, e => connected = !e.hasError);
+			Assert.True(Engine.RunUntil(() => connected, 600), "no matchmaking channel");
+			MultiPlayManager.Instance.OnReceiveMsg += msg => msg.Dispatch<MatchingCompleteMsg>(m => completed = true);
+			var match = Wait<MatchMakingModel>(cb => new President.Models.Apis.MatchMaking.Start(open, string.Empty).Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.Equal(login.self.id, match.users.Single().id);
+			Assert.True(Engine.RunUntil(() => completed, 2000), "no MatchingCompleteMsg");
+
+			Wait<None>(cb => new President.Models.Apis.MatchMaking.Finish().Request(cb), out error);
+			var area = Wait<MultiAreaModel>(cb => new President.Models.Apis.MultiPlay.GetMultiArea().Request(cb), out error);
+			Assert.Equal(2, area.users.Count);
+			var battle = Wait<MultiLoginModel>(cb => new President.Models.Apis.MultiPlay.Start(area.multiAreaId, 0).Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.Equal(open.coin, battle.user.coin);
+			Assert.True(battle.otherUsers.Single().isNpc);
+			Assert.Equal(2, battle.buildings.Count(x => x.def.type.isHead));
+
+			var mine = battle.areas.Get(battle.user);
+			mine.people = 10;
+			var finish = Wait<FinishModel>(cb => new President.Models.Apis.MultiPlay.Finish(battle.areas.ToList()).Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.Equal(1, finish.rank);
+			Assert.True(finish.afterRate > finish.beforeRate);
+		}
+
+		/// <summary>
+		/// Sends actions as the player of login.
+		/// </summary>
+		void Send(LoginModel login, params PresidentAction[] actions)
+		{
+			var session = login.DeriveSession();
+			foreach (var action in actions)
+			{
+				action.executingContext = session.self;
+			}
+			var list = new ActionListModel(actions[0]);
+			foreach (var action in actions.Skip(1))
+			{
+				list.Pack(action, true);
+			}
+			Error error;
+			Wait<None>(cb => HttpManager.I.GenSendAction(list, 0).RequestWithRetry(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+		}
+
+		/// <summary>
+		/// No login bonus while the first tutorial scene plays; once it is played, the day's first
+		/// login gets one (an item, put in the present box) and the next login of the day none. The
+		/// present is accepted into the player's items.
+		/// </summary>
+		[Fact]
+		public void TheDaysLoginBonusIsAPresentThatIsAccepted()
+		{
+			var login = NewPlayer();
+			Error error;
+			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error));
+			Send(login, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
+
+			var bonus = Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			var reward = Assert.IsType<ItemReward>(bonus.bonus.reward);
+			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error));
+
+			Assert.Equal(1, Wait<NoticeModel>(cb => new President.Models.Apis.PresentCount().Request(cb), out error).notice);
+			var present = Wait<List<PresentModel>>(cb => new President.Models.Apis.PresentList(0, 5).Request(cb), out error).Single();
+			Assert.IsType<ItemPresent>(present.item);
+			var accepted = Wait<AcceptModel>(cb => HttpManager.I.AcceptPresent(present.id, cb));
+			Assert.Equal(1, accepted.accpetNum);
+			Assert.Equal(0, accepted.notice);
+			Assert.Equal(1, accepted.user.defaultItems.Single(x => x.Item.id == reward.item.id).count);
+			Assert.Equal(0, Wait<AcceptModel>(cb => HttpManager.I.AcceptPresent(present.id, cb)).accpetNum);
+		}
+
+		/// <summary>
+		/// A new player has every mission of the master data; one the client reports cleared is
+		/// gone from the mission list and from the next login.
+		/// </summary>
+		[Fact]
+		public void AClearedMissionLeavesTheList()
+		{
+			var login = (SingleLoginModel)NewPlayer();
+			Assert.Equal(Def<MissionDef>.GetAll().Count(), login.missions.Count());
+			var mission = login.missions.First();
+			Send(login, new StartMissionAction(mission), new FinishMissionAction(mission));
+
+			Error error;
+			var missions = Wait<List<MissionModel>>(cb => HttpManager.I.MissionList(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.DoesNotContain(missions, x => x.defId == mission.defId);
+			var again = (SingleLoginModel)Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Equal(login.missions.Count() - 1, again.missions.Count());
+		}
+
+		/// <summary>
+		/// Once the player reaches the trouble level of the master data, a login reserves a trouble
+		/// for a kind of building the city has (a house built); the client's start of it takes the reservation.
+		/// </summary>
+		[Fact]
+		public void ATroubleIsReservedAtTheTroubleLevel()
+		{
+			var login = NewPlayer();
+			Error error;
+			var trigger = Def<ConstantsDef>.GetAll().First().happeningTriggerLevel;
+			Assert.Empty(login.reservedHappening);
+			var houses = Def<StoreBuildingDef>.GetAll().First(x => HappeningTargetDef.GetAll().Any(t => t.buildingType == x.building.type));
+			Send(login, new StartBuildingAction(new PriceModel(), houses, 0, 0, false, true), new LevelUpAction(trigger));
+
+			var again = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			var reserve = again.reservedHappening.Single();
+			var house = again.buildings.Single(x => !x.def.type.isHead);
+			Assert.Contains(HappeningTargetDef.Get(reserve.happening.happeningDef), x => x == house.def.type);
+			Assert.True(again.happeningMaxNum > 0);
+
+			Send(again, new StartHappeningAction(house, reserve));
+			var later = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.NotEqual(reserve.userHappeningId, later.reservedHappening.Single().userHappeningId);
+		}
+
+		/// <summary>
+		/// Every third login brings a gold mine that pays coin.
+		/// </summary>
+		[Fact]
+		public void AGoldMineComesEveryThirdLogin()
+		{
+			NewPlayer();
+			Error error;
+			Assert.Null(Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error).surprise);
+			var third = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Equal(SurpriseModel.Type.COIN, third.surprise.type);
+			Assert.IsType<CoinReward>(third.surprise.defaultReward);
+		}
+
+		/// <summary>
+		/// The gachas are listed with master-data buildings as prizes; the item-paid one draws a
+		/// prize into storage for the piece of wood the first login bonus gave, and refuses once it
+		/// is spent; the gold-paid one is refused.
+		/// </summary>
+		[Fact]
+		public void AGachaDrawsABuildingForItsItem()
+		{
+			var login = NewPlayer();
+			Send(login, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
+			Error error;
+			Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error);
+			Wait<AcceptModel>(cb => HttpManager.I.AcceptAllPresent(cb));
+
+			var gachas = Wait<GachaListModel>(cb => HttpManager.I.GachaList(cb), out error).gachas;
+			var byItem = gachas.Single(x => x.isItemGacha);
+			Assert.All(byItem.gachaItems, x => Assert.NotNull(Def<BuildingDef>.SafeGet(x.buildingId)));
+			var ids = byItem.gachaSets.Select(x => x.id).ToList();
+			var drawn = Wait<GachaDrawModel>(cb => HttpManager.I.GachaDrawPrice(byItem.id, ids, cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.Contains(drawn.items.Single().buildingId, byItem.gachaItems.Select(x => x.buildingId));
+			Wait<GachaDrawModel>(cb => HttpManager.I.GachaDrawPrice(byItem.id, ids, cb), out error);
+			Assert.True(error.hasError);
+
+			var byGold = gachas.Single(x => !x.isItemGacha);
+			Wait<GachaDrawModel>(cb => HttpManager.I.GachaDraw(byGold.id, byGold.gachaSets.Select(x => x.id).ToList(), 0, byGold.needGold, cb), out error);
+			Assert.True(error.hasError);
+		}
+
+		/// <summary>
+		/// The gold packs of the settings are on sale, so the client's purchase gates run, and the
+		/// server still refuses to charge.
+		/// </summary>
+		[Fact]
+		public void GoldPacksAreListedButNotSold()
+		{
+			NewPlayer();
+			Error error;
+			var packs = Wait<PurchaseListResult>(cb => HttpManager.I.PurchaseList(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			var pack = packs.items.First();
+			Assert.True(pack.gold > 0);
+			var check = Wait<CanPurchaseResult>(cb => HttpManager.I.CanPurchase(pack.productId, Native.GetMarketType(), cb), out error);
+			Assert.NotEqual(1, check.result);
+		}
+	}
+}
