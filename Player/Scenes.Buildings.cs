@@ -130,6 +130,7 @@ namespace President.Player
 				foreach (var prefab in block.GetType().GetFields().Select(f => f.GetValue(block)).OfType<Component>())
 				{
 					Wire(prefab, prefab, 0);
+					BuildingBalloon(prefab);
 					// A time bar reads the ProgressBar below it, on its bar.
 					var bar = prefab.GetType().GetField("ProgressBar");
 					if (bar != null) AddWired(((Transform)bar.GetValue(prefab)).gameObject, "ProgressBar");

@@ -40,6 +40,22 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void ABuildingsBalloonSendsItsSectionsCommandToTheirScreens()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, InCity), "no InGameState: " + Scenes.CurrentMainState());
+			// A tap on the head office selects it, which shows its info balloon.
+			var office = Grid.GridFacade.Instance.buildings.Single(x => x.model.def.type.isHead);
+			Grid.GridInput.Instance.SelectBuilding(office, true);
+			UnityEngine.Engine.RunFrames(2);
+			var balloon = (BuildingInfo)UnityEngine.Object.FindObjectsOfType(typeof(BuildingInfo)).Single(x => ((BuildingInfo)x).gameObject.activeInHierarchy && x.name.EndsWith("(Clone)"));
+
+			// The exchange section's button (a social-exchange building shows it).
+			balloon.GetComponent<Binders.BindingContext>().Invoke("Exchange");
+			UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "ExchangeState", 100);
+			Assert.Equal("ExchangeState", Scenes.CurrentMainState());
+		}
+
+		[Fact]
 		public void ThePictureBookButtonOpensThePictureBook()
 		{
 			Assert.True(StartTests.Play(StartTests.NAME, InCity),

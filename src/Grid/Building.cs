@@ -143,6 +143,12 @@ namespace President.Grid
 					return;
 				}
 				m_selected = value;
+				// The info balloon shows while the building is selected.
+				var info = m_handlers.OfType<BuildingInfoController>().FirstOrDefault();
+				if (info != null)
+				{
+					info.SelectBuilding(m_selected);
+				}
 				if (m_selected)
 				{
 					// Selecting is what a tap on the building does.
