@@ -44,7 +44,8 @@ namespace President.Player
 		/// Gives each panel that PanelManager shows its CommandButtons, and so the parts of it
 		/// that its code binds (its GameObject fields named ...Panel) with their BindingContext;
 		/// and a panel made from a blank placeholder the UI camera in place of the blank one it
-		/// was given.
+		/// was given, and the serialized values that the placeholder left empty (its strings,
+		/// lists and serializable classes) as a scene object's.
 		/// </summary>
 		class PanelCommands : MonoBehaviour
 		{
@@ -53,6 +54,10 @@ namespace President.Player
 				GetComponent<PanelManager>().OnPanelShow += panel =>
 				{
 					if (panel.GUICamera != null && panel.GUICamera.transform.IsChildOf(panel.transform)) UseUICamera(panel);
+					foreach (var field in SerializedFields(panel.GetType()).Where(f => f.GetValue(panel) == null && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)))
+					{
+						field.SetValue(panel, Fill(field.FieldType, field.Name, panel, 0));
+					}
 					if (panel.GetComponent<CommandButtons>() == null) panel.gameObject.AddComponent<CommandButtons>();
 					foreach (var field in SerializedFields(panel.GetType()).Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Panel")))
 					{

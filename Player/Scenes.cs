@@ -206,6 +206,26 @@ namespace President.Player
 				info.AddComponent<tk2dSprite>();
 				UseUICamera(panel);
 			});
+			// The performance settings' high-visual switches, which the state finds by their path.
+			Engine.RegisterPrefab("Panels/PerformanceSettingsPanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				foreach (var path in new[] { "Panel/visualControl/enableHighVisual/SwitchSingle/", "Panel/UIControl/enableHighVisual/SwitchSingle/" })
+				{
+					foreach (var name in new[] { "Switch_On", "Switch_Off" })
+					{
+						var parent = go.transform;
+						foreach (var part in (path + name).Split('/'))
+						{
+							var child = parent.Find(part) ?? new GameObject(part).transform;
+							child.parent = parent;
+							parent = child;
+						}
+						AddWired(parent.gameObject, "DragButton");
+					}
+				}
+				Add(go, "President.BasicPanel");
+			});
 			RegisterNamePanels();
 			RegisterBuildingParts();
 			// The talking characters (the level-up's announcer...) carry Character, and the Animator
@@ -451,6 +471,10 @@ namespace President.Player
 			// and the display manager name it.
 			camera.orthographic = true;
 			camera.orthographicSize = Engine.screenHeight / 2f;
+			// tk2d lays the UI out for the screen's own resolution through this camera.
+			var tk2d = uiCamera.AddComponent<tk2dCamera>();
+			tk2d.nativeResolutionWidth = Engine.screenWidth;
+			tk2d.nativeResolutionHeight = Engine.screenHeight;
 			SetField(Add(uiCamera, "President.Views.UICamera"), "m_mainCamera", camera);
 			objects.Add(uiCamera);
 			foreach (var spec in s_services)

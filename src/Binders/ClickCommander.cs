@@ -8,7 +8,7 @@ namespace President.Binders
         protected bool m_isArgs;
         /// <summary>
         /// Hooks both a Button and a ButtonToggle if both are present, so one object can send the
-        /// command from either.
+        /// command from either; a ButtonToggle alone (which is a Button too) is hooked once.
         /// </summary>
         protected void Awake()
         {
@@ -30,7 +30,7 @@ namespace President.Binders
             }
 
             ButtonToggle buttonToggle = GetComponent<ButtonToggle>();
-            if (buttonToggle != null)
+            if (buttonToggle != null && buttonToggle != button)
             {
                 buttonToggle.Method = string.Empty;
                 buttonToggle.IsCommand = true;
