@@ -44,8 +44,9 @@ namespace President.Player
 		/// Gives each panel that PanelManager shows its CommandButtons, and so the parts of it
 		/// that its code binds (its GameObject fields named ...Panel) with their BindingContext;
 		/// and a panel made from a blank placeholder the UI camera in place of the blank one it
-		/// was given, and the serialized values that the placeholder left empty (its strings,
-		/// lists and serializable classes) as a scene object's.
+		/// was given (the panel takes the UI camera at Start), and the serialized values that the
+		/// placeholder left empty (its transforms, strings, lists and serializable classes) as a
+		/// scene object's.
 		/// </summary>
 		class PanelCommands : MonoBehaviour
 		{
@@ -54,7 +55,7 @@ namespace President.Player
 				GetComponent<PanelManager>().OnPanelShow += panel =>
 				{
 					if (panel.GUICamera != null && panel.GUICamera.transform.IsChildOf(panel.transform)) UseUICamera(panel);
-					foreach (var field in SerializedFields(panel.GetType()).Where(f => f.GetValue(panel) == null && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)))
+					foreach (var field in SerializedFields(panel.GetType()).Where(f => f.GetValue(panel) == null && f.FieldType != typeof(Camera)))
 					{
 						field.SetValue(panel, Fill(field.FieldType, field.Name, panel, 0));
 					}
@@ -133,15 +134,15 @@ namespace President.Player
 
 			/// <summary>
 			/// A button for each method that the panel's class gives its buttons to call (a
-			/// protected one without arguments: PanelGeneralConfirm's Ok, Ok2 and Cancel), named
-			/// after it.
+			/// protected one without arguments: PanelGeneralConfirm's Ok, Ok2 and Cancel; and
+			/// BasicPanel's RequestClose and RequestBack), named after it.
 			/// </summary>
 			void Receivers(PanelBase panel)
 			{
 				var messages = new[] { "Awake", "Start", "Update", "LateUpdate", "OnEnable", "OnDisable", "OnDestroy" };
-				foreach (var method in panel.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
-					.Where(m => m.IsFamily && !m.IsVirtual && !m.IsSpecialName && m.GetParameters().Length == 0 && !messages.Contains(m.Name)
-						&& m.DeclaringType != typeof(PanelBase) && m.DeclaringType != typeof(Panel) && m.DeclaringType != typeof(BasicPanel)))
+				foreach (var method in panel.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+					.Where(m => (m.IsFamily ? m.DeclaringType != typeof(BasicPanel) : m.DeclaringType == typeof(BasicPanel)) && !m.IsVirtual && !m.IsSpecialName
+						&& m.GetParameters().Length == 0 && !messages.Contains(m.Name) && m.DeclaringType != typeof(PanelBase) && m.DeclaringType != typeof(Panel)))
 				{
 					var button = UIButton(gameObject, method.Name);
 					button.GetComponent<BoxCollider>().size = new Vector3(WIDTH, HEIGHT, 1);

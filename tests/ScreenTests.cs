@@ -123,6 +123,16 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void TheHudsFriendCommandLeadsThroughThePassportToTheFriendList()
+		{
+			// A new player reads the passport's manual, keeps the visitor shown and confirms it,
+			// which sends the passport and opens the friend list.
+			Assert.True(StartTests.Play(StartTests.NAME + "tap OnFriend\ntap RequestClose\ntap OnNext\ntap VisitorConfirmPanel/OnNext\n", () => Showing("FriendPanel2")),
+				"no friend list: " + Scenes.CurrentMainState());
+			Assert.Equal("FriendSelectState", Scenes.CurrentMainState());
+		}
+
+		[Fact]
 		public void TheHudsRankingCommandOpensTheRanking()
 		{
 			Assert.True(StartTests.Play(StartTests.NAME + "tap OnRanking\n", () => Scenes.CurrentMainState() == "StarCoinRankingState"),
