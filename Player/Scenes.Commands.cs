@@ -133,16 +133,18 @@ namespace President.Player
 			}
 
 			/// <summary>
-			/// A button for each method that the panel's class gives its buttons to call (a
-			/// protected one without arguments: PanelGeneralConfirm's Ok, Ok2 and Cancel; and
-			/// BasicPanel's RequestClose and RequestBack), named after it.
+			/// A button for each method that the panel's class gives its buttons to call, one
+			/// without arguments that is protected (PanelGeneralConfirm's Ok, Ok2 and Cancel) or
+			/// public and named On... or Request... (PanelSetUserComment's OnInputComment,
+			/// BasicPanel's RequestClose), named after it, unless a button of the panel calls it.
 			/// </summary>
 			void Receivers(PanelBase panel)
 			{
 				var messages = new[] { "Awake", "Start", "Update", "LateUpdate", "OnEnable", "OnDisable", "OnDestroy" };
+				var called = GetComponentsInChildren<Button>(true).Select(b => b.Method).ToList();
 				foreach (var method in panel.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-					.Where(m => (m.IsFamily ? m.DeclaringType != typeof(BasicPanel) : m.DeclaringType == typeof(BasicPanel)) && !m.IsVirtual && !m.IsSpecialName
-						&& m.GetParameters().Length == 0 && !messages.Contains(m.Name) && m.DeclaringType != typeof(PanelBase) && m.DeclaringType != typeof(Panel)))
+					.Where(m => (m.IsFamily || m.IsPublic && (m.Name.StartsWith("On") || m.Name.StartsWith("Request"))) && !m.IsVirtual && !m.IsSpecialName
+						&& m.GetParameters().Length == 0 && !messages.Contains(m.Name) && !called.Contains(m.Name) && m.DeclaringType != typeof(PanelBase) && m.DeclaringType != typeof(Panel)))
 				{
 					var button = UIButton(gameObject, method.Name);
 					button.GetComponent<BoxCollider>().size = new Vector3(WIDTH, HEIGHT, 1);

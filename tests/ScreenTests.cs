@@ -106,6 +106,13 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void TheProfilesCommentIsTypedAndKept()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_CONFIG\nwait 100\ntap ProfileButton\nwait 100\ntap OnChangeComment\ntap OnInputComment\ntext Hello\ntap OnOk\n",
+				() => Session.current != null && Session.current.user != null && Session.current.user.comment == "Hello"), "no comment kept: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
 		public void TheLevelUpScreensUpgradeChecksTheCoin()
 		{
 			// A new city's head office costs more coin than the start's to raise.
