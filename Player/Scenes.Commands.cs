@@ -78,9 +78,9 @@ namespace President.Player
 		/// it already. On a panel, its fields that hold buttons are made tappable, each sending the
 		/// command named after it (m_push: OnPush) if there is one, and the methods its buttons
 		/// call get a button each. Each list of view models that the model holds is listed by a
-		/// ListBinder whose items are "Player/ListItem". A list
-		/// item names itself after its item (the model's name). A panel's buttons take the free
-		/// places of a grid over the screen, an item's buttons lines of four from its left.
+		/// ListBinder whose items are "Player/ListItem"; a list item names itself after its item
+		/// (the model's name). A panel's buttons take the free places of a grid over the screen,
+		/// an item's buttons lines of four from its left.
 		/// </summary>
 		public class CommandButtons : President.Binders.Binder
 		{
