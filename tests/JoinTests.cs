@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using President.Models;
 using President.Player;
 using Xunit;
 
@@ -17,6 +20,16 @@ namespace President.Tests.Unit
 			m_start.Dispose();
 		}
 
+		/// <summary>
+		/// The new mayor is named and the first tutorial scene has ended: the city takes the HUD's
+		/// taps and shows its queued events.
+		/// </summary>
+		static bool InCity()
+		{
+			return Scenes.CurrentMainState() == "InGameState" && Session.current.self.name == "Mayor"
+				&& !Tutorial.TutorialController.Instance.processing && !Views.PanelManager.Instance.IsShowing;
+		}
+
 		[Fact]
 		public void TheShopButtonOpensTheShopAfterTheMissionScreenClosed()
 		{
@@ -24,6 +37,65 @@ namespace President.Tests.Unit
 			// button back up after; the shop button beside it then still opens the shop.
 			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_MISSION\nwait 300\nkey Escape\nwait 500\ntap BTN_BUILD\n",
 				() => Scenes.CurrentMainState() == "ShopState"), "no ShopState: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void ThePictureBookButtonOpensThePictureBook()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, InCity),
+				"no InGameState: " + Scenes.CurrentMainState());
+			// The HUD button's method, which sends OnOpenPictureBook to the game view model.
+			GameUI.Instance.OpenPictureBook();
+			UnityEngine.Engine.RunFrames(2);
+			var panel = Views.PanelManager.Instance.GetPanel("PictureBookPanel");
+			Assert.True(panel is PanelPictureBook && panel.gameObject.activeInHierarchy, "the picture book is not shown");
+		}
+
+		[Fact]
+		public void ZoomingTheCityOutOffersTheOverlook()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, InCity), "no InGameState: " + Scenes.CurrentMainState());
+			// A pinch outwards, past the controller's overlook start.
+			var camera = Grid.GridCamera.Instance;
+			camera.zoomValue += 100;
+			UnityEngine.Engine.RunUntil(() => Views.PanelManager.Instance.HasPanel("OverlookPanel"), 100);
+			var panel = Views.PanelManager.Instance.GetPanel("OverlookPanel") as PanelOverlook;
+			Assert.True(panel != null, "no overlook panel");
+			Assert.IsType<Grid.GridViewer>(Grid.GridFacade.Instance.GetCurrentState());
+		}
+
+		[Fact]
+		public void AMissionMobsBalloonHoldsTheCityUntilTheMobLeaves()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, InCity), "no InGameState: " + Scenes.CurrentMainState());
+			// A friend's event mission walks out of a building, as Base.FriendEvent sends it.
+			var mission = new DummyMissionModel(Def<Models.Defs.MissionDef>.GetAll().First(), 0);
+			mission.parent = new Missions();
+			MobController.Instance.AddMob(new List<Models.Defs.MobDef> { Def<Models.Defs.MobDef>.Get(1) }, Session.current.user.buildings.First(), mission);
+			Grid.Mob mob = null;
+			UnityEngine.Engine.RunUntil(() => (mob = MobController.Instance.mobs.FirstOrDefault(x => x.mission != null && x.charactor != null)) != null, 300);
+			Assert.NotNull(mob);
+
+			// Its balloon is tapped.
+			mob.mission.OnBalloon();
+			UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "MobMessageState", 100);
+			Assert.Equal("MobMessageState", Scenes.CurrentMainState());
+			// The mob leaves as its closed balloon takes it away.
+			MobController.Instance.RemoveMob(mob, true);
+			UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState", 100);
+			Assert.Equal("InGameState", Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void ACompletedHuntShowsItsRewardsOverTheCity()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, InCity),
+				"no InGameState: " + Scenes.CurrentMainState());
+			// As a hunt's last capture completes it (HuntingModel.CaptureTarget).
+			Session.current.user.CompleteHunt(new HuntingModel());
+			UnityEngine.Engine.RunUntil(() => Views.PanelManager.Instance.HasPanel("HappeningCompletePanel"), 100);
+			Assert.True(Views.PanelManager.Instance.GetPanel("HappeningCompletePanel") is HappeningCompletePanel, "no hunt reward panel " + App.Main.Instance.eventQueue.count + " " + Views.PanelManager.Instance.IsShowing + " " + Tutorial.TutorialController.Instance.processing);
+			Assert.Equal("InGameState", Scenes.CurrentMainState());
 		}
 	}
 }
