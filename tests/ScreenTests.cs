@@ -106,6 +106,13 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void TheProfilesCommentIsTypedAndKept()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_CONFIG\nwait 100\ntap ProfileButton\nwait 100\ntap OnChangeComment\ntap OnInputComment\ntext Hello\ntap OnOk\n",
+				() => Session.current != null && Session.current.user != null && Session.current.user.comment == "Hello"), "no comment kept: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
 		public void TheLevelUpScreensUpgradeChecksTheCoin()
 		{
 			// A new city's head office costs more coin than the start's to raise.
@@ -120,6 +127,16 @@ namespace President.Tests.Unit
 			// The answer of the accept-all request opens its confirmation.
 			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_PRESENT\nwait 300\ntap OnAcceptAll\n", () => Showing("PresentConfirmPanel")),
 				"no accept-all answer: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void TheHudsFriendCommandLeadsThroughThePassportToTheFriendList()
+		{
+			// A new player reads the passport's manual, keeps the visitor shown and confirms it,
+			// which sends the passport and opens the friend list.
+			Assert.True(StartTests.Play(StartTests.NAME + "tap OnFriend\ntap RequestClose\ntap OnNext\ntap VisitorConfirmPanel/OnNext\n", () => Showing("FriendPanel2")),
+				"no friend list: " + Scenes.CurrentMainState());
+			Assert.Equal("FriendSelectState", Scenes.CurrentMainState());
 		}
 
 		[Fact]
