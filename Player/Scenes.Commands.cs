@@ -44,7 +44,9 @@ namespace President.Player
 		/// Gives each panel that PanelManager shows its CommandButtons, and so the parts of it
 		/// that its code binds (its GameObject fields named ...Panel) with their BindingContext;
 		/// and a panel made from a blank placeholder the UI camera in place of the blank one it
-		/// was given.
+		/// was given (the panel takes the UI camera at Start), and the serialized values that the
+		/// placeholder left empty (its transforms, strings, lists and serializable classes) as a
+		/// scene object's.
 		/// </summary>
 		class PanelCommands : MonoBehaviour
 		{
@@ -53,6 +55,10 @@ namespace President.Player
 				GetComponent<PanelManager>().OnPanelShow += panel =>
 				{
 					if (panel.GUICamera != null && panel.GUICamera.transform.IsChildOf(panel.transform)) UseUICamera(panel);
+					foreach (var field in SerializedFields(panel.GetType()).Where(f => f.GetValue(panel) == null && f.FieldType != typeof(Camera)))
+					{
+						field.SetValue(panel, Fill(field.FieldType, field.Name, panel, 0));
+					}
 					if (panel.GetComponent<CommandButtons>() == null) panel.gameObject.AddComponent<CommandButtons>();
 					foreach (var field in SerializedFields(panel.GetType()).Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Panel")))
 					{
@@ -72,9 +78,9 @@ namespace President.Player
 		/// it already. On a panel, its fields that hold buttons are made tappable, each sending the
 		/// command named after it (m_push: OnPush) if there is one, and the methods its buttons
 		/// call get a button each. Each list of view models that the model holds is listed by a
-		/// ListBinder whose items are "Player/ListItem". A list
-		/// item names itself after its item (the model's name). A panel's buttons take the free
-		/// places of a grid over the screen, an item's buttons lines of four from its left.
+		/// ListBinder whose items are "Player/ListItem"; a list item names itself after its item
+		/// (the model's name). A panel's buttons take the free places of a grid over the screen,
+		/// an item's buttons lines of four from its left.
 		/// </summary>
 		public class CommandButtons : President.Binders.Binder
 		{
@@ -127,16 +133,18 @@ namespace President.Player
 			}
 
 			/// <summary>
-			/// A button for each method that the panel's class gives its buttons to call (a
-			/// protected one without arguments: PanelGeneralConfirm's Ok, Ok2 and Cancel), named
-			/// after it.
+			/// A button for each method that the panel's class gives its buttons to call, one
+			/// without arguments that is protected (PanelGeneralConfirm's Ok, Ok2 and Cancel) or
+			/// public and named On... or Request... (PanelSetUserComment's OnInputComment,
+			/// BasicPanel's RequestClose), named after it, unless a button of the panel calls it.
 			/// </summary>
 			void Receivers(PanelBase panel)
 			{
 				var messages = new[] { "Awake", "Start", "Update", "LateUpdate", "OnEnable", "OnDisable", "OnDestroy" };
-				foreach (var method in panel.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
-					.Where(m => m.IsFamily && !m.IsVirtual && !m.IsSpecialName && m.GetParameters().Length == 0 && !messages.Contains(m.Name)
-						&& m.DeclaringType != typeof(PanelBase) && m.DeclaringType != typeof(Panel) && m.DeclaringType != typeof(BasicPanel)))
+				var called = GetComponentsInChildren<Button>(true).Select(b => b.Method).ToList();
+				foreach (var method in panel.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+					.Where(m => (m.IsFamily || m.IsPublic && (m.Name.StartsWith("On") || m.Name.StartsWith("Request"))) && !m.IsVirtual && !m.IsSpecialName
+						&& m.GetParameters().Length == 0 && !messages.Contains(m.Name) && !called.Contains(m.Name) && m.DeclaringType != typeof(PanelBase) && m.DeclaringType != typeof(Panel)))
 				{
 					var button = UIButton(gameObject, method.Name);
 					button.GetComponent<BoxCollider>().size = new Vector3(WIDTH, HEIGHT, 1);
