@@ -214,15 +214,32 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// No login bonus while the first tutorial scene plays; once it is played, the day's first
-		/// login gets one (an item, put in the present box) and the next login of the day none. The
-		/// present is accepted into the player's items.
+		/// The player of login as if they had started the day before.
+		/// </summary>
+		void StartedYesterday(LoginModel login)
+		{
+			lock (m_server.users)
+			{
+				m_server.users.ById(login.self.id).firstDay = DateTime.UtcNow.Date.AddDays(-1);
+			}
+		}
+
+		/// <summary>
+		/// No login bonus on the day a player starts, nor while the first tutorial scene plays; once
+		/// it is played, the first login of a later day gets one (an item, put in the present box)
+		/// and the next login of the day none. The present is accepted into the player's items.
 		/// </summary>
 		[Fact]
 		public void TheDaysLoginBonusIsAPresentThatIsAccepted()
 		{
+			var today = NewPlayer();
+			Send(today, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
+			Error none;
+			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out none));
+
 			var login = NewPlayer();
 			Error error;
+			StartedYesterday(login);
 			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error));
 			Send(login, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
 
@@ -310,6 +327,7 @@ namespace President.Tests.Unit
 		public void AGachaDrawsABuildingForItsItem()
 		{
 			var login = NewPlayer();
+			StartedYesterday(login);
 			Send(login, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
 			Error error;
 			Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error);
@@ -427,6 +445,7 @@ namespace President.Tests.Unit
 			Assert.False(error.hasError, error.ToString());
 
 			var giver = NewPlayer();
+			StartedYesterday(giver);
 			Send(giver, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
 			var login = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
 			Assert.True(login.hasExchangeRequest);

@@ -178,6 +178,19 @@ namespace President.Server
 					answer.data = Login(current, user);
 					return true;
 
+				case "/multi-plays/force-end":
+					// The player leaves the battle before its end.
+					if (current != null && current.complete)
+					{
+						current.finished.Add(user.id);
+						if (current.players.Where(x => x.id < NPC_ID).All(x => current.finished.Contains(x.id)))
+						{
+							m_matches.Remove(current);
+						}
+					}
+					answer.data = null;
+					return true;
+
 				case "/multi-plays/finish":
 					if (current == null || !current.complete)
 					{

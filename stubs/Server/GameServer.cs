@@ -288,6 +288,12 @@ namespace President.Server
 			{
 				case "/users/login":
 					user.loginCount++;
+					if (user.lastLoginDay != DateTime.UtcNow.Date)
+					{
+						// A day the player plays on.
+						user.lastLoginDay = DateTime.UtcNow.Date;
+						user.city["totalPlayDayCount"] = Convert.ToInt32(user.city["totalPlayDayCount"]) + 1;
+					}
 					answer.data = m_cities.LoginAnswer(user, false);
 					m_extras.Fill(user, (Dictionary<string, object>)answer.data);
 					answer.headers[ApiRequester.HEADER_REGION] = user.region;

@@ -9,7 +9,8 @@ namespace President.Server
 	/// <summary>
 	/// What the server gives a player: the present box (presents it put there itself: the login
 	/// bonus, items other players sent) with accepting one or all, the login bonus due on the
-	/// player's first login of a day once the first tutorial scene is played (the n-th bonus is
+	/// player's first login of each day after the day they started, once the first tutorial scene is
+	/// played (the n-th bonus is
 	/// one of the n-th item of the master data, a round being one of each; it goes to the present box), and
 	/// the missions of the master data the player has not cleared.
 	/// </summary>
@@ -174,15 +175,15 @@ namespace President.Server
 		}
 
 		/// <summary>
-		/// The LoginBonusModel of this login, or null when none is due: the player has had today's,
-		/// or still plays the first tutorial scene.
+		/// The LoginBonusModel of this login, or null when none is due: the player started today, has
+		/// had today's, or still plays the first tutorial scene.
 		/// </summary>
 		private Dictionary<string, object> LoginBonus(UserRecord record)
 		{
 			var today = DateTime.UtcNow.Date;
 			var first = Def<SceneDef>.GetAll().OrderBy(x => x.id).FirstOrDefault();
 			var items = Def<ItemDef>.GetAll().OrderBy(x => x.id).ToList();
-			if (record.lastBonusDay == today || items.Count == 0
+			if (record.lastBonusDay == today || today <= record.firstDay || items.Count == 0
 				|| first != null && Trees.List(record.city, "scenes").Any(x => Convert.ToInt32(x) == first.id))
 			{
 				return null;

@@ -50,6 +50,11 @@ namespace President.Server
 		/// The day of the last login bonus, and how many the player had.
 		/// </summary>
 		public DateTime? lastBonusDay;
+		/// <summary>
+		/// The day (UTC) the player started, and the last day they logged in.
+		/// </summary>
+		public DateTime firstDay = DateTime.UtcNow.Date;
+		public DateTime lastLoginDay = DateTime.UtcNow.Date;
 		public int bonusDays;
 		/// <summary>
 		/// The ids of the missions the player cleared.
