@@ -157,6 +157,12 @@ namespace President.Server
 					return true;
 
 				case "/user-matchings/finish":
+					// The player ends the matchmaking: the match goes ahead with whoever is in it,
+					// the computer's mayors filling the rest.
+					if (current != null)
+					{
+						Complete(current);
+					}
 					answer.data = null;
 					return true;
 

@@ -393,6 +393,11 @@ namespace President.Server
 					return;
 				}
 
+				case "/mining/gold":
+					// Mining paid with gold: gold is not sold here.
+					answer.Fail(1, "not enough gold");
+					return;
+
 				case "/layouts/start":
 					// The new layout comes in batches of this many buildings, one after the other.
 					answer.data = new Dictionary<string, object> { { "sendCount", LAYOUT_BATCH }, { "delayTime", 0 } };
