@@ -16,16 +16,20 @@ namespace President.Player
 		const BindingFlags MEMBERS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
 
 		/// <summary>
-		/// The item prefab of the lists that CommandButtons gives a panel: the BindingContext the
-		/// ListBinder binds, and the buttons of the item's commands.
+		/// The item prefab of the lists that CommandButtons gives a panel, and the shop's tabs of
+		/// gachas, event items and stock that PanelBuild binds as it lists them: the
+		/// BindingContext that is bound, and the buttons of the item's commands.
 		/// </summary>
 		static void RegisterCommands()
 		{
-			Engine.RegisterPrefab("Player/ListItem", go =>
+			foreach (var item in new[] { "Player/ListItem", "Panels/GachaTab3", "Panels/EventTab", "Panels/StockTab" })
 			{
-				go.AddComponent<BindingContext>();
-				go.AddComponent<CommandButtons>().item = true;
-			});
+				Engine.RegisterPrefab(item, go =>
+				{
+					go.AddComponent<BindingContext>();
+					go.AddComponent<CommandButtons>().item = true;
+				});
+			}
 		}
 
 		/// <summary>
@@ -79,13 +83,13 @@ namespace President.Player
 		/// command named after it (m_push: OnPush) if there is one, and the methods its buttons
 		/// call get a button each. Each list of view models that the model holds is listed by a
 		/// ListBinder whose items are "Player/ListItem"; a list item names itself after its item
-		/// (the model's name). A panel's buttons take the free places of a grid over the screen,
+		/// (the model's name, or else its title). A panel's buttons take the free places of a grid over the screen,
 		/// an item's buttons lines of four from its left.
 		/// </summary>
 		public class CommandButtons : President.Binders.Binder
 		{
-			const float WIDTH = 150, HEIGHT = 50, STEP = 60;
-			static readonly float[] s_columns = { -240, -80, 80, 240 };
+			const float WIDTH = 100, HEIGHT = 50, STEP = 60;
+			static readonly float[] s_columns = { -265, -160, -55, 55, 160, 265 };
 			static readonly FieldInfo s_command = typeof(Commander).GetField("m_command", BindingFlags.Instance | BindingFlags.NonPublic);
 
 			public bool item;
@@ -103,7 +107,8 @@ namespace President.Player
 			{
 				var model = m_context.viewModel;
 				var panel = GetComponent<PanelBase>();
-				var name = model == null || !item ? null : model.GetType().GetProperties(MEMBERS).FirstOrDefault(p => p.Name == "name" && p.PropertyType == typeof(string));
+				var name = model == null || !item ? null : model.GetType().GetProperties(MEMBERS)
+					.Where(p => (p.Name == "name" || p.Name == "title") && p.PropertyType == typeof(string)).OrderBy(p => p.Name).FirstOrDefault();
 				if (name != null && !string.IsNullOrEmpty((string)name.GetValue(model))) gameObject.name = (string)name.GetValue(model);
 				if (model == null || model.GetType() == m_type) return;
 				m_type = model.GetType();
@@ -220,7 +225,7 @@ namespace President.Player
 					.Where(c => c.gameObject != button && c.gameObject.layer == button.layer).ToList();
 				for (var i = 0; ; i++)
 				{
-					var place = transform.position + new Vector3(s_columns[i % 4], 500 - STEP * (i / 4), 0);
+					var place = transform.position + new Vector3(s_columns[i % s_columns.Length], 500 - STEP * (i / s_columns.Length), 0);
 					if (others.Any(c => Math.Abs(c.transform.position.x + c.center.x - place.x) * 2 < c.size.x + WIDTH && Math.Abs(c.transform.position.y + c.center.y - place.y) * 2 < c.size.y + HEIGHT)) continue;
 					button.transform.position = place;
 					m_bottom = Math.Min(m_bottom, place.y - transform.position.y);
