@@ -39,6 +39,10 @@ namespace President.Server
 		private readonly Presents m_presents;
 		private readonly LoginExtras m_extras;
 		private readonly Shop m_shop = new Shop();
+		private readonly Accounts m_accounts;
+		private readonly Rankings m_rankings;
+		private readonly Exchanges m_exchanges;
+		private readonly Hunts m_hunts = new Hunts();
 
 		public GameServer(string baseUrl = null)
 		{
@@ -47,6 +51,9 @@ namespace President.Server
 			m_battles = new Battles(m_users, m_channel, m_cities);
 			m_presents = new Presents(m_users);
 			m_extras = new LoginExtras(m_users);
+			m_accounts = new Accounts(m_users);
+			m_rankings = new Rankings(m_users, m_presents);
+			m_exchanges = new Exchanges(m_users, m_friends, m_presents);
 			foreach (var type in typeof(Api).Assembly.GetTypes())
 			{
 				var entry = type.GetCustomAttribute<EntryPointAttribute>(true);
@@ -158,6 +165,20 @@ namespace President.Server
 				{
 					body = reader.ReadToEnd();
 				}
+				if (apiPath == "/serial")
+				{
+					// The serial code page the settings' web view opens: a form, and its answer.
+					string page;
+					lock (m_users)
+					{
+						page = m_presents.SerialPage(m_users.ByToken(context.Request.Headers[ApiRequester.HEADER_TOKEN]), WebUtility.UrlDecode(body.StartsWith("code=") ? body.Substring(5) : string.Empty));
+					}
+					var html = Encoding.UTF8.GetBytes(page);
+					context.Response.ContentType = "text/html; charset=utf-8";
+					await context.Response.OutputStream.WriteAsync(html, 0, html.Length);
+					context.Response.Close();
+					return;
+				}
 				var parameters = (string.IsNullOrEmpty(body) ? null : Json.Deserialize(body) as Dictionary<string, object>) ?? new Dictionary<string, object>();
 
 				var answer = new Answer();
@@ -170,6 +191,7 @@ namespace President.Server
 					if (user != null && apiPath != "/users/login" && apiPath != "/users/create")
 					{
 						actions = m_cities.FinishedProductions(user);
+						actions.AddRange(m_hunts.Due(user));
 					}
 				}
 
@@ -236,6 +258,12 @@ namespace President.Server
 				// with a new city.
 				user = m_users.Adopt(token);
 				user.city = m_cities.NewCity(user);
+			}
+
+			if (m_accounts.RouteWithoutUser(path, parameters, answer))
+			{
+				// An account's login, from whichever device.
+				return;
 			}
 
 			if (user == null)
@@ -345,7 +373,9 @@ namespace President.Server
 			}
 
 			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer) || m_presents.Route(path, parameters, user, answer)
-				|| m_shop.Route(path, parameters, user, answer))
+				|| m_shop.Route(path, parameters, user, answer) || m_accounts.Route(path, parameters, user, answer)
+				|| m_rankings.Route(path, parameters, user, answer) || m_exchanges.Route(path, parameters, user, answer)
+				|| m_hunts.Route(path, parameters, user, answer))
 			{
 				return;
 			}
