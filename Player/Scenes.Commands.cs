@@ -42,7 +42,8 @@ namespace President.Player
 
 		/// <summary>
 		/// Gives each panel that PanelManager shows its CommandButtons, and so the parts of it
-		/// that its code binds (its GameObject fields named ...Panel) with their BindingContext;
+		/// that its code binds (its GameObject fields named ...Panel, and a ranking's pop-up m_info)
+		/// with their BindingContext;
 		/// and a panel made from a blank placeholder the UI camera in place of the blank one it
 		/// was given (the panel takes the UI camera at Start), and the serialized values that the
 		/// placeholder left empty (its transforms, strings, lists and serializable classes) as a
@@ -60,7 +61,7 @@ namespace President.Player
 						field.SetValue(panel, Fill(field.FieldType, field.Name, panel, 0));
 					}
 					if (panel.GetComponent<CommandButtons>() == null) panel.gameObject.AddComponent<CommandButtons>();
-					foreach (var field in SerializedFields(panel.GetType()).Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Panel")))
+					foreach (var field in SerializedFields(panel.GetType()).Where(f => f.FieldType == typeof(GameObject) && (f.Name.EndsWith("Panel") || f.Name == "m_info")))
 					{
 						var part = field.GetValue(panel) as GameObject;
 						if (part == null || part.GetComponent<BindingContext>() != null) continue;
@@ -87,6 +88,7 @@ namespace President.Player
 			const float WIDTH = 150, HEIGHT = 50, STEP = 60;
 			static readonly float[] s_columns = { -240, -80, 80, 240 };
 			static readonly FieldInfo s_command = typeof(Commander).GetField("m_command", BindingFlags.Instance | BindingFlags.NonPublic);
+			static readonly FieldInfo s_isArgs = typeof(ClickCommander).GetField("m_isArgs", BindingFlags.Instance | BindingFlags.NonPublic);
 
 			public bool item;
 
@@ -118,7 +120,12 @@ namespace President.Player
 				{
 					var button = UIButton(gameObject, command);
 					button.GetComponent<BoxCollider>().size = new Vector3(WIDTH, HEIGHT, 1);
-					button.AddComponent<ClickCommander>().Set(command);
+					// A command that takes an argument is sent the button itself (ClickCommander's m_isArgs).
+					var args = m_type.GetField(command, MEMBERS) != null && m_type.GetField(command, MEMBERS).FieldType == typeof(CommandWithArg);
+					button.SetActive(!args);
+					var commander = button.AddComponent<ClickCommander>();
+					commander.Set(command);
+					if (args) { s_isArgs.SetValue(commander, true); button.SetActive(true); }
 					if (!item) Place(button);
 					else button.transform.localPosition = new Vector3(160 * (m_made.Count % 4), m_bottom = -STEP * (m_made.Count / 4), 0);
 					m_made.Add(button);
