@@ -451,9 +451,9 @@ namespace President.Server
 		}
 
 		/// <summary>
-		/// Actions sent in a battle area, or in another player's city, go to the players in its
-		/// room (the sender too, whose copy ends its wait) as an ActionMsg, outside the sequence of
-		/// the server's own actions.
+		/// Actions sent in a battle area, or in a city (the owner's, such as a thank-you to a
+		/// visitor, or a visitor's help), go to the players in its room (the sender too, whose
+		/// copy ends its wait) as an ActionMsg, outside the sequence of the server's own actions.
 		/// </summary>
 		private void Relay(UserRecord user, Dictionary<string, object> list, int multiAreaId)
 		{
@@ -463,11 +463,7 @@ namespace President.Server
 				return;
 			}
 			var owner = Convert.ToInt32(((Dictionary<string, object>)status)["ownerUserId"]);
-			string room = multiAreaId != 0 ? "multi:" + multiAreaId : owner != user.id ? Friends.SocialRoom(owner) : null;
-			if (room == null)
-			{
-				return;
-			}
+			var room = multiAreaId != 0 ? "multi:" + multiAreaId : Friends.SocialRoom(owner);
 			var relayed = ((List<object>)actions).OfType<Dictionary<string, object>>().Select(x => (object)new Dictionary<string, object>(x) { ["sequence"] = 0 }).ToList();
 			m_channel.Send(room, new Dictionary<string, object> { { "c", (int)MsgType.ACTION }, { "am", relayed } });
 		}
