@@ -83,13 +83,14 @@ namespace President.Player
 		/// command named after it (m_push: OnPush) if there is one, and the methods its buttons
 		/// call get a button each. Each list of view models that the model holds is listed by a
 		/// ListBinder whose items are "Player/ListItem"; a list item names itself after its item
-		/// (the model's name, or else its title). A panel's buttons take the free places of a grid over the screen,
+		/// (the model's name, or else its title or user name). A panel's buttons take the free places of a grid over the screen,
 		/// an item's buttons lines of four from its left.
 		/// </summary>
 		public class CommandButtons : President.Binders.Binder
 		{
 			const float WIDTH = 100, HEIGHT = 50, STEP = 60;
 			static readonly float[] s_columns = { -265, -160, -55, 55, 160, 265 };
+			static readonly string[] s_names = { "name", "title", "userName" };
 			static readonly FieldInfo s_command = typeof(Commander).GetField("m_command", BindingFlags.Instance | BindingFlags.NonPublic);
 
 			public bool item;
@@ -108,7 +109,7 @@ namespace President.Player
 				var model = m_context.viewModel;
 				var panel = GetComponent<PanelBase>();
 				var name = model == null || !item ? null : model.GetType().GetProperties(MEMBERS)
-					.Where(p => (p.Name == "name" || p.Name == "title") && p.PropertyType == typeof(string)).OrderBy(p => p.Name).FirstOrDefault();
+					.Where(p => s_names.Contains(p.Name) && p.PropertyType == typeof(string)).OrderBy(p => Array.IndexOf(s_names, p.Name)).FirstOrDefault();
 				if (name != null && !string.IsNullOrEmpty((string)name.GetValue(model))) gameObject.name = (string)name.GetValue(model);
 				if (model == null || model.GetType() == m_type) return;
 				m_type = model.GetType();
@@ -180,23 +181,34 @@ namespace President.Player
 			}
 
 			/// <summary>
+			/// The properties of a view model type that list view models, with the type listed.
+			/// </summary>
+			static IEnumerable<KeyValuePair<PropertyInfo, Type>> ListsOf(Type type)
+			{
+				return type.GetProperties(MEMBERS).Where(p => p.GetIndexParameters().Length == 0 && p.PropertyType != typeof(string))
+					.Select(p => new KeyValuePair<PropertyInfo, Type>(p, p.PropertyType.GetInterfaces().Concat(new[] { p.PropertyType })
+						.Where(t => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(IEnumerable<>))
+						.Select(t => t.GetGenericArguments()[0]).FirstOrDefault(t => typeof(ViewModel).IsAssignableFrom(t))))
+					.Where(x => x.Value != null);
+			}
+
+			/// <summary>
 			/// A ListBinder over a Scroller below the buttons for each property that lists view
-			/// models: on a panel a column of rows as high as their buttons, from the grid's left
-			/// edge; in a list item (a row of cells) a line of cells beside each other.
+			/// models: on a panel a column of rows as high as their buttons and lists, from the
+			/// grid's left edge; in a list item (a row of cells) a line of cells beside each other
+			/// for each list, one below the other.
 			/// </summary>
 			void Lists()
 			{
-				foreach (var property in m_type.GetProperties(MEMBERS).Where(p => p.GetIndexParameters().Length == 0))
+				foreach (var pair in ListsOf(m_type))
 				{
-					var element = property.PropertyType == typeof(string) ? null : property.PropertyType.GetInterfaces().Concat(new[] { property.PropertyType })
-						.Where(t => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(IEnumerable<>))
-						.Select(t => t.GetGenericArguments()[0]).FirstOrDefault(t => typeof(ViewModel).IsAssignableFrom(t));
-					if (element == null) continue;
-					var lines = element == typeof(ViewModel) ? 3 : Math.Max(1, (Commands(element).Count() + 3) / 4);
+					var property = pair.Key;
+					var lines = pair.Value == typeof(ViewModel) ? 3 : Math.Max(1, (Commands(pair.Value).Count() + 3) / 4) + ListsOf(pair.Value).Count();
 					var list = new GameObject(property.Name);
 					list.SetActive(false);
 					list.transform.parent = transform;
 					list.transform.localPosition = new Vector3(0, m_bottom - STEP, 0);
+					if (item) m_bottom -= STEP;
 					list.AddComponent<BoxCollider>().size = Vector3.zero;
 					var target = new GameObject("Items");
 					target.transform.parent = list.transform;
