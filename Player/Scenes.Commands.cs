@@ -16,16 +16,20 @@ namespace President.Player
 		const BindingFlags MEMBERS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
 
 		/// <summary>
-		/// The item prefab of the lists that CommandButtons gives a panel: the BindingContext the
-		/// ListBinder binds, and the buttons of the item's commands.
+		/// The item prefab of the lists that CommandButtons gives a panel, and the shop's tabs of
+		/// gachas, event items and stock that PanelBuild binds as it lists them: the
+		/// BindingContext that is bound, and the buttons of the item's commands.
 		/// </summary>
 		static void RegisterCommands()
 		{
-			Engine.RegisterPrefab("Player/ListItem", go =>
+			foreach (var item in new[] { "Player/ListItem", "Panels/GachaTab3", "Panels/EventTab", "Panels/StockTab" })
 			{
-				go.AddComponent<BindingContext>();
-				go.AddComponent<CommandButtons>().item = true;
-			});
+				Engine.RegisterPrefab(item, go =>
+				{
+					go.AddComponent<BindingContext>();
+					go.AddComponent<CommandButtons>().item = true;
+				});
+			}
 		}
 
 		/// <summary>
@@ -42,9 +46,12 @@ namespace President.Player
 
 		/// <summary>
 		/// Gives each panel that PanelManager shows its CommandButtons, and so the parts of it
-		/// that its code binds (its GameObject fields named ...Panel) with their BindingContext;
+		/// that its code binds (its GameObject fields named ...Panel, and a ranking's pop-up m_info)
+		/// with their BindingContext;
 		/// and a panel made from a blank placeholder the UI camera in place of the blank one it
-		/// was given.
+		/// was given (the panel takes the UI camera at Start), and the serialized values that the
+		/// placeholder left empty (its transforms, strings, lists and serializable classes) as a
+		/// scene object's.
 		/// </summary>
 		class PanelCommands : MonoBehaviour
 		{
@@ -53,8 +60,12 @@ namespace President.Player
 				GetComponent<PanelManager>().OnPanelShow += panel =>
 				{
 					if (panel.GUICamera != null && panel.GUICamera.transform.IsChildOf(panel.transform)) UseUICamera(panel);
+					foreach (var field in SerializedFields(panel.GetType()).Where(f => f.GetValue(panel) == null && f.FieldType != typeof(Camera)))
+					{
+						field.SetValue(panel, Fill(field.FieldType, field.Name, panel, 0));
+					}
 					if (panel.GetComponent<CommandButtons>() == null) panel.gameObject.AddComponent<CommandButtons>();
-					foreach (var field in SerializedFields(panel.GetType()).Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Panel")))
+					foreach (var field in SerializedFields(panel.GetType()).Where(f => f.FieldType == typeof(GameObject) && (f.Name.EndsWith("Panel") || f.Name == "m_info")))
 					{
 						var part = field.GetValue(panel) as GameObject;
 						if (part == null || part.GetComponent<BindingContext>() != null) continue;
@@ -72,15 +83,16 @@ namespace President.Player
 		/// it already. On a panel, its fields that hold buttons are made tappable, each sending the
 		/// command named after it (m_push: OnPush) if there is one, and the methods its buttons
 		/// call get a button each. Each list of view models that the model holds is listed by a
-		/// ListBinder whose items are "Player/ListItem". A list
-		/// item names itself after its item (the model's name). A panel's buttons take the free
-		/// places of a grid over the screen, an item's buttons lines of four from its left.
+		/// ListBinder whose items are "Player/ListItem"; a list item names itself after its item
+		/// (the model's name, or else its title). A panel's buttons take the free places of a grid over the screen,
+		/// an item's buttons lines of four from its left.
 		/// </summary>
 		public class CommandButtons : President.Binders.Binder
 		{
-			const float WIDTH = 150, HEIGHT = 50, STEP = 60;
-			static readonly float[] s_columns = { -240, -80, 80, 240 };
+			const float WIDTH = 100, HEIGHT = 50, STEP = 60;
+			static readonly float[] s_columns = { -265, -160, -55, 55, 160, 265 };
 			static readonly FieldInfo s_command = typeof(Commander).GetField("m_command", BindingFlags.Instance | BindingFlags.NonPublic);
+			static readonly FieldInfo s_isArgs = typeof(ClickCommander).GetField("m_isArgs", BindingFlags.Instance | BindingFlags.NonPublic);
 
 			public bool item;
 
@@ -97,7 +109,8 @@ namespace President.Player
 			{
 				var model = m_context.viewModel;
 				var panel = GetComponent<PanelBase>();
-				var name = model == null || !item ? null : model.GetType().GetProperties(MEMBERS).FirstOrDefault(p => p.Name == "name" && p.PropertyType == typeof(string));
+				var name = model == null || !item ? null : model.GetType().GetProperties(MEMBERS)
+					.Where(p => (p.Name == "name" || p.Name == "title") && p.PropertyType == typeof(string)).OrderBy(p => p.Name).FirstOrDefault();
 				if (name != null && !string.IsNullOrEmpty((string)name.GetValue(model))) gameObject.name = (string)name.GetValue(model);
 				if (model == null || model.GetType() == m_type) return;
 				m_type = model.GetType();
@@ -112,7 +125,12 @@ namespace President.Player
 				{
 					var button = UIButton(gameObject, command);
 					button.GetComponent<BoxCollider>().size = new Vector3(WIDTH, HEIGHT, 1);
-					button.AddComponent<ClickCommander>().Set(command);
+					// A command that takes an argument is sent the button itself (ClickCommander's m_isArgs).
+					var args = m_type.GetField(command, MEMBERS) != null && m_type.GetField(command, MEMBERS).FieldType == typeof(CommandWithArg);
+					button.SetActive(!args);
+					var commander = button.AddComponent<ClickCommander>();
+					commander.Set(command);
+					if (args) { s_isArgs.SetValue(commander, true); button.SetActive(true); }
 					if (!item) Place(button);
 					else button.transform.localPosition = new Vector3(160 * (m_made.Count % 4), m_bottom = -STEP * (m_made.Count / 4), 0);
 					m_made.Add(button);
@@ -127,16 +145,18 @@ namespace President.Player
 			}
 
 			/// <summary>
-			/// A button for each method that the panel's class gives its buttons to call (a
-			/// protected one without arguments: PanelGeneralConfirm's Ok, Ok2 and Cancel), named
-			/// after it.
+			/// A button for each method that the panel's class gives its buttons to call, one
+			/// without arguments that is protected (PanelGeneralConfirm's Ok, Ok2 and Cancel) or
+			/// public and named On... or Request... (PanelSetUserComment's OnInputComment,
+			/// BasicPanel's RequestClose), named after it, unless a button of the panel calls it.
 			/// </summary>
 			void Receivers(PanelBase panel)
 			{
 				var messages = new[] { "Awake", "Start", "Update", "LateUpdate", "OnEnable", "OnDisable", "OnDestroy" };
-				foreach (var method in panel.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
-					.Where(m => m.IsFamily && !m.IsVirtual && !m.IsSpecialName && m.GetParameters().Length == 0 && !messages.Contains(m.Name)
-						&& m.DeclaringType != typeof(PanelBase) && m.DeclaringType != typeof(Panel) && m.DeclaringType != typeof(BasicPanel)))
+				var called = GetComponentsInChildren<Button>(true).Select(b => b.Method).ToList();
+				foreach (var method in panel.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+					.Where(m => (m.IsFamily || m.IsPublic && (m.Name.StartsWith("On") || m.Name.StartsWith("Request"))) && !m.IsVirtual && !m.IsSpecialName
+						&& m.GetParameters().Length == 0 && !messages.Contains(m.Name) && !called.Contains(m.Name) && m.DeclaringType != typeof(PanelBase) && m.DeclaringType != typeof(Panel)))
 				{
 					var button = UIButton(gameObject, method.Name);
 					button.GetComponent<BoxCollider>().size = new Vector3(WIDTH, HEIGHT, 1);
@@ -212,7 +232,7 @@ namespace President.Player
 					.Where(c => c.gameObject != button && c.gameObject.layer == button.layer).ToList();
 				for (var i = 0; ; i++)
 				{
-					var place = transform.position + new Vector3(s_columns[i % 4], 500 - STEP * (i / 4), 0);
+					var place = transform.position + new Vector3(s_columns[i % s_columns.Length], 500 - STEP * (i / s_columns.Length), 0);
 					if (others.Any(c => Math.Abs(c.transform.position.x + c.center.x - place.x) * 2 < c.size.x + WIDTH && Math.Abs(c.transform.position.y + c.center.y - place.y) * 2 < c.size.y + HEIGHT)) continue;
 					button.transform.position = place;
 					m_bottom = Math.Min(m_bottom, place.y - transform.position.y);

@@ -39,6 +39,13 @@ namespace President.Server
 		private readonly Presents m_presents;
 		private readonly LoginExtras m_extras;
 		private readonly Shop m_shop = new Shop();
+		private readonly Accounts m_accounts;
+		private readonly Rankings m_rankings;
+		private readonly Exchanges m_exchanges;
+		private readonly Hunts m_hunts = new Hunts();
+		private readonly Shippings m_shippings = new Shippings();
+
+		private const int LAYOUT_BATCH = 20;
 
 		public GameServer(string baseUrl = null)
 		{
@@ -47,6 +54,9 @@ namespace President.Server
 			m_battles = new Battles(m_users, m_channel, m_cities);
 			m_presents = new Presents(m_users);
 			m_extras = new LoginExtras(m_users);
+			m_accounts = new Accounts(m_users);
+			m_rankings = new Rankings(m_users, m_presents);
+			m_exchanges = new Exchanges(m_users, m_friends, m_presents);
 			foreach (var type in typeof(Api).Assembly.GetTypes())
 			{
 				var entry = type.GetCustomAttribute<EntryPointAttribute>(true);
@@ -158,6 +168,20 @@ namespace President.Server
 				{
 					body = reader.ReadToEnd();
 				}
+				if (apiPath == "/serial")
+				{
+					// The serial code page the settings' web view opens: a form, and its answer.
+					string page;
+					lock (m_users)
+					{
+						page = m_presents.SerialPage(m_users.ByToken(context.Request.Headers[ApiRequester.HEADER_TOKEN]), WebUtility.UrlDecode(body.StartsWith("code=") ? body.Substring(5) : string.Empty));
+					}
+					var html = Encoding.UTF8.GetBytes(page);
+					context.Response.ContentType = "text/html; charset=utf-8";
+					await context.Response.OutputStream.WriteAsync(html, 0, html.Length);
+					context.Response.Close();
+					return;
+				}
 				var parameters = (string.IsNullOrEmpty(body) ? null : Json.Deserialize(body) as Dictionary<string, object>) ?? new Dictionary<string, object>();
 
 				var answer = new Answer();
@@ -170,6 +194,7 @@ namespace President.Server
 					if (user != null && apiPath != "/users/login" && apiPath != "/users/create")
 					{
 						actions = m_cities.FinishedProductions(user);
+						actions.AddRange(m_hunts.Due(user));
 					}
 				}
 
@@ -238,6 +263,12 @@ namespace President.Server
 				user.city = m_cities.NewCity(user);
 			}
 
+			if (m_accounts.RouteWithoutUser(path, parameters, answer))
+			{
+				// An account's login, from whichever device.
+				return;
+			}
+
 			if (user == null)
 			{
 				if (m_responseTypes.ContainsKey(path) && path != "/users/login")
@@ -257,6 +288,12 @@ namespace President.Server
 			{
 				case "/users/login":
 					user.loginCount++;
+					if (user.lastLoginDay != DateTime.UtcNow.Date)
+					{
+						// A day the player plays on.
+						user.lastLoginDay = DateTime.UtcNow.Date;
+						user.city["totalPlayDayCount"] = Convert.ToInt32(user.city["totalPlayDayCount"]) + 1;
+					}
 					answer.data = m_cities.LoginAnswer(user, false);
 					m_extras.Fill(user, (Dictionary<string, object>)answer.data);
 					answer.headers[ApiRequester.HEADER_REGION] = user.region;
@@ -322,6 +359,51 @@ namespace President.Server
 					return;
 				}
 
+				case "/users/move-area":
+				case "/users/create-area":
+				{
+					var moved = m_cities.MoveArea(user, Convert.ToInt32(Param(parameters, "areaId", 0)));
+					answer.data = path == "/users/move-area"
+						? new Dictionary<string, object> { { "success", moved ? 1 : 0 }, { "reason", moved ? string.Empty : "the area cannot be entered" } }
+						: (object)new Dictionary<string, object> { { "user", Trees.User(user) } };
+					if (!moved)
+					{
+						answer.Fail(1, "the area cannot be entered");
+					}
+					return;
+				}
+
+				case "/users/add-building-storage-capacity":
+				case "/users/add-item-storage-capacity":
+				{
+					// A storage grows by its step for its price in gold, which must be in the
+					// player's hands.
+					var kind = path.Contains("building") ? "building" : "item";
+					var capacity = (Dictionary<string, object>)Trees.User(user)["capacity"];
+					var gold = Convert.ToInt32(Param(parameters, "gold", 0));
+					if (gold <= 0 || gold != Convert.ToInt32(capacity[kind + "Cost"]) || m_cities.Gold(user) < gold
+						|| Convert.ToInt32(capacity[kind]) + Convert.ToInt32(capacity[kind + "Extend"]) > Convert.ToInt32(capacity[kind + "Max"]))
+					{
+						answer.Fail(1, "not enough gold");
+						return;
+					}
+					Trees.User(user)["gold"] = m_cities.Gold(user) - gold;
+					capacity[kind] = Convert.ToInt32(capacity[kind]) + Convert.ToInt32(capacity[kind + "Extend"]);
+					answer.data = new Dictionary<string, object> { { "capacity", capacity } };
+					return;
+				}
+
+				case "/layouts/start":
+					// The new layout comes in batches of this many buildings, one after the other.
+					answer.data = new Dictionary<string, object> { { "sendCount", LAYOUT_BATCH }, { "delayTime", 0 } };
+					return;
+
+				case "/layouts/update":
+					// The buildings of the batch take their places in the layout sent.
+					m_cities.Lay(user, parameters.ContainsKey("buildings") ? parameters["buildings"] as List<object> : null, parameters.ContainsKey("people") ? parameters["people"] : null);
+					answer.data = new Dictionary<string, object> { { "command", 0 } };
+					return;
+
 				case "/users/set-comment":
 					user.comment = Param(parameters, "comment", string.Empty);
 					Trees.User(user)["comment"] = user.comment;
@@ -345,7 +427,9 @@ namespace President.Server
 			}
 
 			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer) || m_presents.Route(path, parameters, user, answer)
-				|| m_shop.Route(path, parameters, user, answer))
+				|| m_shop.Route(path, parameters, user, answer) || m_accounts.Route(path, parameters, user, answer)
+				|| m_rankings.Route(path, parameters, user, answer) || m_exchanges.Route(path, parameters, user, answer)
+				|| m_hunts.Route(path, parameters, user, answer) || m_shippings.Route(path, parameters, user, answer))
 			{
 				return;
 			}

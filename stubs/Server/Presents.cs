@@ -9,7 +9,8 @@ namespace President.Server
 	/// <summary>
 	/// What the server gives a player: the present box (presents it put there itself: the login
 	/// bonus, items other players sent) with accepting one or all, the login bonus due on the
-	/// player's first login of a day once the first tutorial scene is played (the n-th bonus is
+	/// player's first login of each day after the day they started, once the first tutorial scene is
+	/// played (the n-th bonus is
 	/// one of the n-th item of the master data, a round being one of each; it goes to the present box), and
 	/// the missions of the master data the player has not cleared.
 	/// </summary>
@@ -95,6 +96,29 @@ namespace President.Server
 		}
 
 		/// <summary>
+		/// The serial code page for the player: a form, and for a code posted, whether it is one of
+		/// the settings' codes (each gives its item to the present box, once a player) or refused.
+		/// </summary>
+		public string SerialPage(UserRecord record, string code)
+		{
+			var message = string.Empty;
+			if (code.Length > 0)
+			{
+				var known = Settings.List("serialCodes").FirstOrDefault(x => (string)x["code"] == code.Trim());
+				if (record == null || known == null || !record.serialCodes.Add(code.Trim()))
+				{
+					message = "<p>The code is not valid.</p>";
+				}
+				else
+				{
+					Give(record, "ITEM", known["itemId"] + "," + known["count"], "Serial code");
+					message = "<p>The present is in your present box.</p>";
+				}
+			}
+			return "<html><body>" + message + "<form method=\"post\" action=\"serial\"><input name=\"code\"><input type=\"submit\"></form></body></html>";
+		}
+
+		/// <summary>
 		/// Takes the presents out of the box into the player's city; the AcceptModel.
 		/// </summary>
 		private Dictionary<string, object> Accept(UserRecord record, List<Dictionary<string, object>> presents)
@@ -151,15 +175,15 @@ namespace President.Server
 		}
 
 		/// <summary>
-		/// The LoginBonusModel of this login, or null when none is due: the player has had today's,
-		/// or still plays the first tutorial scene.
+		/// The LoginBonusModel of this login, or null when none is due: the player started today, has
+		/// had today's, or still plays the first tutorial scene.
 		/// </summary>
 		private Dictionary<string, object> LoginBonus(UserRecord record)
 		{
 			var today = DateTime.UtcNow.Date;
 			var first = Def<SceneDef>.GetAll().OrderBy(x => x.id).FirstOrDefault();
 			var items = Def<ItemDef>.GetAll().OrderBy(x => x.id).ToList();
-			if (record.lastBonusDay == today || items.Count == 0
+			if (record.lastBonusDay == today || today <= record.firstDay || items.Count == 0
 				|| first != null && Trees.List(record.city, "scenes").Any(x => Convert.ToInt32(x) == first.id))
 			{
 				return null;
