@@ -87,5 +87,17 @@ namespace President.Tests.Unit
 			GameUI.Instance.GetComponent<BindingContext>().Invoke("OnFollow", null);
 			Assert.True(Engine.RunUntil(() => GameUI.Instance.viewModel.isFollowedVisiable == true && Scenes.CurrentMainState() == "InGameState", 600), "no follow: " + Scenes.CurrentMainState());
 		}
+
+		[Fact]
+		public void ATournamentsPlayEntersItsMatching()
+		{
+			// The battle list's first tournament (the open cup) is entered: the server answers
+			// its match, which the matching keeps while it waits for the other players.
+			Func<App.MainStates.MatchingState> matching = () => SingletonBehaviour<App.Main>.Instance == null ? null : SingletonBehaviour<App.Main>.Instance.GetCurrentState() as App.MainStates.MatchingState;
+			Assert.True(StartTests.Play(StartTests.NAME + "tap OnBattle\nwait 300\ntap OnPlay\n", () => matching() != null && matching().match != null),
+				"no match: " + Scenes.CurrentMainState());
+			Assert.Equal(matching().tournament.id, matching().match.tournament.id);
+			Assert.Contains(matching().match.users, x => x.id == Session.current.self.id);
+		}
 	}
 }
