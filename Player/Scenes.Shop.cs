@@ -30,6 +30,14 @@ namespace President.Player
 				SetField(commander, "m_command", "OnSelect");
 				select.AddComponent<NamedAfterItem>();
 			});
+			// A gold pack's tab (PanelBuild.AddPurchaseTab): ExchangeTab with its BindingContext, and
+			// its buy button, which sends Purchase.
+			Engine.RegisterPrefab("Panels/ChargeTab", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				Add(go, "ExchangeTab");
+				SetField(Add(UIButton(go, "PurchaseButton"), "President.Binders.ClickCommander"), "m_command", "Purchase");
+			});
 			// The building a bought one shows while it is placed is a building view as the city's are.
 			Engine.RegisterPrefab("Player/TemporaryBuilding", BuildingView);
 		}

@@ -99,5 +99,37 @@ namespace President.Tests.Unit
 			Assert.Equal(matching().tournament.id, matching().match.tournament.id);
 			Assert.Contains(matching().match.users, x => x.id == Session.current.self.id);
 		}
+
+		[Fact]
+		public void AGoldPurchaseRunsTheGatesAndIsRefused()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, () => Scenes.CurrentMainState() == "InGameState" && !Tutorial.TutorialController.Instance.processing), "no game");
+			// A gold shortage (a gold roulette's) leads on to the gold packs.
+			GameUI.Instance.ShowInsufficient(PayableResult.InsufficientGold);
+			Engine.RunUntil(() => Context("InsufficientPanel") != null, 60);
+			Context("InsufficientPanel").Invoke("OnForward", null);
+			Func<BindingContext> pack = () =>
+			{
+				var shop = PanelManager.Instance.HasPanel("BuildPanel") ? (PanelBuild)PanelManager.Instance.GetPanel("BuildPanel") : null;
+				var tab = shop == null ? null : shop.ExchangeList.GetObjects().Select(x => x.GetComponentInChildren<ExchangeTab>()).FirstOrDefault(x => x != null);
+				return tab == null ? null : tab.GetComponent<BindingContext>();
+			};
+			Assert.True(Engine.RunUntil(() => pack() != null, 600), "no gold pack");
+
+			// With no birthday the purchase asks for it first; closing that question ends it.
+			pack().Invoke("Purchase", null);
+			Assert.True(Engine.RunUntil(() => Context("BirthDescriptionPanel") != null, 300), "no birthday asked");
+			Context("BirthDescriptionPanel").Invoke("OnClose", null);
+			Engine.RunFrames(30);
+
+			// An adult's birthday, as the birthday's confirmation sends it: the server refuses the
+			// pack, and the alert's OK closes the shop.
+			var done = false;
+			new Models.Apis.SetBirthDay(1990, 1).Request((Error e, BirthModel birth) => { Session.current.user.birth = birth; done = true; });
+			Assert.True(Engine.RunUntil(() => done, 600) && Session.current.user.birth.canPurchase, "no birthday kept");
+			pack().Invoke("Purchase", null);
+			Assert.True(Engine.RunUntil(() => PanelManager.Instance.HasPanel("GeneralAlertPanel"), 600), "no refusal: " + Scenes.CurrentMainState());
+			Assert.Equal(0L, (long)Session.current.user.gold);
+		}
 	}
 }
