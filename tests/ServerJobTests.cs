@@ -527,5 +527,29 @@ namespace President.Tests.Unit
 			Assert.NotEqual(orders[0].hash, next.hash);
 			Assert.True(next.startedAt > DateTime.UtcNow);
 		}
+
+		/// <summary>
+		/// A building put into storage is in storage at the next login, not in the city; the
+		/// recycle laboratory lists it, and refuses to recycle it, as the master data gives no item
+		/// for taking it down.
+		/// </summary>
+		[Fact]
+		public void AStoredBuildingIsListedForRecycling()
+		{
+			var login = NewPlayer();
+			var store = Def<StoreBuildingDef>.GetAll().First(x => !x.building.type.isHead && !Def<BuildingDeleteRewardDef>.GetAll().Any(r => r.building == x.building));
+			var build = new StartBuildingAction(new PriceModel(), store, 12, 12, false, true);
+			Send(login, build);
+			var built = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out Error error);
+			Send(built, new StorageBuildingAddAction(built.buildings.Single(x => !x.def.type.isHead)));
+
+			var again = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.DoesNotContain(again.buildings, x => x.def == store.building);
+			Assert.Equal(1, again.self.storageBuildings.Count(store.building));
+			var recycle = Wait<RecycleResponseModel>(cb => new Models.Apis.RecycleList(store.building.id).Request(cb), out error).recycleList.Single();
+			Assert.Equal(store.building.id, recycle.buildingId);
+			Wait<RecycleExecuteResponseModel>(cb => new Models.Apis.RecycleExecute(recycle, again.buildings.Single()).Request(cb), out error);
+			Assert.True(error.hasError);
+		}
 	}
 }

@@ -260,6 +260,29 @@ namespace President.Server
 						// The reserved trouble has been taken.
 						Trees.List(record.city, "reservedHappenings").RemoveAll(x => Convert.ToInt32(((Dictionary<string, object>)x)["userHappeningId"]) == Convert.ToInt32(action["userHappeningId"]));
 						break;
+					case "StorageBuilding_add":
+					{
+						// The building goes into storage.
+						var building = Find(record, action["hash"] as string);
+						if (building != null)
+						{
+							Remove(record, building["hash"] as string);
+							Store(record, Convert.ToInt32(building["buildingId"]), Convert.ToInt32(building["level"]), 1);
+						}
+						break;
+					}
+					case "StorageBuilding_remove":
+					{
+						// A stored building is placed in the city.
+						var param = Def<BuildingParameterDef>.GetAll().FirstOrDefault(p => p.building.id == Convert.ToInt32(action["buildingId"]) && p.level == Convert.ToInt32(action["level"]));
+						if (param != null && Store(record, param.building.id, param.level, -1))
+						{
+							var placed = new BuildingModel(param, Convert.ToInt32(action["x"]), Convert.ToInt32(action["y"]), Convert.ToBoolean(action["rotation"]), action["hash"] as string, new Users.Ref(record.id));
+							placed.completed = true;
+							Buildings(record).Add(BlankAnswers.Serialize(placed));
+						}
+						break;
+					}
 					case "Scene_complete":
 						((List<object>)record.city["scenes"]).RemoveAll(x => Convert.ToInt32(x) == Convert.ToInt32(action["sceneId"]));
 						break;
@@ -462,6 +485,27 @@ namespace President.Server
 				actions.Add(tree);
 			}
 			return actions;
+		}
+
+		/// <summary>
+		/// Adds count (less when negative) of the building at the level to the player's storage;
+		/// false when there are not that many to take.
+		/// </summary>
+		private static bool Store(UserRecord record, int buildingId, int level, int count)
+		{
+			var storages = Trees.List(User(record), "storages");
+			var stored = storages.OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["buildingId"]) == buildingId && Convert.ToInt32(x["level"]) == level);
+			if (stored == null)
+			{
+				stored = new Dictionary<string, object> { { "buildingId", buildingId }, { "level", level }, { "count", 0 } };
+				storages.Add(stored);
+			}
+			if (Convert.ToInt32(stored["count"]) + count < 0)
+			{
+				return false;
+			}
+			stored["count"] = Convert.ToInt32(stored["count"]) + count;
+			return true;
 		}
 
 		private static Dictionary<string, object> Mission(UserRecord record, Dictionary<string, object> action)

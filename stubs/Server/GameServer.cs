@@ -44,6 +44,7 @@ namespace President.Server
 		private readonly Exchanges m_exchanges;
 		private readonly Hunts m_hunts = new Hunts();
 		private readonly Shippings m_shippings = new Shippings();
+		private readonly Labos m_labos = new Labos();
 
 		private const int LAYOUT_BATCH = 20;
 
@@ -434,7 +435,8 @@ namespace President.Server
 			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer) || m_presents.Route(path, parameters, user, answer)
 				|| m_shop.Route(path, parameters, user, answer) || m_accounts.Route(path, parameters, user, answer)
 				|| m_rankings.Route(path, parameters, user, answer) || m_exchanges.Route(path, parameters, user, answer)
-				|| m_hunts.Route(path, parameters, user, answer) || m_shippings.Route(path, parameters, user, answer))
+				|| m_hunts.Route(path, parameters, user, answer) || m_shippings.Route(path, parameters, user, answer)
+				|| m_labos.Route(path, parameters, user, answer))
 			{
 				return;
 			}
