@@ -124,7 +124,7 @@ namespace President.Tests.Unit
 		[Fact]
 		public void AMissionsRowStartsIt()
 		{
-			Func<bool> started = () => Session.current != null && Session.current.user != null && Session.current.user.missions.Any(x => x.def.name == "MISSION_2" && x.started);
+			Func<bool> started = () => Session.current != null && Session.current.user != null && Session.current.user.missions.Any(x => x.started && x.def.name == "MISSION_2");
 			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_MISSION\nwait 300\ntap MISSION_2/OnAccept\n", started), "the mission did not start: " + Scenes.CurrentMainState());
 		}
 
