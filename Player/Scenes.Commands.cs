@@ -98,6 +98,7 @@ namespace President.Player
 			Type m_type;
 			List<GameObject> m_made = new List<GameObject>();
 			float m_bottom;
+			float m_rows;
 
 			public override IEnumerable<string> GetTargets()
 			{
@@ -111,6 +112,7 @@ namespace President.Player
 				var name = model == null || !item ? null : model.GetType().GetProperties(MEMBERS)
 					.Where(p => s_names.Contains(p.Name) && p.PropertyType == typeof(string)).OrderBy(p => Array.IndexOf(s_names, p.Name)).FirstOrDefault();
 				if (name != null && !string.IsNullOrEmpty((string)name.GetValue(model))) gameObject.name = (string)name.GetValue(model);
+				if (model != null && model.GetType() == m_type) ModelRows(model);
 				if (model == null || model.GetType() == m_type) return;
 				m_type = model.GetType();
 				var old = m_made;
@@ -130,6 +132,44 @@ namespace President.Player
 					m_made.Add(button);
 				}
 				Lists();
+				m_rows = m_bottom - STEP;
+				ModelRows(model);
+			}
+
+			/// <summary>
+			/// On a panel, for a list of models that are not view models, a row for each (named after the
+			/// list and its index, as a binding path names it: presents#0) with a button for each
+			/// command of the view model that takes an argument, which hands it the model (a
+			/// BindingDataCommander); rows come and go with the list's models.
+			/// </summary>
+			void ModelRows(ViewModel model)
+			{
+				var commands = m_type.GetFields(MEMBERS).Where(f => f.FieldType == typeof(CommandWithArg)).Select(f => f.Name).ToList();
+				if (commands.Count == 0 || item) return;
+				foreach (var property in m_type.GetProperties(MEMBERS).Where(p => p.GetIndexParameters().Length == 0 && p.PropertyType != typeof(string)
+					&& typeof(System.Collections.IEnumerable).IsAssignableFrom(p.PropertyType) && !ListsOf(m_type).Any(x => x.Key == p)))
+				{
+					var models = ((System.Collections.IEnumerable)property.GetValue(model) ?? new object[0]).Cast<object>().Count();
+					for (var i = 0; i < models || transform.Find(property.Name + "#" + i) != null; i++)
+					{
+						var row = transform.Find(property.Name + "#" + i);
+						if (i >= models) Destroy(row.gameObject);
+						if (i >= models || row != null) continue;
+						row = new GameObject(property.Name + "#" + i).transform;
+						row.parent = transform;
+						row.localPosition = new Vector3(-240, m_rows - STEP * i, 0);
+						foreach (var command in commands)
+						{
+							var button = UIButton(row.gameObject, command);
+							button.GetComponent<BoxCollider>().size = new Vector3(WIDTH, HEIGHT, 1);
+							button.transform.localPosition = new Vector3(160 * commands.IndexOf(command), 0, 0);
+							var commander = button.AddComponent<BindingDataCommander>();
+							SetField(commander, "m_targetPath", row.name);
+							SetField(commander, "m_command", command);
+						}
+						m_made.Add(row.gameObject);
+					}
+				}
 			}
 
 			void Start()

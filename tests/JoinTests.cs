@@ -24,7 +24,7 @@ namespace President.Tests.Unit
 		/// The new mayor is named and the first tutorial scene has ended: the city takes the HUD's
 		/// taps and shows its queued events.
 		/// </summary>
-		static bool InCity()
+		internal static bool InCity()
 		{
 			return Scenes.CurrentMainState() == "InGameState" && Session.current.self.name == "Mayor"
 				&& !Tutorial.TutorialController.Instance.processing && !Views.PanelManager.Instance.IsShowing;

@@ -44,13 +44,13 @@ namespace President.Tests.Unit
 		[Fact]
 		public void AStoredBuildingsCellTakesItOutAndPlacesIt()
 		{
-			// A road goes into the new city's storage once the game runs; its cell in the storage
+			// A road goes into the new city's storage once the city is shown; its cell in the storage
 			// screen is selected, taken out and placed with the placement's OK.
 			var stored = false;
 			Models.Defs.BuildingParameterDef road = null;
 			Func<bool> placed = () =>
 			{
-				var user = Scenes.CurrentMainState() == "InGameState" ? Grid.GridFacade.Instance.currentUser : null;
+				var user = stored || JoinTests.InCity() ? Grid.GridFacade.Instance.currentUser : null;
 				if (!stored && user != null)
 				{
 					// The tables the boot loaded.
@@ -67,12 +67,12 @@ namespace President.Tests.Unit
 		[Fact]
 		public void AnItemsCellInTheDepotIsUsed()
 		{
-			// Two woods go into the new city's depot once the game runs; the wood's cell is used,
+			// Two woods go into the new city's depot once the city is shown; the wood's cell is used,
 			// which asks for the product-use screen with the wood.
 			var given = false;
 			Func<bool> using_ = () =>
 			{
-				if (!given && Scenes.CurrentMainState() == "InGameState")
+				if (!given && JoinTests.InCity())
 				{
 					Grid.GridFacade.Instance.currentUser.items.Add(Def<Models.Defs.ItemDef>.Get(1), 2);
 					given = true;
@@ -109,7 +109,7 @@ namespace President.Tests.Unit
 		public void TheProfilesCommentIsTypedAndKept()
 		{
 			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_CONFIG\nwait 100\ntap ProfileButton\nwait 100\ntap OnChangeComment\ntap OnInputComment\ntext Hello\ntap OnOk\n",
-				() => Session.current != null && Session.current.user != null && Session.current.user.comment == "Hello"), "no comment kept: " + Scenes.CurrentMainState());
+				() => Scenes.CurrentMainState() == "MyProfileState" && Session.current.user.comment == "Hello"), "no comment kept: " + Scenes.CurrentMainState());
 		}
 
 		[Fact]
@@ -124,7 +124,9 @@ namespace President.Tests.Unit
 		[Fact]
 		public void AMissionsRowStartsIt()
 		{
-			Func<bool> started = () => Session.current != null && Session.current.user != null && Session.current.user.missions.Any(x => x.def.name == "MISSION_2" && x.started);
+			// The session is this game's once the mission screen is open.
+			var opened = false;
+			Func<bool> started = () => (opened |= Scenes.CurrentMainState() == "MissionState") && Session.current.user.missions.Any(x => x.def.name == "MISSION_2" && x.started);
 			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_MISSION\nwait 300\ntap MISSION_2/OnAccept\n", started), "the mission did not start: " + Scenes.CurrentMainState());
 		}
 
@@ -134,6 +136,25 @@ namespace President.Tests.Unit
 			// The answer of the accept-all request opens its confirmation.
 			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_PRESENT\nwait 300\ntap OnAcceptAll\n", () => Showing("PresentConfirmPanel")),
 				"no accept-all answer: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void APresentsRowAcceptsIt()
+		{
+			// A present joins the box's list once it is open; its row hands it to OnAccept, whose
+			// answer (the stand-in holds no such present) is shown.
+			var given = false;
+			Func<bool> answered = () =>
+			{
+				var box = Showing("PresentPanel") ? PanelManager.Instance.GetPanel("PresentPanel").GetComponent<Binders.BindingContext>().viewModel as ViewModels.PresentListViewModel : null;
+				if (!given && box != null)
+				{
+					box.AppendPresent(new[] { new PresentModel() });
+					given = true;
+				}
+				return given && Showing("PresentConfirmPanel");
+			};
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_PRESENT\nwait 300\ntap presents#0/OnAccept\n", answered), "no answer to the accept: " + Scenes.CurrentMainState());
 		}
 
 		[Fact]
