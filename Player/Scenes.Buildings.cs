@@ -34,6 +34,7 @@ namespace President.Player
 		static void BuildingView(GameObject go)
 		{
 			AddWired(go, "President.Grid.Building");
+			var own = go.transform.Cast<Transform>().ToList();
 			var handler = FindType("President.Grid.BuildingHandler", true);
 			if (handler == null) return;
 			var handlers = s_gameAssembly.GetTypes().Where(t => handler.IsAssignableFrom(t) && !t.IsAbstract).ToList();
@@ -47,6 +48,12 @@ namespace President.Player
 			{
 				UnityEngine.Object.DestroyImmediate(go.transform.Find("host").gameObject);
 				mine.GetType().GetField("host").SetValue(mine, null);
+			}
+			// What the wiring made for the handlers' fields are the prefabs they copy (icons, bars,
+			// dialogs), not parts of the building.
+			foreach (var part in go.transform.Cast<Transform>().Except(own))
+			{
+				part.gameObject.SetActive(false);
 			}
 			AddWired(go, "President.Grid.CoinEffectController");
 			AddWired(go, "President.Grid.AreaEffectAnimator");
@@ -129,6 +136,8 @@ namespace President.Player
 				Wire(block, facade, 0);
 				foreach (var prefab in block.GetType().GetFields().Select(f => f.GetValue(block)).OfType<Component>())
 				{
+					// A prefab, which the handlers copy.
+					prefab.gameObject.SetActive(false);
 					Wire(prefab, prefab, 0);
 					// A time bar reads the ProgressBar below it, on its bar.
 					var bar = prefab.GetType().GetField("ProgressBar");

@@ -23,7 +23,7 @@ public abstract class Singleton<T> : MonoBehaviour where T : class
 	{
 		get
 		{
-			if (s_instance == null)
+			if (!IsAlive())
 			{
 				if (typeof(Object).IsAssignableFrom(typeof(T)))
 				{
@@ -49,9 +49,18 @@ public abstract class Singleton<T> : MonoBehaviour where T : class
 		return Instance;
 	}
 
+	/// <summary>
+	/// The instance is there and, for a scene component, not destroyed (a scene loaded since
+	/// holds its own).
+	/// </summary>
+	static bool IsAlive()
+	{
+		return s_instance != null && (!(s_instance is Object) || (Object)(object)s_instance != null);
+	}
+
 	protected virtual void Awake()
 	{
-		if (s_instance == null)
+		if (!IsAlive())
 		{
 			s_instance = this as T;
 		}

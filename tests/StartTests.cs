@@ -22,7 +22,7 @@ namespace President.Tests.Unit
 	/// </summary>
 	public class StartTests : IDisposable
 	{
-		readonly GameServer m_server;
+		internal readonly GameServer m_server;
 		readonly string m_folder;
 
 		public StartTests()

@@ -18,8 +18,9 @@ namespace President.Grid.BuildingHandlers
 		// Handler Impls ----------------------
 		public override bool IsCapableFor(IBuildingModel model)
 		{
-			// Handles only buildings whose def has at least one remodel definition.
-			return BuildingRemodelDef.Get(model.def).Any();
+			// Handles only buildings of the session (it reads their remodels) whose def has at
+			// least one remodel definition.
+			return model is BuildingModel && BuildingRemodelDef.Get(model.def).Any();
 		}
 		
         public override void Initialize(IBuildingModel model)
