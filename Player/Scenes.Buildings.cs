@@ -49,6 +49,21 @@ namespace President.Player
 				UnityEngine.Object.DestroyImmediate(go.transform.Find("host").gameObject);
 				mine.GetType().GetField("host").SetValue(mine, null);
 			}
+			// The producer's icons are balloons over the building: an Animator and a button the grid
+			// input's taps reach; the coin one carries its CoinIconController.
+			var produce = go.GetComponent(FindType("President.Grid.ProduceController", true));
+			foreach (var icon in new[] { "coinIcon", "itemIcon", "infoIcon" })
+			{
+				var balloon = produce == null ? null : produce.GetType().GetField(icon).GetValue(produce) as GameObject;
+				if (balloon == null) continue;
+				balloon.AddComponent<Animator>();
+				if (icon == "coinIcon") Add(balloon, "President.Grid.CoinIconController");
+				var button = new GameObject("Button");
+				button.transform.parent = balloon.transform;
+				button.layer = LayerMask.NameToLayer("Grid");
+				button.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1);
+				Add(button, "Button");
+			}
 			// What the wiring made for the handlers' fields are the prefabs they copy (icons, bars,
 			// dialogs), not parts of the building.
 			foreach (var part in go.transform.Cast<Transform>().Except(own))
