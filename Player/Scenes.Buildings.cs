@@ -154,6 +154,7 @@ namespace President.Player
 					// A prefab, which the handlers copy.
 					prefab.gameObject.SetActive(false);
 					Wire(prefab, prefab, 0);
+					BuildingBalloon(prefab);
 					// A time bar reads the ProgressBar below it, on its bar.
 					var bar = prefab.GetType().GetField("ProgressBar");
 					if (bar != null) AddWired(((Transform)bar.GetValue(prefab)).gameObject, "ProgressBar");

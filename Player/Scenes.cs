@@ -192,6 +192,40 @@ namespace President.Player
 					: "President.Grid.GridEffect";
 				Engine.RegisterPrefab("GridEffects/" + effect, go => AddWired(go, component));
 			}
+			// The product-use screen's tab sets its info button (a Button over a sprite) back to
+			// its normal view as it takes the item.
+			Engine.RegisterPrefab("Panels/ProductUsePanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				var panel = Add(go, "PanelProductUse");
+				if (panel == null) return;
+				Wire(panel, panel, 0);
+				var tab = (Component)panel.GetType().GetField("ProductTab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+				var info = (GameObject)tab.GetType().GetField("InfoButton").GetValue(tab);
+				Add(info, "Button");
+				info.AddComponent<tk2dSprite>();
+				UseUICamera(panel);
+			});
+			// The performance settings' high-visual switches, which the state finds by their path.
+			Engine.RegisterPrefab("Panels/PerformanceSettingsPanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				foreach (var path in new[] { "Panel/visualControl/enableHighVisual/SwitchSingle/", "Panel/UIControl/enableHighVisual/SwitchSingle/" })
+				{
+					foreach (var name in new[] { "Switch_On", "Switch_Off" })
+					{
+						var parent = go.transform;
+						foreach (var part in (path + name).Split('/'))
+						{
+							var child = parent.Find(part) ?? new GameObject(part).transform;
+							child.parent = parent;
+							parent = child;
+						}
+						AddWired(parent.gameObject, "DragButton");
+					}
+				}
+				Add(go, "President.BasicPanel");
+			});
 			RegisterNamePanels();
 			RegisterBuildingParts();
 			RegisterPrefabs();
@@ -441,6 +475,10 @@ namespace President.Player
 			// and the display manager name it.
 			camera.orthographic = true;
 			camera.orthographicSize = Engine.screenHeight / 2f;
+			// tk2d lays the UI out for the screen's own resolution through this camera.
+			var tk2d = uiCamera.AddComponent<tk2dCamera>();
+			tk2d.nativeResolutionWidth = Engine.screenWidth;
+			tk2d.nativeResolutionHeight = Engine.screenHeight;
 			SetField(Add(uiCamera, "President.Views.UICamera"), "m_mainCamera", camera);
 			objects.Add(uiCamera);
 			foreach (var spec in s_services)

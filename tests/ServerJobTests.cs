@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using President.App;
 using President.Models;
+using President.Models.Defs;
 using President.Networking;
 using President.Server;
 using UnityEngine;
@@ -190,6 +191,341 @@ namespace President.Tests.Unit
 			Assert.False(error.hasError, error.ToString());
 			Assert.Equal(1, finish.rank);
 			Assert.True(finish.afterRate > finish.beforeRate);
+		}
+
+		/// <summary>
+		/// Sends actions as the player of login.
+		/// </summary>
+		void Send(LoginModel login, params PresidentAction[] actions)
+		{
+			var session = login.DeriveSession();
+			foreach (var action in actions)
+			{
+				action.executingContext = session.self;
+			}
+			var list = new ActionListModel(actions[0]);
+			foreach (var action in actions.Skip(1))
+			{
+				list.Pack(action, true);
+			}
+			Error error;
+			Wait<None>(cb => HttpManager.I.GenSendAction(list, 0).RequestWithRetry(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+		}
+
+		/// <summary>
+		/// The player of login as if they had started the day before.
+		/// </summary>
+		void StartedYesterday(LoginModel login)
+		{
+			lock (m_server.users)
+			{
+				m_server.users.ById(login.self.id).firstDay = DateTime.UtcNow.Date.AddDays(-1);
+			}
+		}
+
+		/// <summary>
+		/// No login bonus on the day a player starts, nor while the first tutorial scene plays; once
+		/// it is played, the first login of a later day gets one (an item, put in the present box)
+		/// and the next login of the day none. The present is accepted into the player's items.
+		/// </summary>
+		[Fact]
+		public void TheDaysLoginBonusIsAPresentThatIsAccepted()
+		{
+			var today = NewPlayer();
+			Send(today, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
+			Error none;
+			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out none));
+
+			var login = NewPlayer();
+			Error error;
+			StartedYesterday(login);
+			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error));
+			Send(login, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
+
+			var bonus = Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			var reward = Assert.IsType<ItemReward>(bonus.bonus.reward);
+			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error));
+
+			Assert.Equal(1, Wait<NoticeModel>(cb => new President.Models.Apis.PresentCount().Request(cb), out error).notice);
+			var present = Wait<List<PresentModel>>(cb => new President.Models.Apis.PresentList(0, 5).Request(cb), out error).Single();
+			Assert.IsType<ItemPresent>(present.item);
+			var accepted = Wait<AcceptModel>(cb => HttpManager.I.AcceptPresent(present.id, cb));
+			Assert.Equal(1, accepted.accpetNum);
+			Assert.Equal(0, accepted.notice);
+			Assert.Equal(1, accepted.user.defaultItems.Single(x => x.Item.id == reward.item.id).count);
+			Assert.Equal(0, Wait<AcceptModel>(cb => HttpManager.I.AcceptPresent(present.id, cb)).accpetNum);
+		}
+
+		/// <summary>
+		/// A new player has every mission of the master data; one the client reports cleared is
+		/// gone from the mission list and from the next login.
+		/// </summary>
+		[Fact]
+		public void AClearedMissionLeavesTheList()
+		{
+			var login = (SingleLoginModel)NewPlayer();
+			Assert.Equal(Def<MissionDef>.GetAll().Count(), login.missions.Count());
+			var mission = login.missions.First();
+			Send(login, new StartMissionAction(mission), new FinishMissionAction(mission));
+
+			Error error;
+			var missions = Wait<List<MissionModel>>(cb => HttpManager.I.MissionList(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.DoesNotContain(missions, x => x.defId == mission.defId);
+			var again = (SingleLoginModel)Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Equal(login.missions.Count() - 1, again.missions.Count());
+		}
+
+		/// <summary>
+		/// Once the player reaches the trouble level of the master data, a login reserves a trouble
+		/// for a kind of building the city has (a house built); the client's start of it takes the reservation.
+		/// </summary>
+		[Fact]
+		public void ATroubleIsReservedAtTheTroubleLevel()
+		{
+			var login = NewPlayer();
+			Error error;
+			var trigger = Def<ConstantsDef>.GetAll().First().happeningTriggerLevel;
+			Assert.Empty(login.reservedHappening);
+			var houses = Def<StoreBuildingDef>.GetAll().First(x => HappeningTargetDef.GetAll().Any(t => t.buildingType == x.building.type));
+			Send(login, new StartBuildingAction(new PriceModel(), houses, 0, 0, false, true), new LevelUpAction(trigger));
+
+			var again = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			var reserve = again.reservedHappening.Single();
+			var house = again.buildings.Single(x => !x.def.type.isHead);
+			Assert.Contains(HappeningTargetDef.Get(reserve.happening.happeningDef), x => x == house.def.type);
+			Assert.True(again.happeningMaxNum > 0);
+
+			Send(again, new StartHappeningAction(house, reserve));
+			var later = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.NotEqual(reserve.userHappeningId, later.reservedHappening.Single().userHappeningId);
+		}
+
+		/// <summary>
+		/// Once the first tutorial scene is played, every third login brings a gold mine that pays
+		/// coin.
+		/// </summary>
+		[Fact]
+		public void AGoldMineComesEveryThirdLogin()
+		{
+			Send(NewPlayer(), new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
+			Error error;
+			Assert.Null(Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error).surprise);
+			var third = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Equal(SurpriseModel.Type.COIN, third.surprise.type);
+			Assert.IsType<CoinReward>(third.surprise.defaultReward);
+		}
+
+		/// <summary>
+		/// The gachas are listed with master-data buildings as prizes; the item-paid one draws a
+		/// prize into storage for the piece of wood the first login bonus gave, and refuses once it
+		/// is spent; the gold-paid one is refused.
+		/// </summary>
+		[Fact]
+		public void AGachaDrawsABuildingForItsItem()
+		{
+			var login = NewPlayer();
+			StartedYesterday(login);
+			Send(login, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
+			Error error;
+			Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error);
+			Wait<AcceptModel>(cb => HttpManager.I.AcceptAllPresent(cb));
+
+			var gachas = Wait<GachaListModel>(cb => HttpManager.I.GachaList(cb), out error).gachas;
+			var byItem = gachas.Single(x => x.isItemGacha);
+			Assert.All(byItem.gachaItems, x => Assert.NotNull(Def<BuildingDef>.SafeGet(x.buildingId)));
+			var ids = byItem.gachaSets.Select(x => x.id).ToList();
+			var drawn = Wait<GachaDrawModel>(cb => HttpManager.I.GachaDrawPrice(byItem.id, ids, cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.Contains(drawn.items.Single().buildingId, byItem.gachaItems.Select(x => x.buildingId));
+			Wait<GachaDrawModel>(cb => HttpManager.I.GachaDrawPrice(byItem.id, ids, cb), out error);
+			Assert.True(error.hasError);
+
+			var byGold = gachas.Single(x => !x.isItemGacha);
+			Wait<GachaDrawModel>(cb => HttpManager.I.GachaDraw(byGold.id, byGold.gachaSets.Select(x => x.id).ToList(), 0, byGold.needGold, cb), out error);
+			Assert.True(error.hasError);
+		}
+
+		/// <summary>
+		/// The gold packs of the settings are on sale, so the client's purchase gates run, and the
+		/// server still refuses to charge.
+		/// </summary>
+		[Fact]
+		public void GoldPacksAreListedButNotSold()
+		{
+			NewPlayer();
+			Error error;
+			var packs = Wait<PurchaseListResult>(cb => HttpManager.I.PurchaseList(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			var pack = packs.items.First();
+			Assert.True(pack.gold > 0);
+			var check = Wait<CanPurchaseResult>(cb => HttpManager.I.CanPurchase(pack.productId, Native.GetMarketType(), cb), out error);
+			Assert.NotEqual(1, check.result);
+		}
+
+		/// <summary>
+		/// A player registers an e-mail account; on another device (a new player there) a wrong
+		/// password is refused and the right one hands over the player's token, whose login is
+		/// the first player's city.
+		/// </summary>
+		[Fact]
+		public void AnEmailAccountLogsInOnAnotherDevice()
+		{
+			var first = NewPlayer();
+			Error error;
+			Wait<None>(cb => new Models.Apis.SetUp.RegisterEmailAccount("mayor@example.org", "secret", "secret", 1, "Oak").Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+
+			NewPlayer();
+			Wait<AdvancedLoginResponse>(cb => new Models.Apis.SetUp.AdvancedLogin("mayor@example.org", "wrong", "other-device").Request(cb), out error);
+			Assert.True(error.hasError);
+			var done = false;
+			new Models.Apis.SetUp.AdvancedLogin("mayor@example.org", "secret", "other-device").Request((Error e, AdvancedLoginResponse response, Dictionary<string, string> headers) =>
+			{
+				Assert.False(e.hasError, e.ToString());
+				HttpManager.I.StoreAuthInfo(headers[ApiRequester.HEADER_TOKEN], response.key);
+				done = true;
+			});
+			Assert.True(Engine.RunUntil(() => done, 600), "no answer");
+			var login = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Equal(first.self.id, login.self.id);
+		}
+
+		/// <summary>
+		/// The parental password is set (a confirmation that differs is refused), checked (a wrong
+		/// one fails) and reset, and the login's setting shows the lock.
+		/// </summary>
+		[Fact]
+		public void TheParentalPasswordIsSetCheckedAndReset()
+		{
+			NewPlayer();
+			Error error;
+			Assert.False(Wait<SuccessModel>(cb => new Models.Apis.SetUp.SetParentalPassword("1234", "4321").Request(cb), out error).success);
+			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.SetUp.SetParentalPassword("1234", "1234").Request(cb), out error).success);
+			Assert.True(((SingleLoginModel)Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error)).setting.enableSecurity);
+			Assert.False(Wait<SuccessModel>(cb => new Models.Apis.SetUp.CheckParentalPassword("0000").Request(cb), out error).success);
+			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.SetUp.CheckParentalPassword("1234").Request(cb), out error).success);
+			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.SetUp.ResetParentalPassword("1234").Request(cb), out error).success);
+			Assert.False(((SingleLoginModel)Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error)).setting.enableSecurity);
+		}
+
+		/// <summary>
+		/// The people ranking lists every player; the star-coin ranking lists the player and
+		/// those they follow.
+		/// </summary>
+		[Fact]
+		public void RankingsListThePlayers()
+		{
+			var first = NewPlayer();
+			var second = NewPlayer();
+			var people = Wait<PeopleRankingResponseModel>(cb => HttpManager.I.GetPeopleRanking(cb));
+			Assert.Equal(new[] { first.self.id, second.self.id }, people.ranking.Select(x => x.userId).OrderBy(x => x));
+			Assert.Single(Wait<StarCoinRankingResponseModel>(cb => HttpManager.I.GetStarCoinRanking(cb)).ranking);
+
+			Wait<FriendUserModel>(cb => HttpManager.I.Follow(first.self.id, cb));
+			var starCoin = Wait<StarCoinRankingResponseModel>(cb => HttpManager.I.GetStarCoinRanking(cb));
+			Assert.Equal(2, starCoin.ranking.Count);
+			Assert.True(starCoin.endAt > DateTime.UtcNow);
+		}
+
+		/// <summary>
+		/// A player asks for an item; another sees the request at login and in the exchange list,
+		/// gives one of theirs (the wood of a login bonus), and the item is in the asker's present
+		/// box; a second gift to the same request is refused.
+		/// </summary>
+		[Fact]
+		public void AnItemAskedForIsGivenByAnotherPlayer()
+		{
+			var asker = NewPlayer();
+			Error error;
+			var wood = Def<ItemDef>.Get(1);
+			Wait<SocialExchangeInfoModel>(cb => new Models.Apis.RequestExchange(wood).Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+
+			var giver = NewPlayer();
+			StartedYesterday(giver);
+			Send(giver, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
+			var login = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.True(login.hasExchangeRequest);
+			Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error);
+			Wait<AcceptModel>(cb => HttpManager.I.AcceptAllPresent(cb));
+			var request = Wait<SocialExchangeInfoModel>(cb => new Models.Apis.Exchange().Request(cb), out error).requests.Single();
+			Assert.Equal(asker.self.id, request.user.id);
+			Wait<None>(cb => new Models.Apis.Donate(request.id, request.rewardPoint).Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Wait<None>(cb => new Models.Apis.Donate(request.id, request.rewardPoint).Request(cb), out error);
+			Assert.True(error.hasError);
+
+			m_main.playerPrefsModel.token = m_server.users.ById(asker.self.id).token;
+			var present = Wait<List<PresentModel>>(cb => new Models.Apis.PresentList(0, 5).Request(cb), out error).Single();
+			Assert.IsType<ItemPresent>(present.item);
+		}
+
+		/// <summary>
+		/// No hunt comes before the tutorial scene that opens hunts is played; after it, the answer
+		/// carries a Hunt_sync action, once while the hunt runs.
+		/// </summary>
+		[Fact]
+		public void AHuntComesOnceItsTutorialSceneIsPlayed()
+		{
+			var login = NewPlayer();
+			var received = new List<PresidentAction>();
+			ApiRequester.Instance.OnReceiveResponse += response => received.AddRange(response.actionListModel ?? new List<PresidentAction>());
+			Error error;
+			Wait<NoticeModel>(cb => new Models.Apis.PresentCount().Request(cb), out error);
+			Assert.Empty(received);
+
+			Send(login, new CompleteSceneAction(SceneDef.Get("TUTORIAL_FRIEND_TOWN_INSTRUCTION")));
+			Assert.IsType<HuntSyncAction>(received.Single());
+			Wait<NoticeModel>(cb => new Models.Apis.PresentCount().Request(cb), out error);
+			Assert.Single(received);
+		}
+
+		/// <summary>
+		/// A player moves to a second area of the master data: the next login is there, with its
+		/// own head office; moving back shows the house built in the first.
+		/// </summary>
+		[Fact]
+		public void APlayerMovesToAnotherAreaAndBack()
+		{
+			var login = NewPlayer();
+			var store = Def<StoreBuildingDef>.GetAll().First(x => !x.building.type.isHead);
+			Send(login, new StartBuildingAction(new PriceModel(), store, 12, 12, false, true));
+			var second = Def<AreaDef>.GetAll().First(x => x.id != login.self.area.def.id);
+			Error error;
+			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.AreaMove(second.id).Request(cb), out error).success);
+
+			var there = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Equal(second.id, there.areas.Single().def.id);
+			Assert.True(there.buildings.Single().def.type.isHead);
+
+			Wait<SuccessModel>(cb => new Models.Apis.AreaMove(login.self.area.def.id).Request(cb), out error);
+			var back = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Contains(back.buildings, x => x.def.id == store.building.id);
+		}
+
+		/// <summary>
+		/// A building lists its shipping orders; one shipped without its items is refused, one
+		/// paid with gold too, and one cancelled gives way to a new order after a wait.
+		/// </summary>
+		[Fact]
+		public void ShippingOrdersAreShippedOnlyWithTheirItems()
+		{
+			var head = NewPlayer().buildings.Single();
+			Error error;
+			var orders = Wait<List<ShippingModel>>(cb => new Models.Apis.Shipping.ShippingList(head).Request(cb), out error);
+			Assert.Equal(3, orders.Count);
+			Wait<ShippingModel>(cb => new Models.Apis.Shipping.Ship(head, orders[0]).Request(cb), out error);
+			Assert.True(error.hasError);
+			Wait<ShippingModel>(cb => new Models.Apis.Shipping.ShipWithGold(head, orders[0], 10).Request(cb), out error);
+			Assert.True(error.hasError);
+
+			var next = Wait<ShippingModel>(cb => new Models.Apis.Shipping.Cancel(head, orders[0]).Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.NotEqual(orders[0].hash, next.hash);
+			Assert.True(next.startedAt > DateTime.UtcNow);
 		}
 	}
 }

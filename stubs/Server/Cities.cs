@@ -68,23 +68,64 @@ namespace President.Server
 			Set(login, "buildings", new Buildings());
 
 			var city = (Dictionary<string, object>)BlankAnswers.Serialize(login);
-			// Every city has its head office (the camera centres on it): built, in the middle of
-			// the area.
-			var headDef = Def<BuildingDef>.GetAll().First(x => x.type.isHead);
-			var x = area.range.x + (area.range.width - (int)headDef.shape.x) / 2;
-			var y = area.range.y + (area.range.height - (int)headDef.shape.y) / 2;
-			var head = new BuildingModel(headDef.defaultParam, x, y, false, null, new Users.Ref(record.id));
-			head.completed = true;
-			((List<object>)city["buildings"]).Add(BlankAnswers.Serialize(head));
+			((List<object>)city["buildings"]).Add(HeadOffice(record, area));
 			var userTree = (Dictionary<string, object>)city["user"];
 			userTree["name"] = "Player" + record.id;
 			// A new player starts in the lowest rating, and is found by its invite code.
 			((Dictionary<string, object>)userTree["rating"])["id"] = Def<RatingDef>.GetAll().OrderBy(x => x.id).Select(x => (object)x.id).FirstOrDefault();
 			((Dictionary<string, object>)city["setting"])["inviteCode"] = Friends.InviteCode(record);
 			city["totalPlayDayCount"] = 1;
-			// A new player has every scene still to play.
+			// A new player has every scene still to play, and every mission.
 			city["scenes"] = Def<SceneDef>.GetAll().Select(x => (object)x.id).ToList();
+			city["missions"] = Presents.Missions(record);
 			return city;
+		}
+
+		/// <summary>
+		/// Every city has its head office (the camera centres on it): built, in the middle of the
+		/// area.
+		/// </summary>
+		private static object HeadOffice(UserRecord record, AreaModel area)
+		{
+			var headDef = Def<BuildingDef>.GetAll().First(x => x.type.isHead);
+			var x = area.range.x + (area.range.width - (int)headDef.shape.x) / 2;
+			var y = area.range.y + (area.range.height - (int)headDef.shape.y) / 2;
+			var head = new BuildingModel(headDef.defaultParam, x, y, false, null, new Users.Ref(record.id));
+			head.completed = true;
+			return BlankAnswers.Serialize(head);
+		}
+
+		/// <summary>
+		/// Takes the player to their area of the kind areaId: the area left is kept aside with its
+		/// buildings, and the one entered shown (the login holds the area the player is in). An
+		/// area of a kind the player has none of is opened when the kind is open and the player's
+		/// points reach its price, at its initial size with a head office. False when the move
+		/// cannot be made.
+		/// </summary>
+		public bool MoveArea(UserRecord record, int areaId)
+		{
+			var def = Def<AreaDef>.SafeGet(areaId);
+			var user = User(record);
+			var current = Convert.ToInt32(user["areaId"]);
+			KeyValuePair<Dictionary<string, object>, List<object>> target;
+			var kept = record.otherAreas.TryGetValue(areaId, out target);
+			if (def == null || areaId == current || !kept && (!def.IsOpened() || Convert.ToInt64(user["point"]) < def.point))
+			{
+				return false;
+			}
+			if (!kept)
+			{
+				var area = new AreaModel(def, new UserModel(record.id, null));
+				area.range = def.initialSize;
+				target = new KeyValuePair<Dictionary<string, object>, List<object>>((Dictionary<string, object>)BlankAnswers.Serialize(area), new List<object> { HeadOffice(record, area) });
+			}
+			record.otherAreas[current] = new KeyValuePair<Dictionary<string, object>, List<object>>((Dictionary<string, object>)Trees.List(record.city, "areas")[0], Buildings(record));
+			record.otherAreas.Remove(areaId);
+			record.city["areas"] = new List<object> { target.Key };
+			record.city["buildings"] = target.Value;
+			user["areaId"] = areaId;
+			user["currentArea"] = target.Key["hash"];
+			return true;
 		}
 
 		/// <summary>
@@ -136,7 +177,19 @@ namespace President.Server
 			{
 				return;
 			}
-			foreach (var item in (List<object>)actions)
+			object status;
+			if (list.TryGetValue("status", out status) && status is Dictionary<string, object>)
+			{
+				// The coin the player reports having, and the people of the area they are in.
+				var reported = (Dictionary<string, object>)status;
+				User(record)["coin"] = reported["coin"];
+				var area = Trees.List(record.city, "areas").OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["areaId"]) == Convert.ToInt32(reported["areaId"]));
+				if (area != null && Convert.ToInt32(reported["ownerUserId"]) == record.id)
+				{
+					area["people"] = reported["people"];
+				}
+			}
+			foreach (var item in Flatten((List<object>)actions))
 			{
 				var action = item as Dictionary<string, object>;
 				if (action == null)
@@ -181,9 +234,57 @@ namespace President.Server
 						}
 						break;
 					}
+					case "Mission_start":
+					{
+						var mission = Mission(record, action);
+						if (mission != null)
+						{
+							mission["startedAt"] = action["time"];
+						}
+						break;
+					}
+					case "Mission_complete":
+					{
+						var mission = Mission(record, action);
+						if (mission != null)
+						{
+							record.missionsCleared.Add(Convert.ToInt32(mission["missionId"]));
+							Trees.List(record.city, "missions").Remove(mission);
+						}
+						break;
+					}
+					case "Happening_create":
+					case "Happening_cancel":
+					case "Happening_prevention":
+					case "Happening_movableCreate":
+						// The reserved trouble has been taken.
+						Trees.List(record.city, "reservedHappenings").RemoveAll(x => Convert.ToInt32(((Dictionary<string, object>)x)["userHappeningId"]) == Convert.ToInt32(action["userHappeningId"]));
+						break;
 					case "Scene_complete":
 						((List<object>)record.city["scenes"]).RemoveAll(x => Convert.ToInt32(x) == Convert.ToInt32(action["sceneId"]));
 						break;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The actions of a list, those packed into a Combined action in their place.
+		/// </summary>
+		private static IEnumerable<object> Flatten(List<object> actions)
+		{
+			foreach (var item in actions)
+			{
+				var action = item as Dictionary<string, object>;
+				if (action != null && (action["action"] as string) == "Combined" && action.ContainsKey("actions") && action["actions"] is List<object>)
+				{
+					foreach (var inner in Flatten((List<object>)action["actions"]))
+					{
+						yield return inner;
+					}
+				}
+				else
+				{
+					yield return item;
 				}
 			}
 		}
@@ -234,6 +335,29 @@ namespace President.Server
 					building["y"] = update["y"];
 					building["rotation"] = update["rotation"];
 				}
+			}
+		}
+
+		/// <summary>
+		/// Places the buildings (LayoutBuildingModel trees) of a layout sent, and the people it
+		/// gives the area.
+		/// </summary>
+		public void Lay(UserRecord record, List<object> buildings, object people)
+		{
+			foreach (var laid in (buildings ?? new List<object>()).OfType<Dictionary<string, object>>())
+			{
+				var building = Find(record, laid["hash"] as string);
+				if (building != null)
+				{
+					building["x"] = laid["x"];
+					building["y"] = laid["y"];
+					building["rotation"] = laid["rotation"];
+				}
+			}
+			var area = Trees.List(record.city, "areas").OfType<Dictionary<string, object>>().FirstOrDefault(x => (x["hash"] as string) == (User(record)["currentArea"] as string));
+			if (area != null && people != null)
+			{
+				area["people"] = people;
 			}
 		}
 
@@ -295,6 +419,15 @@ namespace President.Server
 					return;
 				}
 				record.productions.Remove(first);
+				var product = Def<BuildingProductItemDef>.Get(first.productItemId);
+				var items = Trees.List(User(record), "items");
+				var held = items.OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["itemId"]) == product.item.id);
+				if (held == null)
+				{
+					held = new Dictionary<string, object> { { "itemId", product.item.id }, { "count", 0 } };
+					items.Add(held);
+				}
+				held["count"] = Convert.ToInt32(held["count"]) + (int)product.count;
 			}
 		}
 
@@ -329,6 +462,11 @@ namespace President.Server
 				actions.Add(tree);
 			}
 			return actions;
+		}
+
+		private static Dictionary<string, object> Mission(UserRecord record, Dictionary<string, object> action)
+		{
+			return Trees.List(record.city, "missions").OfType<Dictionary<string, object>>().FirstOrDefault(x => (x["hash"] as string) == (action["hash"] as string));
 		}
 
 		private static Dictionary<string, object> Find(UserRecord record, string hash)

@@ -36,12 +36,27 @@ namespace President.Server
 		private readonly AssetFiles m_assets = new AssetFiles();
 		private readonly Friends m_friends;
 		private readonly Battles m_battles;
+		private readonly Presents m_presents;
+		private readonly LoginExtras m_extras;
+		private readonly Shop m_shop = new Shop();
+		private readonly Accounts m_accounts;
+		private readonly Rankings m_rankings;
+		private readonly Exchanges m_exchanges;
+		private readonly Hunts m_hunts = new Hunts();
+		private readonly Shippings m_shippings = new Shippings();
+
+		private const int LAYOUT_BATCH = 20;
 
 		public GameServer(string baseUrl = null)
 		{
 			this.baseUrl = (baseUrl ?? Credentials.ReadServerSetting()).TrimEnd('/');
 			m_friends = new Friends(m_users, m_channel);
 			m_battles = new Battles(m_users, m_channel, m_cities);
+			m_presents = new Presents(m_users);
+			m_extras = new LoginExtras(m_users);
+			m_accounts = new Accounts(m_users);
+			m_rankings = new Rankings(m_users, m_presents);
+			m_exchanges = new Exchanges(m_users, m_friends, m_presents);
 			foreach (var type in typeof(Api).Assembly.GetTypes())
 			{
 				var entry = type.GetCustomAttribute<EntryPointAttribute>(true);
@@ -153,6 +168,20 @@ namespace President.Server
 				{
 					body = reader.ReadToEnd();
 				}
+				if (apiPath == "/serial")
+				{
+					// The serial code page the settings' web view opens: a form, and its answer.
+					string page;
+					lock (m_users)
+					{
+						page = m_presents.SerialPage(m_users.ByToken(context.Request.Headers[ApiRequester.HEADER_TOKEN]), WebUtility.UrlDecode(body.StartsWith("code=") ? body.Substring(5) : string.Empty));
+					}
+					var html = Encoding.UTF8.GetBytes(page);
+					context.Response.ContentType = "text/html; charset=utf-8";
+					await context.Response.OutputStream.WriteAsync(html, 0, html.Length);
+					context.Response.Close();
+					return;
+				}
 				var parameters = (string.IsNullOrEmpty(body) ? null : Json.Deserialize(body) as Dictionary<string, object>) ?? new Dictionary<string, object>();
 
 				var answer = new Answer();
@@ -165,6 +194,7 @@ namespace President.Server
 					if (user != null && apiPath != "/users/login" && apiPath != "/users/create")
 					{
 						actions = m_cities.FinishedProductions(user);
+						actions.AddRange(m_hunts.Due(user));
 					}
 				}
 
@@ -210,7 +240,7 @@ namespace President.Server
 			{
 				case "/regions/index":
 					// Every API is served by the region the player is in.
-					answer.data = new Dictionary<string, object> { { "region", region }, { "apis", new List<object>() }, { "serviceEnd", false } };
+					answer.data = new Dictionary<string, object> { { "region", region }, { "apis", new List<object>() }, { "serviceEnd", Settings.Flag("serviceEnd") } };
 					return;
 
 				case "/users/create":
@@ -233,6 +263,12 @@ namespace President.Server
 				user.city = m_cities.NewCity(user);
 			}
 
+			if (m_accounts.RouteWithoutUser(path, parameters, answer))
+			{
+				// An account's login, from whichever device.
+				return;
+			}
+
 			if (user == null)
 			{
 				if (m_responseTypes.ContainsKey(path) && path != "/users/login")
@@ -252,7 +288,14 @@ namespace President.Server
 			{
 				case "/users/login":
 					user.loginCount++;
+					if (user.lastLoginDay != DateTime.UtcNow.Date)
+					{
+						// A day the player plays on.
+						user.lastLoginDay = DateTime.UtcNow.Date;
+						user.city["totalPlayDayCount"] = Convert.ToInt32(user.city["totalPlayDayCount"]) + 1;
+					}
 					answer.data = m_cities.LoginAnswer(user, false);
+					m_extras.Fill(user, (Dictionary<string, object>)answer.data);
 					answer.headers[ApiRequester.HEADER_REGION] = user.region;
 					answer.headers[ApiRequester.HEADER_DBNO] = user.dbno;
 					answer.headers["Set-Cookie"] = CookieManager.getPtCookieName() + "=" + Guid.NewGuid().ToString("N") + "; Path=/";
@@ -261,8 +304,13 @@ namespace President.Server
 				case "/user-actions/send":
 				{
 					var data = parameters.ContainsKey("data") ? parameters["data"] : null;
-					m_cities.Apply(user, data);
-					Relay(user, data as Dictionary<string, object>, Convert.ToInt32(Param(parameters, "multiAreaId", 0)));
+					var multiAreaId = Convert.ToInt32(Param(parameters, "multiAreaId", 0));
+					if (multiAreaId == 0)
+					{
+						// Actions of a battle change the battle, not the player's city.
+						m_cities.Apply(user, data);
+					}
+					Relay(user, data as Dictionary<string, object>, multiAreaId);
 					answer.data = null;
 					return;
 				}
@@ -281,11 +329,6 @@ namespace President.Server
 					answer.data = m_cities.Gold(user);
 					return;
 
-				case "/login-bonus/index":
-					// No login bonus is due: the client goes on without its panel.
-					answer.data = null;
-					return;
-
 				case "/users/rename":
 				{
 					// The name is kept for the next login. A name left empty or longer than the
@@ -302,14 +345,74 @@ namespace President.Server
 					return;
 				}
 
+				case "/surprise/create":
+					// The gold mine a tutorial step asks for, lasting its timer.
+					answer.data = m_extras.GoldMine(Convert.ToInt32(Trees.User(user)["levelId"]), Convert.ToInt32(Param(parameters, "timer", 60)));
+					return;
+
+				case "/user-share/default":
+				{
+					// The share reward is the player's once a day.
+					var today = DateTime.UtcNow.ToString("yyyy-MM-dd");
+					user.lastShareDate = today;
+					answer.data = new Dictionary<string, object> { { "shareReward", new Dictionary<string, object> { { "reward", new List<object>() }, { "canReceive", false }, { "lastSwitchDate", today } } } };
+					return;
+				}
+
+				case "/users/move-area":
+				case "/users/create-area":
+				{
+					var moved = m_cities.MoveArea(user, Convert.ToInt32(Param(parameters, "areaId", 0)));
+					answer.data = path == "/users/move-area"
+						? new Dictionary<string, object> { { "success", moved ? 1 : 0 }, { "reason", moved ? string.Empty : "the area cannot be entered" } }
+						: (object)new Dictionary<string, object> { { "user", Trees.User(user) } };
+					if (!moved)
+					{
+						answer.Fail(1, "the area cannot be entered");
+					}
+					return;
+				}
+
+				case "/users/add-building-storage-capacity":
+				case "/users/add-item-storage-capacity":
+				{
+					// A storage grows by its step for its price in gold, which must be in the
+					// player's hands.
+					var kind = path.Contains("building") ? "building" : "item";
+					var capacity = (Dictionary<string, object>)Trees.User(user)["capacity"];
+					var gold = Convert.ToInt32(Param(parameters, "gold", 0));
+					if (gold <= 0 || gold != Convert.ToInt32(capacity[kind + "Cost"]) || m_cities.Gold(user) < gold
+						|| Convert.ToInt32(capacity[kind]) + Convert.ToInt32(capacity[kind + "Extend"]) > Convert.ToInt32(capacity[kind + "Max"]))
+					{
+						answer.Fail(1, "not enough gold");
+						return;
+					}
+					Trees.User(user)["gold"] = m_cities.Gold(user) - gold;
+					capacity[kind] = Convert.ToInt32(capacity[kind]) + Convert.ToInt32(capacity[kind + "Extend"]);
+					answer.data = new Dictionary<string, object> { { "capacity", capacity } };
+					return;
+				}
+
+				case "/mining/gold":
+					// Mining paid with gold: gold is not sold here.
+					answer.Fail(1, "not enough gold");
+					return;
+
+				case "/layouts/start":
+					// The new layout comes in batches of this many buildings, one after the other.
+					answer.data = new Dictionary<string, object> { { "sendCount", LAYOUT_BATCH }, { "delayTime", 0 } };
+					return;
+
+				case "/layouts/update":
+					// The buildings of the batch take their places in the layout sent.
+					m_cities.Lay(user, parameters.ContainsKey("buildings") ? parameters["buildings"] as List<object> : null, parameters.ContainsKey("people") ? parameters["people"] : null);
+					answer.data = new Dictionary<string, object> { { "command", 0 } };
+					return;
+
 				case "/users/set-comment":
 					user.comment = Param(parameters, "comment", string.Empty);
 					Trees.User(user)["comment"] = user.comment;
 					answer.data = new Dictionary<string, object>();
-					return;
-
-				case "/user-present/count":
-					answer.data = new Dictionary<string, object> { { "notice", 0 } };
 					return;
 
 				case "/social/bind":
@@ -328,7 +431,10 @@ namespace President.Server
 					return;
 			}
 
-			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer))
+			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer) || m_presents.Route(path, parameters, user, answer)
+				|| m_shop.Route(path, parameters, user, answer) || m_accounts.Route(path, parameters, user, answer)
+				|| m_rankings.Route(path, parameters, user, answer) || m_exchanges.Route(path, parameters, user, answer)
+				|| m_hunts.Route(path, parameters, user, answer) || m_shippings.Route(path, parameters, user, answer))
 			{
 				return;
 			}
@@ -345,9 +451,9 @@ namespace President.Server
 		}
 
 		/// <summary>
-		/// Actions sent in a battle area, or in another player's city, go to the players in its
-		/// room (the sender too, whose copy ends its wait) as an ActionMsg, outside the sequence of
-		/// the server's own actions.
+		/// Actions sent in a battle area, or in a city (the owner's, such as a thank-you to a
+		/// visitor, or a visitor's help), go to the players in its room (the sender too, whose
+		/// copy ends its wait) as an ActionMsg, outside the sequence of the server's own actions.
 		/// </summary>
 		private void Relay(UserRecord user, Dictionary<string, object> list, int multiAreaId)
 		{
@@ -357,11 +463,7 @@ namespace President.Server
 				return;
 			}
 			var owner = Convert.ToInt32(((Dictionary<string, object>)status)["ownerUserId"]);
-			string room = multiAreaId != 0 ? "multi:" + multiAreaId : owner != user.id ? Friends.SocialRoom(owner) : null;
-			if (room == null)
-			{
-				return;
-			}
+			var room = multiAreaId != 0 ? "multi:" + multiAreaId : Friends.SocialRoom(owner);
 			var relayed = ((List<object>)actions).OfType<Dictionary<string, object>>().Select(x => (object)new Dictionary<string, object>(x) { ["sequence"] = 0 }).ToList();
 			m_channel.Send(room, new Dictionary<string, object> { { "c", (int)MsgType.ACTION }, { "am", relayed } });
 		}

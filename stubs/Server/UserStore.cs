@@ -42,6 +42,71 @@ namespace President.Server
 		/// The computer's mayors (indexes in the settings) the player has beaten.
 		/// </summary>
 		public readonly HashSet<int> npcsBeaten = new HashSet<int>();
+		/// <summary>
+		/// The present box: PresentModel trees, oldest first.
+		/// </summary>
+		public readonly List<Dictionary<string, object>> presents = new List<Dictionary<string, object>>();
+		/// <summary>
+		/// The day of the last login bonus, and how many the player had.
+		/// </summary>
+		public DateTime? lastBonusDay;
+		/// <summary>
+		/// The day (UTC) the player started, and the last day they logged in.
+		/// </summary>
+		public DateTime firstDay = DateTime.UtcNow.Date;
+		public DateTime lastLoginDay = DateTime.UtcNow.Date;
+		public int bonusDays;
+		/// <summary>
+		/// The ids of the missions the player cleared.
+		/// </summary>
+		public readonly HashSet<int> missionsCleared = new HashSet<int>();
+		/// <summary>
+		/// The item the player asks others for, while asked; null when none.
+		/// </summary>
+		public ExchangeRequest exchangeRequest;
+		/// <summary>
+		/// The day (yyyy-MM-dd) the player last shared a picture.
+		/// </summary>
+		public string lastShareDate;
+		/// <summary>
+		/// The parental password, while one is set.
+		/// </summary>
+		public string parentalPassword;
+		/// <summary>
+		/// The e-mail account that moves the player to another device, once registered.
+		/// </summary>
+		public Accounts.Account account;
+		/// <summary>
+		/// The serial codes the player has used.
+		/// </summary>
+		public readonly HashSet<string> serialCodes = new HashSet<string>();
+		/// <summary>
+		/// The points the player earned giving items asked for.
+		/// </summary>
+		public int exchangePoints;
+		/// <summary>
+		/// The end of the player's running hunt.
+		/// </summary>
+		public DateTime huntUntil;
+		/// <summary>
+		/// The shipping orders of the player's buildings, by building hash.
+		/// </summary>
+		public readonly Dictionary<string, List<Dictionary<string, object>>> shippings = new Dictionary<string, List<Dictionary<string, object>>>();
+		/// <summary>
+		/// The player's areas other than the one they are in, with their buildings, by area kind.
+		/// </summary>
+		public readonly Dictionary<int, KeyValuePair<Dictionary<string, object>, List<object>>> otherAreas = new Dictionary<int, KeyValuePair<Dictionary<string, object>, List<object>>>();
+	}
+
+	/// <summary>
+	/// An item a player asks the others for; each other player gives once.
+	/// </summary>
+	public class ExchangeRequest
+	{
+		public long id;
+		public int itemId;
+		public DateTime createdAt;
+		public readonly HashSet<int> donors = new HashSet<int>();
 	}
 
 	/// <summary>
