@@ -34,6 +34,7 @@ namespace President.Player
 		static void BuildingView(GameObject go)
 		{
 			AddWired(go, "President.Grid.Building");
+			var own = go.transform.Cast<Transform>().ToList();
 			var handler = FindType("President.Grid.BuildingHandler", true);
 			if (handler == null) return;
 			var handlers = s_gameAssembly.GetTypes().Where(t => handler.IsAssignableFrom(t) && !t.IsAbstract).ToList();
@@ -47,6 +48,27 @@ namespace President.Player
 			{
 				UnityEngine.Object.DestroyImmediate(go.transform.Find("host").gameObject);
 				mine.GetType().GetField("host").SetValue(mine, null);
+			}
+			// The producer's icons are balloons over the building: an Animator and a button the grid
+			// input's taps reach; the coin one carries its CoinIconController.
+			var produce = go.GetComponent(FindType("President.Grid.ProduceController", true));
+			foreach (var icon in new[] { "coinIcon", "itemIcon", "infoIcon" })
+			{
+				var balloon = produce == null ? null : produce.GetType().GetField(icon).GetValue(produce) as GameObject;
+				if (balloon == null) continue;
+				balloon.AddComponent<Animator>();
+				if (icon == "coinIcon") Add(balloon, "President.Grid.CoinIconController");
+				var button = new GameObject("Button");
+				button.transform.parent = balloon.transform;
+				button.layer = LayerMask.NameToLayer("Grid");
+				button.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1);
+				Add(button, "Button");
+			}
+			// What the wiring made for the handlers' fields are the prefabs they copy (icons, bars,
+			// dialogs), not parts of the building.
+			foreach (var part in go.transform.Cast<Transform>().Except(own))
+			{
+				part.gameObject.SetActive(false);
 			}
 			AddWired(go, "President.Grid.CoinEffectController");
 			AddWired(go, "President.Grid.AreaEffectAnimator");
@@ -129,6 +151,8 @@ namespace President.Player
 				Wire(block, facade, 0);
 				foreach (var prefab in block.GetType().GetFields().Select(f => f.GetValue(block)).OfType<Component>())
 				{
+					// A prefab, which the handlers copy.
+					prefab.gameObject.SetActive(false);
 					Wire(prefab, prefab, 0);
 					BuildingBalloon(prefab);
 					// A time bar reads the ProgressBar below it, on its bar.
