@@ -32,6 +32,8 @@ namespace President.Player
 				var commander = Add(UIButton(section, command.Name), "President.Binders.ClickCommander");
 				commander.GetType().GetMethod("Set").Invoke(commander, new object[] { command.Name });
 			}
+			// A prefab, not in the scene: only its instances wake, each gathering its sections.
+			go.SetActive(false);
 		}
 	}
 }

@@ -5,8 +5,8 @@ using Object = UnityEngine.Object;
 namespace President
 {
 	/// <summary>
-	/// Makes an instance of the prefab the first time it is shown: create sets the new instance
-	/// up once, show (if given) runs each time it is shown. T is GameObject or a component on
+	/// Makes an instance of the prefab when it is shown and destroys it when hidden: create sets each new
+	/// instance up, show (if given) runs each time it is shown. T is GameObject or a component on
 	/// the prefab's root. A missing prefab gives a blank object carrying T.
 	/// </summary>
 	public class PrefabHolder<T> : PrefabHolder where T : Object
@@ -52,7 +52,10 @@ namespace President
 			}
 			else if (m_instance != null)
 			{
-				GameObjectOf(m_instance).SetActive(false);
+				// Hidden, the instance goes: the next show makes it afresh for what then holds.
+				Object.Destroy(GameObjectOf(m_instance));
+				m_instance = null;
+				m_created = false;
 			}
 		}
 
@@ -87,6 +90,8 @@ namespace President
 				m_instance = typeof(T) == typeof(GameObject) ? go as T : go.GetComponent(typeof(T)) as T;
 			}
 			m_created = true;
+			// Awake, as a new instance of a prefab is, before it is set up.
+			GameObjectOf(m_instance).SetActive(true);
 			if (m_create != null)
 			{
 				m_create(m_instance);
