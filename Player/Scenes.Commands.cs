@@ -16,16 +16,20 @@ namespace President.Player
 		const BindingFlags MEMBERS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
 
 		/// <summary>
-		/// The item prefab of the lists that CommandButtons gives a panel: the BindingContext the
-		/// ListBinder binds, and the buttons of the item's commands.
+		/// The item prefab of the lists that CommandButtons gives a panel, and the shop's tabs of
+		/// gachas, event items and stock that PanelBuild binds as it lists them: the
+		/// BindingContext that is bound, and the buttons of the item's commands.
 		/// </summary>
 		static void RegisterCommands()
 		{
-			Engine.RegisterPrefab("Player/ListItem", go =>
+			foreach (var item in new[] { "Player/ListItem", "Panels/GachaTab3", "Panels/EventTab", "Panels/StockTab" })
 			{
-				go.AddComponent<BindingContext>();
-				go.AddComponent<CommandButtons>().item = true;
-			});
+				Engine.RegisterPrefab(item, go =>
+				{
+					go.AddComponent<BindingContext>();
+					go.AddComponent<CommandButtons>().item = true;
+				});
+			}
 		}
 
 		/// <summary>
@@ -42,7 +46,8 @@ namespace President.Player
 
 		/// <summary>
 		/// Gives each panel that PanelManager shows its CommandButtons, and so the parts of it
-		/// that its code binds (its GameObject fields named ...Panel) with their BindingContext;
+		/// that its code binds (its GameObject fields named ...Panel, and a ranking's pop-up m_info)
+		/// with their BindingContext;
 		/// and a panel made from a blank placeholder the UI camera in place of the blank one it
 		/// was given (the panel takes the UI camera at Start), and the serialized values that the
 		/// placeholder left empty (its transforms, strings, lists and serializable classes) as a
@@ -60,7 +65,7 @@ namespace President.Player
 						field.SetValue(panel, Fill(field.FieldType, field.Name, panel, 0));
 					}
 					if (panel.GetComponent<CommandButtons>() == null) panel.gameObject.AddComponent<CommandButtons>();
-					foreach (var field in SerializedFields(panel.GetType()).Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Panel")))
+					foreach (var field in SerializedFields(panel.GetType()).Where(f => f.FieldType == typeof(GameObject) && (f.Name.EndsWith("Panel") || f.Name == "m_info")))
 					{
 						var part = field.GetValue(panel) as GameObject;
 						if (part == null || part.GetComponent<BindingContext>() != null) continue;
@@ -79,14 +84,16 @@ namespace President.Player
 		/// command named after it (m_push: OnPush) if there is one, and the methods its buttons
 		/// call get a button each. Each list of view models that the model holds is listed by a
 		/// ListBinder whose items are "Player/ListItem"; a list item names itself after its item
-		/// (the model's name). A panel's buttons take the free places of a grid over the screen,
+		/// (the model's name, or else its title or user name). A panel's buttons take the free places of a grid over the screen,
 		/// an item's buttons lines of four from its left.
 		/// </summary>
 		public class CommandButtons : President.Binders.Binder
 		{
-			const float WIDTH = 150, HEIGHT = 50, STEP = 60;
-			static readonly float[] s_columns = { -240, -80, 80, 240 };
+			const float WIDTH = 100, HEIGHT = 50, STEP = 60;
+			static readonly float[] s_columns = { -265, -160, -55, 55, 160, 265 };
+			static readonly string[] s_names = { "name", "title", "userName" };
 			static readonly FieldInfo s_command = typeof(Commander).GetField("m_command", BindingFlags.Instance | BindingFlags.NonPublic);
+			static readonly FieldInfo s_isArgs = typeof(ClickCommander).GetField("m_isArgs", BindingFlags.Instance | BindingFlags.NonPublic);
 
 			public bool item;
 
@@ -103,7 +110,8 @@ namespace President.Player
 			{
 				var model = m_context.viewModel;
 				var panel = GetComponent<PanelBase>();
-				var name = model == null || !item ? null : model.GetType().GetProperties(MEMBERS).FirstOrDefault(p => p.Name == "name" && p.PropertyType == typeof(string));
+				var name = model == null || !item ? null : model.GetType().GetProperties(MEMBERS)
+					.Where(p => s_names.Contains(p.Name) && p.PropertyType == typeof(string)).OrderBy(p => Array.IndexOf(s_names, p.Name)).FirstOrDefault();
 				if (name != null && !string.IsNullOrEmpty((string)name.GetValue(model))) gameObject.name = (string)name.GetValue(model);
 				if (model == null || model.GetType() == m_type) return;
 				m_type = model.GetType();
@@ -118,7 +126,12 @@ namespace President.Player
 				{
 					var button = UIButton(gameObject, command);
 					button.GetComponent<BoxCollider>().size = new Vector3(WIDTH, HEIGHT, 1);
-					button.AddComponent<ClickCommander>().Set(command);
+					// A command that takes an argument is sent the button itself (ClickCommander's m_isArgs).
+					var args = m_type.GetField(command, MEMBERS) != null && m_type.GetField(command, MEMBERS).FieldType == typeof(CommandWithArg);
+					button.SetActive(!args);
+					var commander = button.AddComponent<ClickCommander>();
+					commander.Set(command);
+					if (args) { s_isArgs.SetValue(commander, true); button.SetActive(true); }
 					if (!item) Place(button);
 					else button.transform.localPosition = new Vector3(160 * (m_made.Count % 4), m_bottom = -STEP * (m_made.Count / 4), 0);
 					m_made.Add(button);
@@ -175,23 +188,34 @@ namespace President.Player
 			}
 
 			/// <summary>
+			/// The properties of a view model type that list view models, with the type listed.
+			/// </summary>
+			static IEnumerable<KeyValuePair<PropertyInfo, Type>> ListsOf(Type type)
+			{
+				return type.GetProperties(MEMBERS).Where(p => p.GetIndexParameters().Length == 0 && p.PropertyType != typeof(string))
+					.Select(p => new KeyValuePair<PropertyInfo, Type>(p, p.PropertyType.GetInterfaces().Concat(new[] { p.PropertyType })
+						.Where(t => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(IEnumerable<>))
+						.Select(t => t.GetGenericArguments()[0]).FirstOrDefault(t => typeof(ViewModel).IsAssignableFrom(t))))
+					.Where(x => x.Value != null);
+			}
+
+			/// <summary>
 			/// A ListBinder over a Scroller below the buttons for each property that lists view
-			/// models: on a panel a column of rows as high as their buttons, from the grid's left
-			/// edge; in a list item (a row of cells) a line of cells beside each other.
+			/// models: on a panel a column of rows as high as their buttons and lists, from the
+			/// grid's left edge; in a list item (a row of cells) a line of cells beside each other
+			/// for each list, one below the other.
 			/// </summary>
 			void Lists()
 			{
-				foreach (var property in m_type.GetProperties(MEMBERS).Where(p => p.GetIndexParameters().Length == 0))
+				foreach (var pair in ListsOf(m_type))
 				{
-					var element = property.PropertyType == typeof(string) ? null : property.PropertyType.GetInterfaces().Concat(new[] { property.PropertyType })
-						.Where(t => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(IEnumerable<>))
-						.Select(t => t.GetGenericArguments()[0]).FirstOrDefault(t => typeof(ViewModel).IsAssignableFrom(t));
-					if (element == null) continue;
-					var lines = element == typeof(ViewModel) ? 3 : Math.Max(1, (Commands(element).Count() + 3) / 4);
+					var property = pair.Key;
+					var lines = pair.Value == typeof(ViewModel) ? 3 : Math.Max(1, (Commands(pair.Value).Count() + 3) / 4) + ListsOf(pair.Value).Count();
 					var list = new GameObject(property.Name);
 					list.SetActive(false);
 					list.transform.parent = transform;
 					list.transform.localPosition = new Vector3(0, m_bottom - STEP, 0);
+					if (item) m_bottom -= STEP;
 					list.AddComponent<BoxCollider>().size = Vector3.zero;
 					var target = new GameObject("Items");
 					target.transform.parent = list.transform;
@@ -220,7 +244,7 @@ namespace President.Player
 					.Where(c => c.gameObject != button && c.gameObject.layer == button.layer).ToList();
 				for (var i = 0; ; i++)
 				{
-					var place = transform.position + new Vector3(s_columns[i % 4], 500 - STEP * (i / 4), 0);
+					var place = transform.position + new Vector3(s_columns[i % s_columns.Length], 500 - STEP * (i / s_columns.Length), 0);
 					if (others.Any(c => Math.Abs(c.transform.position.x + c.center.x - place.x) * 2 < c.size.x + WIDTH && Math.Abs(c.transform.position.y + c.center.y - place.y) * 2 < c.size.y + HEIGHT)) continue;
 					button.transform.position = place;
 					m_bottom = Math.Min(m_bottom, place.y - transform.position.y);

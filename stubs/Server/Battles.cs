@@ -157,6 +157,12 @@ namespace President.Server
 					return true;
 
 				case "/user-matchings/finish":
+					// The player ends the matchmaking: the match goes ahead with whoever is in it,
+					// the computer's mayors filling the rest.
+					if (current != null)
+					{
+						Complete(current);
+					}
 					answer.data = null;
 					return true;
 
@@ -176,6 +182,19 @@ namespace President.Server
 						return true;
 					}
 					answer.data = Login(current, user);
+					return true;
+
+				case "/multi-plays/force-end":
+					// The player leaves the battle before its end.
+					if (current != null && current.complete)
+					{
+						current.finished.Add(user.id);
+						if (current.players.Where(x => x.id < NPC_ID).All(x => current.finished.Contains(x.id)))
+						{
+							m_matches.Remove(current);
+						}
+					}
+					answer.data = null;
 					return true;
 
 				case "/multi-plays/finish":

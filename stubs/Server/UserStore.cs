@@ -50,6 +50,11 @@ namespace President.Server
 		/// The day of the last login bonus, and how many the player had.
 		/// </summary>
 		public DateTime? lastBonusDay;
+		/// <summary>
+		/// The day (UTC) the player started, and the last day they logged in.
+		/// </summary>
+		public DateTime firstDay = DateTime.UtcNow.Date;
+		public DateTime lastLoginDay = DateTime.UtcNow.Date;
 		public int bonusDays;
 		/// <summary>
 		/// The ids of the missions the player cleared.
@@ -83,6 +88,14 @@ namespace President.Server
 		/// The end of the player's running hunt.
 		/// </summary>
 		public DateTime huntUntil;
+		/// <summary>
+		/// The shipping orders of the player's buildings, by building hash.
+		/// </summary>
+		public readonly Dictionary<string, List<Dictionary<string, object>>> shippings = new Dictionary<string, List<Dictionary<string, object>>>();
+		/// <summary>
+		/// The player's areas other than the one they are in, with their buildings, by area kind.
+		/// </summary>
+		public readonly Dictionary<int, KeyValuePair<Dictionary<string, object>, List<object>>> otherAreas = new Dictionary<int, KeyValuePair<Dictionary<string, object>, List<object>>>();
 	}
 
 	/// <summary>

@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using President.Binders;
+using President.Models;
+using President.Player;
+using President.Views;
+using UnityEngine;
+using Xunit;
+
+namespace President.Tests.Unit
+{
+	/// <summary>
+	/// The jobs that meet other players through the server, played from the Player's start as
+	/// StartTests plays it; a second player is a second device (another persistent folder)
+	/// against the same server.
+	/// </summary>
+	public class SocialJobTests : IDisposable
+	{
+		readonly StartTests m_start = new StartTests();
+		readonly string m_devices = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "president-social-" + Guid.NewGuid().ToString("N"))).FullName;
+
+		public void Dispose()
+		{
+			m_start.Dispose();
+			Directory.Delete(m_devices, true);
+		}
+
+		/// <summary>
+		/// Boots a new user named name on a device of its own, to the game.
+		/// </summary>
+		int NewPlayer(string name)
+		{
+			Singleton<AssetVersionManager>.Reset();
+			Engine.Reset();
+			Engine.persistentDataPath = Directory.CreateDirectory(Path.Combine(m_devices, name, "persistent")).FullName;
+			Engine.temporaryCachePath = Directory.CreateDirectory(Path.Combine(m_devices, name, "cache")).FullName;
+			var taps = StartTests.NAME.Replace("Mayor", name);
+			Assert.True(StartTests.Play(taps, () => Scenes.CurrentMainState() == "InGameState" && Session.current.self.name == name), name + " took no name");
+			return Session.current.self.id;
+		}
+
+		/// <summary>
+		/// Plays taps on the running game until done.
+		/// </summary>
+		static bool Taps(string taps, Func<bool> done)
+		{
+			var fingers = new Fingers(new StringReader(taps));
+			fingers.Start();
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			for (int frame = 0; (frame < 3000 || clock.Elapsed.TotalSeconds < 20) && clock.Elapsed.TotalSeconds < 60 && !done(); frame++)
+			{
+				fingers.Apply();
+				Engine.Step();
+			}
+			return done();
+		}
+
+		static BindingContext Context(string panel)
+		{
+			return PanelManager.Instance != null && PanelManager.Instance.HasPanel(panel) ? PanelManager.Instance.GetPanel(panel).GetComponent<BindingContext>() : null;
+		}
+
+		[Fact]
+		public void APlayerOfThePeopleRankingIsVisitedAndFollowed()
+		{
+			var alice = NewPlayer("Alice");
+			NewPlayer("Bob");
+
+			// The people ranking lists both; the first row (Alice, the older city of as many
+			// people) opens her pop-up, whose travel visits her city.
+			Func<BindingContext> info = () =>
+			{
+				var panel = PanelManager.Instance != null && PanelManager.Instance.HasPanel("PeopleRankingPanel") ? PanelManager.Instance.GetPanel("PeopleRankingPanel") : null;
+				var pop = panel == null ? null : (GameObject)typeof(PeopleRankingPanel).GetField("m_info", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+				return pop == null ? null : pop.GetComponent<BindingContext>();
+			};
+			Assert.True(Taps("tap OnPeopleRanking\nwait 300\ntap OnPlayerInfo\n", () => info() != null && info().viewModel is ViewModels.StarCoinRankingVisitorViewModel),
+				"no player's pop-up: " + Scenes.CurrentMainState() + (info() == null ? " no info" : " " + info().viewModel));
+			Assert.Equal("Alice", ((ViewModels.StarCoinRankingVisitorViewModel)info().viewModel).name);
+			info().Invoke("OnTravel", null);
+			Assert.True(Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState" && Session.current.self.id == alice, 1200),
+				"no visit: " + Scenes.CurrentMainState() + " " + Session.current.user.id + "/" + Session.current.self.id + "/" + alice);
+
+			// The HUD's follow, while there.
+			GameUI.Instance.GetComponent<BindingContext>().Invoke("OnFollow", null);
+			Assert.True(Engine.RunUntil(() => GameUI.Instance.viewModel.isFollowedVisiable == true && Scenes.CurrentMainState() == "InGameState", 600), "no follow: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void ATournamentsPlayEntersItsMatching()
+		{
+			// The battle list's first tournament (the open cup) is entered: the server answers
+			// its match, which the matching keeps while it waits for the other players.
+			Func<App.MainStates.MatchingState> matching = () => SingletonBehaviour<App.Main>.Instance == null ? null : SingletonBehaviour<App.Main>.Instance.GetCurrentState() as App.MainStates.MatchingState;
+			Assert.True(StartTests.Play(StartTests.NAME + "tap OnBattle\nwait 300\ntap OnPlay\n", () => matching() != null && matching().match != null),
+				"no match: " + Scenes.CurrentMainState());
+			Assert.Equal(matching().tournament.id, matching().match.tournament.id);
+			Assert.Contains(matching().match.users, x => x.id == Session.current.self.id);
+		}
+
+		[Fact]
+		public void AGoldPurchaseRunsTheGatesAndIsRefused()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, () => Scenes.CurrentMainState() == "InGameState" && !Tutorial.TutorialController.Instance.processing), "no game");
+			// A gold shortage (a gold roulette's) leads on to the gold packs.
+			GameUI.Instance.ShowInsufficient(PayableResult.InsufficientGold);
+			Engine.RunUntil(() => Context("InsufficientPanel") != null, 60);
+			Context("InsufficientPanel").Invoke("OnForward", null);
+			Func<BindingContext> pack = () =>
+			{
+				var shop = PanelManager.Instance.HasPanel("BuildPanel") ? (PanelBuild)PanelManager.Instance.GetPanel("BuildPanel") : null;
+				var tab = shop == null ? null : shop.ExchangeList.GetObjects().Select(x => x.GetComponentInChildren<ExchangeTab>()).FirstOrDefault(x => x != null);
+				return tab == null ? null : tab.GetComponent<BindingContext>();
+			};
+			Assert.True(Engine.RunUntil(() => pack() != null, 600), "no gold pack");
+
+			// With no birthday the purchase asks for it first; closing that question ends it.
+			pack().Invoke("Purchase", null);
+			Assert.True(Engine.RunUntil(() => Context("BirthDescriptionPanel") != null, 300), "no birthday asked");
+			Context("BirthDescriptionPanel").Invoke("OnClose", null);
+			Engine.RunFrames(30);
+
+			// An adult's birthday, as the birthday's confirmation sends it: the server refuses the
+			// pack, and the alert's OK closes the shop.
+			var done = false;
+			new Models.Apis.SetBirthDay(1990, 1).Request((Error e, BirthModel birth) => { Session.current.user.birth = birth; done = true; });
+			Assert.True(Engine.RunUntil(() => done, 600) && Session.current.user.birth.canPurchase, "no birthday kept");
+			pack().Invoke("Purchase", null);
+			Assert.True(Engine.RunUntil(() => PanelManager.Instance.HasPanel("GeneralAlertPanel"), 600), "no refusal: " + Scenes.CurrentMainState());
+			Assert.Equal(0L, (long)Session.current.user.gold);
+		}
+	}
+}
