@@ -63,10 +63,10 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
-		public void APlayerOfThePeopleRankingIsVisitedAndFollowed()
+		public void APlayerOfThePeopleRankingIsVisitedFollowedAndListed()
 		{
 			var alice = NewPlayer("Alice");
-			NewPlayer("Bob");
+			var bob = NewPlayer("Bob");
 
 			// The people ranking lists both; the first row (Alice, the older city of as many
 			// people) opens her pop-up, whose travel visits her city.
@@ -86,6 +86,13 @@ namespace President.Tests.Unit
 			// The HUD's follow, while there.
 			GameUI.Instance.GetComponent<BindingContext>().Invoke("OnFollow", null);
 			Assert.True(Engine.RunUntil(() => GameUI.Instance.viewModel.isFollowedVisiable == true && Scenes.CurrentMainState() == "InGameState", 600), "no follow: " + Scenes.CurrentMainState());
+
+			// Home again, the friend list (after the passport) holds her among the follows.
+			GameUI.Instance.GetComponent<BindingContext>().Invoke("OnHome", null);
+			Assert.True(Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState" && Session.current.self.id == bob, 1200), "not home: " + Scenes.CurrentMainState());
+			Func<ViewModels.FriendListViewModel> friends = () => Context("FriendPanel2") == null ? null : Context("FriendPanel2").viewModel as ViewModels.FriendListViewModel;
+			Assert.True(Taps("wait 100\ntap OnFriend\ntap RequestClose\ntap OnNext\ntap VisitorConfirmPanel/OnNext\n", () => friends() != null && friends().follows.Any(x => x.userId == alice)),
+				"Alice is not followed: " + Scenes.CurrentMainState());
 		}
 
 		[Fact]
