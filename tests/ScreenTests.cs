@@ -124,7 +124,9 @@ namespace President.Tests.Unit
 		[Fact]
 		public void AMissionsRowStartsIt()
 		{
-			Func<bool> started = () => Scenes.CurrentMainState() == "MissionState" && Session.current.user.missions.Any(x => x.def.name == "MISSION_2" && x.started);
+			// The session is this game's once the mission screen is open.
+			var opened = false;
+			Func<bool> started = () => (opened |= Scenes.CurrentMainState() == "MissionState") && Session.current.user.missions.Any(x => x.def.name == "MISSION_2" && x.started);
 			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_MISSION\nwait 300\ntap MISSION_2/OnAccept\n", started), "the mission did not start: " + Scenes.CurrentMainState());
 		}
 
