@@ -214,15 +214,32 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// No login bonus while the first tutorial scene plays; once it is played, the day's first
-		/// login gets one (an item, put in the present box) and the next login of the day none. The
-		/// present is accepted into the player's items.
+		/// The player of login as if they had started the day before.
+		/// </summary>
+		void StartedYesterday(LoginModel login)
+		{
+			lock (m_server.users)
+			{
+				m_server.users.ById(login.self.id).firstDay = DateTime.UtcNow.Date.AddDays(-1);
+			}
+		}
+
+		/// <summary>
+		/// No login bonus on the day a player starts, nor while the first tutorial scene plays; once
+		/// it is played, the first login of a later day gets one (an item, put in the present box)
+		/// and the next login of the day none. The present is accepted into the player's items.
 		/// </summary>
 		[Fact]
 		public void TheDaysLoginBonusIsAPresentThatIsAccepted()
 		{
+			var today = NewPlayer();
+			Send(today, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
+			Error none;
+			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out none));
+
 			var login = NewPlayer();
 			Error error;
+			StartedYesterday(login);
 			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error));
 			Send(login, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
 
@@ -310,6 +327,7 @@ namespace President.Tests.Unit
 		public void AGachaDrawsABuildingForItsItem()
 		{
 			var login = NewPlayer();
+			StartedYesterday(login);
 			Send(login, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
 			Error error;
 			Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error);
@@ -427,6 +445,7 @@ namespace President.Tests.Unit
 			Assert.False(error.hasError, error.ToString());
 
 			var giver = NewPlayer();
+			StartedYesterday(giver);
 			Send(giver, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
 			var login = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
 			Assert.True(login.hasExchangeRequest);
@@ -462,6 +481,51 @@ namespace President.Tests.Unit
 			Assert.IsType<HuntSyncAction>(received.Single());
 			Wait<NoticeModel>(cb => new Models.Apis.PresentCount().Request(cb), out error);
 			Assert.Single(received);
+		}
+
+		/// <summary>
+		/// A player moves to a second area of the master data: the next login is there, with its
+		/// own head office; moving back shows the house built in the first.
+		/// </summary>
+		[Fact]
+		public void APlayerMovesToAnotherAreaAndBack()
+		{
+			var login = NewPlayer();
+			var store = Def<StoreBuildingDef>.GetAll().First(x => !x.building.type.isHead);
+			Send(login, new StartBuildingAction(new PriceModel(), store, 12, 12, false, true));
+			var second = Def<AreaDef>.GetAll().First(x => x.id != login.self.area.def.id);
+			Error error;
+			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.AreaMove(second.id).Request(cb), out error).success);
+
+			var there = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Equal(second.id, there.areas.Single().def.id);
+			Assert.True(there.buildings.Single().def.type.isHead);
+
+			Wait<SuccessModel>(cb => new Models.Apis.AreaMove(login.self.area.def.id).Request(cb), out error);
+			var back = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.Contains(back.buildings, x => x.def.id == store.building.id);
+		}
+
+		/// <summary>
+		/// A building lists its shipping orders; one shipped without its items is refused, one
+		/// paid with gold too, and one cancelled gives way to a new order after a wait.
+		/// </summary>
+		[Fact]
+		public void ShippingOrdersAreShippedOnlyWithTheirItems()
+		{
+			var head = NewPlayer().buildings.Single();
+			Error error;
+			var orders = Wait<List<ShippingModel>>(cb => new Models.Apis.Shipping.ShippingList(head).Request(cb), out error);
+			Assert.Equal(3, orders.Count);
+			Wait<ShippingModel>(cb => new Models.Apis.Shipping.Ship(head, orders[0]).Request(cb), out error);
+			Assert.True(error.hasError);
+			Wait<ShippingModel>(cb => new Models.Apis.Shipping.ShipWithGold(head, orders[0], 10).Request(cb), out error);
+			Assert.True(error.hasError);
+
+			var next = Wait<ShippingModel>(cb => new Models.Apis.Shipping.Cancel(head, orders[0]).Request(cb), out error);
+			Assert.False(error.hasError, error.ToString());
+			Assert.NotEqual(orders[0].hash, next.hash);
+			Assert.True(next.startedAt > DateTime.UtcNow);
 		}
 	}
 }

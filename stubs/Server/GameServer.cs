@@ -43,6 +43,9 @@ namespace President.Server
 		private readonly Rankings m_rankings;
 		private readonly Exchanges m_exchanges;
 		private readonly Hunts m_hunts = new Hunts();
+		private readonly Shippings m_shippings = new Shippings();
+
+		private const int LAYOUT_BATCH = 20;
 
 		public GameServer(string baseUrl = null)
 		{
@@ -285,6 +288,12 @@ namespace President.Server
 			{
 				case "/users/login":
 					user.loginCount++;
+					if (user.lastLoginDay != DateTime.UtcNow.Date)
+					{
+						// A day the player plays on.
+						user.lastLoginDay = DateTime.UtcNow.Date;
+						user.city["totalPlayDayCount"] = Convert.ToInt32(user.city["totalPlayDayCount"]) + 1;
+					}
 					answer.data = m_cities.LoginAnswer(user, false);
 					m_extras.Fill(user, (Dictionary<string, object>)answer.data);
 					answer.headers[ApiRequester.HEADER_REGION] = user.region;
@@ -350,6 +359,56 @@ namespace President.Server
 					return;
 				}
 
+				case "/users/move-area":
+				case "/users/create-area":
+				{
+					var moved = m_cities.MoveArea(user, Convert.ToInt32(Param(parameters, "areaId", 0)));
+					answer.data = path == "/users/move-area"
+						? new Dictionary<string, object> { { "success", moved ? 1 : 0 }, { "reason", moved ? string.Empty : "the area cannot be entered" } }
+						: (object)new Dictionary<string, object> { { "user", Trees.User(user) } };
+					if (!moved)
+					{
+						answer.Fail(1, "the area cannot be entered");
+					}
+					return;
+				}
+
+				case "/users/add-building-storage-capacity":
+				case "/users/add-item-storage-capacity":
+				{
+					// A storage grows by its step for its price in gold, which must be in the
+					// player's hands.
+					var kind = path.Contains("building") ? "building" : "item";
+					var capacity = (Dictionary<string, object>)Trees.User(user)["capacity"];
+					var gold = Convert.ToInt32(Param(parameters, "gold", 0));
+					if (gold <= 0 || gold != Convert.ToInt32(capacity[kind + "Cost"]) || m_cities.Gold(user) < gold
+						|| Convert.ToInt32(capacity[kind]) + Convert.ToInt32(capacity[kind + "Extend"]) > Convert.ToInt32(capacity[kind + "Max"]))
+					{
+						answer.Fail(1, "not enough gold");
+						return;
+					}
+					Trees.User(user)["gold"] = m_cities.Gold(user) - gold;
+					capacity[kind] = Convert.ToInt32(capacity[kind]) + Convert.ToInt32(capacity[kind + "Extend"]);
+					answer.data = new Dictionary<string, object> { { "capacity", capacity } };
+					return;
+				}
+
+				case "/mining/gold":
+					// Mining paid with gold: gold is not sold here.
+					answer.Fail(1, "not enough gold");
+					return;
+
+				case "/layouts/start":
+					// The new layout comes in batches of this many buildings, one after the other.
+					answer.data = new Dictionary<string, object> { { "sendCount", LAYOUT_BATCH }, { "delayTime", 0 } };
+					return;
+
+				case "/layouts/update":
+					// The buildings of the batch take their places in the layout sent.
+					m_cities.Lay(user, parameters.ContainsKey("buildings") ? parameters["buildings"] as List<object> : null, parameters.ContainsKey("people") ? parameters["people"] : null);
+					answer.data = new Dictionary<string, object> { { "command", 0 } };
+					return;
+
 				case "/users/set-comment":
 					user.comment = Param(parameters, "comment", string.Empty);
 					Trees.User(user)["comment"] = user.comment;
@@ -375,7 +434,7 @@ namespace President.Server
 			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer) || m_presents.Route(path, parameters, user, answer)
 				|| m_shop.Route(path, parameters, user, answer) || m_accounts.Route(path, parameters, user, answer)
 				|| m_rankings.Route(path, parameters, user, answer) || m_exchanges.Route(path, parameters, user, answer)
-				|| m_hunts.Route(path, parameters, user, answer))
+				|| m_hunts.Route(path, parameters, user, answer) || m_shippings.Route(path, parameters, user, answer))
 			{
 				return;
 			}
@@ -392,9 +451,9 @@ namespace President.Server
 		}
 
 		/// <summary>
-		/// Actions sent in a battle area, or in another player's city, go to the players in its
-		/// room (the sender too, whose copy ends its wait) as an ActionMsg, outside the sequence of
-		/// the server's own actions.
+		/// Actions sent in a battle area, or in a city (the owner's, such as a thank-you to a
+		/// visitor, or a visitor's help), go to the players in its room (the sender too, whose
+		/// copy ends its wait) as an ActionMsg, outside the sequence of the server's own actions.
 		/// </summary>
 		private void Relay(UserRecord user, Dictionary<string, object> list, int multiAreaId)
 		{
@@ -404,11 +463,7 @@ namespace President.Server
 				return;
 			}
 			var owner = Convert.ToInt32(((Dictionary<string, object>)status)["ownerUserId"]);
-			string room = multiAreaId != 0 ? "multi:" + multiAreaId : owner != user.id ? Friends.SocialRoom(owner) : null;
-			if (room == null)
-			{
-				return;
-			}
+			var room = multiAreaId != 0 ? "multi:" + multiAreaId : Friends.SocialRoom(owner);
 			var relayed = ((List<object>)actions).OfType<Dictionary<string, object>>().Select(x => (object)new Dictionary<string, object>(x) { ["sequence"] = 0 }).ToList();
 			m_channel.Send(room, new Dictionary<string, object> { { "c", (int)MsgType.ACTION }, { "am", relayed } });
 		}
