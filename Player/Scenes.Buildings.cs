@@ -151,8 +151,6 @@ namespace President.Player
 				Wire(block, facade, 0);
 				foreach (var prefab in block.GetType().GetFields().Select(f => f.GetValue(block)).OfType<Component>())
 				{
-					// A prefab, which the handlers copy.
-					prefab.gameObject.SetActive(false);
 					Wire(prefab, prefab, 0);
 					BuildingBalloon(prefab);
 					// A time bar reads the ProgressBar below it, on its bar.
