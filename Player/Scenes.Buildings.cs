@@ -48,6 +48,15 @@ namespace President.Player
 				UnityEngine.Object.DestroyImmediate(go.transform.Find("host").gameObject);
 				mine.GetType().GetField("host").SetValue(mine, null);
 			}
+			// A coin maker's coin icon: its animated balloon and the button that collects.
+			var produce = go.GetComponent(FindType("President.Grid.ProduceController", true));
+			var coinIcon = produce == null ? null : (GameObject)produce.GetType().GetField("coinIcon").GetValue(produce);
+			if (coinIcon != null)
+			{
+				Add(coinIcon, "President.Grid.CoinIconController");
+				coinIcon.AddComponent<Animator>();
+				AddWired(new GameObject("CollectButton") { transform = { parent = coinIcon.transform } }, "Button");
+			}
 			AddWired(go, "President.Grid.CoinEffectController");
 			AddWired(go, "President.Grid.AreaEffectAnimator");
 			AddWired(go, "President.Grid.BuildingHandlers.MoveArrowViewController");

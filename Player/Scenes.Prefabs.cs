@@ -63,6 +63,8 @@ namespace President.Player
 				foreach (var c in stars.GetComponentsInChildren(coin, true))
 				{
 					c.gameObject.AddComponent<ParticleSystem>();
+					// The emitter's particles fly to the counter they count into.
+					AddWired(c.gameObject, "CoinUI");
 				}
 			}
 			objects.Add(stars);

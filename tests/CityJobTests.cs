@@ -19,9 +19,6 @@ namespace President.Tests.Unit
 	/// </summary>
 	public class CityJobTests : IDisposable
 	{
-		/// <summary>The complete button on the bar of a building under construction.</summary>
-		const string COMPLETE = "tap buildingBar(Clone)/CompleteIcon/CompleteButton\n";
-
 		readonly StartTests m_start = new StartTests();
 
 		public void Dispose()
@@ -32,7 +29,7 @@ namespace President.Tests.Unit
 		/// <summary>Buys the first-level building from the shop's group and places it at the screen point.</summary>
 		static string Build(string group, string building, string point)
 		{
-			return "wait 100\ntap BTN_BUILD\nwait 100\n" + (group == null ? "" : "tap " + group + "\nwait 30\n") + "tap " + building + "\nwait 100\ntap " + point + "\nwait 10\ntap Attept\nwait 10\n";
+			return "wait 100\ntap BTN_BUILD\nwait 300\n" + "tap " + group + "\nwait 100\n" + "tap " + building + "\nwait 100\ntap " + point + "\nwait 10\ntap Attept\nwait 10\n";
 		}
 
 		/// <summary>
@@ -52,6 +49,18 @@ namespace President.Tests.Unit
 			return done();
 		}
 
+		/// <summary>A new mayor in the city, then the taps on at the wall clock's pace until done.</summary>
+		static bool Play(string taps, Func<bool> done)
+		{
+			return StartTests.Play(StartTests.NAME, () => Scenes.CurrentMainState() == "InGameState" && Session.current.self.name == "Mayor") && Go(taps, done);
+		}
+
+		/// <summary>
+		/// The complete button on the bar of a building under construction, tapped again after a
+		/// while if the first tap found the city busy.
+		/// </summary>
+		const string COMPLETE = "wait 30\ntap buildingBar(Clone)/CompleteIcon/CompleteButton\nwait 150\ntap buildingBar(Clone)/CompleteIcon/CompleteButton\n";
+
 		static UserModel user { get { return Session.current.user; } }
 
 		static Grid.Building Find(int building)
@@ -65,12 +74,12 @@ namespace President.Tests.Unit
 			return found != null && ((BuildingModel)found.model).isCompletable;
 		}
 
-		const int HOUSE = 81;
+		const int HOUSE = 81, SHOP = 101;
 
 		[Fact]
 		public void AHouseGivesItsPeopleTheNextLevelAndItsTutorialScene()
 		{
-			Assert.True(StartTests.Play(StartTests.NAME + Build(null, "BUILDING_HOUSE", "320 400"), () => Find(HOUSE) != null), "no house: " + Scenes.CurrentMainState());
+			Assert.True(Play(Build("STORE_GROUP_HOUSE", "BUILDING_HOUSE", "320 400"), () => Find(HOUSE) != null), "no house: " + Scenes.CurrentMainState());
 			Assert.Equal(0, user.population.currentPeople);
 			Assert.True(Go("", () => Completable(HOUSE)), "the house was not built in time");
 
@@ -83,6 +92,20 @@ namespace President.Tests.Unit
 			var scene = Def<SceneDef>.Get(2);
 			Assert.Contains(scene, user.scenes.Select(x => x.Value));
 			Assert.True(Go("wait 30\ntap OnRequestClose\n", () => !user.scenes.Any(x => x.Value == scene)), "the level's scene was not played: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void ACoinMakersCoinIsCollectedWithItsIcon()
+		{
+			Assert.True(Play(Build("STORE_GROUP_COMMERCE", "BUILDING_SHOP", "320 400"), () => Find(SHOP) != null), "no coin maker: " + Scenes.CurrentMainState());
+			Assert.True(Go("", () => Completable(SHOP)), "the coin maker was not built in time");
+			Assert.True(Go(COMPLETE, () => ((BuildingModel)Find(SHOP).model).completed), "not completed");
+
+			// Half its cycle on, its coin icon shows; a tap on the building collects what it made.
+			var coin = (long)user.coin;
+			Assert.True(Go("", () => ((BuildingModel)Find(SHOP).model).isCollectable), "nothing to collect");
+			Assert.True(Go("wait 60\ntap b_BUILDING_SHOP_101\nwait 150\ntap b_BUILDING_SHOP_101\n", () => (long)user.coin > coin), "no coin collected");
+			Assert.False(((BuildingModel)Find(SHOP).model).isCollectable);
 		}
 	}
 }
