@@ -155,11 +155,11 @@ namespace President.Tests.Unit
 		[Fact]
 		public void AHouseChosenInTheShopIsPlacedAndConfirmedWithTaps()
 		{
-			// The shop opens on its first category, whose house the first tutorial scene's reward
+			// The shop's house category, whose house the first tutorial scene's reward
 			// pays for; a tap on the ground moves the house off the middle of the screen, where the
 			// head office may stand, and the placement's OK confirms it there.
 			Func<bool> built = () => Grid.GridFacade.Instance != null && Grid.GridFacade.Instance.buildings.Any(x => x.model.def == Def<StoreBuildingDef>.Get(2).building);
-			Assert.True(Play(NAME + "tap BTN_BUILD\ntap BUILDING_HOUSE\nwait 100\ntap 320 400\ntap Attept\n", built), "no house: " + Scenes.CurrentMainState());
+			Assert.True(Play(NAME + "tap BTN_BUILD\nwait 300\ntap STORE_GROUP_HOUSE\ntap BUILDING_HOUSE\nwait 100\ntap 320 400\ntap Attept\n", built), "no house: " + Scenes.CurrentMainState());
 			// The scene's 100 coin less the house's price (a second house costs what the first did).
 			Assert.Equal(100 - (long)Def<StoreBuildingDef>.Get(2).GetPrice(Session.current.user).coin, (long)Session.current.user.coin);
 			Assert.IsType<Grid.GridViewer>(Grid.GridFacade.Instance.GetCurrentState());
