@@ -34,6 +34,7 @@ namespace President.Player
 		static void BuildingView(GameObject go)
 		{
 			AddWired(go, "President.Grid.Building");
+			var own = go.transform.Cast<Transform>().ToList();
 			var handler = FindType("President.Grid.BuildingHandler", true);
 			if (handler == null) return;
 			var handlers = s_gameAssembly.GetTypes().Where(t => handler.IsAssignableFrom(t) && !t.IsAbstract).ToList();
@@ -48,14 +49,26 @@ namespace President.Player
 				UnityEngine.Object.DestroyImmediate(go.transform.Find("host").gameObject);
 				mine.GetType().GetField("host").SetValue(mine, null);
 			}
-			// A coin maker's coin icon: its animated balloon and the button that collects.
+			// The producer's icons are balloons over the building: an Animator and a button the grid
+			// input's taps reach; the coin one carries its CoinIconController.
 			var produce = go.GetComponent(FindType("President.Grid.ProduceController", true));
-			var coinIcon = produce == null ? null : (GameObject)produce.GetType().GetField("coinIcon").GetValue(produce);
-			if (coinIcon != null)
+			foreach (var icon in new[] { "coinIcon", "itemIcon", "infoIcon" })
 			{
-				Add(coinIcon, "President.Grid.CoinIconController");
-				coinIcon.AddComponent<Animator>();
-				AddWired(new GameObject("CollectButton") { transform = { parent = coinIcon.transform } }, "Button");
+				var balloon = produce == null ? null : produce.GetType().GetField(icon).GetValue(produce) as GameObject;
+				if (balloon == null) continue;
+				balloon.AddComponent<Animator>();
+				if (icon == "coinIcon") Add(balloon, "President.Grid.CoinIconController");
+				var button = new GameObject("Button");
+				button.transform.parent = balloon.transform;
+				button.layer = LayerMask.NameToLayer("Grid");
+				button.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1);
+				Add(button, "Button");
+			}
+			// What the wiring made for the handlers' fields are the prefabs they copy (icons, bars,
+			// dialogs), not parts of the building.
+			foreach (var part in go.transform.Cast<Transform>().Except(own))
+			{
+				part.gameObject.SetActive(false);
 			}
 			AddWired(go, "President.Grid.CoinEffectController");
 			AddWired(go, "President.Grid.AreaEffectAnimator");

@@ -63,10 +63,10 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
-		public void APlayerOfThePeopleRankingIsVisitedAndFollowed()
+		public void APlayerOfThePeopleRankingIsVisitedFollowedAndListed()
 		{
 			var alice = NewPlayer("Alice");
-			NewPlayer("Bob");
+			var bob = NewPlayer("Bob");
 
 			// The people ranking lists both; the first row (Alice, the older city of as many
 			// people) opens her pop-up, whose travel visits her city.
@@ -86,6 +86,57 @@ namespace President.Tests.Unit
 			// The HUD's follow, while there.
 			GameUI.Instance.GetComponent<BindingContext>().Invoke("OnFollow", null);
 			Assert.True(Engine.RunUntil(() => GameUI.Instance.viewModel.isFollowedVisiable == true && Scenes.CurrentMainState() == "InGameState", 600), "no follow: " + Scenes.CurrentMainState());
+
+			// Home again, the friend list (after the passport) holds her among the follows.
+			GameUI.Instance.GetComponent<BindingContext>().Invoke("OnHome", null);
+			Assert.True(Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState" && Session.current.self.id == bob, 1200), "not home: " + Scenes.CurrentMainState());
+			Func<ViewModels.FriendListViewModel> friends = () => Context("FriendPanel2") == null ? null : Context("FriendPanel2").viewModel as ViewModels.FriendListViewModel;
+			Assert.True(Taps("wait 100\ntap OnFriend\ntap RequestClose\ntap OnNext\ntap VisitorConfirmPanel/OnNext\n", () => friends() != null && friends().follows.Any(x => x.userId == alice)),
+				"Alice is not followed: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void ATournamentsPlayEntersItsMatching()
+		{
+			// The battle list's first tournament (the open cup) is entered: the server answers
+			// its match, which the matching keeps while it waits for the other players.
+			Func<App.MainStates.MatchingState> matching = () => SingletonBehaviour<App.Main>.Instance == null ? null : SingletonBehaviour<App.Main>.Instance.GetCurrentState() as App.MainStates.MatchingState;
+			Assert.True(StartTests.Play(StartTests.NAME + "tap OnBattle\nwait 300\ntap OnPlay\n", () => matching() != null && matching().match != null),
+				"no match: " + Scenes.CurrentMainState());
+			Assert.Equal(matching().tournament.id, matching().match.tournament.id);
+			Assert.Contains(matching().match.users, x => x.id == Session.current.self.id);
+		}
+
+		[Fact]
+		public void AGoldPurchaseRunsTheGatesAndIsRefused()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, () => Scenes.CurrentMainState() == "InGameState" && !Tutorial.TutorialController.Instance.processing), "no game");
+			// A gold shortage (a gold roulette's) leads on to the gold packs.
+			GameUI.Instance.ShowInsufficient(PayableResult.InsufficientGold);
+			Engine.RunUntil(() => Context("InsufficientPanel") != null, 60);
+			Context("InsufficientPanel").Invoke("OnForward", null);
+			Func<BindingContext> pack = () =>
+			{
+				var shop = PanelManager.Instance.HasPanel("BuildPanel") ? (PanelBuild)PanelManager.Instance.GetPanel("BuildPanel") : null;
+				var tab = shop == null ? null : shop.ExchangeList.GetObjects().Select(x => x.GetComponentInChildren<ExchangeTab>()).FirstOrDefault(x => x != null);
+				return tab == null ? null : tab.GetComponent<BindingContext>();
+			};
+			Assert.True(Engine.RunUntil(() => pack() != null, 600), "no gold pack");
+
+			// With no birthday the purchase asks for it first; closing that question ends it.
+			pack().Invoke("Purchase", null);
+			Assert.True(Engine.RunUntil(() => Context("BirthDescriptionPanel") != null, 300), "no birthday asked");
+			Context("BirthDescriptionPanel").Invoke("OnClose", null);
+			Engine.RunFrames(30);
+
+			// An adult's birthday, as the birthday's confirmation sends it: the server refuses the
+			// pack, and the alert's OK closes the shop.
+			var done = false;
+			new Models.Apis.SetBirthDay(1990, 1).Request((Error e, BirthModel birth) => { Session.current.user.birth = birth; done = true; });
+			Assert.True(Engine.RunUntil(() => done, 600) && Session.current.user.birth.canPurchase, "no birthday kept");
+			pack().Invoke("Purchase", null);
+			Assert.True(Engine.RunUntil(() => PanelManager.Instance.HasPanel("GeneralAlertPanel"), 600), "no refusal: " + Scenes.CurrentMainState());
+			Assert.Equal(0L, (long)Session.current.user.gold);
 		}
 	}
 }

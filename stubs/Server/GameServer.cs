@@ -44,6 +44,7 @@ namespace President.Server
 		private readonly Exchanges m_exchanges;
 		private readonly Hunts m_hunts = new Hunts();
 		private readonly Shippings m_shippings = new Shippings();
+		private readonly Labos m_labos = new Labos();
 
 		private const int LAYOUT_BATCH = 20;
 
@@ -393,6 +394,11 @@ namespace President.Server
 					return;
 				}
 
+				case "/mining/gold":
+					// Mining paid with gold: gold is not sold here.
+					answer.Fail(1, "not enough gold");
+					return;
+
 				case "/layouts/start":
 					// The new layout comes in batches of this many buildings, one after the other.
 					answer.data = new Dictionary<string, object> { { "sendCount", LAYOUT_BATCH }, { "delayTime", 0 } };
@@ -429,7 +435,8 @@ namespace President.Server
 			if (m_friends.Route(path, parameters, user, answer) || m_battles.Route(path, parameters, user, answer) || m_presents.Route(path, parameters, user, answer)
 				|| m_shop.Route(path, parameters, user, answer) || m_accounts.Route(path, parameters, user, answer)
 				|| m_rankings.Route(path, parameters, user, answer) || m_exchanges.Route(path, parameters, user, answer)
-				|| m_hunts.Route(path, parameters, user, answer) || m_shippings.Route(path, parameters, user, answer))
+				|| m_hunts.Route(path, parameters, user, answer) || m_shippings.Route(path, parameters, user, answer)
+				|| m_labos.Route(path, parameters, user, answer))
 			{
 				return;
 			}
@@ -446,9 +453,9 @@ namespace President.Server
 		}
 
 		/// <summary>
-		/// Actions sent in a battle area, or in another player's city, go to the players in its
-		/// room (the sender too, whose copy ends its wait) as an ActionMsg, outside the sequence of
-		/// the server's own actions.
+		/// Actions sent in a battle area, or in a city (the owner's, such as a thank-you to a
+		/// visitor, or a visitor's help), go to the players in its room (the sender too, whose
+		/// copy ends its wait) as an ActionMsg, outside the sequence of the server's own actions.
 		/// </summary>
 		private void Relay(UserRecord user, Dictionary<string, object> list, int multiAreaId)
 		{
@@ -458,11 +465,7 @@ namespace President.Server
 				return;
 			}
 			var owner = Convert.ToInt32(((Dictionary<string, object>)status)["ownerUserId"]);
-			string room = multiAreaId != 0 ? "multi:" + multiAreaId : owner != user.id ? Friends.SocialRoom(owner) : null;
-			if (room == null)
-			{
-				return;
-			}
+			var room = multiAreaId != 0 ? "multi:" + multiAreaId : Friends.SocialRoom(owner);
 			var relayed = ((List<object>)actions).OfType<Dictionary<string, object>>().Select(x => (object)new Dictionary<string, object>(x) { ["sequence"] = 0 }).ToList();
 			m_channel.Send(room, new Dictionary<string, object> { { "c", (int)MsgType.ACTION }, { "am", relayed } });
 		}
