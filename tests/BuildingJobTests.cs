@@ -45,17 +45,37 @@ namespace President.Tests.Unit
 			return (BuildingInfo)UnityEngine.Object.FindObjectsOfType(typeof(BuildingInfo)).Single(x => ((BuildingInfo)x).gameObject.activeInHierarchy && x.name.EndsWith("(Clone)"));
 		}
 
+		/// <summary>
+		/// The finished building's balloon holds the section and its button opens the screen.
+		/// </summary>
+		static void Opens(string group, string name, string section, string state)
+		{
+			var balloon = Build(group, name);
+			var content = balloon.GetComponentsInChildren<BuildingInfoContent>(true).Single(x => x.name == section + "Section");
+			Assert.True(content.gameObject.activeSelf, "no " + section + " section: " + string.Join(",", balloon.GetComponentsInChildren<BuildingInfoContent>().Select(x => x.name)));
+			balloon.GetComponent<Binders.BindingContext>().Invoke(section);
+			UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == state, 300);
+			Assert.Equal(state, Scenes.CurrentMainState());
+		}
+
 		[Fact]
 		public void AFinishedPortsBalloonOpensTheShipping()
 		{
 			// The balloon made while the port was placed showed its construction; shown again
 			// after completion it holds the shipping section.
-			var balloon = Build("STORE_GROUP_PRODUCTION", "BUILDING_PORT");
-			var section = balloon.GetComponentsInChildren<BuildingInfoContent>(true).Single(x => x.name == "ShippingSection");
-			Assert.True(section.gameObject.activeSelf, "no shipping section: " + string.Join(",", balloon.GetComponentsInChildren<BuildingInfoContent>(true).Where(x => x.gameObject.activeSelf).Select(x => x.name)));
-			balloon.GetComponent<Binders.BindingContext>().Invoke("Shipping");
-			UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "ShippingState", 300);
-			Assert.Equal("ShippingState", Scenes.CurrentMainState());
+			Opens("STORE_GROUP_PRODUCTION", "BUILDING_PORT", "Shipping", "ShippingState");
+		}
+
+		[Fact]
+		public void ARailwayDepotsBalloonOpensItsStation()
+		{
+			Opens("STORE_GROUP_ROAD", "BUILDING_RAILWAY_DEPOT", "Station", "BuildingStationState");
+		}
+
+		[Fact]
+		public void ACoinMakersBalloonOpensItsRemodel()
+		{
+			Opens("STORE_GROUP_COMMERCE", "BUILDING_SHOP", "Remodel", "BuildingRemodelState");
 		}
 	}
 }
