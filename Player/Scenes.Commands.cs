@@ -46,7 +46,7 @@ namespace President.Player
 
 		/// <summary>
 		/// Gives each panel that PanelManager shows its CommandButtons, and so the parts of it
-		/// that its code binds (its GameObject fields named ...Panel, and a ranking's pop-up m_info)
+		/// that its code binds (its GameObject fields named ...Panel..., and a ranking's pop-up m_info)
 		/// with their BindingContext;
 		/// and a panel made from a blank placeholder the UI camera in place of the blank one it
 		/// was given (the panel takes the UI camera at Start), and the serialized values that the
@@ -65,7 +65,7 @@ namespace President.Player
 						field.SetValue(panel, Fill(field.FieldType, field.Name, panel, 0));
 					}
 					if (panel.GetComponent<CommandButtons>() == null) panel.gameObject.AddComponent<CommandButtons>();
-					foreach (var field in SerializedFields(panel.GetType()).Where(f => f.FieldType == typeof(GameObject) && (f.Name.EndsWith("Panel") || f.Name == "m_info")))
+					foreach (var field in SerializedFields(panel.GetType()).Where(f => f.FieldType == typeof(GameObject) && (f.Name.Contains("Panel") || f.Name == "m_info")))
 					{
 						var part = field.GetValue(panel) as GameObject;
 						if (part == null || part.GetComponent<BindingContext>() != null) continue;

@@ -137,6 +137,7 @@ namespace President.Tests.Unit
 			pack().Invoke("Purchase", null);
 			Assert.True(Engine.RunUntil(() => PanelManager.Instance.HasPanel("GeneralAlertPanel"), 600), "no refusal: " + Scenes.CurrentMainState());
 			Assert.Equal(0L, (long)Session.current.user.gold);
+			Assert.True(Taps("tap okButton\n", () => !PanelManager.Instance.HasPanel("BuildPanel")), "the shop stays open");
 		}
 	}
 }
