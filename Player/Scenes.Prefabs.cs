@@ -64,6 +64,11 @@ namespace President.Player
 				{
 					c.gameObject.AddComponent<ParticleSystem>();
 				}
+				// An item's star takes the item's texture on its sprite's material.
+				foreach (var c in stars.GetComponentsInChildren(FindType("GettingItemIcon", true), true))
+				{
+					((GameObject)c.GetType().GetField("Sprite").GetValue(c)).AddComponent<MeshRenderer>();
+				}
 			}
 			objects.Add(stars);
 			objects.Add(Spawn("CollectCoinEffect", "CollectCoinEffect"));

@@ -239,6 +239,7 @@ namespace President.Player
 			Engine.RegisterResource("MapCharacter/CB_CharaAnim", () => new RuntimeAnimatorController());
 			RegisterShop();
 			RegisterCommands();
+			RegisterSurprise();
 		}
 
 		static void BuildMain()

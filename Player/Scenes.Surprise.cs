@@ -1,0 +1,66 @@
+// Part of the Player: the login's surprise (the gold mine) and what its completion shows, the login
+// bonus panel's parts and the battle panel's rooms, which Unity would read from their prefabs.
+using System.Reflection;
+using UnityEngine;
+
+namespace President.Player
+{
+	public static partial class Scenes
+	{
+		static void RegisterSurprise()
+		{
+			// The gold mine: its BindingContext holds the SurpriseViewModel; one mine a facing, the
+			// odd one flipped, of which the mine's side picks one.
+			Engine.RegisterPrefab("Etc/SurpriseGoldMine", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				var type = FindType("President.Grid.GoldMine", true);
+				var mines = System.Array.CreateInstance(type, 2);
+				for (int i = 0; i < mines.Length; i++)
+				{
+					var mine = new GameObject("Mine" + i);
+					mine.transform.parent = go.transform;
+					mines.SetValue(mine.AddComponent(type), i);
+				}
+				SetField(Add(go, "President.Grid.SurpriseGoldMine"), "mines", mines);
+				AddWired(go, "President.Grid.SurpriseGoldMine");
+			});
+			Engine.RegisterPrefab("Effects/ef_goldmine_complete", go => { });
+			// The opened surprise's message writes its text into every TextMesh under it.
+			Engine.RegisterPrefab("Etc/SurpriseMessage", go => new GameObject("Text").AddComponent<TextMesh>().transform.parent = go.transform);
+			Engine.RegisterPrefab("UI/PresentInsideItem", go => AddWired(go, "President.Grid.VisitorCapsuleInsideItem"));
+			Engine.RegisterPrefab("Panels/LoginBonusPanel", LoginBonusPanel);
+		}
+
+		/// <summary>
+		/// The login bonus: the box and Penny it copies along the road (each GameObject field the
+		/// panel copies, with the component its code takes from the copy), the sprites whose
+		/// materials it tints, and the close button, which sends OnClose to the panel.
+		/// </summary>
+		static void LoginBonusPanel(GameObject go)
+		{
+			Add(go, "President.Binders.BindingContext");
+			var panel = Add(go, "PanelLoginBonus");
+			if (panel == null) return;
+			foreach (var part in new[] { "presentBox:LoginBonusPresentBox", "pennyObj:LoginBonusPenny" })
+			{
+				var names = part.Split(':');
+				var copied = new GameObject(names[0]);
+				copied.transform.parent = go.transform;
+				AddWired(copied, names[1]);
+				SetField(panel, names[0], copied);
+			}
+			var close = UIButton(go, "closeButton");
+			close.GetComponent<Button>().InjectHandler(go, "OnClose");
+			SetField(panel, "closeButton", close);
+			Wire(panel, panel, 0);
+			foreach (var sprite in new[] { "archGroundSprite", "skySprite", "star" })
+			{
+				var field = panel.GetType().GetField(sprite, BindingFlags.Instance | BindingFlags.NonPublic);
+				var value = field.GetValue(panel);
+				(value as GameObject ?? ((Component)value).gameObject).AddComponent<MeshRenderer>();
+			}
+			UseUICamera(panel);
+		}
+	}
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Linq;
+using President.Models.Defs;
+using President.Player;
+using President.Server;
+using UnityEngine;
+using Xunit;
+
+namespace President.Tests.Unit
+{
+	/// <summary>
+	/// What a later login brings as the Player runs it: the login bonus of a player who started
+	/// the day before.
+	/// </summary>
+	public class SurpriseTests : IDisposable
+	{
+		readonly StartTests m_start = new StartTests();
+
+		public void Dispose()
+		{
+			m_start.Dispose();
+		}
+
+		/// <summary>
+		/// Done once the panel has opened and closed again, in the game.
+		/// </summary>
+		static Func<bool> Closed(string panel)
+		{
+			var seen = false;
+			return () =>
+			{
+				var open = Views.PanelManager.Instance != null && Views.PanelManager.Instance.HasPanel(panel);
+				seen |= open;
+				return seen && !open && Scenes.CurrentMainState() == "InGameState";
+			};
+		}
+
+		/// <summary>
+		/// A player who started yesterday logs in again: the login bonus panel shows the day's box
+		/// and its close button takes the game on with the panel closed.
+		/// </summary>
+		[Fact]
+		public void TheNextDaysLoginShowsTheLoginBonusWhichCloses()
+		{
+			var first = Def<SceneDef>.GetAll().OrderBy(x => x.id).First().id;
+			Func<UserRecord> player = () => m_start.m_server.users.all.SingleOrDefault();
+			Assert.True(StartTests.Play(StartTests.NAME, () => player() != null && player().city != null && !Trees.List(player().city, "scenes").Any(x => Convert.ToInt32(x) == first)), "first login: " + Scenes.CurrentMainState());
+			lock (m_start.m_server.users)
+			{
+				player().firstDay = DateTime.UtcNow.Date.AddDays(-1);
+			}
+			Singleton<President.AssetVersionManager>.Reset();
+			Engine.Reset();
+			Assert.True(StartTests.Play("wait 700\ntap closeButton\n", Closed("LoginBonusPanel")), "login bonus: " + Scenes.CurrentMainState());
+		}
+	}
+}
