@@ -66,6 +66,11 @@ namespace President.Player
 					// The emitter's particles fly to the counter they count into.
 					AddWired(c.gameObject, "CoinUI");
 				}
+				// An item's star takes the item's texture on its sprite's material.
+				foreach (var c in stars.GetComponentsInChildren(FindType("GettingItemIcon", true), true))
+				{
+					((GameObject)c.GetType().GetField("Sprite").GetValue(c)).AddComponent<MeshRenderer>();
+				}
 			}
 			objects.Add(stars);
 			objects.Add(Spawn("CollectCoinEffect", "CollectCoinEffect"));
