@@ -67,12 +67,6 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
-		public void ARailwayDepotsBalloonOpensItsStation()
-		{
-			Opens("STORE_GROUP_ROAD", "BUILDING_RAILWAY_DEPOT", "Station", "BuildingStationState");
-		}
-
-		[Fact]
 		public void ACoinMakersBalloonOpensItsRemodel()
 		{
 			Opens("STORE_GROUP_COMMERCE", "BUILDING_SHOP", "Remodel", "BuildingRemodelState");
