@@ -30,6 +30,34 @@ namespace President.Player
 			Engine.RegisterPrefab("Etc/SurpriseMessage", go => new GameObject("Text").AddComponent<TextMesh>().transform.parent = go.transform);
 			Engine.RegisterPrefab("UI/PresentInsideItem", go => AddWired(go, "President.Grid.VisitorCapsuleInsideItem"));
 			Engine.RegisterPrefab("Panels/LoginBonusPanel", LoginBonusPanel);
+			Engine.RegisterPrefab("Panels/BattlePanel", BattlePanel);
+		}
+
+		/// <summary>
+		/// The battle panel: each room of a format (roomPanelForX) is bound to the room's view model
+		/// with the buttons of its commands, and holds its BattleRoomForX, whose start animation
+		/// plays a clip before the match goes on to the battle.
+		/// </summary>
+		static void BattlePanel(GameObject go)
+		{
+			Add(go, "President.Binders.BindingContext");
+			var panel = Add(go, "PanelBattle");
+			if (panel == null) return;
+			foreach (var field in panel.GetType().GetFields())
+			{
+				if (!field.Name.StartsWith("roomPanelFor")) continue;
+				var part = new GameObject(field.Name);
+				part.transform.parent = go.transform;
+				field.SetValue(panel, part);
+				part.AddComponent<President.Binders.BindingContext>();
+				part.AddComponent<CommandButtons>();
+				var room = FindType("President.BattleRoom" + field.Name.Substring("roomPanel".Length), false);
+				if (room == null) continue;
+				AddWired(part, room.FullName);
+				part.GetComponentInChildren<Animation>(true).clip = new AnimationClip { name = "StartBattle" };
+			}
+			Wire(panel, panel, 0);
+			UseUICamera(panel);
 		}
 
 		/// <summary>
