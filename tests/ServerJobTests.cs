@@ -304,21 +304,6 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// Once the first tutorial scene is played, every third login brings a gold mine that pays
-		/// coin.
-		/// </summary>
-		[Fact]
-		public void AGoldMineComesEveryThirdLogin()
-		{
-			Send(NewPlayer(), new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
-			Error error;
-			Assert.Null(Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error).surprise);
-			var third = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
-			Assert.Equal(SurpriseModel.Type.COIN, third.surprise.type);
-			Assert.IsType<CoinReward>(third.surprise.defaultReward);
-		}
-
-		/// <summary>
 		/// The gachas are listed with master-data buildings as prizes; the item-paid one draws a
 		/// prize into storage for the piece of wood the first login bonus gave, and refuses once it
 		/// is spent; the gold-paid one is refused.

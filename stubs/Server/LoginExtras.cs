@@ -20,6 +20,9 @@ namespace President.Server
 		/// </summary>
 		private const int SURPRISE_EVERY = 3;
 
+		/// <summary>The building the client's gold mine stands as (SurpriseGoldMine); without its master-data row no gold mine is sent.</summary>
+		private const int GOLD_MINE_BUILDING = 378;
+
 		private readonly UserStore m_users;
 		private int m_lastHappeningId;
 		private int m_lastSurpriseId;
@@ -46,7 +49,7 @@ namespace President.Server
 			login["recycleLaboParamIds"] = Labos(record, "recycle");
 			login["hasExchangeRequest"] = m_users.all.Any(x => x != record && Exchanges.Open(x.exchangeRequest) && !x.exchangeRequest.donors.Contains(record.id));
 			var first = Def<SceneDef>.GetAll().OrderBy(x => x.id).FirstOrDefault();
-			if (record.loginCount % SURPRISE_EVERY == 0 && (first == null || !Trees.List(record.city, "scenes").Any(x => Convert.ToInt32(x) == first.id)))
+			if (record.loginCount % SURPRISE_EVERY == 0 && Def<BuildingDef>.GetAll().Any(x => x.id == GOLD_MINE_BUILDING) && (first == null || !Trees.List(record.city, "scenes").Any(x => Convert.ToInt32(x) == first.id)))
 			{
 				login["surprise"] = GoldMine(level, 60);
 			}
