@@ -96,4 +96,19 @@ namespace President.Player
 			toggle.GetType().GetEvent("OnClicked").AddEventHandler(toggle, (Action)(() => receiver.SendMessage(method, state.GetValue(toggle))));
 		}
 	}
+
+	/// <summary>
+	/// Hands the Button on its object to receiver's method on each click.
+	/// </summary>
+	public class ButtonSender : MonoBehaviour
+	{
+		public GameObject receiver;
+		public string method;
+
+		void Awake()
+		{
+			var button = gameObject.GetComponent(Type.GetType("Button, President"));
+			button.GetType().GetEvent("OnClicked").AddEventHandler(button, (Action)(() => receiver.SendMessage(method, button)));
+		}
+	}
 }

@@ -180,6 +180,9 @@ namespace President.Player
 				Wire(panel, panel, 0);
 				UseUICamera(panel);
 			});
+			// The opening movie's prefab (a bundle) ends itself after the movie, which TitleState waits
+			// for: AutoDestroy after the movie's length, none for the blank movie here.
+			Engine.RegisterPrefab("Title/Opening", go => Add(go, "AutoDestroy"));
 			// GridEffects loads its effects' prefabs from "GridEffects/" plus the type's name; each
 			// carries the effect component its users acquire, with blank sprites and renderers.
 			var effectTypes = FindType("President.Grid.GridEffects+Type", true);
@@ -419,7 +422,9 @@ namespace President.Player
 
 		/// <summary>
 		/// The area arrows' button prefab, which AreaDirectionArrowTab copies per direction, holds
-		/// the arrow image (with the area's logo) and the locked and unlocked buttons.
+		/// the arrow image (with the area's logo) and the locked and unlocked buttons: buttons in the
+		/// city, which the grid input's taps reach, handing themselves to the tab's
+		/// OnLockedAreaArrowButton and OnAreaArrowButton.
 		/// </summary>
 		static void CompleteAreaArrows(GameObject gameUI)
 		{
@@ -436,8 +441,19 @@ namespace President.Player
 			var logo = new GameObject("LogoImage");
 			logo.transform.parent = image.transform;
 			logo.AddComponent<tk2dSprite>();
-			new GameObject("LockedButton").transform.parent = button.transform;
-			new GameObject("ArrowButton").transform.parent = button.transform;
+			foreach (var name in new[] { "LockedButton", "ArrowButton" })
+			{
+				var arrow = new GameObject(name);
+				arrow.transform.parent = button.transform;
+				arrow.layer = LayerMask.NameToLayer("Grid");
+				arrow.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1);
+				Add(arrow, "Button");
+				var sender = arrow.AddComponent<ButtonSender>();
+				sender.receiver = tab.gameObject;
+				sender.method = name == "ArrowButton" ? "OnAreaArrowButton" : "OnLockedAreaArrowButton";
+			}
+			// The tab's copies show; the prefab does not.
+			button.SetActive(false);
 		}
 
 		/// <summary>

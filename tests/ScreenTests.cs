@@ -171,5 +171,14 @@ namespace President.Tests.Unit
 			Assert.True(StartTests.Play(StartTests.NAME + "tap OnRanking\n", () => Scenes.CurrentMainState() == "StarCoinRankingState"),
 				"no StarCoinRankingState: " + Scenes.CurrentMainState());
 		}
+
+		[Fact]
+		public void TheNextAreasArrowReleasesItAndMovesThere()
+		{
+			// A new city's neighbour is locked: its arrow asks to release it, which the OK does; its
+			// arrow then leads there.
+			Assert.True(StartTests.Play(StartTests.NAME + "tap LockedButton\nwait 100\ntap Ok\nwait 200\ntap ArrowButton\n",
+				() => Scenes.CurrentMainState() == "InGameState" && Session.current.self.area.def.id == 2), "not in the next area: " + Scenes.CurrentMainState());
+		}
 	}
 }

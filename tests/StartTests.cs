@@ -18,7 +18,7 @@ namespace President.Tests.Unit
 	/// <summary>
 	/// The start of the game as the Player runs it: the game server stand-in in this process on a
 	/// free port, the Player's scenes, and Main booted through the frame loop by a new user who taps
-	/// Start on the title and skips the opening movie.
+	/// Start on the title and watches the opening movie (a blank one, which ends at once).
 	/// </summary>
 	public class StartTests : IDisposable
 	{
@@ -81,7 +81,7 @@ namespace President.Tests.Unit
 		public void NewUserBootsPastTitleAndLogsIn()
 		{
 			Scenes.Register();
-			var fingers = new Fingers(new StringReader("wait 150\ntap StartButton\nwait 200\ntap SkipButton\n"));
+			var fingers = new Fingers(new StringReader("wait 150\ntap StartButton\n"));
 			fingers.Start();
 			Application.LoadLevel(Scenes.MAIN);
 
@@ -196,7 +196,7 @@ namespace President.Tests.Unit
 		internal static bool Play(string taps, Func<bool> done)
 		{
 			Scenes.Register();
-			var fingers = new Fingers(new StringReader("wait 150\ntap StartButton\nwait 200\ntap SkipButton\n" + taps));
+			var fingers = new Fingers(new StringReader("wait 150\ntap StartButton\n" + taps));
 			fingers.Start();
 			Application.LoadLevel(Scenes.MAIN);
 			var clock = Stopwatch.StartNew();

@@ -35,10 +35,6 @@ namespace President.Server
 		/// </summary>
 		private static readonly Dictionary<string, int> s_folders = new Dictionary<string, int> { { "Def", 1 } };
 
-		// A bundle of no bytes, zlib-compressed as bundles are sent (ZLibStream writes nothing for an
-		// empty input, so the stream is spelled out: header, an empty final block, Adler-32 of nothing).
-		private static readonly Served s_emptyBundle = new Served(new byte[] { 0x78, 0x9C, 0x03, 0x00, 0x00, 0x00, 0x00, 0x01 }, 1);
-
 		private const string INDEX = "index";
 		private const string DEF_SUFFIX = ".def.bytes";
 
@@ -103,8 +99,9 @@ namespace President.Server
 			else if (context.Request.HttpMethod == "GET" && parts.Length >= 2 && parts[parts.Length - 1].Length > 0)
 			{
 				// A bundle of the art and prefabs the project does not ship (Title/TitleBG, ...):
-				// an empty bundle, which the Unity stand-in opens as a blank placeholder.
-				file = s_emptyBundle;
+				// a bundle naming its path, which the Unity stand-in opens as the prefab the Player
+				// builds for that path, or a blank placeholder.
+				file = new Served(Compress(System.Text.Encoding.UTF8.GetBytes(UnityEngine.AssetBundle.PREFAB + Uri.UnescapeDataString(string.Join("/", parts)))), 1);
 			}
 
 			if (file == null)

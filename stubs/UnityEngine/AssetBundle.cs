@@ -9,16 +9,22 @@ namespace UnityEngine
 	/// that the project does not ship: its main asset is a blank placeholder GameObject, as
 	/// Resources.Load gives for a prefab with no file, and it holds every named asset asked of it,
 	/// each a blank placeholder GameObject named after it, as Resources.Load gives untyped.
+	/// A bundle whose bytes are PREFAB and a path (what the server stand-in sends for a bundle the
+	/// project does not ship) is such a bundle whose main asset is a new copy of the prefab
+	/// registered for that path with Engine.RegisterPrefab, else a blank placeholder named after it.
 	/// </summary>
 	public sealed class AssetBundle : Object
 	{
+		public const string PREFAB = "prefab:";
+
 		Object m_mainAsset;
 		bool m_blank;
 
 		AssetBundle(byte[] bytes)
 		{
-			if (bytes.Length == 0) {
-				m_mainAsset = new GameObject("mainAsset", true);
+			var text = bytes.Length > PREFAB.Length && bytes.Length < 1024 ? System.Text.Encoding.UTF8.GetString(bytes) : string.Empty;
+			if (bytes.Length == 0 || text.StartsWith(PREFAB, System.StringComparison.Ordinal)) {
+				m_mainAsset = bytes.Length == 0 ? new GameObject("mainAsset", true) : Resources.BundlePrefab(text.Substring(PREFAB.Length));
 				m_blank = true;
 				return;
 			}

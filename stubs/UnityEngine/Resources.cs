@@ -81,6 +81,12 @@ namespace UnityEngine
 			return slash < 0 ? path : path.Substring(slash + 1);
 		}
 
+		/// <summary>A new copy of the prefab registered for path (a blank one when none is), not cached.</summary>
+		internal static GameObject BundlePrefab(string path)
+		{
+			return CreatePrefab(path, Engine.FindPrefab(path));
+		}
+
 		static GameObject CreatePrefab(string path, Action<GameObject> build)
 		{
 			var go = new GameObject(LastPart(path), true);
