@@ -89,7 +89,7 @@ namespace President.Player
 		/// </summary>
 		public class CommandButtons : President.Binders.Binder
 		{
-			const float WIDTH = 100, HEIGHT = 50, STEP = 60;
+			internal const float WIDTH = 100, HEIGHT = 50, STEP = 60;
 			static readonly float[] s_columns = { -265, -160, -55, 55, 160, 265 };
 			static readonly string[] s_names = { "name", "title", "userName" };
 			static readonly FieldInfo s_command = typeof(Commander).GetField("m_command", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -273,8 +273,17 @@ namespace President.Player
 			}
 
 			/// <summary>
+			/// The i-th place of the grid, from the top left of the screen.
+			/// </summary>
+			internal static Vector3 Grid(int i)
+			{
+				return new Vector3(s_columns[i % s_columns.Length], 500 - STEP * (i / s_columns.Length), 0);
+			}
+
+			/// <summary>
 			/// Puts the button at the first place of the grid where it covers no other button on
 			/// the screen (those of the HUD only on the HUD, which is locked while a panel shows).
+			/// The grid is the panel's, where a part of it (a pop-up the panel moves by a row) lies.
 			/// </summary>
 			void Place(GameObject button)
 			{
@@ -282,9 +291,10 @@ namespace President.Player
 				var others = GetComponentsInChildren<BoxCollider>(true).Concat(FindObjectsOfType(typeof(BoxCollider)).Cast<BoxCollider>()
 					.Where(c => hud == null || hud.gameObject == gameObject || !c.transform.IsChildOf(hud.transform)))
 					.Where(c => c.gameObject != button && c.gameObject.layer == button.layer).ToList();
+				var panel = GetComponentInParent<PanelBase>();
 				for (var i = 0; ; i++)
 				{
-					var place = transform.position + new Vector3(s_columns[i % s_columns.Length], 500 - STEP * (i / s_columns.Length), 0);
+					var place = (panel == null ? transform : panel.transform).position + Grid(i);
 					if (others.Any(c => Math.Abs(c.transform.position.x + c.center.x - place.x) * 2 < c.size.x + WIDTH && Math.Abs(c.transform.position.y + c.center.y - place.y) * 2 < c.size.y + HEIGHT)) continue;
 					button.transform.position = place;
 					m_bottom = Math.Min(m_bottom, place.y - transform.position.y);

@@ -369,7 +369,8 @@ namespace President.Player
 		/// <summary>
 		/// The HUD's elements, one a behaviour, each named after it; the buttons of the screens a
 		/// player opens send their command to the game view model (a Button with a ClickCommander),
-		/// each at its own place so a tap reaches it.
+		/// each at its own place so a tap reaches it: the first places of the grid that the HUD's
+		/// other buttons take after them (CommandButtons), clear of the screen's middle column.
 		/// </summary>
 		static void HudElements(GameObject gameUI)
 		{
@@ -388,7 +389,8 @@ namespace President.Player
 				if (commands.TryGetValue(name, out command))
 				{
 					element = UIButton(gameUI, name);
-					element.transform.localPosition = new Vector3(0, 450 - 100 * row++, 0);
+					element.GetComponent<BoxCollider>().size = new Vector3(CommandButtons.WIDTH, CommandButtons.HEIGHT, 1);
+					element.transform.localPosition = CommandButtons.Grid(row++);
 					var commander = Add(element, "President.Binders.ClickCommander");
 					commander.GetType().GetField("m_command", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(commander, command);
 				}
