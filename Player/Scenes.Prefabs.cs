@@ -34,6 +34,40 @@ namespace President.Player
 				Wire(panel, panel, 0);
 				UseUICamera(panel);
 			});
+			// The development labo's panel: the present button's sprite that its state makes pulse,
+			// at the path the state finds it by.
+			Engine.RegisterPrefab("Panels/BuildingDevelopmentPanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				Part(go, "Window/Panel/DevelopmentLevel/tabbase/Normal/arrow1/PresentButton").AddComponent<tk2dSprite>();
+				Add(go, "President.BasicPanel");
+			});
+			// The share panel's screenshot frame lies in its window: the panel hides the frame's
+			// parent as it lets the screenshot go.
+			Engine.RegisterPrefab("Panels/ShareScreenShotPanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				var panel = Add(go, "President.Views.PanelShareScreenShot");
+				if (panel == null) return;
+				SetField(panel, "m_baseTexture", Part(go, "Window/baseTexture").AddComponent<tk2dSlicedSprite>());
+				Wire(panel, panel, 0);
+				UseUICamera(panel);
+			});
+		}
+
+		/// <summary>
+		/// The part of a prefab at that path below root, made with the objects on its way.
+		/// </summary>
+		static GameObject Part(GameObject root, string path)
+		{
+			var parent = root.transform;
+			foreach (var name in path.Split('/'))
+			{
+				var child = parent.Find(name) ?? new GameObject(name).transform;
+				child.parent = parent;
+				parent = child;
+			}
+			return parent.gameObject;
 		}
 
 		/// <summary>

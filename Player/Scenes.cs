@@ -217,14 +217,7 @@ namespace President.Player
 				{
 					foreach (var name in new[] { "Switch_On", "Switch_Off" })
 					{
-						var parent = go.transform;
-						foreach (var part in (path + name).Split('/'))
-						{
-							var child = parent.Find(part) ?? new GameObject(part).transform;
-							child.parent = parent;
-							parent = child;
-						}
-						AddWired(parent.gameObject, "DragButton");
+						AddWired(Part(go, path + name), "DragButton");
 					}
 				}
 				Add(go, "President.BasicPanel");
