@@ -71,5 +71,77 @@ namespace President.Tests.Unit
 		{
 			Opens("STORE_GROUP_COMMERCE", "BUILDING_SHOP", "Remodel", "BuildingRemodelState");
 		}
+
+		[Fact]
+		public void ARecycleLabosBalloonOpensItsRecycling()
+		{
+			// A laboratory is one as soon as the city holds it, not from the next login on.
+			Opens("STORE_GROUP_PRODUCTION", "BUILDING_RECYCLE_LABO", "ExpansionConvert", "ExpansionConvertState");
+		}
+
+		[Fact]
+		public void ASocialExchangesBalloonOpensTheExchange()
+		{
+			Opens("STORE_GROUP_COMMERCE", "BUILDING_SOCIAL_EXCHANGE", "Exchange", "ExchangeState");
+		}
+	
+		/// <summary>
+		/// The view model bound to an open panel of the type.
+		/// </summary>
+		static T Bound<T>() where T : ViewModels.ViewModel
+		{
+			T found = null;
+			UnityEngine.Engine.RunUntil(() => (found = UnityEngine.Object.FindObjectsOfType(typeof(Binders.BindingContext)).Select(x => ((Binders.BindingContext)x).viewModel).OfType<T>().FirstOrDefault()) != null, 300);
+			Assert.True(found != null, "no " + typeof(T).Name);
+			return found;
+		}
+
+		/// <summary>
+		/// Sends a command of the view model as its button would (BindingContext.Invoke).
+		/// </summary>
+		static void Send(object viewModel, string command, params object[] args)
+		{
+			var flags = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			var field = viewModel.GetType().GetField(command, flags);
+			if (field != null)
+			{
+				((Delegate)field.GetValue(viewModel)).DynamicInvoke(args);
+				return;
+			}
+			viewModel.GetType().GetMethod(command, flags).Invoke(viewModel, args);
+		}
+
+		[Fact]
+		public void ADevelopLaboDevelopsABuildingIntoThePresentBox()
+		{
+			Opens("STORE_GROUP_PRODUCTION", "BUILDING_DEVELOP_LABO", "BuildingDevelopment", "BuildingDevelopmentState");
+			var panel = Bound<ViewModels.PanelStorage.PanelBuildingDevelopmentViewModel>();
+			UnityEngine.Engine.RunUntil(() => Session.current.isDevelopBuildongsLoaded && Session.current.isLabosLoaded, 300);
+			var rows = panel.GetItemView().Cast<ViewModels.PanelStorage.BuildingDevViewModel>().ToList();
+			Assert.Equal(new[] { "BUILDING_APARTMENT", "BUILDING_CASINO" }, rows.Select(x => x.name));
+			// The row's info: its coin delivered (the 50 left after the labo pay the apartment's 30), started, and completed on its time.
+			Send(rows[0], "OnSelect");
+			Send(panel, "OnDevInfo");
+			var info = Bound<ViewModels.BuildingDevelopmentInfoViewModel>().selectDevelopment;
+			var coin = info.needPrice.Single();
+			Send(coin, "OnSelect");
+			Send(coin, "OnSlideMove", 1f);
+			Send(coin, "OnDelivery");
+			Assert.Equal(20, (long)Session.current.user.coin);
+			Send(info, "OnDevelop");
+			UnityEngine.Engine.realTime = true;
+			UnityEngine.Engine.RunUntil(() => rows[0].dev.isCompletable, 600);
+			UnityEngine.Engine.realTime = false;
+			Send(info, "OnDevelopComplete");
+			// The actions go to the server in their next batch.
+			var presents = 0;
+			UnityEngine.Engine.RunUntil(() =>
+			{
+				new Models.Apis.PresentCount().Request((e, r) => presents = r.notice);
+				UnityEngine.Engine.RunFrames(30);
+				return presents == 1;
+			}, 20);
+			Assert.Equal(1, presents);
+		}
 	}
 }

@@ -293,7 +293,7 @@ namespace President.Server
 		/// <summary>
 		/// The actions of a list, those packed into a Combined action in their place.
 		/// </summary>
-		private static IEnumerable<object> Flatten(List<object> actions)
+		public static IEnumerable<object> Flatten(List<object> actions)
 		{
 			foreach (var item in actions)
 			{

@@ -44,7 +44,7 @@ namespace President.Server
 		private readonly Exchanges m_exchanges;
 		private readonly Hunts m_hunts = new Hunts();
 		private readonly Shippings m_shippings = new Shippings();
-		private readonly Labos m_labos = new Labos();
+		private readonly Labos m_labos;
 
 		private const int LAYOUT_BATCH = 20;
 
@@ -58,6 +58,7 @@ namespace President.Server
 			m_accounts = new Accounts(m_users);
 			m_rankings = new Rankings(m_users, m_presents);
 			m_exchanges = new Exchanges(m_users, m_friends, m_presents);
+			m_labos = new Labos(m_presents);
 			foreach (var type in typeof(Api).Assembly.GetTypes())
 			{
 				var entry = type.GetCustomAttribute<EntryPointAttribute>(true);
@@ -249,6 +250,7 @@ namespace President.Server
 					user.city = m_cities.NewCity(user);
 					user.loginCount = 1;
 					answer.data = m_cities.LoginAnswer(user, true);
+					m_extras.Fill(user, (Dictionary<string, object>)answer.data);
 					answer.headers[ApiRequester.HEADER_TOKEN] = user.token;
 					answer.headers[ApiRequester.HEADER_REGION] = user.region;
 					answer.headers[ApiRequester.HEADER_DBNO] = user.dbno;
@@ -310,6 +312,7 @@ namespace President.Server
 					{
 						// Actions of a battle change the battle, not the player's city.
 						m_cities.Apply(user, data);
+						m_labos.Apply(user, data);
 					}
 					Relay(user, data as Dictionary<string, object>, multiAreaId);
 					answer.data = null;

@@ -9,7 +9,7 @@ namespace President.Server
 	/// <summary>
 	/// What a login carries besides the city: a trouble reserved when the player has reached the
 	/// master data's trouble level and has a building one of its troubles strikes (the client picks
-	/// the building; the trouble cap as the constants give it), the laboratories the city holds (the
+	/// the building; the trouble cap as the constants give it), the laboratories (the parameter rows of the
 	/// buildings the settings name as develop and recycle laboratories), whether another player asks
 	/// for an item, a gold mine on every third login once the first tutorial scene is played, and the day's share reward.
 	/// </summary>
@@ -45,8 +45,8 @@ namespace President.Server
 				// As the trouble calculator's own example: one trouble a ten cells of buildings.
 				login["happeningCoefficient"] = 0.1f;
 			}
-			login["developLaboParamIds"] = Labos(record, "develop");
-			login["recycleLaboParamIds"] = Labos(record, "recycle");
+			login["developLaboParamIds"] = Labos("develop");
+			login["recycleLaboParamIds"] = Labos("recycle");
 			login["hasExchangeRequest"] = m_users.all.Any(x => x != record && Exchanges.Open(x.exchangeRequest) && !x.exchangeRequest.donors.Contains(record.id));
 			var first = Def<SceneDef>.GetAll().OrderBy(x => x.id).FirstOrDefault();
 			if (record.loginCount % SURPRISE_EVERY == 0 && Def<BuildingDef>.GetAll().Any(x => x.id == GOLD_MINE_BUILDING) && (first == null || !Trees.List(record.city, "scenes").Any(x => Convert.ToInt32(x) == first.id)))
@@ -123,21 +123,13 @@ namespace President.Server
 		}
 
 		/// <summary>
-		/// The parameter rows of the city's buildings that the settings' "laboratories" name under
-		/// kind.
+		/// The parameter rows of the buildings that the settings' "laboratories" name under kind:
+		/// a laboratory is one as soon as the city holds it (BuildingModel.isLabo reads them).
 		/// </summary>
-		private static List<object> Labos(UserRecord record, string kind)
+		private static List<object> Labos(string kind)
 		{
-			object labs, ids;
-			if (!Settings.all.TryGetValue("laboratories", out labs) || !((Dictionary<string, object>)labs).TryGetValue(kind, out ids))
-			{
-				return new List<object>();
-			}
-			var buildingIds = ((List<object>)ids).Select(Convert.ToInt32).ToList();
-			return Trees.List(record.city, "buildings").OfType<Dictionary<string, object>>()
-				.Where(x => buildingIds.Contains(Convert.ToInt32(x["buildingId"])))
-				.Select(x => Def<BuildingParameterDef>.GetAll().FirstOrDefault(p => p.building.id == Convert.ToInt32(x["buildingId"]) && p.level == Convert.ToInt32(x["level"])))
-				.Where(x => x != null).Select(x => (object)x.id).Distinct().ToList();
+			var buildingIds = President.Server.Labos.Ids(kind);
+			return Def<BuildingParameterDef>.GetAll().Where(x => x.building != null && buildingIds.Contains(x.building.id)).Select(x => (object)x.id).ToList();
 		}
 	}
 }
