@@ -240,6 +240,7 @@ namespace President.Player
 			RegisterShop();
 			RegisterCommands();
 			RegisterSurprise();
+			RegisterBattle();
 		}
 
 		static void BuildMain()
@@ -597,7 +598,7 @@ namespace President.Player
 		{
 			foreach (var field in SerializedFields(target.GetType()))
 			{
-				if (field.GetValue(target) != null) continue;
+				if (field.GetValue(target) != null) { Slots(field.GetValue(target) as Array, field.Name, owner, depth); continue; }
 				var value = Fill(field.FieldType, field.Name, owner, depth);
 				if (value != null) field.SetValue(target, value);
 			}
@@ -635,6 +636,7 @@ namespace President.Player
 				// A field range's mesh draws through the MeshFilter and MeshRenderer beside it.
 				if (type.Name == "FieldMeshCreater") { child.AddComponent<MeshFilter>(); child.AddComponent<MeshRenderer>(); }
 				if (c != null) Wire(c, c, depth + 1);
+				if (c != null) PrefabPart(c, name, depth);
 				return c;
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)

@@ -205,6 +205,15 @@ namespace President.Server
 					}
 					answer.data = Finish(current, user, parameters.ContainsKey("results") ? parameters["results"] as List<object> : null);
 					return true;
+
+				case "/multi-plays/finish-team":
+					if (current == null || !current.complete)
+					{
+						answer.Fail(1, "not in a battle");
+						return true;
+					}
+					answer.data = FinishTeam(current, user, parameters.ContainsKey("results") ? parameters["results"] as List<object> : null);
+					return true;
 			}
 			return false;
 		}
@@ -438,36 +447,13 @@ namespace President.Server
 		/// </summary>
 		private Dictionary<string, object> Finish(Match match, UserRecord user, List<object> results)
 		{
-			var people = (results ?? new List<object>()).OfType<Dictionary<string, object>>()
-				.GroupBy(x => Convert.ToInt32(x["userId"])).ToDictionary(x => x.Key, x => x.Max(a => Convert.ToInt64(a["people"])));
+			var people = People(results);
 			var ranked = match.players.OrderByDescending(x => people.ContainsKey(x.id) ? people[x.id] : 0).ThenBy(x => x.id).ToList();
 			var rank = ranked.IndexOf(user) + 1;
 
-			var tree = Trees.User(user);
-			var before = new Dictionary<string, object>((Dictionary<string, object>)tree["rating"]);
-			var after = new Dictionary<string, object>(before);
-			if (!match.finished.Contains(user.id))
-			{
-				// The winner gains, the last loses, a tenth of the rating's step; at the rating's
-				// up point the next rating is reached, below its down point the one before.
-				var ratings = Def<RatingDef>.GetAll().OrderBy(x => x.id).ToList();
-				var at = Math.Max(0, ratings.FindIndex(x => x.id == Convert.ToInt32(before["id"] ?? 0)));
-				var step = Math.Max(1, ratings[at].upPoint / 10);
-				var point = Math.Max(0, Convert.ToInt32(before["point"]) + (rank == 1 ? step : rank == ranked.Count ? -step : 0));
-				at = point >= ratings[at].upPoint ? Math.Min(at + 1, ratings.Count - 1) : point < ratings[at].downPoint ? Math.Max(at - 1, 0) : at;
-				after["point"] = point;
-				after["id"] = ratings[at].id;
-				tree["rating"] = after;
-				if (rank == 1 && match.npcStage >= 0)
-				{
-					user.npcsBeaten.Add(match.npcStage);
-				}
-				match.finished.Add(user.id);
-			}
-			if (match.players.Where(x => x.id < NPC_ID).All(x => match.finished.Contains(x.id)))
-			{
-				m_matches.Remove(match);
-			}
+			var before = Rate(match, user, rank == 1 ? 1 : rank == ranked.Count ? -1 : 0);
+			var after = (Dictionary<string, object>)Trees.User(user)["rating"];
+			End(match);
 			return new Dictionary<string, object>
 			{
 				{ "ranks", ranked.Select((x, i) => (object)new Dictionary<string, object>
@@ -483,6 +469,97 @@ namespace President.Server
 				{ "beforeRate", before["point"] },
 				{ "afterRate", after["point"] },
 			};
+		}
+
+		/// <summary>
+		/// The player's rating after the battle (once): the winner (won 1) gains, the loser (won
+		/// -1) loses, a tenth of the rating's step; at the rating's up point the next rating is
+		/// reached, below its down point the one before. Returns the rating before.
+		/// </summary>
+		private Dictionary<string, object> Rate(Match match, UserRecord user, int won)
+		{
+			var tree = Trees.User(user);
+			var before = new Dictionary<string, object>((Dictionary<string, object>)tree["rating"]);
+			var after = new Dictionary<string, object>(before);
+			if (!match.finished.Contains(user.id))
+			{
+				var ratings = Def<RatingDef>.GetAll().OrderBy(x => x.id).ToList();
+				var at = Math.Max(0, ratings.FindIndex(x => x.id == Convert.ToInt32(before["id"] ?? 0)));
+				var step = Math.Max(1, ratings[at].upPoint / 10);
+				var point = Math.Max(0, Convert.ToInt32(before["point"]) + step * won);
+				at = point >= ratings[at].upPoint ? Math.Min(at + 1, ratings.Count - 1) : point < ratings[at].downPoint ? Math.Max(at - 1, 0) : at;
+				after["point"] = point;
+				after["id"] = ratings[at].id;
+				tree["rating"] = after;
+				if (won > 0 && match.npcStage >= 0)
+				{
+					user.npcsBeaten.Add(match.npcStage);
+				}
+				match.finished.Add(user.id);
+			}
+			return before;
+		}
+
+		/// <summary>
+		/// The result of a battle against the computer's mayors (or of teams) for user: the
+		/// player's side (their team, or themselves) on the left, the others on the right, each
+		/// with the people of the areas reported as its points; the side with more people wins.
+		/// </summary>
+		private Dictionary<string, object> FinishTeam(Match match, UserRecord user, List<object> results)
+		{
+			var people = People(results);
+			var sides = match.players.GroupBy(x => x == user).OrderBy(x => x.Key ? 0 : 1).Select(side => side.ToList()).ToList();
+			var points = sides.Select(side => side.Sum(x => people.ContainsKey(x.id) ? people[x.id] : 0)).ToList();
+			var before = Rate(match, user, Math.Sign(points[0] - points[1]));
+			var after = (Dictionary<string, object>)Trees.User(user)["rating"];
+			End(match);
+			return new Dictionary<string, object>
+			{
+				{ "teams", sides.Select((side, i) => (object)new Dictionary<string, object>
+					{
+						{ "players", side.Select(x => (object)new Dictionary<string, object>
+							{
+								{ "id", x.id },
+								{ "name", Trees.User(x)["name"] },
+								{ "passport", Trees.User(x)["passport"] },
+								{ "people", people.ContainsKey(x.id) ? people[x.id] : 0 },
+							}).ToList() },
+						{ "population", points[i] },
+						{ "coin", 0 },
+						{ "flag", 0 },
+						{ "buyUpHeadOffice", false },
+						{ "area", 0 },
+						{ "populationPoint", points[i] },
+						{ "coinPoint", 0 },
+						{ "flagPoint", 0 },
+						{ "buyUpHeadOfficePoint", 0 },
+						{ "areaPoint", 0 },
+					}).ToList() },
+				{ "rewards", new List<object>() },
+				{ "beforeRate", before["point"] },
+				{ "afterRate", after["point"] },
+				{ "showRating", true },
+			};
+		}
+
+		/// <summary>
+		/// The people of each player's areas in the results reported.
+		/// </summary>
+		private static Dictionary<int, long> People(List<object> results)
+		{
+			return (results ?? new List<object>()).OfType<Dictionary<string, object>>()
+				.GroupBy(x => Convert.ToInt32(x["userId"])).ToDictionary(x => x.Key, x => x.Max(a => Convert.ToInt64(a["people"])));
+		}
+
+		/// <summary>
+		/// The battle ends once every player (not the computer's mayors) has had their result.
+		/// </summary>
+		private void End(Match match)
+		{
+			if (match.players.Where(x => x.id < NPC_ID).All(x => match.finished.Contains(x.id)))
+			{
+				m_matches.Remove(match);
+			}
 		}
 	}
 }

@@ -1,0 +1,86 @@
+// Part of the Player: what the prefabs of a PvP battle hold (the battle HUD's rank tabs, ...),
+// which Unity would read from those prefabs.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using President.Binders;
+using UnityEngine;
+
+namespace President.Player
+{
+	public static partial class Scenes
+	{
+		static readonly Dictionary<Type, bool> s_binds = new Dictionary<Type, bool>();
+		static bool s_prefab;
+
+		static void RegisterBattle()
+		{
+			// The result of a battle against the computer's mayors, with the places of its rewards.
+			Engine.RegisterPrefab("Panels/PvPResultNpcMultiPanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				var panel = Add(go, "President.PanelResultNpcMulti");
+				if (panel == null) return;
+				Wire(panel, panel, 0);
+				UseUICamera(panel);
+			});
+		}
+
+		/// <summary>
+		/// A part that the wiring makes: a component whose code binds a view model through the
+		/// BindingContext of its own object (PvPRankTab) gets that BindingContext, as its prefab
+		/// would hold; a prefab (a field named ...Prefab) or a binder (MultiPlayLogWindowBinder,
+		/// which its prefab holds whole, with its scroller) whose parts lie deeper than the wiring
+		/// goes has them wired as a scene object's (not those of prefabs or binders within it).
+		/// </summary>
+		static void PrefabPart(Component c, string field, int depth)
+		{
+			if (BindsViewModel(c.GetType()) && c.GetComponent<BindingContext>() == null) c.gameObject.AddComponent<BindingContext>();
+			if (s_prefab || depth + 1 < WIRE_DEPTH || !field.EndsWith("Prefab") && !(c is President.Binders.Binder)) return;
+			s_prefab = true;
+			Wire(c, c, 0);
+			s_prefab = false;
+		}
+
+		/// <summary>
+		/// An array of parts that the code sizes itself (PanelResultNpcMulti's five pvpRewards): its
+		/// prefab holds a part in each place.
+		/// </summary>
+		static void Slots(Array parts, string field, Component owner, int depth)
+		{
+			var type = parts == null ? null : parts.GetType().GetElementType();
+			if (type == null || !typeof(Component).IsAssignableFrom(type)) return;
+			for (var i = 0; i < parts.Length; i++)
+			{
+				if (parts.GetValue(i) == null) parts.SetValue(Placeholder(type, field + i, owner, depth), i);
+			}
+		}
+
+		/// <summary>
+		/// Whether the type's own methods call GetComponent&lt;BindingContext&gt;().
+		/// </summary>
+		static bool BindsViewModel(Type type)
+		{
+			bool binds;
+			if (s_binds.TryGetValue(type, out binds)) return binds;
+			const BindingFlags DECLARED = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			foreach (var method in type.GetMethods(DECLARED).Cast<MethodBase>().Concat(type.GetConstructors(DECLARED)))
+			{
+				var il = method.GetMethodBody() == null ? null : method.GetMethodBody().GetILAsByteArray();
+				for (var i = 0; il != null && !binds && i + 4 < il.Length; i++)
+				{
+					// call and callvirt, and the method token after them
+					if (il[i] != 0x28 && il[i] != 0x6F) continue;
+					try
+					{
+						var called = type.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1)) as MethodInfo;
+						binds = called != null && called.IsGenericMethod && called.Name == "GetComponent" && called.GetGenericArguments()[0] == typeof(BindingContext);
+					}
+					catch (Exception) { }
+				}
+			}
+			return s_binds[type] = binds;
+		}
+	}
+}
