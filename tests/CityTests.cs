@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using President.App;
 using President.Models;
 using President.Models.Defs;
 using President.Player;
@@ -93,6 +94,77 @@ namespace President.Tests.Unit
 				Engine.Step();
 			}
 			return done();
+		}
+
+		/// <summary>
+		/// The layout edit: the city copied into the first saved layout, the house then moved, and
+		/// the layout loaded again puts it back where it was saved, which the server keeps.
+		/// </summary>
+		[Fact]
+		public void ALoadedLayoutPutsAMovedHouseBackWhereItWasSaved()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME + HOUSE, () => House() != null), "no house: " + Scenes.CurrentMainState());
+			var saved = House().pos;
+			const string SAVE = "tap OnEdit\nwait 300\ntap EDIT_SAVEDATA_NAME/OnEdit\nwait 300\ntap OnEditCopy\nwait 100\ntap Ok\nwait 100\ntap OnEditSave\nwait 200\ntap okButton\nwait 300\nkey Escape\nwait 300\n";
+			const string MOVE = "tap BtnBuildingModity\nwait 30\ntap b_BUILDING_HOUSE_81\nwait 60\ntap 200 300\nwait 30\ntap Attept\n";
+			Assert.True(Tap(SAVE + MOVE, () => House() != null && House().pos != saved, 60), "the house did not move: " + Scenes.CurrentMainState());
+			Assert.Single(Main.Instance.playerPrefsModel.fieldSaveData.Single().buildings, x => x.x == (int)saved.x && x.y == (int)saved.y);
+
+			Func<bool> back = () =>
+			{
+				lock (m_start.m_server.users)
+				{
+					var kept = (List<object>)m_start.m_server.users.all.Single().city["buildings"];
+					return House() != null && House().pos == saved && Scenes.CurrentMainState() == "InGameState" && kept.OfType<Dictionary<string, object>>().Any(x => Convert.ToInt32(x["buildingId"]) == 81
+						&& Convert.ToInt32(x["x"]) == (int)saved.x && Convert.ToInt32(x["y"]) == (int)saved.y);
+				}
+			};
+			Assert.True(Tap("tap OnEdit\nwait 300\ntap EDIT_SAVEDATA_NAME/OnLoad\nwait 100\ntap Ok\n", back, 60), "the layout was not loaded: " + Scenes.CurrentMainState());
+		}
+
+		/// <summary>
+		/// The second level's presents (its master data's coin and points) are accepted from the
+		/// present box; the points buy a row of land toward the first arrow; the next row costs
+		/// more points than are left.
+		/// </summary>
+		[Fact]
+		public void TheSecondLevelsPresentsBuyLandTowardAnArrowUntilThePointsRunOut()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME + HOUSE, () => House() != null), "no house: " + Scenes.CurrentMainState());
+			var house = House().buildingModel;
+			Assert.True(Tap("", () => house.isCompletable, house.needTime.TotalSeconds + 10), "not completable after " + house.needTime);
+			Assert.True(Tap("wait 30\ntap b_BUILDING_HOUSE_81\n", () => Scenes.CurrentMainState() == "LevelUpState", 20), "no level-up: " + Scenes.CurrentMainState());
+
+			var user = Session.current.user;
+			var coin = (long)user.coin;
+			var level = Def<LevelDef>.Get(2);
+			Assert.Same(level, user.level);
+			Assert.True(Tap("wait 30\ntap OnRequestClose\nwait 300\ntap BTN_PRESENT\nwait 300\ntap OnAcceptAll\n", () => user.battlePoint > 0, 60), "no presents accepted: " + Scenes.CurrentMainState());
+			Assert.Equal(coin + level.rewards.OfType<CoinReward>().Sum(x => (long)x.value), (long)user.coin);
+			Assert.Equal(level.rewards.OfType<BattlePointReward>().Sum(x => (long)(int)x.value), user.battlePoint);
+
+			var range = user.area.range;
+			const string LAND = "tap BTN_BUILD\nwait 300\ntap STORE_GROUP_LAND\nwait 100\ntap STORE_LAND\nwait 300\n";
+			Func<Views.PanelExtendDirectionSelect> arrows = () => (Views.PanelExtendDirectionSelect)UnityEngine.Object.FindObjectOfType(typeof(Views.PanelExtendDirectionSelect));
+			Assert.True(Tap("key Escape\nwait 300\nkey Escape\nwait 300\n" + LAND, () => arrows() != null, 60), "no arrows: " + Scenes.CurrentMainState());
+			// The Player lays the arrows out of the screen yet: the first one's click is sent as its
+			// button sends it.
+			var first = ((Button[])typeof(Views.PanelExtendDirectionSelect).GetField("m_directionButtons", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(arrows()))[0];
+			arrows().gameObject.SendMessage("OnDecideDirection", first);
+			Assert.True(Tap("wait 100\ntap Ok\n", () => user.area.range.y != range.y, 30), "no land bought: " + Scenes.CurrentMainState());
+			Assert.Equal(range.GetExpandedArea(Direction.UL, 1), user.area.range);
+			Func<bool> kept = () =>
+			{
+				lock (m_start.m_server.users)
+				{
+					return Convert.ToInt32(((Dictionary<string, object>)((List<object>)m_start.m_server.users.all.Single().city["areas"]).Single())["fromY"]) == range.y - 1;
+				}
+			};
+			Assert.True(Tap("", kept, 20), "the server did not extend the area");
+
+			Func<bool> alerted = () => UnityEngine.Object.FindObjectsOfType(typeof(AlertMessage)).Cast<AlertMessage>().Any(x => x.GetComponent<TextMesh>().text == GameString.GetString(Message.Common_msg.BUILD_ERROR_FAILED_BY_BATTLE_POINT));
+			Assert.True(Tap("wait 100\n" + LAND, alerted, 30), "no alert: " + Scenes.CurrentMainState());
+			Assert.Equal(range.GetExpandedArea(Direction.UL, 1), user.area.range);
 		}
 
 		[Fact]

@@ -167,9 +167,10 @@ namespace President.Server
 		}
 
 		/// <summary>
-		/// Applies the actions of a sent ActionListModel (plain tree) to the player's city.
+		/// Applies the actions of a sent ActionListModel (plain tree) to the player's city; what
+		/// the server gives for them goes to the present box.
 		/// </summary>
-		public void Apply(UserRecord record, object data)
+		public void Apply(UserRecord record, object data, Presents presents)
 		{
 			var list = data as Dictionary<string, object>;
 			object actions;
@@ -209,6 +210,7 @@ namespace President.Server
 						Move(record, action);
 						break;
 					case "Building_delete":
+					case "Building_deleteWithCoin":
 						Remove(record, action["hash"] as string);
 						break;
 					case "Product_create":
@@ -221,8 +223,7 @@ namespace President.Server
 						Collect(record, action);
 						break;
 					case "User_levelup":
-						// The level reached, which the next login answer carries.
-						User(record)["levelId"] = action["levelId"];
+						LevelUp(record, Convert.ToInt32(action["levelId"]), presents);
 						break;
 					case "Social_recvBoost":
 					{
@@ -283,10 +284,68 @@ namespace President.Server
 						}
 						break;
 					}
+					case "Area_extend":
+						Extend(record, action);
+						break;
 					case "Scene_complete":
 						((List<object>)record.city["scenes"]).RemoveAll(x => Convert.ToInt32(x) == Convert.ToInt32(action["sceneId"]));
 						break;
 				}
+			}
+		}
+
+		/// <summary>
+		/// The level reached, which the next login answer carries; a level above the one held puts
+		/// its master data's coin, point, item and building rewards in the present box (gold is not
+		/// given).
+		/// </summary>
+		private static void LevelUp(UserRecord record, int levelId, Presents presents)
+		{
+			var level = Def<LevelDef>.SafeGet(levelId);
+			if (level == null || levelId <= Convert.ToInt32(User(record)["levelId"]))
+			{
+				return;
+			}
+			User(record)["levelId"] = levelId;
+			var description = "Level " + levelId;
+			foreach (var reward in level.rewards)
+			{
+				if (reward is CoinReward)
+				{
+					presents.Give(record, "COIN", ((long)((CoinReward)reward).value).ToString(), description);
+				}
+				else if (reward is ItemReward)
+				{
+					presents.Give(record, "ITEM", ((ItemReward)reward).item.id + "," + (int)((ItemReward)reward).value, description);
+				}
+				else if (reward is BuildingReward)
+				{
+					presents.Give(record, "BUILDING", ((BuildingReward)reward).building.id + "," + (int)((BuildingReward)reward).value, description);
+				}
+				else if (reward is BattlePointReward)
+				{
+					presents.Give(record, "POINT", ((int)((BattlePointReward)reward).value).ToString(), description);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The area the player is in grows to the range sent, for the points it costs, when the
+		/// player holds them.
+		/// </summary>
+		private static void Extend(UserRecord record, Dictionary<string, object> action)
+		{
+			var user = User(record);
+			var area = Trees.List(record.city, "areas").OfType<Dictionary<string, object>>().FirstOrDefault(x => (x["hash"] as string) == (user["currentArea"] as string));
+			var point = Convert.ToInt64(action["point"]);
+			if (area == null || Convert.ToInt64(user["point"]) < point)
+			{
+				return;
+			}
+			user["point"] = Convert.ToInt64(user["point"]) - point;
+			foreach (var key in new[] { "fromX", "fromY", "toX", "toY" })
+			{
+				area[key] = action[key];
 			}
 		}
 

@@ -309,7 +309,7 @@ namespace President.Server
 					if (multiAreaId == 0)
 					{
 						// Actions of a battle change the battle, not the player's city.
-						m_cities.Apply(user, data);
+						m_cities.Apply(user, data, m_presents);
 					}
 					Relay(user, data as Dictionary<string, object>, multiAreaId);
 					answer.data = null;

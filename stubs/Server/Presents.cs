@@ -143,6 +143,9 @@ namespace President.Server
 					case "COIN":
 						user["coin"] = Convert.ToInt64(user["coin"]) + Convert.ToInt64(value[0]);
 						break;
+					case "POINT":
+						user["point"] = Convert.ToInt64(user["point"]) + Convert.ToInt64(value[0]);
+						break;
 					default:
 						// Gold and the rest are not given by this server.
 						continue;

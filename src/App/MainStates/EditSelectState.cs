@@ -318,6 +318,10 @@ namespace President.App.MainStates
                 updated.RemoveAt(0);
                 yield return null;
             }
+            // The layout's requests go on from the buildings made, and this state (destroyed as it
+            // is left) stays until they are answered.
+            m_waitCalc = false;
+            while (m_waitRequest) { yield return null; }
 
             this.Close();
             yield return null;
