@@ -128,12 +128,16 @@ namespace President.Player
 				{
 					var button = UIButton(gameObject, command);
 					button.GetComponent<BoxCollider>().size = new Vector3(WIDTH, HEIGHT, 1);
-					// A command that takes an argument is sent the button itself (ClickCommander's m_isArgs).
+					// A command that takes an argument is sent the button itself (ClickCommander's m_isArgs),
+					// an OnInput... one the text of the keyboard its button opens (a KeyboardCommander).
 					var args = m_type.GetField(command, MEMBERS) != null && m_type.GetField(command, MEMBERS).FieldType == typeof(CommandWithArg);
+					var keyboard = args && command.StartsWith("OnInput");
 					button.SetActive(!args);
-					var commander = button.AddComponent<ClickCommander>();
-					commander.Set(command);
-					if (args) { s_isArgs.SetValue(commander, true); button.SetActive(true); }
+					if (keyboard) button.AddComponent<Keyboard>();
+					var commander = keyboard ? (Commander)button.AddComponent<KeyboardCommander>() : button.AddComponent<ClickCommander>();
+					SetField(commander, "m_command", command);
+					if (args && !keyboard) s_isArgs.SetValue(commander, true);
+					button.SetActive(true);
 					if (!item) Place(button);
 					else button.transform.localPosition = new Vector3(160 * (m_made.Count % 4), m_bottom = -STEP * (m_made.Count / 4), 0);
 					m_made.Add(button);

@@ -1,5 +1,5 @@
 // Part of the Player: the login's surprise (the gold mine) and what its completion shows, the login
-// bonus panel's parts and the battle panel's rooms, which Unity would read from their prefabs.
+// bonus and login slot panels' parts and the battle panel's rooms, which Unity would read from their prefabs.
 using System.Reflection;
 using UnityEngine;
 
@@ -30,6 +30,7 @@ namespace President.Player
 			Engine.RegisterPrefab("Etc/SurpriseMessage", go => new GameObject("Text").AddComponent<TextMesh>().transform.parent = go.transform);
 			Engine.RegisterPrefab("UI/PresentInsideItem", go => AddWired(go, "President.Grid.VisitorCapsuleInsideItem"));
 			Engine.RegisterPrefab("Panels/LoginBonusPanel", LoginBonusPanel);
+			Engine.RegisterPrefab("Panels/LoginSlotPanel", LoginSlotPanel);
 			Engine.RegisterPrefab("Panels/BattlePanel", BattlePanel);
 		}
 
@@ -88,6 +89,30 @@ namespace President.Player
 				var value = field.GetValue(panel);
 				(value as GameObject ?? ((Component)value).gameObject).AddComponent<MeshRenderer>();
 			}
+			UseUICamera(panel);
+		}
+
+		/// <summary>
+		/// The login slot: the reel it stops (reel 0), which copies its bound chip for each face and
+		/// spins up and stops along its curves.
+		/// </summary>
+		static void LoginSlotPanel(GameObject go)
+		{
+			Add(go, "President.Binders.BindingContext");
+			var panel = Add(go, "Game.Scripts.UI.PanelLoginSlot");
+			if (panel == null) return;
+			var reel = new GameObject("reel");
+			reel.transform.parent = go.transform;
+			var chip = new GameObject("chip");
+			chip.transform.parent = go.transform;
+			var slotReel = Add(reel, "President.Grid.Slot.SlotReel");
+			SetField(slotReel, "m_chip", chip.AddComponent<President.Binders.BindingContext>());
+			SetField(slotReel, "m_startCurve", AnimationCurve.Linear(0, 0, 0.5f, 1));
+			SetField(slotReel, "m_stopCurve", AnimationCurve.Linear(0, 1, 0.5f, 0));
+			var reels = System.Array.CreateInstance(slotReel.GetType(), 1);
+			reels.SetValue(slotReel, 0);
+			SetField(panel, "m_reels", reels);
+			Wire(panel, panel, 0);
 			UseUICamera(panel);
 		}
 	}

@@ -246,6 +246,7 @@ namespace President.Tests.Unit
 			var bonus = Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error);
 			Assert.False(error.hasError, error.ToString());
 			var reward = Assert.IsType<ItemReward>(bonus.bonus.reward);
+			Assert.NotNull(bonus.slot);
 			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error));
 
 			Assert.Equal(1, Wait<NoticeModel>(cb => new President.Models.Apis.PresentCount().Request(cb), out error).notice);

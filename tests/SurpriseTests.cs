@@ -22,7 +22,7 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// Done once the panel has opened and closed again, in the game.
+		/// Done once the panel has opened and closed again.
 		/// </summary>
 		static Func<bool> Closed(string panel)
 		{
@@ -31,13 +31,14 @@ namespace President.Tests.Unit
 			{
 				var open = Views.PanelManager.Instance != null && Views.PanelManager.Instance.HasPanel(panel);
 				seen |= open;
-				return seen && !open && Scenes.CurrentMainState() == "InGameState";
+				return seen && !open;
 			};
 		}
 
 		/// <summary>
-		/// A player who started yesterday logs in again: the login bonus panel shows the day's box
-		/// and its close button takes the game on with the panel closed.
+		/// A player who started yesterday logs in again: the login bonus panel shows the day's box,
+		/// and its close button goes on to the login slot, whose stop closes it on a skill that the
+		/// game then invokes.
 		/// </summary>
 		[Fact]
 		public void TheNextDaysLoginShowsTheLoginBonusWhichCloses()
@@ -51,7 +52,9 @@ namespace President.Tests.Unit
 			}
 			Singleton<President.AssetVersionManager>.Reset();
 			Engine.Reset();
-			Assert.True(StartTests.Play("wait 700\ntap closeButton\n", Closed("LoginBonusPanel")), "login bonus: " + Scenes.CurrentMainState());
+			Assert.True(StartTests.Play("wait 700\ntap closeButton\nwait 200\ntap OnStop\n", Closed("LoginSlotPanel")), "login slot: " + Scenes.CurrentMainState());
+			Assert.False(Views.PanelManager.Instance.HasPanel("LoginBonusPanel"));
+			Assert.NotEqual("LoginSlotState", Scenes.CurrentMainState());
 		}
 	}
 }

@@ -377,16 +377,17 @@ public class BuildingActiveSkillParamDef : Def<BuildingActiveSkillParamDef>, ISt
 	}
 
 	/// <summary>
-	/// Returns the first and last level entries indexed under this building.
+	/// Returns the first and last level entries indexed under this building for every scene (the
+	/// tag that Get builds for ALL).
 	/// </summary>
 	public static BuildingActiveSkillParamDef GetDefault(BuildingDef building)
 	{
-		return Def<BuildingActiveSkillParamDef>.Indexer<LevelIndexer>().GetFirst<BuildingActiveSkillParamDef>(building);
+		return Def<BuildingActiveSkillParamDef>.Indexer<LevelIndexer>().GetFirst<BuildingActiveSkillParamDef>(SkillInvokeSceneType.ALL.ToString() + building.id);
 	}
 
 	public static BuildingActiveSkillParamDef GetLast(BuildingDef building)
 	{
-		return Def<BuildingActiveSkillParamDef>.Indexer<LevelIndexer>().GetLast<BuildingActiveSkillParamDef>(building);
+		return Def<BuildingActiveSkillParamDef>.Indexer<LevelIndexer>().GetLast<BuildingActiveSkillParamDef>(SkillInvokeSceneType.ALL.ToString() + building.id);
 	}
 
 	public static BuildingActiveSkillParamDef GetNext(BuildingActiveSkillParamDef building)
