@@ -180,5 +180,22 @@ namespace President.Tests.Unit
 			Assert.True(StartTests.Play(StartTests.NAME + "tap LockedButton\nwait 100\ntap Ok\nwait 200\ntap ArrowButton\n",
 				() => Scenes.CurrentMainState() == "InGameState" && Session.current.self.area.def.id == 2), "not in the next area: " + Scenes.CurrentMainState());
 		}
+
+		[Fact]
+		public void ALaterLoginsCameraSharesTheCityAndGivesItBack()
+		{
+			// A later login (once the server holds the first tutorial scene played) holds the day's
+			// share reward: the HUD's camera opens the share screen, whose close gives the city back
+			// to the HUD's taps.
+			var first = Def<Models.Defs.SceneDef>.GetAll().Min(x => x.id);
+			Func<Server.UserRecord> player = () => m_start.m_server.users.all.SingleOrDefault();
+			Assert.True(StartTests.Play(StartTests.NAME, () => player() != null && player().city != null
+				&& !Server.Trees.List(player().city, "scenes").Any(x => Convert.ToInt32(x) == first)), "first login: " + Scenes.CurrentMainState());
+			Singleton<AssetVersionManager>.Reset();
+			UnityEngine.Engine.Reset();
+			var shared = false;
+			Assert.True(StartTests.Play("wait 300\ntap OnCamera\ntap OnRequestClose\nwait 100\ntap OnOpenPictureBook\n",
+				() => (shared |= Scenes.CurrentMainState() == "ShareScreenShotState") && Showing("PictureBookPanel")), "shared: " + shared + ", " + Scenes.CurrentMainState());
+		}
 	}
 }
