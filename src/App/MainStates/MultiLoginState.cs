@@ -42,6 +42,9 @@ namespace President.App.MainStates
 				m_panel.Hide();
 				m_panel = null;
 			}
+			// The battle's channel, which carries its actions (PrepareMulti binds it to the area).
+			Networking.MultiPlayManager.Instance.multiAreaId = m_multiAreaId;
+			Networking.MultiPlayManager.Instance.Use(Networking.MultiPlayManager.Usage.MULTI, e => { });
 			// A fresh start of the battle: the client has none of its actions yet.
 			var api = new Start(m_multiAreaId, 0);
 			yield return api.Request(OnLogin);
