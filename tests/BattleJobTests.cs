@@ -1,0 +1,81 @@
+using System;
+using System.IO;
+using System.Linq;
+using President.Binders;
+using President.Models;
+using President.Player;
+using President.Views;
+using UnityEngine;
+using Xunit;
+
+namespace President.Tests.Unit
+{
+	/// <summary>
+	/// The PvP jobs, played from the Player's start as StartTests plays it: a tournament's match
+	/// against the computer's mayor, its battle and result, the pseudo PvP and the bet PvP.
+	/// </summary>
+	public class BattleJobTests : IDisposable
+	{
+		readonly StartTests m_start = new StartTests();
+
+		public void Dispose()
+		{
+			m_start.Dispose();
+		}
+
+		/// <summary>
+		/// Plays taps (after the start) until done, at least 3000 frames or 20 s, at most 90 s.
+		/// </summary>
+		static bool Play(string taps, Func<bool> done)
+		{
+			Scenes.Register();
+			var fingers = new Fingers(new StringReader("wait 150\ntap StartButton\nwait 200\ntap SkipButton\n" + taps));
+			fingers.Start();
+			Application.LoadLevel(Scenes.MAIN);
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			for (int frame = 0; (frame < 3000 || clock.Elapsed.TotalSeconds < 20) && clock.Elapsed.TotalSeconds < 90 && !done(); frame++)
+			{
+				fingers.Apply();
+				Engine.Step();
+			}
+			return done();
+		}
+
+		const string MATCH = StartTests.NAME + "tap OnBattle\nwait 300\ntap OnPlay\nwait 100\ntap OnStartNow\n";
+
+		[Fact]
+		public void AMatchStartedNowIsMadeWithTheComputersMayorAndItsBattleStarts()
+		{
+			// The open cup's room starts now: the server fills it with the computer's mayor and
+			// the battle's login puts both cities side by side, which its start shows before play.
+			Assert.True(Play(MATCH, () => Scenes.CurrentMainState() == "InGameState" && Session.current.isMulti), "no battle: " + Scenes.CurrentMainState());
+			Assert.Equal(2, Session.current.allUsers.Count());
+			Assert.Contains(Session.current.allUsers, x => x.name == "Mayor Oak");
+		}
+
+		[Fact]
+		public void ABattleEndsAtItsTimeWithItsResultAndGoesHome()
+		{
+			var cup = Server.Settings.List("tournaments")[0];
+			var time = cup["time"];
+			cup["time"] = 10;
+			try
+			{
+				Func<BindingContext> result = () => PanelManager.Instance != null && PanelManager.Instance.HasPanel("PvPResultNpcMultiPanel") ? PanelManager.Instance.GetPanel("PvPResultNpcMultiPanel").GetComponent<BindingContext>() : null;
+				Assert.True(Play(MATCH, () => result() != null), "no result: " + Scenes.CurrentMainState());
+				Assert.IsType<ViewModels.ResultTeamMultiViewModel>(result().viewModel);
+				Assert.Equal("ResultNpcMultiState", Scenes.CurrentMainState());
+
+				// The result's OK shows the battle's field, whose finish goes home.
+				result().Invoke("OnOk", null);
+				Assert.True(Engine.RunUntil(() => !PanelManager.Instance.HasPanel("PvPResultNpcMultiPanel"), 600), "the result stays");
+				GameUI.Instance.GetComponent<BindingContext>().Invoke("OnFinishResult", null);
+				Assert.True(Engine.RunUntil(() => Scenes.CurrentMainState() == "MatchingState" && !Session.current.isMulti, 1800), "not home: " + Scenes.CurrentMainState());
+			}
+			finally
+			{
+				cup["time"] = time;
+			}
+		}
+	}
+}
