@@ -71,11 +71,29 @@ namespace President.Tests.Unit
 				Assert.True(Engine.RunUntil(() => !PanelManager.Instance.HasPanel("PvPResultNpcMultiPanel"), 600), "the result stays");
 				GameUI.Instance.GetComponent<BindingContext>().Invoke("OnFinishResult", null);
 				Assert.True(Engine.RunUntil(() => Scenes.CurrentMainState() == "MatchingState" && !Session.current.isMulti, 1800), "not home: " + Scenes.CurrentMainState());
+
+				// The casino's bet PvP (CasinoBetPvpPassiveSkill's state) replays the battle that
+				// ended, with its result.
+				Engine.RunFrames(300);
+				SingletonBehaviour<App.Main>.Instance.GetCurrentState<App.Main>().Enter<App.MainStates.BetMultiSelectState>();
+				Assert.True(Engine.RunUntil(() => Scenes.CurrentMainState() == "BetMultiState", 1200), "no bet: " + Scenes.CurrentMainState());
+				Assert.True(Session.current.betInfo.result.GetLeftTeam().players.Exists(x => x.name == "Mayor"));
 			}
 			finally
 			{
 				cup["time"] = time;
 			}
+		}
+	
+		[Fact]
+		public void ThePvPUnlockScenesPseudoLoginStartsItsPseudoBattle()
+		{
+			// The scene of the PvP unlock (level 5), as the tutorial plays it: its PSEUDO_LOGIN
+			// builds the scripted battle against the pseudo rival, which its start shows.
+			Assert.True(Play(StartTests.NAME, () => Scenes.CurrentMainState() == "InGameState" && !Tutorial.TutorialController.Instance.processing), "no game");
+			Tutorial.TutorialController.Instance.ExecuteTutorial(Models.Defs.SceneDef.Get("TUTORIAL_PVP_UNLOCK_INSTRUCTION").instructions);
+			Assert.True(Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState" && Session.current.isPseudo, 1200), "no pseudo battle: " + Scenes.CurrentMainState());
+			Assert.Contains(Session.current.allUsers, x => x.name == "PSEUDO_RIVAL");
 		}
 	}
 }

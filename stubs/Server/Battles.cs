@@ -35,6 +35,10 @@ namespace President.Server
 			public readonly Dictionary<int, Dictionary<string, object>> areas = new Dictionary<int, Dictionary<string, object>>();
 			public readonly List<object> buildings = new List<object>();
 			public readonly HashSet<int> finished = new HashSet<int>();
+			/// <summary>
+			/// The people of each player's areas as the players reported them at the finish.
+			/// </summary>
+			public readonly Dictionary<int, long> people = new Dictionary<int, long>();
 		}
 
 		/// <summary>
@@ -47,6 +51,10 @@ namespace President.Server
 		private readonly Channel m_channel;
 		private readonly Cities m_cities;
 		private readonly List<Match> m_matches = new List<Match>();
+		/// <summary>
+		/// The battles that have ended, which are bet on in the casino (bet PvP).
+		/// </summary>
+		private readonly List<Match> m_played = new List<Match>();
 		private int m_lastMatchId;
 
 		public Battles(UserStore users, Channel channel, Cities cities)
@@ -205,6 +213,35 @@ namespace President.Server
 					}
 					answer.data = Finish(current, user, parameters.ContainsKey("results") ? parameters["results"] as List<object> : null);
 					return true;
+
+				case "/user-multi-areas/bet-list":
+					answer.data = new Dictionary<string, object> { { "ids", m_played.Select(x => (object)x.id).ToList() } };
+					return true;
+
+				case "/user-multi-areas/bet-info":
+				{
+					// A battle that has ended (the last one when none is named), seen from its first
+					// player's side, with each side's odds and its result, to replay and bet on.
+					var id = Convert.ToInt32(GameServer.Param(parameters, "multiAreaId", 0));
+					var played = m_played.LastOrDefault(x => id == 0 || x.id == id);
+					if (played == null)
+					{
+						answer.Fail(1, "no battle to bet on");
+						return true;
+					}
+					var login = Login(played, played.players[0]);
+					var result = TeamResult(played, played.players[0]);
+					var teams = (List<object>)result["teams"];
+					login["betInfo"] = new Dictionary<string, object>
+					{
+						{ "actions", new List<object>() },
+						{ "team1Odds", (float)played.players.Count / ((List<object>)((Dictionary<string, object>)teams[0])["players"]).Count },
+						{ "team2Odds", (float)played.players.Count / ((List<object>)((Dictionary<string, object>)teams[1])["players"]).Count },
+						{ "result", result },
+					};
+					answer.data = login;
+					return true;
+				}
 
 				case "/multi-plays/finish-team":
 					if (current == null || !current.complete)
@@ -447,7 +484,8 @@ namespace President.Server
 		/// </summary>
 		private Dictionary<string, object> Finish(Match match, UserRecord user, List<object> results)
 		{
-			var people = People(results);
+			Report(match, results);
+			var people = match.people;
 			var ranked = match.players.OrderByDescending(x => people.ContainsKey(x.id) ? people[x.id] : 0).ThenBy(x => x.id).ToList();
 			var rank = ranked.IndexOf(user) + 1;
 
@@ -507,12 +545,27 @@ namespace President.Server
 		/// </summary>
 		private Dictionary<string, object> FinishTeam(Match match, UserRecord user, List<object> results)
 		{
-			var people = People(results);
+			Report(match, results);
+			var result = TeamResult(match, user);
+			var teams = (List<object>)result["teams"];
+			var points = teams.Select(x => Convert.ToInt64(((Dictionary<string, object>)x)["populationPoint"])).ToList();
+			var before = Rate(match, user, Math.Sign(points[0] - points[1]));
+			result["beforeRate"] = before["point"];
+			result["afterRate"] = ((Dictionary<string, object>)Trees.User(user)["rating"])["point"];
+			End(match);
+			return result;
+		}
+
+		/// <summary>
+		/// The result of a battle for user, by sides: user's side (their team, or themselves) on
+		/// the left, the others on the right, each with the people of its players' areas as its
+		/// points.
+		/// </summary>
+		private Dictionary<string, object> TeamResult(Match match, UserRecord user)
+		{
+			var people = match.people;
 			var sides = match.players.GroupBy(x => x == user).OrderBy(x => x.Key ? 0 : 1).Select(side => side.ToList()).ToList();
 			var points = sides.Select(side => side.Sum(x => people.ContainsKey(x.id) ? people[x.id] : 0)).ToList();
-			var before = Rate(match, user, Math.Sign(points[0] - points[1]));
-			var after = (Dictionary<string, object>)Trees.User(user)["rating"];
-			End(match);
 			return new Dictionary<string, object>
 			{
 				{ "teams", sides.Select((side, i) => (object)new Dictionary<string, object>
@@ -536,29 +589,31 @@ namespace President.Server
 						{ "areaPoint", 0 },
 					}).ToList() },
 				{ "rewards", new List<object>() },
-				{ "beforeRate", before["point"] },
-				{ "afterRate", after["point"] },
 				{ "showRating", true },
 			};
 		}
 
 		/// <summary>
-		/// The people of each player's areas in the results reported.
+		/// Keeps the people of each player's areas in the results reported (the most of them).
 		/// </summary>
-		private static Dictionary<int, long> People(List<object> results)
+		private static void Report(Match match, List<object> results)
 		{
-			return (results ?? new List<object>()).OfType<Dictionary<string, object>>()
-				.GroupBy(x => Convert.ToInt32(x["userId"])).ToDictionary(x => x.Key, x => x.Max(a => Convert.ToInt64(a["people"])));
+			foreach (var area in (results ?? new List<object>()).OfType<Dictionary<string, object>>())
+			{
+				var id = Convert.ToInt32(area["userId"]);
+				match.people[id] = Math.Max(match.people.ContainsKey(id) ? match.people[id] : 0, Convert.ToInt64(area["people"]));
+			}
 		}
 
 		/// <summary>
-		/// The battle ends once every player (not the computer's mayors) has had their result.
+		/// The battle ends once every player (not the computer's mayors) has had their result;
+		/// it is kept among those played.
 		/// </summary>
 		private void End(Match match)
 		{
-			if (match.players.Where(x => x.id < NPC_ID).All(x => match.finished.Contains(x.id)))
+			if (match.players.Where(x => x.id < NPC_ID).All(x => match.finished.Contains(x.id)) && m_matches.Remove(match))
 			{
-				m_matches.Remove(match);
+				m_played.Add(match);
 			}
 		}
 	}
