@@ -50,14 +50,16 @@ namespace President.Player
 				mine.GetType().GetField("host").SetValue(mine, null);
 			}
 			// The producer's icons are balloons over the building: an Animator and a button the grid
-			// input's taps reach; the coin one carries its CoinIconController.
+			// input's taps reach; the coin one carries its CoinIconController. Its dialogs hold a
+			// button too, the producing one its ProducingDialog.
 			var produce = go.GetComponent(FindType("President.Grid.ProduceController", true));
-			foreach (var icon in new[] { "coinIcon", "itemIcon", "infoIcon" })
+			foreach (var icon in new[] { "coinIcon", "itemIcon", "infoIcon", "startDialog", "producingDialog" })
 			{
 				var balloon = produce == null ? null : produce.GetType().GetField(icon).GetValue(produce) as GameObject;
 				if (balloon == null) continue;
-				balloon.AddComponent<Animator>();
+				if (icon.EndsWith("Icon")) balloon.AddComponent<Animator>();
 				if (icon == "coinIcon") Add(balloon, "President.Grid.CoinIconController");
+				if (icon == "producingDialog") AddWired(balloon, "President.Grid.ProducingDialog");
 				var button = new GameObject("Button");
 				button.transform.parent = balloon.transform;
 				button.layer = LayerMask.NameToLayer("Grid");
@@ -160,6 +162,16 @@ namespace President.Player
 					var icon = prefab.GetType().GetField("CompleteIcon");
 					var button = prefab.GetType().GetField("CompleteButton");
 					if (icon != null && button != null) ((Component)button.GetValue(prefab)).transform.parent = ((GameObject)icon.GetValue(prefab)).transform;
+				}
+				// A handler's button over the building (the promotion's complete, rank-up and level-up
+				// buttons, the depot's exchange button) holds the Button it hands its handler to, on a
+				// collider the grid input's taps reach.
+				foreach (var button in block.GetType().GetFields().Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Button")).Select(f => f.GetValue(block) as GameObject))
+				{
+					if (button == null || button.GetComponentInChildren(FindType("Button", true)) != null) continue;
+					button.layer = LayerMask.NameToLayer("Grid");
+					button.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1);
+					Add(button, "Button");
 				}
 			}
 			foreach (var field in new[] { "m_buildingPrefab", "m_objectBuildingPrefab" })

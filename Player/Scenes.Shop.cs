@@ -30,6 +30,21 @@ namespace President.Player
 				SetField(commander, "m_command", "OnSelect");
 				select.AddComponent<NamedAfterItem>();
 			});
+			// A product's row of the produce panel (PanelItem): ProductTab with its BindingContext,
+			// and a button over it that sends the tab its OnProduct; the button takes the name of
+			// the item it makes.
+			Engine.RegisterPrefab("Panels/ProductTab", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				var tab = Add(go, "ProductTab");
+				if (tab == null) return;
+				Wire(tab, tab, 0);
+				var produce = UIButton(go, "ProduceButton");
+				var button = produce.GetComponent(FindType("Button", true));
+				button.GetType().GetField("Receiver").SetValue(button, go);
+				button.GetType().GetField("Method").SetValue(button, "OnProduct");
+				produce.AddComponent<NamedAfterItem>();
+			});
 			// A gold pack's tab (PanelBuild.AddPurchaseTab): ExchangeTab with its BindingContext, and
 			// its buy button, which sends Purchase.
 			Engine.RegisterPrefab("Panels/ChargeTab", go =>
@@ -151,7 +166,8 @@ namespace President.Player
 				var context = t.gameObject.GetComponent(Type.GetType("President.Binders.BindingContext, President"));
 				if (context == null) continue;
 				var model = context.GetType().GetProperty("viewModel").GetValue(context);
-				var name = model == null ? null : model.GetType().GetProperty("name").GetValue(model) as string;
+				var property = model == null ? null : model.GetType().GetProperty("name") ?? model.GetType().GetProperty("itemName");
+				var name = property == null ? null : property.GetValue(model) as string;
 				if (!string.IsNullOrEmpty(name)) gameObject.name = name;
 				return;
 			}

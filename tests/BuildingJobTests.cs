@@ -26,23 +26,55 @@ namespace President.Tests.Unit
 
 		/// <summary>
 		/// Buys the shop's building of the category and places it; once built (10 s of the wall
-		/// clock) its bar's complete button completes it, and selecting it shows its balloon.
+		/// clock, if it takes any) its bar's complete button completes it, and selecting it shows its balloon.
 		/// </summary>
 		static BuildingInfo Build(string group, string name)
 		{
 			var taps = StartTests.NAME + "tap BTN_BUILD\nwait 300\ntap " + group + "\nwait 100\ntap " + name + "\nwait 100\ntap 320 400\nwait 10\ntap Attept\n";
 			Assert.True(StartTests.Play(taps, () => Find(name) != null), "no " + name + ": " + Scenes.CurrentMainState());
 			var model = (BuildingModel)Find(name).model;
-			UnityEngine.Engine.realTime = true;
-			UnityEngine.Engine.RunUntil(() => model.isCompletable, 600);
-			UnityEngine.Engine.realTime = false;
-			UnityEngine.Engine.RunFrames(30);
-			Find(name).GetComponentsInChildren<Grid.BuildingBar>(true).First(x => x.CompleteIcon != null && x.CompleteIcon.activeInHierarchy).CompleteButton.OnClick(null);
-			UnityEngine.Engine.RunFrames(30);
+			// One that takes no time to build (the railway depot) is complete at once.
+			if (!model.completed)
+			{
+				Complete(name);
+			}
 			Assert.True(model.completed, name + " not completed");
 			// As a tap on the building selects it.
 			Grid.GridInput.Instance.SelectBuilding(Find(name), true);
 			return (BuildingInfo)UnityEngine.Object.FindObjectsOfType(typeof(BuildingInfo)).Single(x => ((BuildingInfo)x).gameObject.activeInHierarchy && x.name.EndsWith("(Clone)"));
+		}
+
+		/// <summary>
+		/// Once the building's work is done on the wall clock, its complete button completes it:
+		/// the bar's of a building under construction, the promotion's (shown over the building)
+		/// of a level-up or rank-up.
+		/// </summary>
+		static void Complete(string name)
+		{
+			var model = (BuildingModel)Find(name).model;
+			UnityEngine.Engine.realTime = true;
+			UnityEngine.Engine.RunUntil(() => model.isCompletable || model.isPromotionCompletable, 600);
+			UnityEngine.Engine.realTime = false;
+			UnityEngine.Engine.RunFrames(30);
+			if (model.toBePromoted)
+			{
+				var holder = (PrefabHolder<UnityEngine.GameObject>)typeof(Grid.PromotionController).GetField("m_buttonInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Find(name).GetComponent<Grid.PromotionController>());
+				holder.instance.GetComponentInChildren<Button>().OnClick(null);
+			}
+			else
+			{
+				Find(name).GetComponentsInChildren<Grid.BuildingBar>(true).First(x => x.CompleteIcon != null && x.CompleteIcon.activeInHierarchy).CompleteButton.OnClick(null);
+			}
+			UnityEngine.Engine.RunFrames(30);
+		}
+
+		/// <summary>
+		/// The command of the open panel, as its button sends it.
+		/// </summary>
+		static void Press(string panel, string command)
+		{
+			Views.PanelManager.Instance.GetPanel(panel).GetComponent<Binders.BindingContext>().Invoke(command, null);
+			UnityEngine.Engine.RunFrames(30);
 		}
 
 		/// <summary>
@@ -67,9 +99,26 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
-		public void ACoinMakersBalloonOpensItsRemodel()
+		public void ACoinMakersRemodelIsDeliveredDevelopedAndCompleted()
 		{
 			Opens("STORE_GROUP_COMMERCE", "BUILDING_SHOP", "Remodel", "BuildingRemodelState");
+			var panel = Bound<ViewModels.BuildingRemodelViewModel>();
+			var remodel = panel.remodelList.Single();
+			Send(remodel, "OnSelect");
+			var coin = remodel.needPrice.Single();
+			Send(coin, "OnSelect");
+			Send(coin, "OnSlideMove", 1f);
+			Send(coin, "OnDelivery");
+			Assert.Equal(40, (long)Session.current.user.coin);
+			Send(remodel, "OnDevelop");
+			var model = ((BuildingModel)Find("BUILDING_SHOP").model).remodels.Single();
+			Assert.True(model.isdeveloping);
+			UnityEngine.Engine.realTime = true;
+			UnityEngine.Engine.RunUntil(() => model.isCompletable, 600);
+			UnityEngine.Engine.realTime = false;
+			Send(remodel, "OnDevelopComplete");
+			UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState", 300);
+			Assert.Equal(1, ((BuildingModel)Find("BUILDING_SHOP").model).completeRemodelCount);
 		}
 
 		[Fact]
@@ -77,6 +126,12 @@ namespace President.Tests.Unit
 		{
 			// A laboratory is one as soon as the city holds it, not from the next login on.
 			Opens("STORE_GROUP_PRODUCTION", "BUILDING_RECYCLE_LABO", "ExpansionConvert", "ExpansionConvertState");
+		}
+
+		[Fact]
+		public void ARailwayDepotsBalloonOpensItsStation()
+		{
+			Opens("STORE_GROUP_ROAD", "BUILDING_RAILWAY_DEPOT", "Station", "BuildingStationState");
 		}
 
 		[Fact]
@@ -142,6 +197,47 @@ namespace President.Tests.Unit
 				return presents == 1;
 			}, 20);
 			Assert.Equal(1, presents);
+		}
+	
+		[Fact]
+		public void AParkRanksUpToAnApartment()
+		{
+			Build("STORE_GROUP_PARK", "BUILDING_PARK");
+			// The row's rank-up button: the screen's upgrade pays the apartment's coin and starts.
+			GameUI.Instance.GetComponent<Binders.BindingContext>().Invoke("OnUpgrade", null);
+			UnityEngine.Engine.RunFrames(30);
+			Assert.Equal("BuildingUpgradeState", Scenes.CurrentMainState());
+			Press("RankUp", "OnClickUpgrade");
+			Assert.Equal(100 - 20 - 40, (long)Session.current.user.coin);
+			Complete("BUILDING_PARK");
+			Assert.Equal("BUILDING_APARTMENT", Grid.GridFacade.Instance.buildings.Single(x => x.model.def.id != 11).model.def.name);
+		}
+	
+		[Fact]
+		public void AFactoryProducesABrickButNoPlankWithoutWood()
+		{
+			Build("STORE_GROUP_PRODUCTION", "BUILDING_FACTORY");
+			// The info balloon's produce section opens its panel, a row for each product.
+			GameUI.Instance.ShowProducePanel();
+			UnityEngine.Engine.RunFrames(30);
+			Func<string, ProductTab> row = item => UnityEngine.Object.FindObjectsOfType(typeof(ProductTab)).Cast<ProductTab>()
+				.Single(x => ((ViewModels.PanelItemViewModel)x.GetComponent<Binders.BindingContext>().viewModel).itemName == item);
+			// The plank needs wood, which a new city lacks.
+			row("ITEM_PLANK").gameObject.SendMessage("OnProduct", null);
+			UnityEngine.Engine.RunFrames(30);
+			Assert.True(Views.PanelManager.Instance.GetPanel("InsufficientPanel").gameObject.activeInHierarchy, "no shortage shown");
+			Press("InsufficientPanel", "OnBack");
+			row("ITEM_BRICK").gameObject.SendMessage("OnProduct", null);
+			UnityEngine.Engine.RunFrames(30);
+			var factory = (BuildingModel)Find("BUILDING_FACTORY").model;
+			Assert.True(factory.HasProductItem(), "no production started");
+			UnityEngine.Engine.realTime = true;
+			UnityEngine.Engine.RunUntil(() => factory.productItem.isCompletedItem(factory, 0), 600);
+			UnityEngine.Engine.realTime = false;
+			// The item icon over the building sends its collect to the building.
+			Find("BUILDING_FACTORY").gameObject.SendMessage("__Collect", null);
+			UnityEngine.Engine.RunFrames(30);
+			Assert.Equal(1, Session.current.user.items.GetCount(Def<Models.Defs.ItemDef>.Get(2)));
 		}
 	}
 }

@@ -129,9 +129,10 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// A production started with GenSendAction in a factory the player built ends on the
-		/// server after its time: the answer to the next request carries the server's results as a
-		/// Product_upgrade action with a sequence number, holding the product's item and count.
+		/// A production started with GenSendAction in a factory the player built: the answer to
+		/// the next request carries the server's results as a Product_upgrade action with a
+		/// sequence number, holding the product's item and count (the client holds it finished
+		/// once its time has passed too).
 		/// </summary>
 		[Fact]
 		public void AProductionSentFinishesWithTheServersResults()
@@ -157,14 +158,6 @@ namespace President.Tests.Unit
 			ApiRequester.Instance.OnReceiveResponse += response => received.AddRange(response.actionListModel ?? new List<PresidentAction>());
 			Wait<None>(cb => HttpManager.I.GenSendAction(new ActionListModel(start), 0).RequestWithRetry(cb), out error);
 			Assert.False(error.hasError, error.ToString());
-			Wait<NoticeModel>(cb => new President.Models.Apis.PresentCount().Request(cb), out error);
-			Assert.Empty(received);
-
-			// The product takes minutes: its end on the server is moved to now.
-			lock (m_server.users)
-			{
-				m_server.users.all.Single().productions.Single().finishAt = DateTime.UtcNow;
-			}
 			Wait<NoticeModel>(cb => new President.Models.Apis.PresentCount().Request(cb), out error);
 			Assert.False(error.hasError, error.ToString());
 

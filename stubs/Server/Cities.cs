@@ -71,6 +71,11 @@ namespace President.Server
 			((List<object>)city["buildings"]).Add(HeadOffice(record, area));
 			var userTree = (Dictionary<string, object>)city["user"];
 			userTree["name"] = "Player" + record.id;
+			// The storages' sizes a new player starts with, as the operator sets them.
+			if (Settings.all.ContainsKey("storageCapacity"))
+			{
+				userTree["capacity"] = new Dictionary<string, object>((Dictionary<string, object>)Settings.all["storageCapacity"]);
+			}
 			// A new player starts in the lowest rating, and is found by its invite code.
 			((Dictionary<string, object>)userTree["rating"])["id"] = Def<RatingDef>.GetAll().OrderBy(x => x.id).Select(x => (object)x.id).FirstOrDefault();
 			((Dictionary<string, object>)city["setting"])["inviteCode"] = Friends.InviteCode(record);
@@ -428,7 +433,7 @@ namespace President.Server
 
 		/// <summary>
 		/// The player took the first count products of the building; only ones whose results were
-		/// sent can be taken.
+		/// sent and whose time has passed can be taken.
 		/// </summary>
 		private void Collect(UserRecord record, Dictionary<string, object> action)
 		{
@@ -437,7 +442,7 @@ namespace President.Server
 			for (var i = 0; i < count; i++)
 			{
 				var first = record.productions.FirstOrDefault(x => x.hash == hash);
-				if (first == null || !first.sent)
+				if (first == null || !first.sent || first.finishAt > DateTime.UtcNow)
 				{
 					return;
 				}
@@ -455,18 +460,18 @@ namespace President.Server
 		}
 
 		/// <summary>
-		/// For each building with a product that ended and whose results were not sent, a
-		/// Product_upgrade action (plain tree, with the next sequence number) carrying the results
-		/// of the building's queue up to its last ended product: the product's item, as many as
-		/// the master data gives.
+		/// For each building with products whose results were not sent, a Product_upgrade action
+		/// (plain tree, with the next sequence number) carrying the results of the building's
+		/// queue: the product's item, as many as the master data gives. They are drawn as the
+		/// production starts; the client holds a product finished once it has them and its time
+		/// has passed.
 		/// </summary>
 		public List<object> FinishedProductions(UserRecord record)
 		{
-			var now = DateTime.UtcNow;
 			var actions = new List<object>();
-			foreach (var hash in record.productions.Where(x => !x.sent && x.finishAt <= now).Select(x => x.hash).Distinct().ToList())
+			foreach (var hash in record.productions.Where(x => !x.sent).Select(x => x.hash).Distinct().ToList())
 			{
-				var ended = record.productions.Where(x => x.hash == hash).TakeWhile(x => x.finishAt <= now).ToList();
+				var ended = record.productions.Where(x => x.hash == hash).ToList();
 				var products = new List<ProductUpgradeItemModel>();
 				foreach (var production in ended)
 				{

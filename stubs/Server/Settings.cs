@@ -9,8 +9,8 @@ namespace President.Server
 	/// <summary>
 	/// What an operator of the server would set: the tournaments held (each runs for its "days"
 	/// from the start of the current day), the computer's mayors met in practice and when no other
-	/// player waits, the gold packs on sale, the serial codes it knows and whether the service has
-	/// ended. Read from settings.json beside the program, or from the file PRESIDENT_SERVER_SETTINGS
+	/// player waits, the gold packs on sale, the serial codes it knows, the storages' sizes a new
+	/// player starts with and whether the service has ended. Read from settings.json beside the program, or from the file PRESIDENT_SERVER_SETTINGS
 	/// names.
 	/// </summary>
 	public static class Settings

@@ -46,8 +46,9 @@ namespace President.Grid.BuildingHandlers
 
         public override bool IsCapableFor(IBuildingModel model)
         {
-            // Not attached while the session is layouting, so no train spawns during layout.
-            return model.def.passiveSkills.OfType<RailwayDepotPassiveSkill>().Any() && !Session.current.isLayouting;
+            // Not attached while the session is layouting, so no train spawns during layout; nor
+            // to a temporary building (one being placed), which has no station or parent to read.
+            return model is BuildingModel && model.def.passiveSkills.OfType<RailwayDepotPassiveSkill>().Any() && !Session.current.isLayouting;
         }
 
         public override void Initialize(IBuildingModel model)
