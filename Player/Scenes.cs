@@ -180,6 +180,9 @@ namespace President.Player
 				Wire(panel, panel, 0);
 				UseUICamera(panel);
 			});
+			// The opening movie's prefab (a bundle) ends itself after the movie, which TitleState waits
+			// for: AutoDestroy after the movie's length, none for the blank movie here.
+			Engine.RegisterPrefab("Title/Opening", go => Add(go, "AutoDestroy"));
 			// GridEffects loads its effects' prefabs from "GridEffects/" plus the type's name; each
 			// carries the effect component its users acquire, with blank sprites and renderers.
 			var effectTypes = FindType("President.Grid.GridEffects+Type", true);
@@ -214,14 +217,7 @@ namespace President.Player
 				{
 					foreach (var name in new[] { "Switch_On", "Switch_Off" })
 					{
-						var parent = go.transform;
-						foreach (var part in (path + name).Split('/'))
-						{
-							var child = parent.Find(part) ?? new GameObject(part).transform;
-							child.parent = parent;
-							parent = child;
-						}
-						AddWired(parent.gameObject, "DragButton");
+						AddWired(Part(go, path + name), "DragButton");
 					}
 				}
 				Add(go, "President.BasicPanel");
@@ -240,6 +236,7 @@ namespace President.Player
 			RegisterShop();
 			RegisterCommands();
 			RegisterSurprise();
+			RegisterBattle();
 		}
 
 		static void BuildMain()
@@ -366,7 +363,8 @@ namespace President.Player
 		/// <summary>
 		/// The HUD's elements, one a behaviour, each named after it; the buttons of the screens a
 		/// player opens send their command to the game view model (a Button with a ClickCommander),
-		/// each at its own place so a tap reaches it.
+		/// each at its own place so a tap reaches it: the first places of the grid that the HUD's
+		/// other buttons take after them (CommandButtons), clear of the screen's middle column.
 		/// </summary>
 		static void HudElements(GameObject gameUI)
 		{
@@ -385,7 +383,8 @@ namespace President.Player
 				if (commands.TryGetValue(name, out command))
 				{
 					element = UIButton(gameUI, name);
-					element.transform.localPosition = new Vector3(0, 450 - 100 * row++, 0);
+					element.GetComponent<BoxCollider>().size = new Vector3(CommandButtons.WIDTH, CommandButtons.HEIGHT, 1);
+					element.transform.localPosition = CommandButtons.Grid(row++);
 					var commander = Add(element, "President.Binders.ClickCommander");
 					commander.GetType().GetField("m_command", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(commander, command);
 				}
@@ -419,7 +418,9 @@ namespace President.Player
 
 		/// <summary>
 		/// The area arrows' button prefab, which AreaDirectionArrowTab copies per direction, holds
-		/// the arrow image (with the area's logo) and the locked and unlocked buttons.
+		/// the arrow image (with the area's logo) and the locked and unlocked buttons: buttons in the
+		/// city, which the grid input's taps reach, handing themselves to the tab's
+		/// OnLockedAreaArrowButton and OnAreaArrowButton.
 		/// </summary>
 		static void CompleteAreaArrows(GameObject gameUI)
 		{
@@ -436,8 +437,19 @@ namespace President.Player
 			var logo = new GameObject("LogoImage");
 			logo.transform.parent = image.transform;
 			logo.AddComponent<tk2dSprite>();
-			new GameObject("LockedButton").transform.parent = button.transform;
-			new GameObject("ArrowButton").transform.parent = button.transform;
+			foreach (var name in new[] { "LockedButton", "ArrowButton" })
+			{
+				var arrow = new GameObject(name);
+				arrow.transform.parent = button.transform;
+				arrow.layer = LayerMask.NameToLayer("Grid");
+				arrow.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1);
+				Add(arrow, "Button");
+				var sender = arrow.AddComponent<ButtonSender>();
+				sender.receiver = tab.gameObject;
+				sender.method = name == "ArrowButton" ? "OnAreaArrowButton" : "OnLockedAreaArrowButton";
+			}
+			// The tab's copies show; the prefab does not.
+			button.SetActive(false);
 		}
 
 		/// <summary>
@@ -597,7 +609,7 @@ namespace President.Player
 		{
 			foreach (var field in SerializedFields(target.GetType()))
 			{
-				if (field.GetValue(target) != null) continue;
+				if (field.GetValue(target) != null) { Slots(field.GetValue(target) as Array, field.Name, owner, depth); continue; }
 				var value = Fill(field.FieldType, field.Name, owner, depth);
 				if (value != null) field.SetValue(target, value);
 			}
@@ -635,6 +647,7 @@ namespace President.Player
 				// A field range's mesh draws through the MeshFilter and MeshRenderer beside it.
 				if (type.Name == "FieldMeshCreater") { child.AddComponent<MeshFilter>(); child.AddComponent<MeshRenderer>(); }
 				if (c != null) Wire(c, c, depth + 1);
+				if (c != null) PrefabPart(c, name, depth);
 				return c;
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
