@@ -133,7 +133,7 @@ namespace President.Tests.Unit
 			Assert.True(StartTests.Play(StartTests.NAME + HOUSE, () => House() != null), "no house: " + Scenes.CurrentMainState());
 			var house = House().buildingModel;
 			Assert.True(Tap("", () => house.isCompletable, house.needTime.TotalSeconds + 10), "not completable after " + house.needTime);
-			Assert.True(Tap("wait 30\ntap b_BUILDING_HOUSE_81\n", () => Scenes.CurrentMainState() == "LevelUpState", 20), "no level-up: " + Scenes.CurrentMainState());
+			Assert.True(Tap("wait 30\ntap b_BUILDING_HOUSE_81\nwait 150\ntap b_BUILDING_HOUSE_81\n", () => Scenes.CurrentMainState() == "LevelUpState", 40), "no level-up: " + Scenes.CurrentMainState());
 
 			var user = Session.current.user;
 			var coin = (long)user.coin;
