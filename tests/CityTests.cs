@@ -167,6 +167,22 @@ namespace President.Tests.Unit
 			Assert.Equal(range.GetExpandedArea(Direction.UL, 1), user.area.range);
 		}
 
+		/// <summary>
+		/// The level the constants name for a review asks for one after its level-up screen; its
+		/// "later" goes back to the game and leaves the next such level to ask again.
+		/// </summary>
+		[Fact]
+		public void TheReviewLevelAsksForAReviewAfterItsLevelUpScreen()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, () => Scenes.CurrentMainState() == "InGameState" && Session.current.self.name == "Mayor"), "no mayor: " + Scenes.CurrentMainState());
+			// As user.TryLevelUp does it, for the review's level.
+			Session.current.user.Execute(new LevelUpAction(Def<LevelDef>.Get(ConstantsDef.Instance.requestReviewLevel.First())));
+			Assert.True(Tap("wait 100\ntap OnRequestClose\n", () => Views.PanelManager.Instance.HasPanel("ReviewPanel"), 30), "no review asked: " + Scenes.CurrentMainState());
+			Assert.Equal("LevelUpState", Scenes.CurrentMainState());
+			Assert.True(Tap("wait 100\ntap OnLater\n", () => Scenes.CurrentMainState() != "LevelUpState", 30), "the review stays: " + Scenes.CurrentMainState());
+			Assert.False(Main.Instance.playerPrefsModel.dontShowReview);
+		}
+
 		[Fact]
 		public void APlacementOnTheHeadOfficeIsRefusedWithAnAlert()
 		{
