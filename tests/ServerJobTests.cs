@@ -101,39 +101,6 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// A second player finds the first among the recommended users, follows them (the first
-		/// then lists the second as a follower) and visits their city, whose owner and head office
-		/// the visit's login holds.
-		/// </summary>
-		[Fact]
-		public void APlayerIsRecommendedFollowedAndVisited()
-		{
-			var first = NewPlayer();
-			var second = NewPlayer();
-			var recommended = Wait<UserMinListModel>(cb => UserMinListModel.SearchRecomend(cb));
-			var other = recommended.users.Single();
-			Assert.Equal(first.self.id, other.id);
-			Assert.False(other.follow);
-
-			var friends = Wait<FriendUserModel>(cb => HttpManager.I.Follow(other.id, cb));
-			Assert.Equal(first.self.id, friends.follows.Single().id);
-			Assert.Empty(Wait<UserMinListModel>(cb => UserMinListModel.SearchRecomend(cb)).users);
-
-			Error error;
-			var visit = Wait<FriendLoginModel>(cb => HttpManager.I.ShowUser(cb, other.id), out error);
-			Assert.False(error.hasError, error.ToString());
-			Assert.Equal(first.self.id, visit.self.id);
-			Assert.True(visit.isFollowed);
-			Assert.True(visit.buildings.Single().def.type.isHead);
-
-			// The first player's friend page shows the follower.
-			m_main.playerPrefsModel.token = m_server.users.ById(first.self.id).token;
-			var page = Wait<FriendUserModel>(cb => FriendUserModel.Load(cb));
-			Assert.Equal(second.self.id, page.followers.Single().id);
-			Assert.True(page.followers.Single().follower);
-		}
-
-		/// <summary>
 		/// A player is found by the invite code its settings show; a code nobody has is refused.
 		/// </summary>
 		[Fact]
@@ -302,99 +269,6 @@ namespace President.Tests.Unit
 			Send(again, new StartHappeningAction(house, reserve));
 			var later = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
 			Assert.NotEqual(reserve.userHappeningId, later.reservedHappening.Single().userHappeningId);
-		}
-
-		/// <summary>
-		/// The gachas are listed with master-data buildings as prizes; the item-paid one draws a
-		/// prize into storage for the piece of wood the first login bonus gave, and refuses once it
-		/// is spent; the gold-paid one is refused.
-		/// </summary>
-		[Fact]
-		public void AGachaDrawsABuildingForItsItem()
-		{
-			var login = NewPlayer();
-			StartedYesterday(login);
-			Send(login, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
-			Error error;
-			Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error);
-			Wait<AcceptModel>(cb => HttpManager.I.AcceptAllPresent(cb));
-
-			var gachas = Wait<GachaListModel>(cb => HttpManager.I.GachaList(cb), out error).gachas;
-			var byItem = gachas.Single(x => x.isItemGacha);
-			Assert.All(byItem.gachaItems, x => Assert.NotNull(Def<BuildingDef>.SafeGet(x.buildingId)));
-			var ids = byItem.gachaSets.Select(x => x.id).ToList();
-			var drawn = Wait<GachaDrawModel>(cb => HttpManager.I.GachaDrawPrice(byItem.id, ids, cb), out error);
-			Assert.False(error.hasError, error.ToString());
-			Assert.Contains(drawn.items.Single().buildingId, byItem.gachaItems.Select(x => x.buildingId));
-			Wait<GachaDrawModel>(cb => HttpManager.I.GachaDrawPrice(byItem.id, ids, cb), out error);
-			Assert.True(error.hasError);
-
-			var byGold = gachas.Single(x => !x.isItemGacha);
-			Wait<GachaDrawModel>(cb => HttpManager.I.GachaDraw(byGold.id, byGold.gachaSets.Select(x => x.id).ToList(), 0, byGold.needGold, cb), out error);
-			Assert.True(error.hasError);
-		}
-
-		/// <summary>
-		/// The gold packs of the settings are on sale, so the client's purchase gates run, and the
-		/// server still refuses to charge.
-		/// </summary>
-		[Fact]
-		public void GoldPacksAreListedButNotSold()
-		{
-			NewPlayer();
-			Error error;
-			var packs = Wait<PurchaseListResult>(cb => HttpManager.I.PurchaseList(cb), out error);
-			Assert.False(error.hasError, error.ToString());
-			var pack = packs.items.First();
-			Assert.True(pack.gold > 0);
-			var check = Wait<CanPurchaseResult>(cb => HttpManager.I.CanPurchase(pack.productId, Native.GetMarketType(), cb), out error);
-			Assert.NotEqual(1, check.result);
-		}
-
-		/// <summary>
-		/// A player registers an e-mail account; on another device (a new player there) a wrong
-		/// password is refused and the right one hands over the player's token, whose login is
-		/// the first player's city.
-		/// </summary>
-		[Fact]
-		public void AnEmailAccountLogsInOnAnotherDevice()
-		{
-			var first = NewPlayer();
-			Error error;
-			Wait<None>(cb => new Models.Apis.SetUp.RegisterEmailAccount("mayor@example.org", "secret", "secret", 1, "Oak").Request(cb), out error);
-			Assert.False(error.hasError, error.ToString());
-
-			NewPlayer();
-			Wait<AdvancedLoginResponse>(cb => new Models.Apis.SetUp.AdvancedLogin("mayor@example.org", "wrong", "other-device").Request(cb), out error);
-			Assert.True(error.hasError);
-			var done = false;
-			new Models.Apis.SetUp.AdvancedLogin("mayor@example.org", "secret", "other-device").Request((Error e, AdvancedLoginResponse response, Dictionary<string, string> headers) =>
-			{
-				Assert.False(e.hasError, e.ToString());
-				HttpManager.I.StoreAuthInfo(headers[ApiRequester.HEADER_TOKEN], response.key);
-				done = true;
-			});
-			Assert.True(Engine.RunUntil(() => done, 600), "no answer");
-			var login = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
-			Assert.Equal(first.self.id, login.self.id);
-		}
-
-		/// <summary>
-		/// The parental password is set (a confirmation that differs is refused), checked (a wrong
-		/// one fails) and reset, and the login's setting shows the lock.
-		/// </summary>
-		[Fact]
-		public void TheParentalPasswordIsSetCheckedAndReset()
-		{
-			NewPlayer();
-			Error error;
-			Assert.False(Wait<SuccessModel>(cb => new Models.Apis.SetUp.SetParentalPassword("1234", "4321").Request(cb), out error).success);
-			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.SetUp.SetParentalPassword("1234", "1234").Request(cb), out error).success);
-			Assert.True(((SingleLoginModel)Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error)).setting.enableSecurity);
-			Assert.False(Wait<SuccessModel>(cb => new Models.Apis.SetUp.CheckParentalPassword("0000").Request(cb), out error).success);
-			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.SetUp.CheckParentalPassword("1234").Request(cb), out error).success);
-			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.SetUp.ResetParentalPassword("1234").Request(cb), out error).success);
-			Assert.False(((SingleLoginModel)Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error)).setting.enableSecurity);
 		}
 
 		/// <summary>

@@ -4,7 +4,9 @@ using System.Linq;
 using System.Reflection;
 using President.Binders;
 using President.Models;
+using President.Models.Defs;
 using President.Player;
+using President.Server;
 using President.Views;
 using UnityEngine;
 using Xunit;
@@ -28,14 +30,22 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// Boots a new user named name on a device of its own, to the game.
+		/// A device of its own, named name, not yet booted.
 		/// </summary>
-		int NewPlayer(string name)
+		void NewDevice(string name)
 		{
 			Singleton<AssetVersionManager>.Reset();
 			Engine.Reset();
 			Engine.persistentDataPath = Directory.CreateDirectory(Path.Combine(m_devices, name, "persistent")).FullName;
 			Engine.temporaryCachePath = Directory.CreateDirectory(Path.Combine(m_devices, name, "cache")).FullName;
+		}
+
+		/// <summary>
+		/// Boots a new user named name on a device of its own, to the game.
+		/// </summary>
+		int NewPlayer(string name)
+		{
+			NewDevice(name);
 			var taps = StartTests.NAME.Replace("Mayor", name);
 			Assert.True(StartTests.Play(taps, () => Scenes.CurrentMainState() == "InGameState" && Session.current.self.name == name), name + " took no name");
 			return Session.current.self.id;
@@ -93,6 +103,95 @@ namespace President.Tests.Unit
 			Func<ViewModels.FriendListViewModel> friends = () => Context("FriendPanel2") == null ? null : Context("FriendPanel2").viewModel as ViewModels.FriendListViewModel;
 			Assert.True(Taps("wait 100\ntap OnFriend\ntap RequestClose\ntap OnNext\ntap VisitorConfirmPanel/OnNext\n", () => friends() != null && friends().follows.Any(x => x.userId == alice)),
 				"Alice is not followed: " + Scenes.CurrentMainState());
+		}
+
+		/// <summary>
+		/// The game's own friend visit suite (`Player tests`) on a second device finds the first
+		/// player among the recommended users and logs in to her city.
+		/// </summary>
+		[Fact]
+		public void TheFriendVisitSuiteVisitsARecommendedPlayer()
+		{
+			NewPlayer("Alice");
+			NewDevice("Runner");
+			Singleton<HttpManager>.Reset();
+			var log = new StringWriter();
+			var writer = TextWriter.Synchronized(log);
+			var stderr = Console.Error;
+			Console.SetError(writer);
+			try
+			{
+				Scenes.Register();
+				Application.LoadLevel(Scenes.TESTS);
+				Engine.RunUntil(() => { lock (writer) return log.ToString().Contains("フレンドの街に訪問する事ができる:"); }, 3000);
+			}
+			finally
+			{
+				Console.SetError(stderr);
+			}
+			Assert.Contains("フレンドの街に訪問する事ができる: ok", log.ToString());
+		}
+
+		/// <summary>
+		/// A player registers an e-mail account in the settings' account menu; on another device
+		/// the title's advanced login refuses a wrong password, and the right one boots into her city.
+		/// </summary>
+		[Fact]
+		public void AnEmailAccountRegisteredInTheSettingsLogsInOnAnotherDevice()
+		{
+			var alice = NewPlayer("Alice");
+			Func<bool> registered = () => Context("AccountMenuPanel") != null && ((ViewModels.AccountMenuViewModel)Context("AccountMenuPanel").viewModel).isRegistered;
+			Assert.True(Taps("tap BTN_CONFIG\nwait 100\ntap OnAccount\nwait 100\ntap OnRegister\nwait 100\ntap OnInputEmail\ntext alice@example.org\ntap OnInputPassword\ntext secret1\n"
+				+ "tap OnInputPasswordConfirm\ntext secret1\ntap OnInputSecretAnswer\ntext Oak\ntap OnOk\nwait 100\ntap okButton\n", registered), "not registered: " + Scenes.CurrentMainState());
+
+			NewDevice("Phone");
+			Scenes.Register();
+			Application.LoadLevel(Scenes.MAIN);
+			Assert.True(Taps("wait 150\ntap OnAdvanced\nwait 100\ntap OnPresident\nwait 100\ntap OnInputEmail\ntext alice@example.org\ntap OnInputPassword\ntext wrong12\ntap OnOk\n",
+				() => PanelManager.Instance != null && PanelManager.Instance.HasPanel("GeneralAlertPanel")), "no refusal: " + Scenes.CurrentMainState());
+			Assert.Equal("TitleState", Scenes.CurrentMainState());
+			Assert.True(Taps("wait 100\ntap okButton\nwait 50\ntap OnInputPassword\ntext secret1\ntap OnOk\nwait 100\ntap okButton\n",
+				() => Scenes.CurrentMainState() == "InGameState" && Session.current.self.id == alice), "not in her city: " + Scenes.CurrentMainState());
+		}
+
+		/// <summary>
+		/// The settings' parental lock: an empty password is refused before it is sent, a set one
+		/// locks, and only that password (not another) lifts the lock again.
+		/// </summary>
+		[Fact]
+		public void TheParentalLockIsSetAndLiftedOnlyByItsPassword()
+		{
+			Func<bool> alert = () => PanelManager.Instance != null && PanelManager.Instance.HasPanel("GeneralAlertPanel");
+			Func<bool> locked = () => ((ViewModels.SetUpViewModel)Context("SetUpPanel").viewModel).isSecurityEnabled;
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_CONFIG\nwait 100\ntap SetUpPanel/security\nwait 100\ntap OnOk\n", alert), "no empty password's alert: " + Scenes.CurrentMainState());
+			Assert.False(locked());
+			Assert.True(Taps("tap okButton\nwait 50\ntap OnInputPassword\ntext 1234\ntap OnInputConfirmPassword\ntext 1234\ntap OnOk\nwait 100\ntap okButton\n", () => locked() && !alert()), "not locked");
+			Assert.True(Taps("wait 100\ntap SetUpPanel/security\nwait 100\ntap OnInputPassword\ntext 0000\ntap OnOk\n", alert), "no wrong password's alert");
+			Assert.True(locked());
+			Assert.True(Taps("wait 100\ntap okButton\nwait 50\ntap OnInputPassword\ntext 1234\ntap OnOk\nwait 100\ntap okButton\n", () => !locked() && !alert()), "still locked");
+		}
+
+		/// <summary>
+		/// The shop's roulette, open once its tutorial scene is played (faked on the server, with
+		/// the piece of wood it costs): its draw takes the wood and puts the building won into
+		/// storage.
+		/// </summary>
+		[Fact]
+		public void TheRouletteDrawsABuildingForItsWood()
+		{
+			var record = m_start.m_server.users.ById(NewPlayer("Alice"));
+			Assert.True(Engine.RunUntil(() => Trees.List(record.city, "scenes").Count == Def<SceneDef>.GetAll().Count() - 1, 600), "the first scene is not played");
+			lock (m_start.m_server.users)
+			{
+				Trees.List(record.city, "scenes").RemoveAll(x => Convert.ToInt32(x) == Def<SceneDef>.GetAll().Single(d => d.name == "TUTORIAL_ROULETTE_INSTRUCTION").id);
+				Trees.List(Trees.User(record), "items").Add(new System.Collections.Generic.Dictionary<string, object> { { "itemId", 1 }, { "count", 1 } });
+			}
+			Singleton<AssetVersionManager>.Reset();
+			Engine.Reset();
+			Assert.True(StartTests.Play("", () => Scenes.CurrentMainState() == "InGameState"), "no second login: " + Scenes.CurrentMainState());
+			Assert.True(Taps("wait 300\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_GACHA\nwait 100\ntap OnGacha\nwait 100\ntap Ok\n", () => Session.current.user.storageBuildings.Count() > 0),
+				"nothing drawn: " + Scenes.CurrentMainState());
+			Assert.Equal(0, Session.current.user.items.GetCount(Def<ItemDef>.Get(1)));
 		}
 
 		[Fact]
