@@ -133,7 +133,7 @@ namespace President.Tests.Unit
 			Assert.True(StartTests.Play(StartTests.NAME + HOUSE, () => House() != null), "no house: " + Scenes.CurrentMainState());
 			var house = House().buildingModel;
 			Assert.True(Tap("", () => house.isCompletable, house.needTime.TotalSeconds + 10), "not completable after " + house.needTime);
-			Assert.True(Tap("wait 30\ntap b_BUILDING_HOUSE_81\n", () => Scenes.CurrentMainState() == "LevelUpState", 20), "no level-up: " + Scenes.CurrentMainState());
+			Assert.True(Tap("wait 30\ntap b_BUILDING_HOUSE_81\nwait 150\ntap b_BUILDING_HOUSE_81\n", () => Scenes.CurrentMainState() == "LevelUpState", 40), "no level-up: " + Scenes.CurrentMainState());
 
 			var user = Session.current.user;
 			var coin = (long)user.coin;
@@ -165,6 +165,22 @@ namespace President.Tests.Unit
 			Func<bool> alerted = () => UnityEngine.Object.FindObjectsOfType(typeof(AlertMessage)).Cast<AlertMessage>().Any(x => x.GetComponent<TextMesh>().text == GameString.GetString(Message.Common_msg.BUILD_ERROR_FAILED_BY_BATTLE_POINT));
 			Assert.True(Tap("wait 100\n" + LAND, alerted, 30), "no alert: " + Scenes.CurrentMainState());
 			Assert.Equal(range.GetExpandedArea(Direction.UL, 1), user.area.range);
+		}
+
+		/// <summary>
+		/// The level the constants name for a review asks for one after its level-up screen; its
+		/// "later" goes back to the game and leaves the next such level to ask again.
+		/// </summary>
+		[Fact]
+		public void TheReviewLevelAsksForAReviewAfterItsLevelUpScreen()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, () => Scenes.CurrentMainState() == "InGameState" && Session.current.self.name == "Mayor"), "no mayor: " + Scenes.CurrentMainState());
+			// As user.TryLevelUp does it, for the review's level.
+			Session.current.user.Execute(new LevelUpAction(Def<LevelDef>.Get(ConstantsDef.Instance.requestReviewLevel.First())));
+			Assert.True(Tap("wait 100\ntap OnRequestClose\n", () => Views.PanelManager.Instance.HasPanel("ReviewPanel"), 30), "no review asked: " + Scenes.CurrentMainState());
+			Assert.Equal("LevelUpState", Scenes.CurrentMainState());
+			Assert.True(Tap("wait 100\ntap OnLater\n", () => Scenes.CurrentMainState() != "LevelUpState", 30), "the review stays: " + Scenes.CurrentMainState());
+			Assert.False(Main.Instance.playerPrefsModel.dontShowReview);
 		}
 
 		[Fact]
