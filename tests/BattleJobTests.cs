@@ -29,7 +29,7 @@ namespace President.Tests.Unit
 		static bool Play(string taps, Func<bool> done)
 		{
 			Scenes.Register();
-			var fingers = new Fingers(new StringReader("wait 150\ntap StartButton\nwait 200\ntap SkipButton\n" + taps));
+			var fingers = new Fingers(new StringReader("wait 150\ntap StartButton\n" + taps));
 			fingers.Start();
 			Application.LoadLevel(Scenes.MAIN);
 			var clock = System.Diagnostics.Stopwatch.StartNew();

@@ -49,6 +49,9 @@ namespace President.Tests.Unit
 			// The game booted through turns the asset indexes' auto update on; the next test starts
 			// without it, as a new process would.
 			Singleton<AssetVersionManager>.Reset();
+			// A battle leaves its clock pushed; the next test reads the server's clock, as a new
+			// process would.
+			while (!(President.TimeProvider.defaultProvider is President.TimeProvider)) President.TimeProvider.UnsetDefaultProvider();
 			Engine.Reset();
 			Engine.persistentDataPath = null;
 			Engine.temporaryCachePath = null;
