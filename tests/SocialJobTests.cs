@@ -52,6 +52,24 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
+		/// A new player named name whose first tutorial scene the server has taken, with what
+		/// change makes of their record, back in the game at their next login.
+		/// </summary>
+		UserRecord Relogin(string name, Action<UserRecord> change)
+		{
+			var record = m_start.m_server.users.ById(NewPlayer(name));
+			Assert.True(Engine.RunUntil(() => Trees.List(record.city, "scenes").Count == Def<SceneDef>.GetAll().Count() - 1, 600), "the first scene is not played");
+			lock (m_start.m_server.users)
+			{
+				change(record);
+			}
+			Singleton<AssetVersionManager>.Reset();
+			Engine.Reset();
+			Assert.True(StartTests.Play("", () => Scenes.CurrentMainState() == "InGameState"), "no second login: " + Scenes.CurrentMainState());
+			return record;
+		}
+
+		/// <summary>
 		/// Plays taps on the running game until done.
 		/// </summary>
 		static bool Taps(string taps, Func<bool> done)
@@ -179,19 +197,34 @@ namespace President.Tests.Unit
 		[Fact]
 		public void TheRouletteDrawsABuildingForItsWood()
 		{
-			var record = m_start.m_server.users.ById(NewPlayer("Alice"));
-			Assert.True(Engine.RunUntil(() => Trees.List(record.city, "scenes").Count == Def<SceneDef>.GetAll().Count() - 1, 600), "the first scene is not played");
-			lock (m_start.m_server.users)
+			Relogin("Alice", record =>
 			{
 				Trees.List(record.city, "scenes").RemoveAll(x => Convert.ToInt32(x) == Def<SceneDef>.GetAll().Single(d => d.name == "TUTORIAL_ROULETTE_INSTRUCTION").id);
 				Trees.List(Trees.User(record), "items").Add(new System.Collections.Generic.Dictionary<string, object> { { "itemId", 1 }, { "count", 1 } });
-			}
-			Singleton<AssetVersionManager>.Reset();
-			Engine.Reset();
-			Assert.True(StartTests.Play("", () => Scenes.CurrentMainState() == "InGameState"), "no second login: " + Scenes.CurrentMainState());
+			});
 			Assert.True(Taps("wait 300\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_GACHA\nwait 100\ntap OnGacha\nwait 100\ntap Ok\n", () => Session.current.user.storageBuildings.Count() > 0),
 				"nothing drawn: " + Scenes.CurrentMainState());
 			Assert.Equal(0, Session.current.user.items.GetCount(Def<ItemDef>.Get(1)));
+		}
+
+		/// <summary>
+		/// A player ranked in a star-coin week that has ended (the stand-in's week set back) gets
+		/// its reward at the next login, once the ranking is open (the travel tutorial scene
+		/// played): the reward's panel, and its coin in the present box.
+		/// </summary>
+		[Fact]
+		public void AnEndedWeeksStarCoinRankingIsRewardedAtLogin()
+		{
+			var record = Relogin("Alice", user =>
+			{
+				Trees.List(user.city, "scenes").RemoveAll(x => Convert.ToInt32(x) == Def<SceneDef>.GetAll().Single(d => d.name == "TUTORIAL_TRAVEL_INSTRUCTION").id);
+				var rankings = typeof(GameServer).GetField("m_rankings", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_start.m_server);
+				var week = rankings.GetType().GetField("m_week", BindingFlags.Instance | BindingFlags.NonPublic);
+				week.SetValue(rankings, ((DateTime)week.GetValue(rankings)).AddDays(-7));
+			});
+			Assert.True(Engine.RunUntil(() => Context("StarCoinRankingRewardPanel") != null, 600), "no reward: " + Scenes.CurrentMainState());
+			Assert.Equal("StarCoinRankingRewardState", Scenes.CurrentMainState());
+			Assert.Single(record.presents);
 		}
 
 		[Fact]
