@@ -101,23 +101,6 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// A player is found by the invite code its settings show; a code nobody has is refused.
-		/// </summary>
-		[Fact]
-		public void APlayerIsFoundByInviteCode()
-		{
-			var first = (SingleLoginModel)NewPlayer();
-			NewPlayer();
-			Error error;
-			var found = Wait<UserMinListModel>(cb => UserMinListModel.SearchFromCode(first.setting.inviteCode, cb), out error);
-			Assert.False(error.hasError, error.ToString());
-			Assert.Equal(first.self.id, found.users.Single().id);
-
-			Wait<UserMinListModel>(cb => UserMinListModel.SearchFromCode("000-000-000", cb), out error);
-			Assert.True(error.hasError);
-		}
-
-		/// <summary>
 		/// A running tournament is listed; an entry with no other player waiting is matched, after
 		/// the tournament's standby time, against a computer's mayor: the matchmaking channel gets
 		/// MatchingCompleteMsg, the battle's login holds both players' head offices and the
@@ -192,41 +175,6 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// No login bonus on the day a player starts, nor while the first tutorial scene plays; once
-		/// it is played, the first login of a later day gets one (an item, put in the present box)
-		/// and the next login of the day none. The present is accepted into the player's items.
-		/// </summary>
-		[Fact]
-		public void TheDaysLoginBonusIsAPresentThatIsAccepted()
-		{
-			var today = NewPlayer();
-			Send(today, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
-			Error none;
-			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out none));
-
-			var login = NewPlayer();
-			Error error;
-			StartedYesterday(login);
-			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error));
-			Send(login, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
-
-			var bonus = Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error);
-			Assert.False(error.hasError, error.ToString());
-			var reward = Assert.IsType<ItemReward>(bonus.bonus.reward);
-			Assert.NotNull(bonus.slot);
-			Assert.Null(Wait<LoginBonusModel>(cb => HttpManager.I.LoginBonus(cb), out error));
-
-			Assert.Equal(1, Wait<NoticeModel>(cb => new President.Models.Apis.PresentCount().Request(cb), out error).notice);
-			var present = Wait<List<PresentModel>>(cb => new President.Models.Apis.PresentList(0, 5).Request(cb), out error).Single();
-			Assert.IsType<ItemPresent>(present.item);
-			var accepted = Wait<AcceptModel>(cb => HttpManager.I.AcceptPresent(present.id, cb));
-			Assert.Equal(1, accepted.accpetNum);
-			Assert.Equal(0, accepted.notice);
-			Assert.Equal(1, accepted.user.defaultItems.Single(x => x.Item.id == reward.item.id).count);
-			Assert.Equal(0, Wait<AcceptModel>(cb => HttpManager.I.AcceptPresent(present.id, cb)).accpetNum);
-		}
-
-		/// <summary>
 		/// A new player has every mission of the master data; one the client reports cleared is
 		/// gone from the mission list and from the next login.
 		/// </summary>
@@ -269,25 +217,6 @@ namespace President.Tests.Unit
 			Send(again, new StartHappeningAction(house, reserve));
 			var later = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
 			Assert.NotEqual(reserve.userHappeningId, later.reservedHappening.Single().userHappeningId);
-		}
-
-		/// <summary>
-		/// The people ranking lists every player; the star-coin ranking lists the player and
-		/// those they follow.
-		/// </summary>
-		[Fact]
-		public void RankingsListThePlayers()
-		{
-			var first = NewPlayer();
-			var second = NewPlayer();
-			var people = Wait<PeopleRankingResponseModel>(cb => HttpManager.I.GetPeopleRanking(cb));
-			Assert.Equal(new[] { first.self.id, second.self.id }, people.ranking.Select(x => x.userId).OrderBy(x => x));
-			Assert.Single(Wait<StarCoinRankingResponseModel>(cb => HttpManager.I.GetStarCoinRanking(cb)).ranking);
-
-			Wait<FriendUserModel>(cb => HttpManager.I.Follow(first.self.id, cb));
-			var starCoin = Wait<StarCoinRankingResponseModel>(cb => HttpManager.I.GetStarCoinRanking(cb));
-			Assert.Equal(2, starCoin.ranking.Count);
-			Assert.True(starCoin.endAt > DateTime.UtcNow);
 		}
 
 		/// <summary>

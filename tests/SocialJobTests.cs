@@ -121,6 +121,10 @@ namespace President.Tests.Unit
 			Func<ViewModels.FriendListViewModel> friends = () => Context("FriendPanel2") == null ? null : Context("FriendPanel2").viewModel as ViewModels.FriendListViewModel;
 			Assert.True(Taps("wait 100\ntap OnFriend\ntap RequestClose\ntap OnNext\ntap VisitorConfirmPanel/OnNext\n", () => friends() != null && friends().follows.Any(x => x.userId == alice)),
 				"Alice is not followed: " + Scenes.CurrentMainState());
+
+			// The star-coin ranking lists him and those he follows.
+			Func<ViewModels.StarCoinRankingViewModel> starCoin = () => Context("StarCoinRankingPanel") == null ? null : Context("StarCoinRankingPanel").viewModel as ViewModels.StarCoinRankingViewModel;
+			Assert.True(Taps("key Escape\nwait 100\ntap OnRanking\n", () => starCoin() != null && starCoin().items.Count == 2), "no star-coin ranking of both: " + Scenes.CurrentMainState());
 		}
 
 		/// <summary>
