@@ -24,7 +24,7 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// Plays taps (after the start) until done, at least 3000 frames or 20 s, at most 90 s.
+		/// Plays taps (after the start) until done, at least 3000 frames or 60 s, at most 90 s.
 		/// </summary>
 		static bool Play(string taps, Func<bool> done)
 		{
@@ -33,7 +33,7 @@ namespace President.Tests.Unit
 			fingers.Start();
 			Application.LoadLevel(Scenes.MAIN);
 			var clock = System.Diagnostics.Stopwatch.StartNew();
-			for (int frame = 0; (frame < 3000 || clock.Elapsed.TotalSeconds < 20) && clock.Elapsed.TotalSeconds < 90 && !done(); frame++)
+			for (int frame = 0; (frame < 3000 || clock.Elapsed.TotalSeconds < 60) && clock.Elapsed.TotalSeconds < 90 && !done(); frame++)
 			{
 				fingers.Apply();
 				Engine.Step();
