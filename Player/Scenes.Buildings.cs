@@ -12,7 +12,7 @@ namespace President.Player
 		/// <summary>
 		/// The city's building view ("Player/Building"): a Building over a box collider on the Grid
 		/// layer, which the grid input's ray casts hit (the sprite's own collider comes with its
-		/// art); and the level-up screen.
+		/// art); the level-up and evolution screens.
 		/// </summary>
 		static void RegisterBuildingParts()
 		{
@@ -24,6 +24,21 @@ namespace President.Player
 			});
 			// The level-up screen's info button sends OnClickInfo to its view model.
 			Engine.RegisterPrefab("Panels/BuildingLevelUpPanel", go => CommandPanel(go, "President.Views.PanelBuildingLevelUp", "info", "OnClickInfo"));
+			// The recycle labo's evolution screen: its button sends Evolution to its view model; the
+			// state finds its effect and the effect's success and miss parts by their path.
+			Engine.RegisterPrefab("Panels/ItemSmeltingPanel", go =>
+			{
+				CommandPanel(go, "President.Views.PanelBuildingConvert", "EvolutionButton", "Evolution");
+				var effect = go.transform;
+				foreach (var part in new[] { "completable", "animator", "Scouring_all" })
+				{
+					var child = new GameObject(part).transform;
+					child.parent = effect;
+					effect = child;
+				}
+				new GameObject("Sucsess").transform.parent = effect;
+				new GameObject("Miss").transform.parent = effect;
+			});
 		}
 
 		/// <summary>
@@ -50,16 +65,22 @@ namespace President.Player
 				mine.GetType().GetField("host").SetValue(mine, null);
 			}
 			// The producer's icons are balloons over the building: an Animator and a button the grid
-			// input's taps reach; the coin one carries its CoinIconController. Its dialogs hold a
-			// button too, the producing one its ProducingDialog.
+			// input's taps reach; the coin one carries its CoinIconController. Its dialogs hold the
+			// Button they hand their taps to, the producing one its ProducingDialog.
 			var produce = go.GetComponent(FindType("President.Grid.ProduceController", true));
-			foreach (var icon in new[] { "coinIcon", "itemIcon", "infoIcon", "startDialog", "producingDialog" })
+			foreach (var dialog in new[] { "startDialog", "producingDialog" })
+			{
+				var balloon = produce == null ? null : produce.GetType().GetField(dialog).GetValue(produce) as GameObject;
+				if (balloon == null) continue;
+				Add(balloon, "Button");
+				if (dialog == "producingDialog") AddWired(balloon, "President.Grid.ProducingDialog");
+			}
+			foreach (var icon in new[] { "coinIcon", "itemIcon", "infoIcon" })
 			{
 				var balloon = produce == null ? null : produce.GetType().GetField(icon).GetValue(produce) as GameObject;
 				if (balloon == null) continue;
-				if (icon.EndsWith("Icon")) balloon.AddComponent<Animator>();
+				balloon.AddComponent<Animator>();
 				if (icon == "coinIcon") Add(balloon, "President.Grid.CoinIconController");
-				if (icon == "producingDialog") AddWired(balloon, "President.Grid.ProducingDialog");
 				var button = new GameObject("Button");
 				button.transform.parent = balloon.transform;
 				button.layer = LayerMask.NameToLayer("Grid");
@@ -164,13 +185,18 @@ namespace President.Player
 					if (icon != null && button != null) ((Component)button.GetValue(prefab)).transform.parent = ((GameObject)icon.GetValue(prefab)).transform;
 				}
 				// A handler's button over the building (the promotion's complete, rank-up and level-up
-				// buttons, the depot's exchange button) holds the Button it hands its handler to, on a
-				// collider the grid input's taps reach.
-				foreach (var button in block.GetType().GetFields().Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Button")).Select(f => f.GetValue(block) as GameObject))
+				// buttons, the depot's exchange button) holds the Button it hands its handler to; the
+				// promotion's complete button, shown once a level-up or rank-up is done, on a collider
+				// the grid input's taps reach (the others would catch the taps meant for the bar).
+				foreach (var field in block.GetType().GetFields().Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Button")))
 				{
+					var button = field.GetValue(block) as GameObject;
 					if (button == null || button.GetComponentInChildren(FindType("Button", true)) != null) continue;
-					button.layer = LayerMask.NameToLayer("Grid");
-					button.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1);
+					if (field.Name == "completeButton")
+					{
+						button.layer = LayerMask.NameToLayer("Grid");
+						button.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1);
+					}
 					Add(button, "Button");
 				}
 			}

@@ -28,10 +28,10 @@ namespace President.Tests.Unit
 		/// Buys the shop's building of the category and places it; once built (10 s of the wall
 		/// clock, if it takes any) its bar's complete button completes it, and selecting it shows its balloon.
 		/// </summary>
-		static BuildingInfo Build(string group, string name)
+		static BuildingInfo Build(string group, string name, bool inCity = false)
 		{
-			var taps = StartTests.NAME + "tap BTN_BUILD\nwait 300\ntap " + group + "\nwait 100\ntap " + name + "\nwait 100\ntap 320 400\nwait 10\ntap Attept\n";
-			Assert.True(StartTests.Play(taps, () => Find(name) != null), "no " + name + ": " + Scenes.CurrentMainState());
+			var taps = "tap BTN_BUILD\nwait 300\ntap " + group + "\nwait 100\ntap " + name + "\nwait 100\ntap 320 400\nwait 10\ntap Attept\n";
+			Assert.True(inCity ? Tap(taps, () => Find(name) != null) : StartTests.Play(StartTests.NAME + taps, () => Find(name) != null), "no " + name + ": " + Scenes.CurrentMainState());
 			var model = (BuildingModel)Find(name).model;
 			// One that takes no time to build (the railway depot) is complete at once.
 			if (!model.completed)
@@ -42,6 +42,21 @@ namespace President.Tests.Unit
 			// As a tap on the building selects it.
 			Grid.GridInput.Instance.SelectBuilding(Find(name), true);
 			return (BuildingInfo)UnityEngine.Object.FindObjectsOfType(typeof(BuildingInfo)).Single(x => ((BuildingInfo)x).gameObject.activeInHierarchy && x.name.EndsWith("(Clone)"));
+		}
+
+		/// <summary>
+		/// The taps on the city shown, a frame each, until done (at most 3000 frames).
+		/// </summary>
+		static bool Tap(string taps, Func<bool> done)
+		{
+			var fingers = new Fingers(new System.IO.StringReader(taps));
+			fingers.Start();
+			for (var frame = 0; frame < 3000 && !done(); frame++)
+			{
+				fingers.Apply();
+				UnityEngine.Engine.Step();
+			}
+			return done();
 		}
 
 		/// <summary>
@@ -80,9 +95,9 @@ namespace President.Tests.Unit
 		/// <summary>
 		/// The finished building's balloon holds the section and its button opens the screen.
 		/// </summary>
-		static void Opens(string group, string name, string section, string state)
+		static void Opens(string group, string name, string section, string state, bool inCity = false)
 		{
-			var balloon = Build(group, name);
+			var balloon = Build(group, name, inCity);
 			var content = balloon.GetComponentsInChildren<BuildingInfoContent>(true).Single(x => x.name == section + "Section");
 			Assert.True(content.gameObject.activeSelf, "no " + section + " section: " + string.Join(",", balloon.GetComponentsInChildren<BuildingInfoContent>().Select(x => x.name)));
 			balloon.GetComponent<Binders.BindingContext>().Invoke(section);
@@ -122,10 +137,38 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
-		public void ARecycleLabosBalloonOpensItsRecycling()
+		public void ARecycleLaboRecyclesAStoredHouseIntoABrickThatEvolvesIntoAPlank()
 		{
+			Build("STORE_GROUP_HOUSE", "BUILDING_HOUSE");
+			UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "LevelUpState", 300);
+			Press("PlayerLevelupPanel", "OnRequestClose");
+			UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState", 3000);
+			// The row's storage button puts the selected house into storage.
+			Grid.GridInput.Instance.SelectBuilding(Find("BUILDING_HOUSE"), true);
+			GameUI.Instance.BuildingStorage();
+			UnityEngine.Engine.RunUntil(() => Find("BUILDING_HOUSE") == null, 300);
 			// A laboratory is one as soon as the city holds it, not from the next login on.
-			Opens("STORE_GROUP_PRODUCTION", "BUILDING_RECYCLE_LABO", "ExpansionConvert", "ExpansionConvertState");
+			Opens("STORE_GROUP_PRODUCTION", "BUILDING_RECYCLE_LABO", "ExpansionConvert", "ExpansionConvertState", true);
+			UnityEngine.Engine.RunUntil(() => Session.current.isRecyclesLoaded, 300);
+			var panel = Bound<ViewModels.PanelStorage.PanelExpansionConvertStorageViewModel>();
+			Send(panel, "OnStorageTab");
+			Send(panel.GetItemView().Single(), "OnSelect");
+			Send(panel, "OnConvert");
+			UnityEngine.Engine.RunFrames(30);
+			Press("BuildingExpansionConvertPanel", "OnClickConvertButton");
+			UnityEngine.Engine.RunUntil(() => Session.current.user.items.GetCount(Def<Models.Defs.ItemDef>.Get(2)) == 1, 300);
+			Assert.Equal(1, Session.current.user.items.GetCount(Def<Models.Defs.ItemDef>.Get(2)));
+			Assert.Equal(0, Session.current.user.storageBuildings.Count(Def<Models.Defs.BuildingParameterDef>.Get(811)));
+			// The last one recycled, the lists come again; the brick evolves into a plank for 10 coin.
+			UnityEngine.Engine.RunUntil(() => Session.current.isEvolutionsLoaded && Session.current.evolutions.Any(), 300);
+			Send(panel, "OnItemTab");
+			Send(panel.GetItemView().Single(), "OnSelect");
+			Send(panel, "OnSell");
+			UnityEngine.Engine.RunFrames(30);
+			Press("ItemSmeltingPanel", "Evolution");
+			UnityEngine.Engine.RunUntil(() => Session.current.user.items.GetCount(Def<Models.Defs.ItemDef>.Get(3)) == 1, 300);
+			Assert.Equal(1, Session.current.user.items.GetCount(Def<Models.Defs.ItemDef>.Get(3)));
+			Assert.Equal(100 - 20 - 50 - 10, (long)Session.current.user.coin);
 		}
 
 		[Fact]
@@ -135,9 +178,28 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
-		public void ASocialExchangesBalloonOpensTheExchange()
+		public void ASocialExchangeAsksTheOthersForAnItemOnceADay()
 		{
 			Opens("STORE_GROUP_COMMERCE", "BUILDING_SOCIAL_EXCHANGE", "Exchange", "ExchangeState");
+			// The request's list of items; the wood chosen and confirmed is asked for.
+			Func<bool> ask = () =>
+			{
+				UnityEngine.Engine.RunUntil(() => Views.PanelManager.Instance.GetPanel("SocialPanel").GetComponent<Binders.BindingContext>().viewModel is ViewModels.SocialExchangeInfoViewModel, 300);
+				Press("SocialPanel", "OnRequest");
+				UnityEngine.Engine.RunUntil(() => Views.PanelManager.Instance.GetPanel("ItemSelectPanel") != null, 300);
+				var list = (ViewModels.ItemListViewModel)Views.PanelManager.Instance.GetPanel("ItemSelectPanel").GetComponent<Binders.BindingContext>().viewModel;
+				Send(list.GetItems().First(x => x.name == "ITEM_WOOD"), "OnSelect");
+				UnityEngine.Engine.RunFrames(30);
+				Views.PanelManager.Instance.GetPanel("GeneralConfirmPanel").gameObject.SendMessage("Ok", null);
+				UnityEngine.Engine.RunFrames(60);
+				return m_start.m_server.users.all.Single().exchangeRequest != null;
+			};
+			Assert.True(ask(), "no request kept");
+			var request = m_start.m_server.users.all.Single().exchangeRequest;
+			Assert.Equal(1, request.itemId);
+			// A second the same day is refused, the first kept.
+			ask();
+			Assert.Same(request, m_start.m_server.users.all.Single().exchangeRequest);
 		}
 	
 		/// <summary>
@@ -197,6 +259,19 @@ namespace President.Tests.Unit
 				return presents == 1;
 			}, 20);
 			Assert.Equal(1, presents);
+
+			// The casino's 40 coin, past the 20 held, are lacking.
+			Send(panel.GetItemView().Cast<ViewModels.PanelStorage.BuildingDevViewModel>().Single(x => x.name == "BUILDING_CASINO"), "OnSelect");
+			Send(panel, "OnDevInfo");
+			coin = Bound<ViewModels.BuildingDevelopmentInfoViewModel>().selectDevelopment.needPrice.Single();
+			Send(coin, "OnSelect");
+			for (var i = 0; i <= 20; i++)
+			{
+				Send(coin, "OnPlus");
+			}
+			Assert.Equal(20, coin.deliveryCount);
+			UnityEngine.Engine.RunFrames(10);
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(AlertMessage)).Cast<AlertMessage>(), x => x.GetComponent<UnityEngine.TextMesh>().text == GameString.GetString(Message.Common_msg.INSUFFICIENT_ITEM_TITLE));
 		}
 	
 		[Fact]

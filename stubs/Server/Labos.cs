@@ -13,7 +13,8 @@ namespace President.Server
 	/// goes into the present box and may be developed again. The recycle laboratory: the
 	/// buildings in the player's storage that the master data gives items for when taken down
 	/// (BuildingDeleteRewardDef), and their recycling, which takes one of them from storage and
-	/// gives one of each such item.
+	/// gives one of each such item; and the evolution of the items the settings' "evolutions"
+	/// name, each for its coin and with its probability (in hundredths) into another item.
 	/// </summary>
 	public class Labos
 	{
@@ -28,6 +29,7 @@ namespace President.Server
 		}
 
 		private readonly Presents m_presents;
+		private readonly Random m_random = new Random();
 		private readonly Dictionary<int, Dictionary<int, Development>> m_developments = new Dictionary<int, Dictionary<int, Development>>();
 
 		public Labos(Presents presents)
@@ -77,6 +79,43 @@ namespace President.Server
 					return true;
 				}
 
+				case "/evolution/get-evolution-list":
+				{
+					// The settings' evolutions of the items the player holds, with how many.
+					var items = Trees.List(Trees.User(user), "items").OfType<Dictionary<string, object>>().ToList();
+					answer.data = new Dictionary<string, object>
+					{
+						{ "evolutions", Settings.List("evolutions").Select(x => new { row = x, held = items.FirstOrDefault(i => Convert.ToInt32(i["itemId"]) == Convert.ToInt32(x["itemId"])) })
+							.Where(x => x.held != null && Convert.ToInt32(x.held["count"]) > 0).Select(x => (object)new Dictionary<string, object>(x.row) { { "count", x.held["count"] } }).ToList() },
+						{ "ratioValue", 1 },
+					};
+					return true;
+				}
+
+				case "/evolution/execute":
+				{
+					// One of the item and the coin go; as often as the probability says, the evolved
+					// item comes.
+					var row = Settings.List("evolutions").FirstOrDefault(x => Convert.ToInt32(x["itemId"]) == Convert.ToInt32(GameServer.Param(parameters, "itemId", 0))
+						&& Convert.ToInt32(x["evolutionItemId"]) == Convert.ToInt32(GameServer.Param(parameters, "evolutionItemId", 0)));
+					var owner = Trees.User(user);
+					var held = Trees.List(owner, "items").OfType<Dictionary<string, object>>().FirstOrDefault(x => row != null && Convert.ToInt32(x["itemId"]) == Convert.ToInt32(row["itemId"]));
+					if (held == null || Convert.ToInt32(held["count"]) < 1 || Convert.ToInt64(owner["coin"]) < Convert.ToInt64(row["needCoin"]))
+					{
+						answer.Fail(1, "nothing to evolve");
+						return true;
+					}
+					owner["coin"] = Convert.ToInt64(owner["coin"]) - Convert.ToInt64(row["needCoin"]);
+					var succeeded = m_random.Next(100) < Convert.ToInt32(row["probability"]);
+					if (succeeded)
+					{
+						held["count"] = Convert.ToInt32(held["count"]) - 1;
+						Add(owner, Convert.ToInt32(row["evolutionItemId"]));
+					}
+					answer.data = new Dictionary<string, object> { { "isSucceed", succeeded } };
+					return true;
+				}
+
 				case "/recycle/get-recycle-list":
 					answer.data = new Dictionary<string, object>
 					{
@@ -103,16 +142,9 @@ namespace President.Server
 						return true;
 					}
 					stored["count"] = Convert.ToInt32(stored["count"]) - 1;
-					var items = Trees.List(Trees.User(user), "items");
 					foreach (var reward in rewards)
 					{
-						var held = items.OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["itemId"]) == Convert.ToInt32(reward["id"]));
-						if (held == null)
-						{
-							held = new Dictionary<string, object> { { "itemId", reward["id"] }, { "count", 0 } };
-							items.Add(held);
-						}
-						held["count"] = Convert.ToInt32(held["count"]) + 1;
+						Add(Trees.User(user), Convert.ToInt32(reward["id"]));
 					}
 					answer.data = new Dictionary<string, object> { { "items", rewards.ToList<object>() } };
 					return true;
@@ -199,6 +231,21 @@ namespace President.Server
 				return new List<int>();
 			}
 			return ((List<object>)ids).Select(Convert.ToInt32).ToList();
+		}
+
+		/// <summary>
+		/// One more of the item in the user's items.
+		/// </summary>
+		private static void Add(Dictionary<string, object> owner, int itemId)
+		{
+			var items = Trees.List(owner, "items");
+			var held = items.OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["itemId"]) == itemId);
+			if (held == null)
+			{
+				held = new Dictionary<string, object> { { "itemId", itemId }, { "count", 0 } };
+				items.Add(held);
+			}
+			held["count"] = Convert.ToInt32(held["count"]) + 1;
 		}
 
 		/// <summary>
