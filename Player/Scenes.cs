@@ -100,22 +100,6 @@ namespace President.Player
 				go.AddComponent<Camera>();
 				AddWired(go, "LetterBox");
 			});
-			// MobController copies its mob prefab for each mob; the mob copies its message and event
-			// prefabs and binds them through the BindingContext they carry.
-			Engine.RegisterPrefab("Player/MobMessage", go =>
-			{
-				Add(go, "President.Binders.BindingContext");
-				AddWired(go, "President.Grid.MobMessage");
-			});
-			Engine.RegisterPrefab("Player/MobEvent", go => Add(go, "President.Binders.BindingContext"));
-			Engine.RegisterPrefab("Player/Mob", go =>
-			{
-				var mob = Add(go, "President.Grid.Mob");
-				if (mob == null) return;
-				SetField(mob, "MessagePrefab", Resources.Load("Player/MobMessage", FindType("President.Grid.MobMessage", false)));
-				mob.GetType().GetField("EventPrefab").SetValue(mob, Resources.Load("Player/MobEvent"));
-				Wire(mob, mob, 0);
-			});
 			// The shop panel turns its category menu through the Spinner and SpinnerBinder that its
 			// prefab carries on BuildingMenu (and binds through the prefab's BindingContext); a
 			// blank placeholder would have neither.
@@ -240,6 +224,7 @@ namespace President.Player
 			RegisterShop();
 			RegisterCommands();
 			RegisterSurprise();
+			RegisterMobs();
 		}
 
 		static void BuildMain()

@@ -26,10 +26,10 @@ namespace President.Tests.Unit
 			m_start.Dispose();
 		}
 
-		/// <summary>Buys the first-level building from the shop's group and places it at the screen point.</summary>
-		static string Build(string group, string building, string point)
+		/// <summary>Buys the first-level building from the shop's group and places it at the screen point (where the placement puts it without one).</summary>
+		static string Build(string group, string building, string point, int settle = 100)
 		{
-			return "wait 100\ntap BTN_BUILD\nwait 300\n" + "tap " + group + "\nwait 100\n" + "tap " + building + "\nwait 100\ntap " + point + "\nwait 10\ntap Attept\nwait 10\n";
+			return "wait 100\ntap BTN_BUILD\nwait 300\n" + "tap " + group + "\nwait 100\n" + "tap " + building + "\nwait " + settle + (point == null ? "" : "\ntap " + point) + "\nwait 10\ntap Attept\nwait 10\n";
 		}
 
 		/// <summary>
@@ -92,6 +92,91 @@ namespace President.Tests.Unit
 			var scene = Def<SceneDef>.Get(2);
 			Assert.Contains(scene, user.scenes.Select(x => x.Value));
 			Assert.True(Go("wait 30\ntap OnRequestClose\n", () => !user.scenes.Any(x => x.Value == scene)), "the level's scene was not played: " + Scenes.CurrentMainState());
+		}
+
+		/// <summary>
+		/// A house bought at the screen point (once the city has moved to the placement) or where the placement puts it, built
+		/// and completed, and the level-up screen its people bring closed again.
+		/// </summary>
+		static bool House(string point)
+		{
+			var level = user.level.id;
+			var houses = user.buildings.Count(x => x.def.id == HOUSE);
+			return Go(Build("STORE_GROUP_HOUSE", "BUILDING_HOUSE", point, 300), () => user.buildings.Count(x => x.def.id == HOUSE) > houses)
+				&& Go("", () => Completable(HOUSE))
+				&& Go(COMPLETE, () => Scenes.CurrentMainState() == "LevelUpState")
+				&& Go("wait 30\ntap OnRequestClose\n", () => user.level.id > level && JoinTests.InCity());
+		}
+
+		/// <summary>
+		/// A road where the shop's placement puts it, then the house beside it: the placement
+		/// begins on free ground next to the road, where the tap moves the house.
+		/// </summary>
+		const string ROAD = "wait 100\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_ROAD\nwait 100\ntap BUILDING_ROAD\nwait 100\ntap Attept\nwait 30\ntap Cancel\n", BY_ROAD = "320 662";
+
+		[Fact]
+		public void ATroubleOnAHouseByARoadEndsWithItsReward()
+		{
+			// Two houses bring the trouble level; the first stands by a road, which lets a trouble reach it.
+			Assert.True(Play(ROAD, () => user.buildings.Any(x => x.isRoad) && Grid.GridFacade.Instance.GetCurrentState() is Grid.GridViewer && JoinTests.InCity()), "no road: " + Scenes.CurrentMainState());
+			Assert.True(House(BY_ROAD) && House(null), "not at the trouble level: " + Scenes.CurrentMainState());
+			Assert.True(Def<ConstantsDef>.GetAll().First().happeningTriggerLevel.id <= user.level.id);
+			Assert.Single(user.buildings, x => x.def.id == HOUSE && x.isConnectedToRoad);
+
+			// The next login reserves a trouble, which strikes the house and burns out; its reward is shown and paid.
+			Singleton<President.AssetVersionManager>.Reset();
+			Engine.Reset();
+			Assert.True(StartTests.Play("", () => Scenes.CurrentMainState() == "InGameState" && Session.current.happenings.Any()), "no trouble: " + Scenes.CurrentMainState());
+			var coin = (long)user.coin;
+			Assert.True(Go("", () => Views.PanelManager.Instance.HasPanel("HappeningCompletePanel")), "no trouble reward");
+			Assert.False(Session.current.happenings.Any());
+			Assert.True((long)user.coin > coin);
+		}
+
+		/// <summary>The same player's next login, as the Player runs it again.</summary>
+		static bool LogInAgain(Func<bool> done)
+		{
+			Singleton<President.AssetVersionManager>.Reset();
+			Engine.Reset();
+			return StartTests.Play("", done);
+		}
+
+		[Fact]
+		public void TheThirdLoginBringsAGoldMineWhoseBalloonAsksForHelp()
+		{
+			// The first tutorial scene, played, has reached the server.
+			var first = Def<SceneDef>.GetAll().OrderBy(x => x.id).First().id;
+			Assert.True(Play("", () => JoinTests.InCity() && !Server.Trees.List(m_start.m_server.users.all.Single().city, "scenes").Any(x => Convert.ToInt32(x) == first)), "no city: " + Scenes.CurrentMainState());
+			Assert.True(LogInAgain(JoinTests.InCity), "second login: " + Scenes.CurrentMainState());
+			Assert.Null(Session.current.surprise);
+
+			// The third login's gold mine stands by the city as its building (378).
+			Assert.True(LogInAgain(() => JoinTests.InCity() && Session.current.surpriseObject != null), "no gold mine: " + Scenes.CurrentMainState());
+			var mine = Assert.IsType<Grid.SurpriseGoldMine>(Session.current.surpriseObject);
+			Assert.Contains(Grid.GridFacade.Instance.virtualBuildings.buildings, x => x.model.def.id == 378);
+
+			// Its balloon sends the call for help and goes.
+			var context = mine.GetComponent<Binders.BindingContext>();
+			context.Invoke("OnBalloon");
+			Assert.False(((ViewModels.SurpriseViewModel)context.viewModel).isShowBalloon);
+		}
+
+		[Fact]
+		public void TheSecondLevelsMobBringsAMessageWhoseRewardIsPaid()
+		{
+			Assert.True(Play(ROAD, () => user.buildings.Any(x => x.isRoad) && Grid.GridFacade.Instance.GetCurrentState() is Grid.GridViewer && JoinTests.InCity()), "no road: " + Scenes.CurrentMainState());
+			Assert.True(House(BY_ROAD), "no second level: " + Scenes.CurrentMainState());
+
+			// The second level's scene sends a mob out of the house with a message, to walk the road.
+			Grid.Mob mob = null;
+			Assert.True(Go("", () => (mob = MobController.Instance.mobs.FirstOrDefault(x => x.message != null && x.charactor != null)) != null), "no mob");
+			Assert.NotNull(mob.charactor.GetComponent<Animator>().runtimeAnimatorController);
+
+			// A tap on it (as GridInput sends it) opens its message, which pays the message's reward.
+			var coin = (long)user.coin;
+			mob.OnTap();
+			Assert.False(mob.message.showBalloon);
+			Assert.True(Go("", () => (long)user.coin > coin), "no reward: " + Scenes.CurrentMainState());
 		}
 
 		[Fact]

@@ -11,7 +11,8 @@ namespace President.Server
 	/// Hunts: once a player has played the tutorial scene that opens them (visiting a friend's
 	/// town), a hunt for the master data's first animal runs in one of the player's buildings, sent
 	/// as a Hunt_sync action in the next answer; the next comes when it has expired. The hunt a
-	/// tutorial step asks for (/hunt/create) is answered the same way.
+	/// tutorial step asks for (/hunt/create) is answered the same way. A mob's opened message (the
+	/// hunt's among them) is rewarded with what the master data give that message.
 	/// </summary>
 	public class Hunts
 	{
@@ -21,6 +22,18 @@ namespace President.Server
 
 		public bool Route(string path, Dictionary<string, object> parameters, UserRecord user, GameServer.Answer answer)
 		{
+			if (path == "/mob-messages/reward")
+			{
+				var id = Convert.ToInt32(parameters["messageId"]);
+				var message = Def<MobDef>.GetAll().Where(x => x.mobMessages != null).SelectMany(x => x.mobMessages).FirstOrDefault(x => x.id == id);
+				if (message == null)
+				{
+					answer.Fail(1, "no such message");
+					return true;
+				}
+				answer.data = new Dictionary<string, object> { { "reward", BlankAnswers.Serialize(message.rewards ?? new List<Reward>()) }, { "events", new List<object>() } };
+				return true;
+			}
 			if (path != "/hunt/create")
 			{
 				return false;
