@@ -11,7 +11,7 @@ namespace President.Player
 {
 	public static partial class Scenes
 	{
-		static readonly Dictionary<Type, bool> s_binds = new Dictionary<Type, bool>();
+		static readonly Dictionary<Type, HashSet<Type>> s_takes = new Dictionary<Type, HashSet<Type>>();
 		static bool s_prefab;
 
 		static void RegisterBattle()
@@ -25,18 +25,39 @@ namespace President.Player
 				Wire(panel, panel, 0);
 				UseUICamera(panel);
 			});
+			// The podium of a battle between players: a place for each of its players (four at
+			// most, one a building colour), where the result stands their visitors.
+			Engine.RegisterPrefab("Panels/PvPResultPodiumPanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				var panel = Add(go, "President.PanelResultPodium");
+				if (panel == null) return;
+				var places = new Transform[4];
+				for (var i = 0; i < places.Length; i++)
+				{
+					places[i] = new GameObject("place" + i).transform;
+					places[i].parent = go.transform;
+				}
+				SetField(panel, "modelParents", places);
+				Wire(panel, panel, 0);
+				UseUICamera(panel);
+			});
 		}
 
 		/// <summary>
 		/// A part that the wiring makes: a component whose code binds a view model through the
-		/// BindingContext of its own object (PvPRankTab) gets that BindingContext, as its prefab
-		/// would hold; a prefab (a field named ...Prefab) or a binder (MultiPlayLogWindowBinder,
-		/// which its prefab holds whole, with its scroller) whose parts lie deeper than the wiring
-		/// goes has them wired as a scene object's (not those of prefabs or binders within it).
+		/// BindingContext of its own object (PvPRankTab), or writes through the TextMesh there
+		/// (TextMeshHelper), gets it, as its prefab would hold; a prefab (a field named ...Prefab)
+		/// or a binder (MultiPlayLogWindowBinder, which its prefab holds whole, with its scroller)
+		/// whose parts lie deeper than the wiring goes has them wired as a scene object's (not those
+		/// of prefabs or binders within it).
 		/// </summary>
 		static void PrefabPart(Component c, string field, int depth)
 		{
-			if (BindsViewModel(c.GetType()) && c.GetComponent<BindingContext>() == null) c.gameObject.AddComponent<BindingContext>();
+			foreach (var own in new[] { typeof(BindingContext), typeof(TextMesh) })
+			{
+				if (Takes(c.GetType(), own) && c.gameObject.GetComponent(own) == null) c.gameObject.AddComponent(own);
+			}
 			if (s_prefab || depth + 1 < WIRE_DEPTH || !field.EndsWith("Prefab") && !(c is President.Binders.Binder)) return;
 			s_prefab = true;
 			Wire(c, c, 0);
@@ -44,13 +65,13 @@ namespace President.Player
 		}
 
 		/// <summary>
-		/// An array of parts that the code sizes itself (PanelResultNpcMulti's five pvpRewards): its
+		/// An array of parts that the code sizes itself (PanelResultNpcMulti's five pvpRewards, the three stars of a rating): its
 		/// prefab holds a part in each place.
 		/// </summary>
 		static void Slots(Array parts, string field, Component owner, int depth)
 		{
 			var type = parts == null ? null : parts.GetType().GetElementType();
-			if (type == null || !typeof(Component).IsAssignableFrom(type)) return;
+			if (type == null || !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject)) return;
 			for (var i = 0; i < parts.Length; i++)
 			{
 				if (parts.GetValue(i) == null) parts.SetValue(Placeholder(type, field + i, owner, depth), i);
@@ -58,29 +79,32 @@ namespace President.Player
 		}
 
 		/// <summary>
-		/// Whether the type's own methods call GetComponent&lt;BindingContext&gt;().
+		/// Whether the type's own methods call GetComponent&lt;T&gt;() for that T.
 		/// </summary>
-		static bool BindsViewModel(Type type)
+		static bool Takes(Type type, Type component)
 		{
-			bool binds;
-			if (s_binds.TryGetValue(type, out binds)) return binds;
-			const BindingFlags DECLARED = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-			foreach (var method in type.GetMethods(DECLARED).Cast<MethodBase>().Concat(type.GetConstructors(DECLARED)))
+			HashSet<Type> takes;
+			if (!s_takes.TryGetValue(type, out takes))
 			{
-				var il = method.GetMethodBody() == null ? null : method.GetMethodBody().GetILAsByteArray();
-				for (var i = 0; il != null && !binds && i + 4 < il.Length; i++)
+				s_takes[type] = takes = new HashSet<Type>();
+				const BindingFlags DECLARED = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+				foreach (var method in type.GetMethods(DECLARED).Cast<MethodBase>().Concat(type.GetConstructors(DECLARED)))
 				{
-					// call and callvirt, and the method token after them
-					if (il[i] != 0x28 && il[i] != 0x6F) continue;
-					try
+					var il = method.GetMethodBody() == null ? null : method.GetMethodBody().GetILAsByteArray();
+					for (var i = 0; il != null && i + 4 < il.Length; i++)
 					{
-						var called = type.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1)) as MethodInfo;
-						binds = called != null && called.IsGenericMethod && called.Name == "GetComponent" && called.GetGenericArguments()[0] == typeof(BindingContext);
+						// call and callvirt, and the method token after them
+						if (il[i] != 0x28 && il[i] != 0x6F) continue;
+						try
+						{
+							var called = type.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1)) as MethodInfo;
+							if (called != null && called.IsGenericMethod && called.Name == "GetComponent") takes.Add(called.GetGenericArguments()[0]);
+						}
+						catch (Exception) { }
 					}
-					catch (Exception) { }
 				}
 			}
-			return s_binds[type] = binds;
+			return takes.Contains(component);
 		}
 	}
 }
