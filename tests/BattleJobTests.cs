@@ -20,6 +20,9 @@ namespace President.Tests.Unit
 
 		public void Dispose()
 		{
+			// A battle's start and the bet's replay run the game on a clock of their own until
+			// they are left; the next test starts on the real one, as a new process would.
+			while (TimeProvider.defaultProvider != TimeProvider.authorizedProvider) TimeProvider.UnsetDefaultProvider();
 			m_start.Dispose();
 		}
 
