@@ -71,6 +71,11 @@ namespace President.Server
 			((List<object>)city["buildings"]).Add(HeadOffice(record, area));
 			var userTree = (Dictionary<string, object>)city["user"];
 			userTree["name"] = "Player" + record.id;
+			// The storages' sizes a new player starts with, as the operator sets them.
+			if (Settings.all.ContainsKey("storageCapacity"))
+			{
+				userTree["capacity"] = new Dictionary<string, object>((Dictionary<string, object>)Settings.all["storageCapacity"]);
+			}
 			// A new player starts in the lowest rating, and is found by its invite code.
 			((Dictionary<string, object>)userTree["rating"])["id"] = Def<RatingDef>.GetAll().OrderBy(x => x.id).Select(x => (object)x.id).FirstOrDefault();
 			((Dictionary<string, object>)city["setting"])["inviteCode"] = Friends.InviteCode(record);
@@ -167,9 +172,10 @@ namespace President.Server
 		}
 
 		/// <summary>
-		/// Applies the actions of a sent ActionListModel (plain tree) to the player's city.
+		/// Applies the actions of a sent ActionListModel (plain tree) to the player's city; what
+		/// the server gives for them goes to the present box.
 		/// </summary>
-		public void Apply(UserRecord record, object data)
+		public void Apply(UserRecord record, object data, Presents presents)
 		{
 			var list = data as Dictionary<string, object>;
 			object actions;
@@ -209,6 +215,7 @@ namespace President.Server
 						Move(record, action);
 						break;
 					case "Building_delete":
+					case "Building_deleteWithCoin":
 						Remove(record, action["hash"] as string);
 						break;
 					case "Product_create":
@@ -221,8 +228,7 @@ namespace President.Server
 						Collect(record, action);
 						break;
 					case "User_levelup":
-						// The level reached, which the next login answer carries.
-						User(record)["levelId"] = action["levelId"];
+						LevelUp(record, Convert.ToInt32(action["levelId"]), presents);
 						break;
 					case "Social_recvBoost":
 					{
@@ -283,6 +289,9 @@ namespace President.Server
 						}
 						break;
 					}
+					case "Area_extend":
+						Extend(record, action);
+						break;
 					case "Scene_complete":
 						((List<object>)record.city["scenes"]).RemoveAll(x => Convert.ToInt32(x) == Convert.ToInt32(action["sceneId"]));
 						break;
@@ -291,9 +300,64 @@ namespace President.Server
 		}
 
 		/// <summary>
+		/// The level reached, which the next login answer carries; a level above the one held puts
+		/// its master data's coin, point, item and building rewards in the present box (gold is not
+		/// given).
+		/// </summary>
+		private static void LevelUp(UserRecord record, int levelId, Presents presents)
+		{
+			var level = Def<LevelDef>.SafeGet(levelId);
+			if (level == null || levelId <= Convert.ToInt32(User(record)["levelId"]))
+			{
+				return;
+			}
+			User(record)["levelId"] = levelId;
+			var description = "Level " + levelId;
+			foreach (var reward in level.rewards)
+			{
+				if (reward is CoinReward)
+				{
+					presents.Give(record, "COIN", ((long)((CoinReward)reward).value).ToString(), description);
+				}
+				else if (reward is ItemReward)
+				{
+					presents.Give(record, "ITEM", ((ItemReward)reward).item.id + "," + (int)((ItemReward)reward).value, description);
+				}
+				else if (reward is BuildingReward)
+				{
+					presents.Give(record, "BUILDING", ((BuildingReward)reward).building.id + "," + (int)((BuildingReward)reward).value, description);
+				}
+				else if (reward is BattlePointReward)
+				{
+					presents.Give(record, "POINT", ((int)((BattlePointReward)reward).value).ToString(), description);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The area the player is in grows to the range sent, for the points it costs, when the
+		/// player holds them.
+		/// </summary>
+		private static void Extend(UserRecord record, Dictionary<string, object> action)
+		{
+			var user = User(record);
+			var area = Trees.List(record.city, "areas").OfType<Dictionary<string, object>>().FirstOrDefault(x => (x["hash"] as string) == (user["currentArea"] as string));
+			var point = Convert.ToInt64(action["point"]);
+			if (area == null || Convert.ToInt64(user["point"]) < point)
+			{
+				return;
+			}
+			user["point"] = Convert.ToInt64(user["point"]) - point;
+			foreach (var key in new[] { "fromX", "fromY", "toX", "toY" })
+			{
+				area[key] = action[key];
+			}
+		}
+
+		/// <summary>
 		/// The actions of a list, those packed into a Combined action in their place.
 		/// </summary>
-		private static IEnumerable<object> Flatten(List<object> actions)
+		public static IEnumerable<object> Flatten(List<object> actions)
 		{
 			foreach (var item in actions)
 			{
@@ -428,7 +492,7 @@ namespace President.Server
 
 		/// <summary>
 		/// The player took the first count products of the building; only ones whose results were
-		/// sent can be taken.
+		/// sent and whose time has passed can be taken.
 		/// </summary>
 		private void Collect(UserRecord record, Dictionary<string, object> action)
 		{
@@ -437,7 +501,7 @@ namespace President.Server
 			for (var i = 0; i < count; i++)
 			{
 				var first = record.productions.FirstOrDefault(x => x.hash == hash);
-				if (first == null || !first.sent)
+				if (first == null || !first.sent || first.finishAt > DateTime.UtcNow)
 				{
 					return;
 				}
@@ -455,18 +519,18 @@ namespace President.Server
 		}
 
 		/// <summary>
-		/// For each building with a product that ended and whose results were not sent, a
-		/// Product_upgrade action (plain tree, with the next sequence number) carrying the results
-		/// of the building's queue up to its last ended product: the product's item, as many as
-		/// the master data gives.
+		/// For each building with products whose results were not sent, a Product_upgrade action
+		/// (plain tree, with the next sequence number) carrying the results of the building's
+		/// queue: the product's item, as many as the master data gives. They are drawn as the
+		/// production starts; the client holds a product finished once it has them and its time
+		/// has passed.
 		/// </summary>
 		public List<object> FinishedProductions(UserRecord record)
 		{
-			var now = DateTime.UtcNow;
 			var actions = new List<object>();
-			foreach (var hash in record.productions.Where(x => !x.sent && x.finishAt <= now).Select(x => x.hash).Distinct().ToList())
+			foreach (var hash in record.productions.Where(x => !x.sent).Select(x => x.hash).Distinct().ToList())
 			{
-				var ended = record.productions.Where(x => x.hash == hash).TakeWhile(x => x.finishAt <= now).ToList();
+				var ended = record.productions.Where(x => x.hash == hash).ToList();
 				var products = new List<ProductUpgradeItemModel>();
 				foreach (var production in ended)
 				{
