@@ -18,16 +18,29 @@ namespace President.Tests.Unit
 	{
 		readonly StartTests m_start = new StartTests();
 
+		public BattleJobTests()
+		{
+			RealClock();
+		}
+
 		public void Dispose()
 		{
-			// A battle's start and the bet's replay run the game on a clock of their own until
-			// they are left; the next test starts on the real one, as a new process would.
-			while (TimeProvider.defaultProvider != TimeProvider.authorizedProvider) TimeProvider.UnsetDefaultProvider();
+			RealClock();
 			m_start.Dispose();
 		}
 
 		/// <summary>
-		/// Plays taps (after the start) until done, at least 3000 frames or 20 s, at most 90 s.
+		/// A battle's start and the bet's replay run the game on a clock of their own until they
+		/// are left; each test starts on the real one, as a new process would.
+		/// </summary>
+		static void RealClock()
+		{
+			while (TimeProvider.defaultProvider != TimeProvider.authorizedProvider) TimeProvider.UnsetDefaultProvider();
+		}
+
+		/// <summary>
+		/// Plays taps (after the start) until done, at most 60 s (the battle's time is wall-clock
+		/// time).
 		/// </summary>
 		static bool Play(string taps, Func<bool> done)
 		{
@@ -36,7 +49,7 @@ namespace President.Tests.Unit
 			fingers.Start();
 			Application.LoadLevel(Scenes.MAIN);
 			var clock = System.Diagnostics.Stopwatch.StartNew();
-			for (int frame = 0; (frame < 3000 || clock.Elapsed.TotalSeconds < 20) && clock.Elapsed.TotalSeconds < 90 && !done(); frame++)
+			while (clock.Elapsed.TotalSeconds < 60 && !done())
 			{
 				fingers.Apply();
 				Engine.Step();
