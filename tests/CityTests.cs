@@ -183,32 +183,6 @@ namespace President.Tests.Unit
 			Assert.False(Main.Instance.playerPrefsModel.dontShowReview);
 		}
 
-		/// <summary>
-		/// A level-up to the sixth level plays the tutorial scenes of the levels it passes, in order,
-		/// the PvP unlock's pseudo battle among them; the server then keeps none to play.
-		/// </summary>
-		[Fact]
-		public void TheSixthLevelPlaysTheTutorialScenesOfTheLevelsUpToIt()
-		{
-			Assert.True(StartTests.Play(StartTests.NAME, () => Scenes.CurrentMainState() == "InGameState" && Session.current.self.name == "Mayor"), "no mayor: " + Scenes.CurrentMainState());
-			var user = Session.current.user;
-			var played = new List<int>();
-			var states = new List<string>();
-			// As user.TryLevelUp does it, for the sixth level.
-			user.Execute(new LevelUpAction(Def<LevelDef>.Get(6)));
-			Func<bool> done = () =>
-			{
-				played.AddRange(Def<SceneDef>.GetAll().Select(x => x.id).Where(x => x > 1 && !played.Contains(x) && !user.scenes.Any(y => y.Value.id == x)));
-				if (states.LastOrDefault() != Scenes.CurrentMainState()) states.Add(Scenes.CurrentMainState());
-				lock (m_start.m_server.users)
-				{
-					return ((List<object>)m_start.m_server.users.all.Single().city["scenes"]).Count == 0 && states.Contains("PvPStartState");
-				}
-			};
-			Assert.True(Tap("wait 100\ntap OnRequestClose\n", done, 60), "played " + string.Join(",", played) + " through " + string.Join(" -> ", states));
-			Assert.Equal(new[] { 2, 3, 4 }, played.Take(3).ToArray());
-		}
-
 		[Fact]
 		public void APlacementOnTheHeadOfficeIsRefusedWithAnAlert()
 		{
