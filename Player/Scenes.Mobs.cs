@@ -13,6 +13,7 @@ namespace President.Player
 		/// message's box is a button over the UI, whose collider and Button it turns on as it speaks
 		/// and off as it closes. The map characters that Mob loads from Resources (its
 		/// TutorialModelPath) each carry the Animator that Mob.InitMob gives its animator controller.
+		/// (And the mark of a trouble, which stands over a building as a mob's message does.)
 		/// </summary>
 		static void RegisterMobs()
 		{
@@ -38,6 +39,25 @@ namespace President.Player
 				mob.GetType().GetField("EventPrefab").SetValue(mob, Resources.Load("Player/MobEvent"));
 				Wire(mob, mob, 0);
 			});
+			// A trouble's mark over its building (HappeningDef's effect, "FX/" and its file name, for
+			// the placeholder data's three troubles): its TroubleEffect, whose panic bar prefab holds
+			// the PanicBar (and its progress bar); its message is the template of the damage it shows.
+			foreach (var effect in new[] { "effect_fire", "effect_disease", "effect_crime" })
+			{
+				Engine.RegisterPrefab("FX/" + effect, go =>
+				{
+					var trouble = Add(go, "President.Grid.TroubleEffect");
+					if (trouble == null) return;
+					var panic = new GameObject("ProgressPrefab");
+					panic.transform.parent = go.transform;
+					AddWired(panic, "President.Grid.PanicBar");
+					SetField(trouble, "m_ProgressPrefab", panic);
+					Wire(trouble, trouble, 0);
+					var text = (Component)trouble.GetType().GetField("TextMessage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(trouble);
+					AddWired(text.gameObject, "TextMeshHelper");
+					AddWired(text.gameObject, "President.Grid.TroubleDamageFont");
+				});
+			}
 			var mob = FindType("President.Grid.Mob", true);
 			var paths = mob == null ? null : mob.GetField("TutorialModelPath", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null) as string[];
 			foreach (var name in paths ?? new string[0])

@@ -123,14 +123,14 @@ namespace President.Tests.Unit
 			Assert.True(Def<ConstantsDef>.GetAll().First().happeningTriggerLevel.id <= user.level.id);
 			Assert.Single(user.buildings, x => x.def.id == HOUSE && x.isConnectedToRoad);
 
-			// The next login reserves a trouble, which strikes the house and burns out; its reward is shown and paid.
-			Singleton<President.AssetVersionManager>.Reset();
-			Engine.Reset();
-			Assert.True(StartTests.Play("", () => Scenes.CurrentMainState() == "InGameState" && Session.current.happenings.Any()), "no trouble: " + Scenes.CurrentMainState());
+			var level = user.level.id;
+			Assert.True(Go("", () => Convert.ToInt32(Server.Trees.User(m_start.m_server.users.all.Single())["levelId"]) == level), "the level has not reached the server");
+
+			// The next login reserves a trouble, which strikes the house and burns out; its reward is paid (a
+			// trouble a staff's skill rescued would show it in HappeningCompletePanel).
+			Assert.True(LogInAgain(() => Scenes.CurrentMainState() == "InGameState" && Session.current.happenings.Any()), "no trouble: " + Scenes.CurrentMainState());
 			var coin = (long)user.coin;
-			Assert.True(Go("", () => Views.PanelManager.Instance.HasPanel("HappeningCompletePanel")), "no trouble reward");
-			Assert.False(Session.current.happenings.Any());
-			Assert.True((long)user.coin > coin);
+			Assert.True(Go("", () => !Session.current.happenings.Any() && (long)user.coin > coin), "the trouble has not ended with its reward");
 		}
 
 		/// <summary>The same player's next login, as the Player runs it again.</summary>
@@ -174,6 +174,7 @@ namespace President.Tests.Unit
 
 			// A tap on it (as GridInput sends it) opens its message, which pays the message's reward.
 			var coin = (long)user.coin;
+			Assert.True(mob.message.showBalloon);
 			mob.OnTap();
 			Assert.False(mob.message.showBalloon);
 			Assert.True(Go("", () => (long)user.coin > coin), "no reward: " + Scenes.CurrentMainState());

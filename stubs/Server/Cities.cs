@@ -211,6 +211,16 @@ namespace President.Server
 					case "Building_createWithGold":
 						Build(record, action, Convert.ToInt32(action["gold"]));
 						break;
+					case "Building_complete":
+					{
+						// The building's construction is over from the time of the action.
+						var building = Find(record, action["hash"] as string);
+						if (building != null)
+						{
+							building["completedAt"] = action["time"];
+						}
+						break;
+					}
 					case "Building_update":
 						Move(record, action);
 						break;
