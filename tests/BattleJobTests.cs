@@ -18,22 +18,38 @@ namespace President.Tests.Unit
 	{
 		readonly StartTests m_start = new StartTests();
 
+		public BattleJobTests()
+		{
+			RealClock();
+		}
+
 		public void Dispose()
 		{
+			RealClock();
 			m_start.Dispose();
 		}
 
 		/// <summary>
-		/// Plays taps (after the start) until done, at least 3000 frames or 20 s, at most 90 s.
+		/// A battle's start and the bet's replay run the game on a clock of their own until they
+		/// are left; each test starts on the real one, as a new process would.
+		/// </summary>
+		static void RealClock()
+		{
+			while (TimeProvider.defaultProvider != TimeProvider.authorizedProvider) TimeProvider.UnsetDefaultProvider();
+		}
+
+		/// <summary>
+		/// Plays taps (after the start) until done, at most 60 s (the battle's time is wall-clock
+		/// time).
 		/// </summary>
 		static bool Play(string taps, Func<bool> done)
 		{
 			Scenes.Register();
-			var fingers = new Fingers(new StringReader("wait 150\ntap StartButton\nwait 200\ntap SkipButton\n" + taps));
+			var fingers = new Fingers(new StringReader("wait 150\ntap StartButton\n" + taps));
 			fingers.Start();
 			Application.LoadLevel(Scenes.MAIN);
 			var clock = System.Diagnostics.Stopwatch.StartNew();
-			for (int frame = 0; (frame < 3000 || clock.Elapsed.TotalSeconds < 20) && clock.Elapsed.TotalSeconds < 90 && !done(); frame++)
+			while (clock.Elapsed.TotalSeconds < 60 && !done())
 			{
 				fingers.Apply();
 				Engine.Step();
