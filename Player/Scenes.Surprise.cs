@@ -31,7 +31,6 @@ namespace President.Player
 			Engine.RegisterPrefab("UI/PresentInsideItem", go => AddWired(go, "President.Grid.VisitorCapsuleInsideItem"));
 			Engine.RegisterPrefab("Panels/LoginBonusPanel", LoginBonusPanel);
 			Engine.RegisterPrefab("Panels/LoginSlotPanel", LoginSlotPanel);
-			Engine.RegisterPrefab("Common/GachaManager", go => AddWired(go, "President.GachaManager"));
 			Engine.RegisterPrefab("Panels/BattlePanel", BattlePanel);
 		}
 

@@ -222,6 +222,7 @@ namespace President.Player
 			RegisterSurprise();
 			RegisterMobs();
 			RegisterBattle();
+			RegisterGacha();
 		}
 
 		static void BuildMain()

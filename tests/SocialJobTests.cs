@@ -55,7 +55,7 @@ namespace President.Tests.Unit
 		/// A new player named name whose first tutorial scene the server has taken, with what
 		/// change makes of their record, back in the game at their next login.
 		/// </summary>
-		UserRecord Relogin(string name, Action<UserRecord> change)
+		internal UserRecord Relogin(string name, Action<UserRecord> change)
 		{
 			var record = m_start.m_server.users.ById(NewPlayer(name));
 			Assert.True(Engine.RunUntil(() => Trees.List(record.city, "scenes").Count == Def<SceneDef>.GetAll().Count() - 1, 600), "the first scene is not played");
@@ -72,7 +72,7 @@ namespace President.Tests.Unit
 		/// <summary>
 		/// Plays taps on the running game until done.
 		/// </summary>
-		static bool Taps(string taps, Func<bool> done)
+		internal static bool Taps(string taps, Func<bool> done)
 		{
 			var fingers = new Fingers(new StringReader(taps));
 			fingers.Start();
@@ -85,7 +85,7 @@ namespace President.Tests.Unit
 			return done();
 		}
 
-		static BindingContext Context(string panel)
+		internal static BindingContext Context(string panel)
 		{
 			return PanelManager.Instance != null && PanelManager.Instance.HasPanel(panel) ? PanelManager.Instance.GetPanel(panel).GetComponent<BindingContext>() : null;
 		}

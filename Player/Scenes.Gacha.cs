@@ -1,0 +1,90 @@
+// Part of the Player: the roulette's manager, stage, logos and result background, which Unity
+// would read from their prefabs (blank art, blank animations).
+using UnityEngine;
+
+namespace President.Player
+{
+	public static partial class Scenes
+	{
+		static void RegisterGacha()
+		{
+			// The manager: the plane it draws the captured city on (a renderer it tints), with its
+			// cameras, blur and anchors as the wiring leaves them.
+			Engine.RegisterPrefab("Common/GachaManager", go =>
+			{
+				var manager = Add(go, "President.GachaManager");
+				if (manager == null) return;
+				Wire(manager, manager, 0);
+				var plane = (GameObject)manager.GetType().GetField("capturedImageRenderingPlane", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(manager);
+				plane.AddComponent<MeshRenderer>();
+			});
+			// The stage: its reveal animation, and the parts the manager finds by name: the camera
+			// whose animation's events it receives, and item_fix, where the won building stands,
+			// drawn with the material it shows the won item's icon on. The animations hold no clip
+			// (blank), so they end at once and send no events.
+			Engine.RegisterPrefab("Gacha/Prefabs/Gacha_all", go =>
+			{
+				AddWired(go, "President.GachaAll");
+				GachaCamera(go);
+				var fix = new GameObject("item_fix");
+				fix.transform.parent = go.transform;
+				fix.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "mat_item_fix" };
+			});
+			// The result's background: its camera, and the camera below it that draws it.
+			Engine.RegisterPrefab("Gacha/Prefabs/Gacha_result_loop", go =>
+			{
+				var camera = new GameObject("Main Camera");
+				camera.transform.parent = GachaCamera(go).transform;
+				camera.AddComponent<Camera>();
+			});
+			// The get and rare logos play the animation below them.
+			foreach (var logo in new[] { "Gacha/Prefabs/Gacha_get", "Gacha/Prefabs/Gacha_rare" })
+			{
+				Engine.RegisterPrefab(logo, go => go.AddComponent<Animation>());
+			}
+			Engine.RegisterPrefab("Common/GachaResult", go => AddWired(go, "President.GachaResult"));
+			// The result panel: the specialist's picture (a renderer it hides or textures), the
+			// building groups, and the retry and back buttons, whose receiver GachaResult sets to
+			// itself: they call its OnClickRetry and OnClickExit.
+			Engine.RegisterPrefab("Panels/GachaResultPanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				var panel = Add(go, "President.GachaResultPanel");
+				if (panel == null) return;
+				foreach (var button in new[] { "retryButton:OnClickRetry:-350", "backButton:OnClickExit:-450" })
+				{
+					var part = button.Split(':');
+					var made = UIButton(go, part[0]);
+					made.transform.localPosition = new Vector3(0, float.Parse(part[2]), 0);
+					var component = made.GetComponent(FindType("Button", true));
+					component.GetType().GetField("Method").SetValue(component, part[1]);
+					SetField(panel, part[0], component);
+				}
+				Part(go, "specialistImage").AddComponent<MeshRenderer>();
+				SetField(panel, "specialistImage", Part(go, "specialistImage"));
+				// The single and the multiple result each lie in a group of their own, which the
+				// panel hides for the other.
+				foreach (var root in new[] { "buildingRoot", "multipleBuildingRoot" })
+				{
+					SetField(panel, root, Part(go, root.Replace("Root", "Group") + "/" + root));
+				}
+				Wire(panel, panel, 0);
+				UseUICamera(panel);
+			});
+		}
+
+		/// <summary>
+		/// A stage's animated camera, whose animation events go on through its listener and whose
+		/// keyed scale its converter applies to the camera it is given.
+		/// </summary>
+		static GameObject GachaCamera(GameObject stage)
+		{
+			var camera = new GameObject("gacha_camera");
+			camera.transform.parent = stage.transform;
+			camera.AddComponent<Animation>();
+			Add(camera, "AnimationEventListener");
+			Add(camera, "MayaCameraConverter");
+			return camera;
+		}
+	}
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Linq;
+using President.Models.Defs;
+using President.Player;
+using President.Server;
+using UnityEngine;
+using Xunit;
+
+namespace President.Tests.Unit
+{
+	/// <summary>
+	/// The roulette's show after its draw, and what waits on a building's art, played from the
+	/// Player's start as SocialJobTests plays them.
+	/// </summary>
+	public class GachaJobTests : IDisposable
+	{
+		readonly SocialJobTests m_social = new SocialJobTests();
+
+		public void Dispose()
+		{
+			m_social.Dispose();
+		}
+
+		/// <summary>
+		/// The roulette's draw (as in SocialJobTests) plays its stage to the end; a touch then
+		/// shows the result, whose back button returns to the shop.
+		/// </summary>
+		[Fact]
+		public void TheRoulettesShowEndsInItsResultAndBackInTheShop()
+		{
+			m_social.Relogin("Alice", record =>
+			{
+				Trees.List(record.city, "scenes").RemoveAll(x => Convert.ToInt32(x) == Def<SceneDef>.GetAll().Single(d => d.name == "TUTORIAL_ROULETTE_INSTRUCTION").id);
+				Trees.List(Trees.User(record), "items").Add(new System.Collections.Generic.Dictionary<string, object> { { "itemId", 1 }, { "count", 1 } });
+			});
+			Assert.True(SocialJobTests.Taps("wait 300\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_GACHA\nwait 100\ntap OnGacha\nwait 100\ntap Ok\n",
+				() => GachaManager.Instance != null && GachaManager.Instance.IsComplete()), "no show: " + Scenes.CurrentMainState());
+			Assert.True(SocialJobTests.Taps("wait 10\ntap 320 480\n", () => Scenes.CurrentMainState() == "GachaResultState"), "no result: " + Scenes.CurrentMainState());
+			Assert.True(SocialJobTests.Taps("wait 100\ntap backButton\n", () => Scenes.CurrentMainState() == "ShopState"), "not back: " + Scenes.CurrentMainState());
+		}
+	}
+}
