@@ -17,7 +17,7 @@ namespace President.Player
 	///                next, so the game's raycasts find it as on a phone. It waits for the object
 	///                to appear (300 frames and at least 10 s), then 30 frames for it to settle.
 	///   tap X Y      touches that point of the screen (pixels from the bottom left).
-	///   text STRING  types STRING into the open keyboard and closes it.
+	///   text STRING  types STRING into the open keyboard and closes it the next frame.
 	///   key NAME     presses the key of that KeyCode name for one frame and lifts it the next
 	///                ("key Escape" is the Android back key, which the game reads as its back).
 	///   wait N       lets N frames pass.
@@ -39,6 +39,7 @@ namespace President.Player
 		bool m_lift;
 		bool m_lifted;
 		KeyCode? m_key;
+		string m_typed;
 		Vector2 m_point;
 
 		public Fingers(TextReader input)
@@ -91,6 +92,12 @@ namespace President.Player
 				m_key = null;
 				return;
 			}
+			if (m_typed != null)
+			{
+				Input.SetKeyboard(m_typed, true, false);
+				m_typed = null;
+				return;
+			}
 			if (m_waitFrames > 0)
 			{
 				m_waitFrames--;
@@ -118,7 +125,8 @@ namespace President.Player
 					Tap(rest);
 					return;
 				case "text":
-					Input.SetKeyboard(rest, true, false);
+					Input.SetKeyboard(rest, false, false);
+					m_typed = rest;
 					Console.WriteLine("text \"{0}\"", rest);
 					break;
 				case "key":

@@ -1,5 +1,5 @@
 // Part of the Player: the roulette's manager, stage, logos and result background, which Unity
-// would read from their prefabs (blank art, blank animations).
+// would read from their prefabs (blank art, blank animations), and the chat of a visit.
 using UnityEngine;
 
 namespace President.Player
@@ -71,6 +71,29 @@ namespace President.Player
 				Wire(panel, panel, 0);
 				UseUICamera(panel);
 			});
+		}
+
+		/// <summary>
+		/// The chat of a visit: a part of the HUD (GameUI, the panel whose touches reach its
+		/// buttons), which the scene's FriendSocialManager names: the log as the wiring leaves it,
+		/// its scroll area behind, and its input form, a button that calls OnInputMessage (the
+		/// keyboard, or the templates for a player kept to them), in the screen's bottom corner.
+		/// </summary>
+		static void ChatLog(GameObject gameUI)
+		{
+			var managerType = FindType("President.Networking.FriendSocialManager", true);
+			if (gameUI == null || managerType == null) return;
+			var log = new GameObject("FriendMessageLog");
+			log.SetActive(false);
+			log.transform.parent = gameUI.transform;
+			var component = Add(log, "FriendMessageLog");
+			if (component == null) return;
+			Wire(component, component, 0);
+			SetField((Component)UnityEngine.Object.FindObjectOfType(managerType), "m_friendMessageLog", component);
+			SendsTo(UIButton(log, "Input Form"), log, "OnInputMessage", -500);
+			log.transform.Find("Input Form").localPosition += new Vector3(265, 0, 0);
+			((Component)component.GetType().GetField("scrollCollider", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(component)).transform.localPosition = new Vector3(0, 0, 1);
+			log.SetActive(true);
 		}
 
 		/// <summary>

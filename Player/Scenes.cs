@@ -277,6 +277,7 @@ namespace President.Player
 			ModifyButton(objects.FirstOrDefault(x => x.name == "GameUI"));
 			ConstructButtons(objects.FirstOrDefault(x => x.name == "GameUI"));
 			TemporaryBuilding(objects.FirstOrDefault(x => x.name == "GridFacade"));
+			ChatLog(objects.FirstOrDefault(x => x.name == "GameUI"));
 			UseUICamera(objects.First(x => x.name == "GameUI").GetComponent(FindType("GameUI", true)));
 		}
 

@@ -38,5 +38,20 @@ namespace President.Tests.Unit
 			Assert.True(SocialJobTests.Taps("wait 10\ntap 320 480\n", () => Scenes.CurrentMainState() == "GachaResultState"), "no result: " + Scenes.CurrentMainState());
 			Assert.True(SocialJobTests.Taps("wait 100\ntap backButton\n", () => Scenes.CurrentMainState() == "ShopState"), "not back: " + Scenes.CurrentMainState());
 		}
+
+		/// <summary>
+		/// A visitor's chat: Bob visits Alice (the people ranking's pop-up, OnTravel) and types a
+		/// line into the chat's input form; the room hands it back to his log.
+		/// </summary>
+		[Fact]
+		public void AVisitorsChatLineComesBackThroughTheRoom()
+		{
+			var alice = m_social.NewPlayer("Alice");
+			m_social.NewPlayer("Bob");
+			Assert.True(SocialJobTests.Taps("tap OnPeopleRanking\nwait 300\ntap OnPlayerInfo\nwait 100\ntap OnTravel\n", () => Scenes.CurrentMainState() == "InGameState" && Models.Session.current.self.id == alice),
+				"no visit: " + Scenes.CurrentMainState());
+			Assert.True(SocialJobTests.Taps("wait 100\ntap Input Form\nwait 10\ntext Hello\n",
+				() => Networking.FriendSocialManager.Instance.friendMessageLog.viewModel.messages.Any(x => x.massage == "Hello")), "no chat line");
+		}
 	}
 }

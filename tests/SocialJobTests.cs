@@ -43,7 +43,7 @@ namespace President.Tests.Unit
 		/// <summary>
 		/// Boots a new user named name on a device of its own, to the game.
 		/// </summary>
-		int NewPlayer(string name)
+		internal int NewPlayer(string name)
 		{
 			NewDevice(name);
 			var taps = StartTests.NAME.Replace("Mayor", name);
