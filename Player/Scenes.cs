@@ -222,6 +222,7 @@ namespace President.Player
 			RegisterSurprise();
 			RegisterMobs();
 			RegisterBattle();
+			RegisterGacha();
 		}
 
 		static void BuildMain()
@@ -276,6 +277,7 @@ namespace President.Player
 			ModifyButton(objects.FirstOrDefault(x => x.name == "GameUI"));
 			ConstructButtons(objects.FirstOrDefault(x => x.name == "GameUI"));
 			TemporaryBuilding(objects.FirstOrDefault(x => x.name == "GridFacade"));
+			ChatLog(objects.FirstOrDefault(x => x.name == "GameUI"));
 			UseUICamera(objects.First(x => x.name == "GameUI").GetComponent(FindType("GameUI", true)));
 		}
 
