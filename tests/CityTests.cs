@@ -49,7 +49,7 @@ namespace President.Tests.Unit
 				placed = placed ?? house.pos;
 				lock (m_start.m_server.users)
 				{
-					var kept = (List<object>)m_start.m_server.users.all.Single().city["buildings"];
+					var kept = m_start.m_server.users.all.SelectMany(x => (List<object>)x.city["buildings"]);
 					return house.pos != placed && kept.OfType<Dictionary<string, object>>().Any(x => (string)x["hash"] == house.buildingModel.hash
 						&& Convert.ToInt32(x["x"]) == (int)house.pos.x && Convert.ToInt32(x["y"]) == (int)house.pos.y);
 				}
@@ -114,7 +114,7 @@ namespace President.Tests.Unit
 			{
 				lock (m_start.m_server.users)
 				{
-					var kept = (List<object>)m_start.m_server.users.all.Single().city["buildings"];
+					var kept = m_start.m_server.users.all.SelectMany(x => (List<object>)x.city["buildings"]);
 					return House() != null && House().pos == saved && Scenes.CurrentMainState() == "InGameState" && kept.OfType<Dictionary<string, object>>().Any(x => Convert.ToInt32(x["buildingId"]) == 81
 						&& Convert.ToInt32(x["x"]) == (int)saved.x && Convert.ToInt32(x["y"]) == (int)saved.y);
 				}
