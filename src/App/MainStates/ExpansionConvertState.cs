@@ -188,6 +188,7 @@ namespace President.App.MainStates
 						}
 						BuildingExpansionConvertGetViewModel gvm = new BuildingExpansionConvertGetViewModel(x.items);
 						var gwm = SingletonBehaviour<PanelManager>.Instance.Show<BasicPanel>("BuildingExpansionConvertGetPanel", gvm);
+						gwm.OnRequestClose += () => gwm.Hide();
 						m_isExecuteRecycle = true;
 						global::Singleton<SoundManager>.I.PlaySE("011_jingle_pvpresult");
 						//個数が一つでも余っていたら表示更新
