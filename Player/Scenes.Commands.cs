@@ -143,6 +143,7 @@ namespace President.Player
 					m_made.Add(button);
 				}
 				Lists();
+				if (!item) Parts();
 				m_rows = m_bottom - STEP;
 				ModelRows(model);
 			}
@@ -273,6 +274,34 @@ namespace President.Player
 					SetField(binder, "m_size", item ? 160 : STEP * lines);
 					list.SetActive(true);
 					m_made.Add(list);
+				}
+			}
+
+			/// <summary>
+			/// On a panel, for each property named select... that holds one view model (the selected
+			/// item) of a type not bound above, a part named after it whose BindingContext a ContextBinder binds to that
+			/// model, with the CommandButtons of its commands (selectDevelopment/OnDevelop).
+			/// </summary>
+			void Parts()
+			{
+				var above = new List<Type>();
+				for (var t = transform; t != null; t = t.parent)
+				{
+					var context = t.GetComponent<BindingContext>();
+					if (context != null && context.viewModel != null) above.Add(context.viewModel.GetType());
+				}
+				foreach (var property in m_type.GetProperties(MEMBERS).Where(p => p.GetIndexParameters().Length == 0 && p.Name.StartsWith("select") && typeof(ViewModel).IsAssignableFrom(p.PropertyType)
+					&& p.DeclaringType != typeof(ViewModel) && !above.Contains(p.PropertyType)))
+				{
+					var part = new GameObject(property.Name);
+					part.SetActive(false);
+					part.transform.parent = transform;
+					part.transform.localPosition = Vector3.zero;
+					part.AddComponent<BindingContext>();
+					SetField(part.AddComponent<ContextBinder>(), "m_targetPath", property.Name);
+					part.AddComponent<CommandButtons>();
+					part.SetActive(true);
+					m_made.Add(part);
 				}
 			}
 
