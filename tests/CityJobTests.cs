@@ -35,7 +35,7 @@ namespace President.Tests.Unit
 		/// <summary>
 		/// Plays the taps on at the pace of the wall clock until done (a minute at most).
 		/// </summary>
-		static bool Go(string taps, Func<bool> done)
+		internal static bool Go(string taps, Func<bool> done)
 		{
 			var fingers = new Fingers(new StringReader(taps));
 			fingers.Start();

@@ -46,21 +46,12 @@ namespace President.Tests.Unit
 		{
 			// A road goes into the new city's storage once the city is shown; its cell in the storage
 			// screen is selected, taken out and placed with the placement's OK.
-			var stored = false;
-			Models.Defs.BuildingParameterDef road = null;
-			Func<bool> placed = () =>
-			{
-				var user = stored || JoinTests.InCity() ? Grid.GridFacade.Instance.currentUser : null;
-				if (!stored && user != null)
-				{
-					// The tables the boot loaded.
-					road = Def<Models.Defs.BuildingParameterDef>.Get(11);
-					user.storageBuildings.Add(road);
-					stored = true;
-				}
-				return stored && user != null && user.storageBuildings.Count(road) == 0 && user.buildings.Any(x => x.buildingParam == road);
-			};
-			Assert.True(StartTests.Play(StartTests.NAME + "tap BtnBuildingModity\nwait 30\ntap STORAGE\ntap BUILDING_ROAD/OnSelect\ntap OnTake\ntap Attept\n", placed),
+			Assert.True(StartTests.Play(StartTests.NAME, JoinTests.InCity), "not in the city: " + Scenes.CurrentMainState());
+			var user = Grid.GridFacade.Instance.currentUser;
+			var road = Def<Models.Defs.BuildingParameterDef>.Get(11);
+			user.storageBuildings.Add(road);
+			Assert.True(CityJobTests.Go("tap BtnBuildingModity\nwait 30\ntap STORAGE\ntap BUILDING_ROAD/OnSelect\ntap OnTake\ntap Attept\n",
+				() => user.storageBuildings.Count(road) == 0 && user.buildings.Any(x => x.buildingParam == road)),
 				"the road was not placed: " + Scenes.CurrentMainState());
 		}
 
