@@ -1,0 +1,55 @@
+using System;
+using System.Linq;
+using President.Player;
+using President.Views;
+using UnityEngine;
+using Xunit;
+
+namespace President.Tests.Unit
+{
+	/// <summary>
+	/// Jobs of README's Start lines that no other test plays, played by the same taps from the
+	/// Player's start (StartTests' boot, server stand-in in this process).
+	/// </summary>
+	public class ReplayTests : IDisposable
+	{
+		readonly StartTests m_start = new StartTests();
+
+		public void Dispose()
+		{
+			m_start.Dispose();
+		}
+
+		static bool Showing(string panel)
+		{
+			return PanelManager.Instance != null && PanelManager.Instance.HasPanel(panel);
+		}
+
+		[Fact]
+		public void TheTitlesServiceEndPageOpensAndTheBackKeyClosesIt()
+		{
+			Scenes.Register();
+			Application.LoadLevel(Scenes.MAIN);
+			Assert.True(CityJobTests.Go("wait 150\ntap OnServiceEnd\n", () => Showing("WebViewDefaultPanel")), "no service-end page: " + Scenes.CurrentMainState());
+			Assert.True(CityJobTests.Go("wait 100\nkey Escape\n", () => !Showing("WebViewDefaultPanel")), "the page stays");
+			Assert.Equal("TitleState", Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void ANewNameIsTakenOnlyWithTheTermsAgreed()
+		{
+			// The profile's name change: its OK is disabled until the terms are agreed to.
+			const string RENAME = "wait 300\ntap BTN_CONFIG\nwait 100\ntap ProfileButton\nwait 100\ntap ChangeNameButton\nwait 100\ntap InputButton\ntext Penny\nwait 10\n";
+			Assert.True(StartTests.Play(StartTests.NAME + RENAME + "tap DisabledOkButton\n", () => Showing("GeneralAlertPanel")), "no alert: " + Scenes.CurrentMainState());
+			Func<string> kept = () =>
+			{
+				lock (m_start.m_server.users) return (string)Server.Trees.User(m_start.m_server.users.all.Single())["name"];
+			};
+			Assert.Equal("Mayor", kept());
+
+			// Agreed, the name goes to the server, and the agreement is kept for the next boot.
+			Assert.True(CityJobTests.Go("wait 100\ntap okButton\nwait 100\ntap AgreeToggle\nwait 10\ntap OkButton\nwait 100\ntap okButton\n",
+				() => kept() == "Penny" && App.Main.Instance.playerPrefsModel.agreement), "the name was not taken with the agreement: " + kept());
+		}
+	}
+}
