@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using President.Player;
-using President.Views;
 using UnityEngine;
 using Xunit;
 
@@ -20,18 +19,13 @@ namespace President.Tests.Unit
 			m_start.Dispose();
 		}
 
-		static bool Showing(string panel)
-		{
-			return PanelManager.Instance != null && PanelManager.Instance.HasPanel(panel);
-		}
-
 		[Fact]
 		public void TheTitlesServiceEndPageOpensAndTheBackKeyClosesIt()
 		{
 			Scenes.Register();
 			Application.LoadLevel(Scenes.MAIN);
-			Assert.True(CityJobTests.Go("wait 150\ntap OnServiceEnd\n", () => Showing("WebViewDefaultPanel")), "no service-end page: " + Scenes.CurrentMainState());
-			Assert.True(CityJobTests.Go("wait 100\nkey Escape\n", () => !Showing("WebViewDefaultPanel")), "the page stays");
+			Assert.True(CityJobTests.Go("wait 150\ntap OnServiceEnd\n", () => ScreenTests.Showing("WebViewDefaultPanel")), "no service-end page: " + Scenes.CurrentMainState());
+			Assert.True(CityJobTests.Go("wait 100\nkey Escape\n", () => !ScreenTests.Showing("WebViewDefaultPanel")), "the page stays");
 			Assert.Equal("TitleState", Scenes.CurrentMainState());
 		}
 
@@ -40,7 +34,7 @@ namespace President.Tests.Unit
 		{
 			// The profile's name change: its OK is disabled until the terms are agreed to.
 			const string RENAME = "wait 300\ntap BTN_CONFIG\nwait 100\ntap ProfileButton\nwait 100\ntap ChangeNameButton\nwait 100\ntap InputButton\ntext Penny\nwait 10\n";
-			Assert.True(StartTests.Play(StartTests.NAME + RENAME + "tap DisabledOkButton\n", () => Showing("GeneralAlertPanel")), "no alert: " + Scenes.CurrentMainState());
+			Assert.True(StartTests.Play(StartTests.NAME + RENAME + "tap DisabledOkButton\n", () => ScreenTests.Showing("GeneralAlertPanel")), "no alert: " + Scenes.CurrentMainState());
 			Func<string> kept = () =>
 			{
 				lock (m_start.m_server.users) return (string)Server.Trees.User(m_start.m_server.users.all.Single())["name"];

@@ -21,7 +21,7 @@ namespace President.Tests.Unit
 			m_start.Dispose();
 		}
 
-		static bool Showing(string panel)
+		internal static bool Showing(string panel)
 		{
 			return PanelManager.Instance != null && PanelManager.Instance.HasPanel(panel);
 		}
