@@ -17,6 +17,8 @@ namespace President.Player
 	///                next, so the game's raycasts find it as on a phone. It waits for the object
 	///                to appear (300 frames and at least 10 s), then 30 frames for it to settle.
 	///   tap X Y      touches that point of the screen (pixels from the bottom left).
+	///   drag X1 Y1 X2 Y2  touches the first point and moves the finger over DRAG_FRAMES frames
+	///                to the second, where it is lifted: the city scrolls with it as on a phone.
 	///   text STRING  types STRING into the open keyboard and closes it the next frame.
 	///   key NAME     presses the key of that KeyCode name for one frame and lifts it the next
 	///                ("key Escape" is the Android back key, which the game reads as its back).
@@ -28,6 +30,7 @@ namespace President.Player
 		const int TAP_WAIT_FRAMES = 300;
 		const double TAP_WAIT_SECONDS = 10;
 		const int TAP_SETTLE_FRAMES = 30;
+		const int DRAG_FRAMES = 10;
 
 		readonly TextReader m_input;
 		readonly ConcurrentQueue<string> m_lines = new ConcurrentQueue<string>();
@@ -41,6 +44,9 @@ namespace President.Player
 		KeyCode? m_key;
 		string m_typed;
 		Vector2 m_point;
+		Vector2 m_dragFrom;
+		Vector2 m_dragTo;
+		int m_dragFrame;
 
 		public Fingers(TextReader input)
 		{
@@ -86,6 +92,19 @@ namespace President.Player
 				Input.SetTouches();
 				m_lifted = false;
 			}
+			if (m_dragFrame > 0)
+			{
+				// The finger moves a step a frame, each touch with its move since the last.
+				var last = m_point;
+				m_point = Vector2.Lerp(m_dragFrom, m_dragTo, (float)m_dragFrame / DRAG_FRAMES);
+				var moved = Touch(TouchPhase.Moved);
+				moved.deltaPosition = m_point - last;
+				Input.SetTouches(moved);
+				Input.SetMouse(m_point, true);
+				m_lift = m_dragFrame++ == DRAG_FRAMES;
+				if (m_lift) m_dragFrame = 0;
+				return;
+			}
 			if (m_key.HasValue)
 			{
 				Input.SetKey(m_key.Value, false);
@@ -124,6 +143,9 @@ namespace President.Player
 				case "tap":
 					Tap(rest);
 					return;
+				case "drag":
+					Drag(rest);
+					break;
 				case "text":
 					Input.SetKeyboard(rest, false, false);
 					m_typed = rest;
@@ -197,7 +219,28 @@ namespace President.Player
 			Input.SetTouches(Touch(TouchPhase.Began));
 			Input.SetMouse(m_point, true);
 			m_lift = true;
-			Console.WriteLine("tap {0} at ({1:0}, {2:0})", name, m_point.x, m_point.y);
+			Console.WriteLine("tap {0} at ({1:0}, {2:0}){3}", name, m_point.x, m_point.y,
+				p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height ? ", off the screen (a drag scrolls the city)" : "");
+		}
+
+		void Drag(string points)
+		{
+			var xy = points.Split(' ').Select(x =>
+			{
+				float v;
+				return float.TryParse(x, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : (float?)null;
+			}).ToArray();
+			if (xy.Length != 4 || xy.Contains(null))
+			{
+				Console.WriteLine("drag: not two points: {0}", points);
+				return;
+			}
+			m_dragFrom = m_point = new Vector2(xy[0].Value, xy[1].Value);
+			m_dragTo = new Vector2(xy[2].Value, xy[3].Value);
+			m_dragFrame = 1;
+			Input.SetTouches(Touch(TouchPhase.Began));
+			Input.SetMouse(m_point, true);
+			Console.WriteLine("drag from ({0:0}, {1:0}) to ({2:0}, {3:0})", m_dragFrom.x, m_dragFrom.y, m_dragTo.x, m_dragTo.y);
 		}
 
 		UnityEngine.Touch Touch(TouchPhase phase)

@@ -1,6 +1,7 @@
 // Part of the Player: the prefabs the game loads by name and the scene singletons of "game" that
 // show effects and alerts, which Unity would read from their prefabs and the scene.
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace President.Player
@@ -41,6 +42,24 @@ namespace President.Player
 				Add(go, "President.Binders.BindingContext");
 				Part(go, "Window/Panel/DevelopmentLevel/tabbase/Normal/arrow1/PresentButton").AddComponent<tk2dSprite>();
 				Add(go, "President.BasicPanel");
+			});
+			// The land's direction arrows: the arrow button the panel copies for each direction
+			// carries its sprite (flipped or changed by direction) and hands itself to the panel's
+			// OnDecideDirection.
+			Engine.RegisterPrefab("Panels/ExtendDirectionSelectPanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				var panel = Add(go, "President.Views.PanelExtendDirectionSelect");
+				if (panel == null) return;
+				Wire(panel, panel, 0);
+				var arrow = ((Component)panel.GetType().GetField("directionButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).gameObject;
+				arrow.layer = LayerMask.NameToLayer("GameUI");
+				arrow.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1);
+				arrow.AddComponent<tk2dSprite>();
+				var sender = arrow.AddComponent<ButtonSender>();
+				sender.receiver = go;
+				sender.method = "OnDecideDirection";
+				UseUICamera(panel);
 			});
 			// The share panel's screenshot frame lies in its window: the panel hides the frame's
 			// parent as it lets the screenshot go.
