@@ -194,7 +194,8 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// Boots a new user to the game and plays the taps after it until done.
+		/// Boots a new user to the game and plays the taps after it until done, a minute at most
+		/// (frames run as fast as the machine goes, so no count of them bounds the server's answers).
 		/// </summary>
 		internal static bool Play(string taps, Func<bool> done)
 		{
@@ -203,7 +204,7 @@ namespace President.Tests.Unit
 			fingers.Start();
 			Application.LoadLevel(Scenes.MAIN);
 			var clock = Stopwatch.StartNew();
-			for (int frame = 0; frame < 3000 && clock.Elapsed.TotalSeconds < 60 && !done(); frame++)
+			while (clock.Elapsed.TotalSeconds < 60 && !done())
 			{
 				fingers.Apply();
 				Engine.Step();
