@@ -53,6 +53,30 @@ namespace President.Player
 				Wire(panel, panel, 0);
 				UseUICamera(panel);
 			});
+			// A staff's cut-in over the UI (StaffInvokeEffectState): its character, shadow and
+			// backgrounds draw through renderers, whose material takes the staff's picture and colour.
+			Engine.RegisterPrefab("Logo/SpecialistCutIn", go =>
+			{
+				var cutIn = Add(go, "SpecialistCutIn");
+				Wire(cutIn, cutIn, 0);
+				foreach (var part in new[] { "character", "shadow", "bg", "waveBg" })
+				{
+					go.transform.Find(part).gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+				}
+			});
+			// The staff's picture on it (the bundles StaffFull/*): a blank texture.
+			Engine.RegisterResource("StaffFull/*", () => new Texture2D(1, 1, TextureFormat.ARGB32, false));
+			// A building's base art (the bundles BuildingBase/*, which the project does not ship): a
+			// BuildingBaseAsset with a blank prefab and mesh, from which SpriteController builds its
+			// sprite and its collider (off the Grid layer, so taps still find the building's own).
+			Engine.RegisterPrefab("Player/BuildingBase", go => go.AddComponent<MeshFilter>());
+			Engine.RegisterResource("BuildingBase/*", () =>
+			{
+				var asset = ScriptableObject.CreateInstance<President.Assets.BuildingBaseAsset>();
+				asset.prefab = Resources.Load<MeshFilter>("Player/BuildingBase");
+				asset.baseMesh = new Mesh();
+				return asset;
+			});
 		}
 
 		/// <summary>

@@ -38,7 +38,8 @@ namespace President.Tests.Unit
 		/// <summary>
 		/// A player who started yesterday logs in again: the login bonus panel shows the day's box,
 		/// and its close button goes on to the login slot, whose stop closes it on a skill that the
-		/// game then invokes.
+		/// game then invokes; a staff's skill plays its cut-in over a copy of the head office and
+		/// goes back to the city.
 		/// </summary>
 		[Fact]
 		public void TheNextDaysLoginShowsTheLoginBonusWhichCloses()
@@ -55,6 +56,9 @@ namespace President.Tests.Unit
 			Assert.True(StartTests.Play("wait 700\ntap closeButton\nwait 200\ntap OnStop\n", Closed("LoginSlotPanel")), "login slot: " + Scenes.CurrentMainState());
 			Assert.False(Views.PanelManager.Instance.HasPanel("LoginBonusPanel"));
 			Assert.NotEqual("LoginSlotState", Scenes.CurrentMainState());
+			// The skill's step comes (a staff's cut-in, or the drum game) and a cut-in goes back to the city.
+			var stepped = false;
+			Assert.True(CityJobTests.Go(string.Empty, () => (stepped |= Scenes.CurrentMainState() != "InGameState") && Scenes.CurrentMainState() != "StaffInvokeEffectState"), "the skill's step: " + Scenes.CurrentMainState());
 		}
 	}
 }

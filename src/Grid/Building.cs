@@ -227,6 +227,9 @@ namespace President.Grid
 					logger.Error("{0}: {1}", handler.GetType().Name, e);
 				}
 			}
+			// The handlers take the model as it is with the next events, as after a change: a copy
+			// shown outside the city (a staff's cut-in, a gacha prize) gets no other to load its sprite.
+			m_events.Add(new BuildingModel.Event(model));
 		}
 
 		private void HandleModelEvent(BuildingModel.Event evt)

@@ -11,7 +11,8 @@ namespace UnityEngine
 	/// each a blank placeholder GameObject named after it, as Resources.Load gives untyped.
 	/// A bundle whose bytes are PREFAB and a path (what the server stand-in sends for a bundle the
 	/// project does not ship) is such a bundle whose main asset is a new copy of the prefab
-	/// registered for that path with Engine.RegisterPrefab, else a blank placeholder named after it.
+	/// registered for that path with Engine.RegisterPrefab, else a blank placeholder named after it;
+	/// or a new one of the asset registered for its folder ("Folder/*") with Engine.RegisterResource.
 	/// </summary>
 	public sealed class AssetBundle : Object
 	{

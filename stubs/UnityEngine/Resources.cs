@@ -81,10 +81,15 @@ namespace UnityEngine
 			return slash < 0 ? path : path.Substring(slash + 1);
 		}
 
-		/// <summary>A new copy of the prefab registered for path (a blank one when none is), not cached.</summary>
-		internal static GameObject BundlePrefab(string path)
+		/// <summary>
+		/// A new copy of the prefab registered for path (a blank one when none is), not cached; when
+		/// an asset is registered with Engine.RegisterResource for the path's folder as "Folder/*",
+		/// a new one of that asset.
+		/// </summary>
+		internal static Object BundlePrefab(string path)
 		{
-			return CreatePrefab(path, Engine.FindPrefab(path));
+			var folder = Engine.FindResource(path.Substring(0, path.LastIndexOf('/') + 1) + "*");
+			return folder != null ? folder() : CreatePrefab(path, Engine.FindPrefab(path));
 		}
 
 		static GameObject CreatePrefab(string path, Action<GameObject> build)
