@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using President.Player;
 using UnityEngine;
 using Xunit;
@@ -17,6 +19,24 @@ namespace President.Tests.Unit
 		public void Dispose()
 		{
 			m_start.Dispose();
+		}
+
+		[Fact]
+		public void ABootWithoutTheServerAlertsAndItsOkTriesAgain()
+		{
+			// A free port where nothing listens.
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			Environment.SetEnvironmentVariable(Networking.Credentials.SETTING_ENVIRONMENT_VARIABLE, "http://" + IPAddress.Loopback + ":" + port);
+			Scenes.Register();
+			Application.LoadLevel(Scenes.MAIN);
+
+			Assert.True(CityJobTests.Go("", () => ScreenTests.Showing("GeneralAlertPanel")), "no network alert: " + Scenes.CurrentMainState());
+			Assert.True(CityJobTests.Go("wait 30\ntap okButton\n", () => !ScreenTests.Showing("GeneralAlertPanel")), "the alert stays");
+			Assert.True(CityJobTests.Go("", () => ScreenTests.Showing("GeneralAlertPanel")), "no second try: " + Scenes.CurrentMainState());
+			Assert.Equal("BootState", Scenes.CurrentMainState());
 		}
 
 		[Fact]
