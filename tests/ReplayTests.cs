@@ -1,7 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
+using President.Models;
 using President.Player;
 using UnityEngine;
 using Xunit;
@@ -37,6 +40,34 @@ namespace President.Tests.Unit
 			Assert.True(CityJobTests.Go("wait 30\ntap okButton\n", () => !ScreenTests.Showing("GeneralAlertPanel")), "the alert stays");
 			Assert.True(CityJobTests.Go("", () => ScreenTests.Showing("GeneralAlertPanel")), "no second try: " + Scenes.CurrentMainState());
 			Assert.Equal("BootState", Scenes.CurrentMainState());
+		}
+
+		static BuildingModel CoinMaker()
+		{
+			var facade = Grid.GridFacade.Instance;
+			var found = facade == null ? null : facade.buildings.LastOrDefault(x => x.model.def.id == 101);
+			return found == null ? null : (BuildingModel)found.model;
+		}
+
+		[Fact]
+		public void ACoinMakerLeftForHalfAMinuteHoldsItsCoinAtTheNextLogin()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, JoinTests.InCity), "not in the city: " + Scenes.CurrentMainState());
+			Assert.True(CityJobTests.Go("wait 100\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_COMMERCE\nwait 100\ntap BUILDING_SHOP\nwait 100\ntap 320 400\nwait 10\ntap Attept\n", () => CoinMaker() != null), "no coin maker");
+			Assert.True(CityJobTests.Go("", () => CoinMaker().isCompletable), "the coin maker was not built in time");
+			Assert.True(CityJobTests.Go("wait 30\ntap buildingBar(Clone)/CompleteIcon/CompleteButton\nwait 150\ntap buildingBar(Clone)/CompleteIcon/CompleteButton\n", () => CoinMaker().completed), "not completed");
+			Assert.False(CoinMaker().isCollectable);
+
+			// The game left as soon as its completion has reached the server, and started again after its half a minute.
+			var clock = Stopwatch.StartNew();
+			CityJobTests.Go("", () => clock.Elapsed.TotalSeconds > 3);
+			Singleton<AssetVersionManager>.Reset();
+			Engine.Reset();
+			Thread.Sleep(40000);
+			// The city is shown once its opening effect hands over to the normal view.
+			Assert.True(StartTests.Play("", () => JoinTests.InCity() && CoinMaker() != null && Grid.GridFacade.Instance.GetCurrentState() is Grid.GridViewer),
+				"no second login: " + Scenes.CurrentMainState() + ", " + (Grid.GridFacade.Instance == null ? null : Grid.GridFacade.Instance.GetCurrentState()));
+			Assert.True(CoinMaker().isCollectable || Engine.RunUntil(() => CoinMaker().isCollectable, 60), "nothing to collect at the next login");
 		}
 
 		[Fact]
