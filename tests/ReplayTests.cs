@@ -50,7 +50,7 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
-		public void ACoinMakerLeftForHalfAMinuteHoldsItsCoinAtTheNextLogin()
+		public void ACoinMakerLeftForHalfAMinuteHasItsCoinAtTheNextLogin()
 		{
 			Assert.True(StartTests.Play(StartTests.NAME, JoinTests.InCity), "not in the city: " + Scenes.CurrentMainState());
 			Assert.True(CityJobTests.Go("wait 100\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_COMMERCE\nwait 100\ntap BUILDING_SHOP\nwait 100\ntap 320 400\nwait 10\ntap Attept\n", () => CoinMaker() != null), "no coin maker");
@@ -68,6 +68,8 @@ namespace President.Tests.Unit
 			Assert.True(StartTests.Play("", () => JoinTests.InCity() && CoinMaker() != null && Grid.GridFacade.Instance.GetCurrentState() is Grid.GridViewer),
 				"no second login: " + Scenes.CurrentMainState() + ", " + (Grid.GridFacade.Instance == null ? null : Grid.GridFacade.Instance.GetCurrentState()));
 			Assert.True(CoinMaker().isCollectable || Engine.RunUntil(() => CoinMaker().isCollectable, 60), "nothing to collect at the next login");
+			var coin = (long)Session.current.user.coin;
+			Assert.True(CityJobTests.Go("wait 60\ntap CoinIcon\n", () => (long)Session.current.user.coin > coin), "no coin collected");
 		}
 
 		[Fact]
