@@ -7,6 +7,7 @@ using President.App;
 using President.Models;
 using President.Models.Defs;
 using President.Player;
+using President.Server;
 using UnityEngine;
 using Xunit;
 
@@ -147,11 +148,8 @@ namespace President.Tests.Unit
 			const string LAND = "tap BTN_BUILD\nwait 300\ntap STORE_GROUP_LAND\nwait 100\ntap STORE_LAND\nwait 300\n";
 			Func<Views.PanelExtendDirectionSelect> arrows = () => (Views.PanelExtendDirectionSelect)UnityEngine.Object.FindObjectOfType(typeof(Views.PanelExtendDirectionSelect));
 			Assert.True(Tap("key Escape\nwait 300\nkey Escape\nwait 300\n" + LAND, () => arrows() != null, 60), "no arrows: " + Scenes.CurrentMainState());
-			// The Player lays the arrows out of the screen yet: the first one's click is sent as its
-			// button sends it.
-			var first = ((Button[])typeof(Views.PanelExtendDirectionSelect).GetField("m_directionButtons", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(arrows()))[0];
-			arrows().gameObject.SendMessage("OnDecideDirection", first);
-			Assert.True(Tap("wait 100\ntap Ok\n", () => user.area.range.y != range.y, 30), "no land bought: " + Scenes.CurrentMainState());
+			// The first arrow lies off the screen, up left: two drags bring it in.
+			Assert.True(Tap("drag 80 800 440 550\nwait 20\ndrag 80 800 440 550\nwait 60\ntap directionButton(Clone)\nwait 100\ntap Ok\n", () => user.area.range.y != range.y, 30), "no land bought: " + Scenes.CurrentMainState());
 			Assert.Equal(range.GetExpandedArea(Direction.UL, 1), user.area.range);
 			Func<bool> kept = () =>
 			{
@@ -181,6 +179,46 @@ namespace President.Tests.Unit
 			Assert.Equal("LevelUpState", Scenes.CurrentMainState());
 			Assert.True(Tap("wait 100\ntap OnLater\n", () => Scenes.CurrentMainState() != "LevelUpState", 30), "the review stays: " + Scenes.CurrentMainState());
 			Assert.False(Main.Instance.playerPrefsModel.dontShowReview);
+		}
+
+		/// <summary>
+		/// A mayor of the fourth level with three houses (their 30 people; the stand-in keeps them
+		/// as the houses' taps left them) logs in: the placement of a fourth begins on a house,
+		/// a drag scrolls the city up, and a tap moves the house to free ground that was above the
+		/// screen. Its 10 people bring the fifth level, whose review is put off, and its scene logs
+		/// into the pseudo PvP.
+		/// </summary>
+		[Fact]
+		public void AFourthHouseDraggedToFreeGroundBringsTheFifthLevelAndItsPvpScene()
+		{
+			Func<UserRecord> player = () => m_start.m_server.users.all.SingleOrDefault();
+			Assert.True(StartTests.Play(StartTests.NAME, () => player() != null && player().city != null && !Trees.List(player().city, "scenes").Contains(1)), "no first scene: " + Scenes.CurrentMainState());
+			var house = Def<StoreBuildingDef>.Get(2).building.id;
+			lock (m_start.m_server.users)
+			{
+				foreach (var xy in new[] { new[] { 16, 22 }, new[] { 13, 23 }, new[] { 13, 26 } })
+				{
+					Trees.List(player().city, "buildings").Add(BlankAnswers.Serialize(new BuildingModel(Def<BuildingDef>.Get(house).defaultParam, xy[0], xy[1], false, null, new Users.Ref(player().id)) { completed = true }));
+				}
+				Trees.User(player())["levelId"] = 4;
+				Trees.List(player().city, "scenes").RemoveAll(x => Convert.ToInt32(x) <= 4);
+			}
+			Singleton<AssetVersionManager>.Reset();
+			Engine.Reset();
+			Assert.True(StartTests.Play("", () => Scenes.CurrentMainState() == "InGameState" && Session.current.user.level.id == 4), "not at the fourth level: " + Scenes.CurrentMainState());
+			var user = Session.current.user;
+
+			Assert.True(Tap("wait 100\n" + SHOP + "drag 320 900 320 300\nwait 30\ntap 131 489\nwait 30\ntap Attept\n", () => user.buildings.Count(x => x.def.id == house) == 4, 60), "no fourth house: " + Scenes.CurrentMainState());
+			// Where the tap reaches once the city has moved under the finger (without the drag, 16,20).
+			var fourth = (BuildingModel)user.buildings.Last(x => x.def.id == house);
+			Assert.Equal(new Vector2(22, 14), fourth.pos);
+			Assert.True(Tap("", () => fourth.isCompletable, fourth.needTime.TotalSeconds + 10), "not completable after " + fourth.needTime);
+			Assert.True(Tap("wait 30\ntap buildingBar(Clone)/CompleteIcon/CompleteButton\n", () => Scenes.CurrentMainState() == "LevelUpState", 30), "no level-up: " + Scenes.CurrentMainState());
+			Assert.Equal(40, user.population.currentPeople);
+			Assert.Equal(5, user.level.id);
+
+			Assert.True(Tap("wait 30\ntap OnRequestClose\nwait 100\ntap OnLater\n", () => Scenes.CurrentMainState() == "PvPStartState", 60), "no pseudo PvP: " + Scenes.CurrentMainState());
+			Assert.True(Session.current.isPseudo);
 		}
 
 		[Fact]
