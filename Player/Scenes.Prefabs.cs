@@ -83,6 +83,9 @@ namespace President.Player
 					go.transform.Find(part).gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
 				}
 			});
+			// The drum game's character (the bundle MapCharacter/ of DrumGameActiveSkill's mob): the
+			// Animator whose clips DrumGamePanel plays.
+			Engine.RegisterPrefab("MapCharacter/" + new President.Models.Skills.DrumGameActiveSkill.BuildingsSkillParam().mob, go => go.AddComponent<Animator>());
 			// The staff's picture on it (the bundles StaffFull/*): a blank texture.
 			Engine.RegisterResource("StaffFull/*", () => new Texture2D(1, 1, TextureFormat.ARGB32, false));
 			// A building's base art (the bundles BuildingBase/*, which the project does not ship): a

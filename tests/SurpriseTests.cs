@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using President.Models;
 using President.Models.Defs;
 using President.Player;
 using President.Server;
@@ -59,6 +60,25 @@ namespace President.Tests.Unit
 			// The skill's step comes (a staff's cut-in, or the drum game) and a cut-in goes back to the city.
 			var stepped = false;
 			Assert.True(CityJobTests.Go(string.Empty, () => (stepped |= Scenes.CurrentMainState() != "InGameState") && Scenes.CurrentMainState() != "StaffInvokeEffectState"), "the skill's step: " + Scenes.CurrentMainState());
+		}
+
+		/// <summary>
+		/// The park's skill, as the login slot gives it to the head office: the drum game counts the
+		/// taps in its window and pays its reward that many times (one more, as it starts at one).
+		/// </summary>
+		[Fact]
+		public void TheDrumGamePaysItsRewardForTheTaps()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, () => Scenes.CurrentMainState() == "InGameState" && Session.current.user.coin > 0), "no coin: " + Scenes.CurrentMainState());
+			var user = Session.current.user;
+			var park = Def<BuildingDef>.GetAll().First(x => x.activeSkill is Models.Skills.DrumGameActiveSkill);
+			var coin = (long)user.coin;
+			var head = user.buildings.GetHead().First();
+			head.SetTemporaryActiveSkill(park);
+			park.activeSkill.Invoke(user, head);
+			var played = false;
+			Assert.True(CityJobTests.Go("wait 250\ntap OnTap\nwait 5\ntap OnTap\nwait 5\ntap OnTap\n", () => (played |= Scenes.CurrentMainState() == "ActiveSkillGameState") && Scenes.CurrentMainState() == "InGameState" && (long)user.coin != coin), "the drum game: " + Scenes.CurrentMainState());
+			Assert.Equal(coin + 4 * 50, (long)user.coin);
 		}
 	}
 }
