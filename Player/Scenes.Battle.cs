@@ -79,7 +79,10 @@ namespace President.Player
 		}
 
 		/// <summary>
-		/// Whether the type's own methods call GetComponent&lt;T&gt;() for that T.
+		/// Whether the type's own methods call GetComponent&lt;T&gt;() for that T and use it
+		/// unchecked: one that tests it for null first (StorageButtons' `if(!context) return;`)
+		/// goes without it, which its prefab may (the HUD's storage lists, which GridFacade.Activate
+		/// starts before the session their Reset reads).
 		/// </summary>
 		static bool Takes(Type type, Type component)
 		{
@@ -87,6 +90,8 @@ namespace President.Player
 			if (!s_takes.TryGetValue(type, out takes))
 			{
 				s_takes[type] = takes = new HashSet<Type>();
+				var tested = new HashSet<Type>();
+				Type last = null;
 				const BindingFlags DECLARED = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 				foreach (var method in type.GetMethods(DECLARED).Cast<MethodBase>().Concat(type.GetConstructors(DECLARED)))
 				{
@@ -98,11 +103,14 @@ namespace President.Player
 						try
 						{
 							var called = type.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1)) as MethodInfo;
-							if (called != null && called.IsGenericMethod && called.Name == "GetComponent") takes.Add(called.GetGenericArguments()[0]);
+							if (called != null && called.IsGenericMethod && called.Name == "GetComponent") takes.Add(last = called.GetGenericArguments()[0]);
+							else if (called != null && last != null && (called.Name == "op_Implicit" || called.Name == "op_Equality")) tested.Add(last);
+							if (called != null && !called.IsGenericMethod) last = null;
 						}
 						catch (Exception) { }
 					}
 				}
+				takes.ExceptWith(tested);
 			}
 			return takes.Contains(component);
 		}

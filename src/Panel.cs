@@ -372,8 +372,8 @@ public class Panel : PanelBase {
         this.Unlock();
         this.LockerController().Unlock(GlobalLock);
 
-        // consume panel object
-        if(m_dontDestroy == false)
+        // consume panel object (a temporary hide keeps it, to be shown again)
+        if(m_dontDestroy == false && temporary == false)
         {
             DestroyObject(gameObject);
         }

@@ -113,5 +113,68 @@ namespace President.Tests.Unit
 			Assert.True(Views.PanelManager.Instance.GetPanel("HappeningCompletePanel") is HappeningCompletePanel, "no hunt reward panel " + App.Main.Instance.eventQueue.count + " " + Views.PanelManager.Instance.IsShowing + " " + Tutorial.TutorialController.Instance.processing);
 			Assert.Equal("InGameState", Scenes.CurrentMainState());
 		}
+
+		/// <summary>
+		/// The exceptions and errors the game logs while the taps are played from its start (once
+		/// Main, which takes the log callback at its start, is on the title), until done, at most
+		/// 60 s of the wall clock (a battle's start takes its time).
+		/// </summary>
+		static List<string> Errors(string taps, Func<bool> done)
+		{
+			var errors = new List<string>();
+			Scenes.Register();
+			var fingers = new Fingers(new System.IO.StringReader("wait 150\ntap StartButton\n" + taps));
+			fingers.Start();
+			UnityEngine.Application.LoadLevel(Scenes.MAIN);
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			while (clock.Elapsed.TotalSeconds < 60 && !done())
+			{
+				if (Scenes.CurrentMainState() == "TitleState") UnityEngine.Application.RegisterLogCallback((condition, stackTrace, type) =>
+				{
+					if (type == UnityEngine.LogType.Exception || type == UnityEngine.LogType.Error) errors.Add(condition + "\n" + stackTrace);
+				});
+				fingers.Apply();
+				UnityEngine.Engine.Step();
+			}
+			UnityEngine.Application.RegisterLogCallback(null);
+			Assert.True(done(), "not done: " + Scenes.CurrentMainState());
+			return errors;
+		}
+
+		[Fact]
+		public void TheHudsStorageListsWaitForTheCityTheyList()
+		{
+			// GridFacade.Activate shows the HUD before the city's session is set up.
+			var errors = Errors(StartTests.NAME, InCity);
+			Assert.DoesNotContain(errors, x => x.Contains("StorageButtons"));
+		}
+
+		[Fact]
+		public void AHousePlacedInABattleRunsItsHandlers()
+		{
+			// A battle against the computer's mayor (BattleJobTests), and the shop's house placed
+			// there as at home.
+			Func<bool> placed = () => Session.current != null && Session.current.isMulti && Grid.GridFacade.Instance.buildings.Any(x => x.model.def.name == "BUILDING_HOUSE");
+			var errors = Errors(StartTests.NAME + "tap OnBattle\nwait 300\ntap OnPlay\nwait 100\ntap OnStartNow\nwait 600\n"
+				+ "tap BTN_BUILD\nwait 300\ntap STORE_GROUP_HOUSE\nwait 100\ntap BUILDING_HOUSE\nwait 100\ntap 320 400\nwait 10\ntap Attept\n", placed);
+			Assert.DoesNotContain(errors, x => x.Contains("SmogController"));
+		}
+
+		[Fact]
+		public void TheStorageComesBackWhenTheGoldShopOverItCloses()
+		{
+			// The storage's expansion with no gold: its shortage leads on to the gold packs, which
+			// the shop shows with the storage hidden under it (HideOthers), as the recycle's panel
+			// does; the back key closes the shop.
+			var shop = false;
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BtnBuildingModity\nwait 30\ntap STORAGE\nwait 300\ntap OnExpand\nwait 100\n"
+				+ "tap Ok\nwait 100\ntap GeneralConfirmPanel/Ok\nwait 100\ntap OnForward\nwait 300\nkey Escape\n",
+				() => (shop |= Views.PanelManager.Instance != null && Views.PanelManager.Instance.HasPanel("BuildPanel")) && !Views.PanelManager.Instance.HasPanel("BuildPanel")),
+				"no gold shop, or it stays: " + Scenes.CurrentMainState());
+			UnityEngine.Engine.RunFrames(60);
+			Assert.Equal("StorageState", Scenes.CurrentMainState());
+			var storage = Views.PanelManager.Instance.GetPanel("StoragePanel");
+			Assert.True(storage != null && storage.Status == Panel.PanelStatus.Showed, "no storage screen");
+		}
 	}
 }

@@ -18,8 +18,9 @@ namespace President.Grid.BuildingHandlers {
 		//-------------------------------------------------
 		public override bool IsCapableFor (IBuildingModel model)
 		{
-			// This handler is only used in multiplayer sessions.
-			return Session.current.isMulti;
+			// This handler is only used in multiplayer sessions, on the session's buildings (a
+			// temporary one being placed has no supporters to read).
+			return model is BuildingModel && Session.current.isMulti;
 		}
 		//-------------------------------------------------
 		public override void OnUpdateBuilding (BuildingModel.Event evt)
