@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using President.Models;
 using President.Models.Defs;
 using President.Player;
 using President.Server;
@@ -38,7 +39,8 @@ namespace President.Tests.Unit
 		/// <summary>
 		/// A player who started yesterday logs in again: the login bonus panel shows the day's box,
 		/// and its close button goes on to the login slot, whose stop closes it on a skill that the
-		/// game then invokes.
+		/// game then invokes; a staff's skill plays its cut-in over a copy of the head office and
+		/// goes back to the city.
 		/// </summary>
 		[Fact]
 		public void TheNextDaysLoginShowsTheLoginBonusWhichCloses()
@@ -55,6 +57,28 @@ namespace President.Tests.Unit
 			Assert.True(StartTests.Play("wait 700\ntap closeButton\nwait 200\ntap OnStop\n", Closed("LoginSlotPanel")), "login slot: " + Scenes.CurrentMainState());
 			Assert.False(Views.PanelManager.Instance.HasPanel("LoginBonusPanel"));
 			Assert.NotEqual("LoginSlotState", Scenes.CurrentMainState());
+			// The skill's step comes (a staff's cut-in, or the drum game) and a cut-in goes back to the city.
+			var stepped = false;
+			Assert.True(CityJobTests.Go(string.Empty, () => (stepped |= Scenes.CurrentMainState() != "InGameState") && Scenes.CurrentMainState() != "StaffInvokeEffectState"), "the skill's step: " + Scenes.CurrentMainState());
+		}
+
+		/// <summary>
+		/// The park's skill, as the login slot gives it to the head office: the drum game counts the
+		/// taps in its window and pays its reward that many times (one more, as it starts at one).
+		/// </summary>
+		[Fact]
+		public void TheDrumGamePaysItsRewardForTheTaps()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, () => Scenes.CurrentMainState() == "InGameState" && Session.current.user.coin > 0), "no coin: " + Scenes.CurrentMainState());
+			var user = Session.current.user;
+			var park = Def<BuildingDef>.GetAll().First(x => x.activeSkill is Models.Skills.DrumGameActiveSkill);
+			var coin = (long)user.coin;
+			var head = user.buildings.GetHead().First();
+			head.SetTemporaryActiveSkill(park);
+			park.activeSkill.Invoke(user, head);
+			var played = false;
+			Assert.True(CityJobTests.Go("wait 250\ntap OnTap\nwait 5\ntap OnTap\nwait 5\ntap OnTap\n", () => (played |= Scenes.CurrentMainState() == "ActiveSkillGameState") && Scenes.CurrentMainState() == "InGameState" && (long)user.coin != coin), "the drum game: " + Scenes.CurrentMainState());
+			Assert.Equal(coin + 4 * 50, (long)user.coin);
 		}
 	}
 }
