@@ -115,37 +115,46 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// The exceptions and errors the game logs while the taps are played from its start (once
-		/// Main, which takes the log callback at its start, is on the title), until done, at most
-		/// 60 s of the wall clock (a battle's start takes its time).
+		/// The exceptions and errors the game logs while each step's taps are played, the first from
+		/// the game's start (once Main, which takes the log callback at its start, is on the title),
+		/// each until its end, at most 60 s of the wall clock (a battle's start takes its time).
 		/// </summary>
-		static List<string> Errors(string taps, Func<bool> done)
+		static List<string> Errors(params KeyValuePair<string, Func<bool>>[] steps)
 		{
 			var errors = new List<string>();
 			Scenes.Register();
-			var fingers = new Fingers(new System.IO.StringReader("wait 150\ntap StartButton\n" + taps));
-			fingers.Start();
 			UnityEngine.Application.LoadLevel(Scenes.MAIN);
-			var clock = System.Diagnostics.Stopwatch.StartNew();
-			while (clock.Elapsed.TotalSeconds < 60 && !done())
+			for (var i = 0; i < steps.Length; i++)
 			{
-				if (Scenes.CurrentMainState() == "TitleState") UnityEngine.Application.RegisterLogCallback((condition, stackTrace, type) =>
+				var step = steps[i];
+				var fingers = new Fingers(new System.IO.StringReader((i == 0 ? "wait 150\ntap StartButton\n" : "") + step.Key));
+				fingers.Start();
+				var clock = System.Diagnostics.Stopwatch.StartNew();
+				while (clock.Elapsed.TotalSeconds < 60 && !step.Value())
 				{
-					if (type == UnityEngine.LogType.Exception || type == UnityEngine.LogType.Error) errors.Add(condition + "\n" + stackTrace);
-				});
-				fingers.Apply();
-				UnityEngine.Engine.Step();
+					if (Scenes.CurrentMainState() == "TitleState") UnityEngine.Application.RegisterLogCallback((condition, stackTrace, type) =>
+					{
+						if (type == UnityEngine.LogType.Exception || type == UnityEngine.LogType.Error) errors.Add(condition + "\n" + stackTrace);
+					});
+					fingers.Apply();
+					UnityEngine.Engine.Step();
+				}
+				Assert.True(step.Value(), "not done: " + Scenes.CurrentMainState());
 			}
 			UnityEngine.Application.RegisterLogCallback(null);
-			Assert.True(done(), "not done: " + Scenes.CurrentMainState());
 			return errors;
+		}
+
+		static KeyValuePair<string, Func<bool>> Step(string taps, Func<bool> done)
+		{
+			return new KeyValuePair<string, Func<bool>>(taps, done);
 		}
 
 		[Fact]
 		public void TheHudsStorageListsWaitForTheCityTheyList()
 		{
 			// GridFacade.Activate shows the HUD before the city's session is set up.
-			var errors = Errors(StartTests.NAME, InCity);
+			var errors = Errors(Step(StartTests.NAME, InCity));
 			Assert.DoesNotContain(errors, x => x.Contains("StorageButtons"));
 		}
 
@@ -154,9 +163,9 @@ namespace President.Tests.Unit
 		{
 			// A battle against the computer's mayor (BattleJobTests), and the shop's house placed
 			// there as at home.
-			Func<bool> placed = () => Session.current != null && Session.current.isMulti && Grid.GridFacade.Instance.buildings.Any(x => x.model.def.name == "BUILDING_HOUSE");
-			var errors = Errors(StartTests.NAME + "tap OnBattle\nwait 300\ntap OnPlay\nwait 100\ntap OnStartNow\nwait 600\n"
-				+ "tap BTN_BUILD\nwait 300\ntap STORE_GROUP_HOUSE\nwait 100\ntap BUILDING_HOUSE\nwait 100\ntap 320 400\nwait 10\ntap Attept\n", placed);
+			Func<bool> placed = () => Session.current.isMulti && Grid.GridFacade.Instance.buildings.Any(x => x.model.def.name == "BUILDING_HOUSE");
+			var errors = Errors(Step(StartTests.NAME + "tap OnBattle\nwait 300\ntap OnPlay\nwait 100\ntap OnStartNow\n", () => Scenes.CurrentMainState() == "InGameState" && Session.current.isMulti),
+				Step("wait 30\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_HOUSE\nwait 100\ntap BUILDING_HOUSE\nwait 100\ntap 320 400\nwait 10\ntap Attept\n", placed));
 			Assert.DoesNotContain(errors, x => x.Contains("SmogController"));
 		}
 
