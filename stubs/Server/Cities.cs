@@ -266,6 +266,7 @@ namespace President.Server
 						{
 							record.missionsCleared.Add(Convert.ToInt32(mission["missionId"]));
 							Trees.List(record.city, "missions").Remove(mission);
+							Reward(record, Def<MissionDef>.Get(Convert.ToInt32(mission["missionId"])).rewards);
 						}
 						break;
 					}
@@ -413,6 +414,8 @@ namespace President.Server
 				Convert.ToBoolean(action["rotation"]),
 				action["hash"] as string,
 				new Users.Ref(record.id));
+			// One that takes no time (a road) the client completes as it builds it.
+			building.completed = building.CanCompleteAutomatically();
 			Buildings(record).Add(BlankAnswers.Serialize(building));
 		}
 
@@ -517,14 +520,43 @@ namespace President.Server
 				}
 				record.productions.Remove(first);
 				var product = Def<BuildingProductItemDef>.Get(first.productItemId);
-				var items = Trees.List(User(record), "items");
-				var held = items.OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["itemId"]) == product.item.id);
-				if (held == null)
+				Hold(record, product.item.id, (int)product.count);
+			}
+		}
+
+		private static void Hold(UserRecord record, int itemId, int count)
+		{
+			var items = Trees.List(User(record), "items");
+			var held = items.OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["itemId"]) == itemId);
+			if (held == null)
+			{
+				held = new Dictionary<string, object> { { "itemId", itemId }, { "count", 0 } };
+				items.Add(held);
+			}
+			held["count"] = Convert.ToInt32(held["count"]) + count;
+		}
+
+		/// <summary>
+		/// The rewards the client paid itself as it finished a mission (FinishMissionAction): its
+		/// items, buildings and points; its coin comes with the status, and gold is not given.
+		/// </summary>
+		private static void Reward(UserRecord record, List<Reward> rewards)
+		{
+			foreach (var reward in rewards)
+			{
+				if (reward is ItemReward)
 				{
-					held = new Dictionary<string, object> { { "itemId", product.item.id }, { "count", 0 } };
-					items.Add(held);
+					Hold(record, ((ItemReward)reward).item.id, (int)((ItemReward)reward).value);
 				}
-				held["count"] = Convert.ToInt32(held["count"]) + (int)product.count;
+				else if (reward is BuildingReward)
+				{
+					var param = ((BuildingReward)reward).building;
+					Store(record, param.building.id, param.level, ((BuildingReward)reward).value);
+				}
+				else if (reward is BattlePointReward)
+				{
+					User(record)["point"] = Convert.ToInt64(User(record)["point"]) + (int)((BattlePointReward)reward).value;
+				}
 			}
 		}
 
