@@ -176,14 +176,15 @@ namespace President.Tests.Unit
 
 		/// <summary>
 		/// A new player has every mission of the master data; one the client reports cleared is
-		/// gone from the mission list and from the next login.
+		/// gone from the mission list and from the next login, which holds the items it paid.
 		/// </summary>
 		[Fact]
 		public void AClearedMissionLeavesTheList()
 		{
 			var login = (SingleLoginModel)NewPlayer();
 			Assert.Equal(Def<MissionDef>.GetAll().Count(), login.missions.Count());
-			var mission = login.missions.First();
+			var mission = login.missions.First(x => x.def.rewards.OfType<ItemReward>().Any());
+			var reward = mission.def.rewards.OfType<ItemReward>().First();
 			Send(login, new StartMissionAction(mission), new FinishMissionAction(mission));
 
 			Error error;
@@ -192,6 +193,45 @@ namespace President.Tests.Unit
 			Assert.DoesNotContain(missions, x => x.defId == mission.defId);
 			var again = (SingleLoginModel)Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
 			Assert.Equal(login.missions.Count() - 1, again.missions.Count());
+			Assert.Equal((int)reward.value, (int)again.self.items.Get(reward.item).count);
+		}
+
+		/// <summary>
+		/// A road by the head office, with a house, a power plant and a water tower beside it (as
+		/// README's lines place them): at the next login the road carries the plant's power and
+		/// the tower's water to the house, whose second level needs them, and the house holds
+		/// that level's people.
+		/// </summary>
+		[Fact]
+		public void ARoadCarriesPowerAndWaterToAHouseAtTheNextLogin()
+		{
+			var login = NewPlayer();
+			var head = login.buildings.Single();
+			Func<Func<BuildingParameterDef, bool>, StoreBuildingDef> store = which => Def<StoreBuildingDef>.GetAll().First(x => which(x.building.defaultParam));
+			var road = store(x => x.building.type.isRoad);
+			var house = store(x => Def<BuildingParameterDef>.GetAll().Any(p => p.building == x.building && p.level == 2 && p.needElectricity > 0 && p.needWater > 0));
+			var plant = store(x => x.electricity > 0);
+			var tower = store(x => x.water > 0);
+			Send(login, new StartBuildingAction(new PriceModel(), road, (int)head.x - 1, (int)head.y + 1, false, true),
+				new StartBuildingAction(new PriceModel(), house, (int)head.x - 2, (int)head.y + 2, false, true),
+				new StartBuildingAction(new PriceModel(), plant, (int)head.x - 2, (int)head.y - 1, false, true),
+				new StartBuildingAction(new PriceModel(), tower, (int)head.x - 2, (int)head.y + 1, false, true));
+
+			Error error;
+			var built = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Func<LoginModel, StoreBuildingDef, BuildingModel> find = (l, x) => l.buildings.Single(b => b.def == x.building);
+			Assert.True(find(built, road).completed);
+			var level = Def<BuildingParameterDef>.GetAll().Single(p => p.building == house.building && p.level == 2);
+			Send(built, new FinishBuildingAction(find(built, plant)), new FinishBuildingAction(find(built, tower)), new FinishBuildingAction(find(built, house)),
+				new StartLevelUpBuildingAction(built.self, new PriceModel(), find(built, house), level), new FinishLevelUpBuildingAction(find(built, house)));
+
+			var again = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			var session = again.DeriveSession();
+			session.buildings.UpdateResources();
+			var supplied = session.buildings.Single(x => x.def == house.building);
+			Assert.Equal(2, supplied.level);
+			Assert.True(supplied.powerSupplied && supplied.waterSupplied);
+			Assert.Equal(level.people, supplied.GetCurrentPeople());
 		}
 
 		/// <summary>

@@ -221,6 +221,16 @@ namespace President.Server
 						}
 						break;
 					}
+					case "Building_completeLevelUp":
+					{
+						// The building's level-up is over: it stands at the next level of the master data.
+						var building = Find(record, action["hash"] as string);
+						if (building != null && Def<BuildingParameterDef>.GetAll().Any(p => p.building.id == Convert.ToInt32(building["buildingId"]) && p.level == Convert.ToInt32(building["level"]) + 1))
+						{
+							building["level"] = Convert.ToInt32(building["level"]) + 1;
+						}
+						break;
+					}
 					case "Building_update":
 						Move(record, action);
 						break;
