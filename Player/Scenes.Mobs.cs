@@ -58,6 +58,8 @@ namespace President.Player
 					AddWired(text.gameObject, "President.Grid.TroubleDamageFont");
 				});
 			}
+			// A railway depot's train (TrainController), whose cars it loads as map characters.
+			Engine.RegisterPrefab("MapCharacter/MobTrain", go => Add(go, "President.Grid.MobTrain"));
 			var mob = FindType("President.Grid.Mob", true);
 			var paths = mob == null ? null : mob.GetField("TutorialModelPath", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null) as string[];
 			foreach (var name in paths ?? new string[0])

@@ -39,7 +39,14 @@ namespace President.Tests.Unit
 				Complete(name);
 			}
 			Assert.True(model.completed, name + " not completed");
-			// As a tap on the building selects it.
+			return Select(name);
+		}
+
+		/// <summary>
+		/// Selects the building as a tap on it does, and gives its balloon.
+		/// </summary>
+		static BuildingInfo Select(string name)
+		{
 			Grid.GridInput.Instance.SelectBuilding(Find(name), true);
 			return (BuildingInfo)UnityEngine.Object.FindObjectsOfType(typeof(BuildingInfo)).Single(x => ((BuildingInfo)x).gameObject.activeInHierarchy && x.name.EndsWith("(Clone)"));
 		}
@@ -172,9 +179,32 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
-		public void ARailwayDepotsBalloonOpensItsStation()
+		public void ARailwayDepotBesideAStationRunsItsTrainAndTakesOneBoughtInTheShop()
 		{
-			Opens("STORE_GROUP_ROAD", "BUILDING_RAILWAY_DEPOT", "Station", "BuildingStationState");
+			// The station, and the depot put down where the placement starts, beside it: joined by rail.
+			var station = "tap BTN_BUILD\nwait 300\ntap STORE_GROUP_ROAD\nwait 100\ntap BUILDING_STATION\nwait 100\ntap 240 440\nwait 10\ntap Attept\nwait 100\n";
+			var depot = "tap BTN_BUILD\nwait 300\ntap STORE_GROUP_ROAD\nwait 100\ntap BUILDING_RAILWAY_DEPOT\nwait 100\ntap Attept\n";
+			Assert.True(StartTests.Play(StartTests.NAME + station + depot, () => Find("BUILDING_RAILWAY_DEPOT") != null), "no depot: " + Scenes.CurrentMainState());
+			Func<Grid.MobTrain> train = () => UnityEngine.Object.FindObjectsOfType(typeof(Grid.MobTrain)).Cast<Grid.MobTrain>().SingleOrDefault();
+			Assert.True(UnityEngine.Engine.RunUntil(() => train() != null && train().GetCurrentState() is Grid.TrainEntryStationState, 300), "no train comes into the station");
+			Assert.Equal(1, train().station.train.id);
+
+			// The express from the shop's items (30 coin), set on the depot from its station screen.
+			var express = Def<Models.Defs.ItemDef>.Get(7);
+			Assert.True(Tap("tap BTN_BUILD\nwait 300\ntap STORE_GROUP_ITEM\nwait 100\ntap STORE_ITEM_EXPRESS\nwait 100\ntap Ok\nwait 100\nkey Escape\n", () => Session.current.user.items.GetCount(express) == 1 && Scenes.CurrentMainState() == "InGameState"), "no express: " + Scenes.CurrentMainState());
+			Select("BUILDING_RAILWAY_DEPOT").GetComponent<Binders.BindingContext>().Invoke("Station");
+			var panel = Bound<ViewModels.BuildingStationViewModel>();
+			Send(panel.items.Cast<App.MainStates.TrainItemViewModel>().Single(x => x.name == "ITEM_EXPRESS"), "OnSelect");
+			Send(panel, "OnSetTrain");
+			Assert.True(UnityEngine.Engine.RunUntil(() => train() != null && train().station.train.id == 2, 300), "the express does not run");
+			Assert.Equal(0, Session.current.user.items.GetCount(express));
+		}
+
+		[Fact]
+		public void ACasinosBalloonEntersTheBetPvPWhichNoEndedBattleRefuses()
+		{
+			Opens("STORE_GROUP_COMMERCE", "BUILDING_CASINO", "Casino", "BetMultiLoginState");
+			Assert.True(UnityEngine.Engine.RunUntil(() => Views.PanelManager.Instance.HasPanel("GeneralAlertPanel"), 300), "no alert");
 		}
 
 		[Fact]
