@@ -201,6 +201,15 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void ASpaGatesBalloonTakesThePlayerIntoTheSpaArea()
+		{
+			// The gate's inner-area skill releases the spa area and moves there through the gate.
+			Opens("STORE_GROUP_PARK", "BUILDING_SPA_GATE", "Casino", "ChangeAreaState");
+			Assert.True(UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState", 600), "not in the area: " + Scenes.CurrentMainState());
+			Assert.True(Session.current.user.area.isSpaArea);
+		}
+
+		[Fact]
 		public void ACasinosBalloonEntersTheBetPvPWhichNoEndedBattleRefuses()
 		{
 			Opens("STORE_GROUP_COMMERCE", "BUILDING_CASINO", "Casino", "BetMultiLoginState");
