@@ -1,6 +1,7 @@
 // Part of the Player: the prefabs the game loads by name and the scene singletons of "game" that
 // show effects and alerts, which Unity would read from their prefabs and the scene.
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace President.Player
@@ -42,6 +43,24 @@ namespace President.Player
 				Part(go, "Window/Panel/DevelopmentLevel/tabbase/Normal/arrow1/PresentButton").AddComponent<tk2dSprite>();
 				Add(go, "President.BasicPanel");
 			});
+			// The land's direction arrows: the arrow button the panel copies for each direction
+			// carries its sprite (flipped or changed by direction) and hands itself to the panel's
+			// OnDecideDirection.
+			Engine.RegisterPrefab("Panels/ExtendDirectionSelectPanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				var panel = Add(go, "President.Views.PanelExtendDirectionSelect");
+				if (panel == null) return;
+				Wire(panel, panel, 0);
+				var arrow = ((Component)panel.GetType().GetField("directionButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).gameObject;
+				arrow.layer = LayerMask.NameToLayer("GameUI");
+				arrow.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1);
+				arrow.AddComponent<tk2dSprite>();
+				var sender = arrow.AddComponent<ButtonSender>();
+				sender.receiver = go;
+				sender.method = "OnDecideDirection";
+				UseUICamera(panel);
+			});
 			// The share panel's screenshot frame lies in its window: the panel hides the frame's
 			// parent as it lets the screenshot go.
 			Engine.RegisterPrefab("Panels/ShareScreenShotPanel", go =>
@@ -52,6 +71,33 @@ namespace President.Player
 				SetField(panel, "m_baseTexture", Part(go, "Window/baseTexture").AddComponent<tk2dSlicedSprite>());
 				Wire(panel, panel, 0);
 				UseUICamera(panel);
+			});
+			// A staff's cut-in over the UI (StaffInvokeEffectState): its character, shadow and
+			// backgrounds draw through renderers, whose material takes the staff's picture and colour.
+			Engine.RegisterPrefab("Logo/SpecialistCutIn", go =>
+			{
+				var cutIn = Add(go, "SpecialistCutIn");
+				Wire(cutIn, cutIn, 0);
+				foreach (var part in new[] { "character", "shadow", "bg", "waveBg" })
+				{
+					go.transform.Find(part).gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+				}
+			});
+			// The drum game's character (the bundle MapCharacter/ of DrumGameActiveSkill's mob): the
+			// Animator whose clips DrumGamePanel plays.
+			Engine.RegisterPrefab("MapCharacter/" + new President.Models.Skills.DrumGameActiveSkill.BuildingsSkillParam().mob, go => go.AddComponent<Animator>());
+			// The staff's picture on it (the bundles StaffFull/*): a blank texture.
+			Engine.RegisterResource("StaffFull/*", () => new Texture2D(1, 1, TextureFormat.ARGB32, false));
+			// A building's base art (the bundles BuildingBase/*, which the project does not ship): a
+			// BuildingBaseAsset with a blank prefab and mesh, from which SpriteController builds its
+			// sprite and its collider (off the Grid layer, so taps still find the building's own).
+			Engine.RegisterPrefab("Player/BuildingBase", go => go.AddComponent<MeshFilter>());
+			Engine.RegisterResource("BuildingBase/*", () =>
+			{
+				var asset = ScriptableObject.CreateInstance<President.Assets.BuildingBaseAsset>();
+				asset.prefab = Resources.Load<MeshFilter>("Player/BuildingBase");
+				asset.baseMesh = new Mesh();
+				return asset;
 			});
 		}
 
