@@ -247,6 +247,19 @@ namespace President.Server
 					case "Product_collect":
 						Collect(record, action);
 						break;
+					case "Building_collectItem":
+					case "Building_collectItemOffline":
+					case "Tutorial_collectItem":
+					{
+						// The items the building yields by itself (its master data's), as many as the client collected.
+						var building = Find(record, action["hash"] as string);
+						if (building != null && Def<BuildingGenerateItemDef>.GetAll().Any(g => g.building.building.id == Convert.ToInt32(building["buildingId"]) && g.building.level == Convert.ToInt32(building["level"]) && g.item.id == Convert.ToInt32(action["itemId"])))
+						{
+							Hold(record, Convert.ToInt32(action["itemId"]), Math.Max(0, Convert.ToInt32(action["count"])));
+							building["collectedAt"] = action["collectedAt"];
+						}
+						break;
+					}
 					case "User_levelup":
 						LevelUp(record, Convert.ToInt32(action["levelId"]), presents);
 						break;
