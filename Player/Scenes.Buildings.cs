@@ -64,9 +64,10 @@ namespace President.Player
 				UnityEngine.Object.DestroyImmediate(go.transform.Find("host").gameObject);
 				mine.GetType().GetField("host").SetValue(mine, null);
 			}
-			// The producer's icons are balloons over the building: an Animator and a button the grid
-			// input's taps reach; the coin one carries its CoinIconController. Its dialogs hold the
-			// Button they hand their taps to, the producing one its ProducingDialog.
+			// A handler's icons (the producer's, the active skill's) are balloons over the building:
+			// an Animator and a button named after the icon that the grid input's taps reach; the
+			// coin one carries its CoinIconController. The producer's dialogs hold the Button they
+			// hand their taps to, the producing one its ProducingDialog.
 			var produce = go.GetComponent(FindType("President.Grid.ProduceController", true));
 			foreach (var dialog in new[] { "startDialog", "producingDialog" })
 			{
@@ -75,13 +76,12 @@ namespace President.Player
 				Add(balloon, "Button");
 				if (dialog == "producingDialog") AddWired(balloon, "President.Grid.ProducingDialog");
 			}
-			foreach (var icon in new[] { "coinIcon", "itemIcon", "infoIcon" })
+			foreach (var balloon in go.GetComponents(handler).SelectMany(h => h.GetType().GetFields().Where(f => f.FieldType == typeof(GameObject) && f.Name.EndsWith("Icon")).Select(f => f.GetValue(h) as GameObject)))
 			{
-				var balloon = produce == null ? null : produce.GetType().GetField(icon).GetValue(produce) as GameObject;
 				if (balloon == null) continue;
 				balloon.AddComponent<Animator>();
-				if (icon == "coinIcon") Add(balloon, "President.Grid.CoinIconController");
-				var button = new GameObject("Button");
+				if (balloon.name == "coinIcon") Add(balloon, "President.Grid.CoinIconController");
+				var button = new GameObject(balloon.name);
 				button.transform.parent = balloon.transform;
 				button.layer = LayerMask.NameToLayer("Grid");
 				button.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1);

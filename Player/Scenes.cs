@@ -380,6 +380,13 @@ namespace President.Player
 					element = new GameObject(name);
 					element.transform.parent = gameUI.transform;
 				}
+				// A window (the buy-out's, the active skill's) is bound to its view model: it shows
+				// its commands' buttons.
+				if (name.EndsWith("_WINDOW"))
+				{
+					Add(element, "President.Binders.BindingContext");
+					element.AddComponent<CommandButtons>();
+				}
 				if (name == "BTN_MISSION") Add(element, "President.TransformMarker");
 				var component = Add(element, "GameUIElement");
 				component.GetType().GetField("behaviour").SetValue(component, Enum.Parse(behaviours, name));

@@ -193,5 +193,20 @@ namespace President.Tests.Unit
 			Assert.True(Go("wait 60\ntap b_BUILDING_SHOP_101\nwait 150\ntap b_BUILDING_SHOP_101\n", () => (long)user.coin > coin), "no coin collected");
 			Assert.False(((BuildingModel)Find(SHOP).model).isCollectable);
 		}
+
+		[Fact]
+		public void ABuildingsSkillIsUsedFromItsBalloon()
+		{
+			Assert.True(Play(Build("STORE_GROUP_COMMERCE", "BUILDING_SHOP", "320 400"), () => Find(SHOP) != null), "no shop: " + Scenes.CurrentMainState());
+			var shop = (BuildingModel)Find(SHOP).model;
+			Assert.True(Go("", () => shop.isCompletable) && Go(COMPLETE, () => shop.completed), "the shop was not built");
+
+			// Its skill's cool time run out, its balloon shows once its coin is collected; the
+			// balloon's window uses the skill.
+			Assert.True(Go("", () => shop.IsDisplayingActiveSkillBalloon && shop.isCollectable), "the skill was not offered");
+			Assert.True(Go("wait 60\ntap b_BUILDING_SHOP_101\nwait 100\ntap skillIcon\nwait 100\ntap OnUse\n", () => Scenes.CurrentMainState() == "StaffInvokeEffectState"), "the skill was not used: " + Scenes.CurrentMainState());
+			Assert.True(shop.abilities.OfType<BoostCoinAbilityModel>().Any());
+			Assert.False(shop.CanInvokeActiveSkill());
+		}
 	}
 }
