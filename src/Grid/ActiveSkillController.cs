@@ -61,7 +61,7 @@ namespace President.Grid
 
 		protected override void OnReleaseImpl()
 		{
-			building.balloon.RemoveBalloon(m_skillIconInstance);
+			m_skillIconInstance.SafeSetActive(false);
 		}
 	}
 }
