@@ -220,7 +220,7 @@ namespace President.Player
 			Input.SetMouse(m_point, true);
 			m_lift = true;
 			Console.WriteLine("tap {0} at ({1:0}, {2:0}){3}", name, m_point.x, m_point.y,
-				p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height ? ", off the screen (a drag scrolls the city)" : "");
+				p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height ? ", off the screen" : "");
 		}
 
 		void Drag(string points)
