@@ -198,6 +198,10 @@ namespace President.Tests.Unit
 			Send(panel, "OnSetTrain");
 			Assert.True(UnityEngine.Engine.RunUntil(() => train() != null && train().station.train.id == 2, 300), "the express does not run");
 			Assert.Equal(0, Session.current.user.items.GetCount(express));
+			// The server keeps it for the next login.
+			UnityEngine.Engine.RunFrames(120);
+			var city = m_start.m_server.users.all.Single().city;
+			Assert.Equal(2, Convert.ToInt32(((System.Collections.Generic.Dictionary<string, object>)((System.Collections.Generic.List<object>)city["stations"]).Single())["train"]));
 		}
 
 		[Fact]

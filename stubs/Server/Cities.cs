@@ -5,6 +5,7 @@ using System.Linq;
 using President.App;
 using President.Models;
 using President.Models.Defs;
+using President.Models.Skills;
 
 namespace President.Server
 {
@@ -302,6 +303,16 @@ namespace President.Server
 					case "Area_extend":
 						Extend(record, action);
 						break;
+					case "User_buyItem":
+					{
+						// An item bought in the shop; its coin comes off in the status reported.
+						var bought = (Dictionary<string, object>)action["item"];
+						AddItem(record, Convert.ToInt32(bought["itemId"]), Convert.ToInt32(bought["count"]));
+						break;
+					}
+					case "Building_setTrain":
+						SetTrain(record, action["hash"] as string, Convert.ToInt32(action["train"]));
+						break;
 					case "Scene_complete":
 						((List<object>)record.city["scenes"]).RemoveAll(x => Convert.ToInt32(x) == Convert.ToInt32(action["sceneId"]));
 						break;
@@ -517,15 +528,57 @@ namespace President.Server
 				}
 				record.productions.Remove(first);
 				var product = Def<BuildingProductItemDef>.Get(first.productItemId);
-				var items = Trees.List(User(record), "items");
-				var held = items.OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["itemId"]) == product.item.id);
-				if (held == null)
-				{
-					held = new Dictionary<string, object> { { "itemId", product.item.id }, { "count", 0 } };
-					items.Add(held);
-				}
-				held["count"] = Convert.ToInt32(held["count"]) + (int)product.count;
+				AddItem(record, product.item.id, (int)product.count);
 			}
+		}
+
+		/// <summary>
+		/// Adds count of the item to the player's depot (a negative count takes them out).
+		/// </summary>
+		private static void AddItem(UserRecord record, int itemId, int count)
+		{
+			var items = Trees.List(User(record), "items");
+			var held = items.OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["itemId"]) == itemId);
+			if (held == null)
+			{
+				held = new Dictionary<string, object> { { "itemId", itemId }, { "count", 0 } };
+				items.Add(held);
+			}
+			held["count"] = Convert.ToInt32(held["count"]) + count;
+		}
+
+		/// <summary>
+		/// The train set on a depot, which the login's stations hold: as SetTrainAction does, a
+		/// train other than the depot's default takes one of its items, and one replaced that was
+		/// not the default goes back to the depot of items.
+		/// </summary>
+		private void SetTrain(UserRecord record, string hash, int trainId)
+		{
+			var building = Find(record, hash);
+			var depot = building == null ? null : Def<BuildingDef>.SafeGet(Convert.ToInt32(building["buildingId"]));
+			var train = Def<TrainDef>.SafeGet(trainId);
+			var defaultTrain = depot == null ? null : depot.passiveSkills.OfType<RailwayDepotPassiveSkill>().Select(x => x.depotSkill.train).FirstOrDefault();
+			if (train == null || defaultTrain == null)
+			{
+				return;
+			}
+			var stations = Trees.List(record.city, "stations");
+			var station = stations.OfType<Dictionary<string, object>>().FirstOrDefault(x => (x["userBuildingHash"] as string) == hash);
+			var current = station == null ? defaultTrain : Def<TrainDef>.Get(Convert.ToInt32(station["train"]));
+			if (train.id != defaultTrain.id)
+			{
+				AddItem(record, train.item.id, -1);
+			}
+			if (current.id != defaultTrain.id)
+			{
+				AddItem(record, current.item.id, 1);
+			}
+			if (station == null)
+			{
+				station = new Dictionary<string, object> { { "userBuildingHash", hash } };
+				stations.Add(station);
+			}
+			station["train"] = trainId;
 		}
 
 		/// <summary>
