@@ -222,6 +222,16 @@ namespace President.Server
 						}
 						break;
 					}
+					case "Building_completeLevelUp":
+					{
+						// The building's level-up is over: it stands at the next level of the master data.
+						var building = Find(record, action["hash"] as string);
+						if (building != null && Def<BuildingParameterDef>.GetAll().Any(p => p.building.id == Convert.ToInt32(building["buildingId"]) && p.level == Convert.ToInt32(building["level"]) + 1))
+						{
+							building["level"] = Convert.ToInt32(building["level"]) + 1;
+						}
+						break;
+					}
 					case "Building_update":
 						Move(record, action);
 						break;
@@ -267,6 +277,7 @@ namespace President.Server
 						{
 							record.missionsCleared.Add(Convert.ToInt32(mission["missionId"]));
 							Trees.List(record.city, "missions").Remove(mission);
+							Reward(record, Def<MissionDef>.Get(Convert.ToInt32(mission["missionId"])).rewards);
 						}
 						break;
 					}
@@ -307,7 +318,7 @@ namespace President.Server
 					{
 						// An item bought in the shop; its coin comes off in the status reported.
 						var bought = (Dictionary<string, object>)action["item"];
-						AddItem(record, Convert.ToInt32(bought["itemId"]), Convert.ToInt32(bought["count"]));
+						Hold(record, Convert.ToInt32(bought["itemId"]), Convert.ToInt32(bought["count"]));
 						break;
 					}
 					case "Building_setTrain":
@@ -424,6 +435,8 @@ namespace President.Server
 				Convert.ToBoolean(action["rotation"]),
 				action["hash"] as string,
 				new Users.Ref(record.id));
+			// One that takes no time (a road) the client completes as it builds it.
+			building.completed = building.CanCompleteAutomatically();
 			Buildings(record).Add(BlankAnswers.Serialize(building));
 		}
 
@@ -528,14 +541,11 @@ namespace President.Server
 				}
 				record.productions.Remove(first);
 				var product = Def<BuildingProductItemDef>.Get(first.productItemId);
-				AddItem(record, product.item.id, (int)product.count);
+				Hold(record, product.item.id, (int)product.count);
 			}
 		}
 
-		/// <summary>
-		/// Adds count of the item to the player's depot (a negative count takes them out).
-		/// </summary>
-		private static void AddItem(UserRecord record, int itemId, int count)
+		private static void Hold(UserRecord record, int itemId, int count)
 		{
 			var items = Trees.List(User(record), "items");
 			var held = items.OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["itemId"]) == itemId);
@@ -545,6 +555,30 @@ namespace President.Server
 				items.Add(held);
 			}
 			held["count"] = Convert.ToInt32(held["count"]) + count;
+		}
+
+		/// <summary>
+		/// The rewards the client paid itself as it finished a mission (FinishMissionAction): its
+		/// items, buildings and points; its coin comes with the status, and gold is not given.
+		/// </summary>
+		private static void Reward(UserRecord record, List<Reward> rewards)
+		{
+			foreach (var reward in rewards)
+			{
+				if (reward is ItemReward)
+				{
+					Hold(record, ((ItemReward)reward).item.id, (int)((ItemReward)reward).value);
+				}
+				else if (reward is BuildingReward)
+				{
+					var param = ((BuildingReward)reward).building;
+					Store(record, param.building.id, param.level, ((BuildingReward)reward).value);
+				}
+				else if (reward is BattlePointReward)
+				{
+					User(record)["point"] = Convert.ToInt64(User(record)["point"]) + (int)((BattlePointReward)reward).value;
+				}
+			}
 		}
 
 		/// <summary>
@@ -567,11 +601,11 @@ namespace President.Server
 			var current = station == null ? defaultTrain : Def<TrainDef>.Get(Convert.ToInt32(station["train"]));
 			if (train.id != defaultTrain.id)
 			{
-				AddItem(record, train.item.id, -1);
+				Hold(record, train.item.id, -1);
 			}
 			if (current.id != defaultTrain.id)
 			{
-				AddItem(record, current.item.id, 1);
+				Hold(record, current.item.id, 1);
 			}
 			if (station == null)
 			{
