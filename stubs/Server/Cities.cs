@@ -5,6 +5,7 @@ using System.Linq;
 using President.App;
 using President.Models;
 using President.Models.Defs;
+using President.Models.Skills;
 
 namespace President.Server
 {
@@ -221,6 +222,16 @@ namespace President.Server
 						}
 						break;
 					}
+					case "Building_completeLevelUp":
+					{
+						// The building's level-up is over: it stands at the next level of the master data.
+						var building = Find(record, action["hash"] as string);
+						if (building != null && Def<BuildingParameterDef>.GetAll().Any(p => p.building.id == Convert.ToInt32(building["buildingId"]) && p.level == Convert.ToInt32(building["level"]) + 1))
+						{
+							building["level"] = Convert.ToInt32(building["level"]) + 1;
+						}
+						break;
+					}
 					case "Building_update":
 						Move(record, action);
 						break;
@@ -266,6 +277,7 @@ namespace President.Server
 						{
 							record.missionsCleared.Add(Convert.ToInt32(mission["missionId"]));
 							Trees.List(record.city, "missions").Remove(mission);
+							Reward(record, Def<MissionDef>.Get(Convert.ToInt32(mission["missionId"])).rewards);
 						}
 						break;
 					}
@@ -301,6 +313,16 @@ namespace President.Server
 					}
 					case "Area_extend":
 						Extend(record, action);
+						break;
+					case "User_buyItem":
+					{
+						// An item bought in the shop; its coin comes off in the status reported.
+						var bought = (Dictionary<string, object>)action["item"];
+						Hold(record, Convert.ToInt32(bought["itemId"]), Convert.ToInt32(bought["count"]));
+						break;
+					}
+					case "Building_setTrain":
+						SetTrain(record, action["hash"] as string, Convert.ToInt32(action["train"]));
 						break;
 					case "Scene_complete":
 						((List<object>)record.city["scenes"]).RemoveAll(x => Convert.ToInt32(x) == Convert.ToInt32(action["sceneId"]));
@@ -413,6 +435,8 @@ namespace President.Server
 				Convert.ToBoolean(action["rotation"]),
 				action["hash"] as string,
 				new Users.Ref(record.id));
+			// One that takes no time (a road) the client completes as it builds it.
+			building.completed = building.CanCompleteAutomatically();
 			Buildings(record).Add(BlankAnswers.Serialize(building));
 		}
 
@@ -517,15 +541,78 @@ namespace President.Server
 				}
 				record.productions.Remove(first);
 				var product = Def<BuildingProductItemDef>.Get(first.productItemId);
-				var items = Trees.List(User(record), "items");
-				var held = items.OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["itemId"]) == product.item.id);
-				if (held == null)
-				{
-					held = new Dictionary<string, object> { { "itemId", product.item.id }, { "count", 0 } };
-					items.Add(held);
-				}
-				held["count"] = Convert.ToInt32(held["count"]) + (int)product.count;
+				Hold(record, product.item.id, (int)product.count);
 			}
+		}
+
+		private static void Hold(UserRecord record, int itemId, int count)
+		{
+			var items = Trees.List(User(record), "items");
+			var held = items.OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["itemId"]) == itemId);
+			if (held == null)
+			{
+				held = new Dictionary<string, object> { { "itemId", itemId }, { "count", 0 } };
+				items.Add(held);
+			}
+			held["count"] = Convert.ToInt32(held["count"]) + count;
+		}
+
+		/// <summary>
+		/// The rewards the client paid itself as it finished a mission (FinishMissionAction): its
+		/// items, buildings and points; its coin comes with the status, and gold is not given.
+		/// </summary>
+		private static void Reward(UserRecord record, List<Reward> rewards)
+		{
+			foreach (var reward in rewards)
+			{
+				if (reward is ItemReward)
+				{
+					Hold(record, ((ItemReward)reward).item.id, (int)((ItemReward)reward).value);
+				}
+				else if (reward is BuildingReward)
+				{
+					var param = ((BuildingReward)reward).building;
+					Store(record, param.building.id, param.level, ((BuildingReward)reward).value);
+				}
+				else if (reward is BattlePointReward)
+				{
+					User(record)["point"] = Convert.ToInt64(User(record)["point"]) + (int)((BattlePointReward)reward).value;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The train set on a depot, which the login's stations hold: as SetTrainAction does, a
+		/// train other than the depot's default takes one of its items, and one replaced that was
+		/// not the default goes back to the depot of items.
+		/// </summary>
+		private void SetTrain(UserRecord record, string hash, int trainId)
+		{
+			var building = Find(record, hash);
+			var depot = building == null ? null : Def<BuildingDef>.SafeGet(Convert.ToInt32(building["buildingId"]));
+			var train = Def<TrainDef>.SafeGet(trainId);
+			var defaultTrain = depot == null ? null : depot.passiveSkills.OfType<RailwayDepotPassiveSkill>().Select(x => x.depotSkill.train).FirstOrDefault();
+			if (train == null || defaultTrain == null)
+			{
+				return;
+			}
+			var stations = Trees.List(record.city, "stations");
+			var station = stations.OfType<Dictionary<string, object>>().FirstOrDefault(x => (x["userBuildingHash"] as string) == hash);
+			var current = station == null ? defaultTrain : Def<TrainDef>.Get(Convert.ToInt32(station["train"]));
+			if (train.id != defaultTrain.id)
+			{
+				Hold(record, train.item.id, -1);
+			}
+			if (current.id != defaultTrain.id)
+			{
+				Hold(record, current.item.id, 1);
+			}
+			if (station == null)
+			{
+				station = new Dictionary<string, object> { { "userBuildingHash", hash } };
+				stations.Add(station);
+			}
+			station["train"] = trainId;
 		}
 
 		/// <summary>
