@@ -105,10 +105,11 @@ namespace President.Server
 		/// Takes the player to their area of the kind areaId: the area left is kept aside with its
 		/// buildings, and the one entered shown (the login holds the area the player is in). An
 		/// area of a kind the player has none of is opened when the kind is open and the player's
-		/// points reach its price, at its initial size with a head office. False when the move
+		/// points reach its price, at its initial size with a head office; one opened through a
+		/// building (buildingHash, a gate's) is that building's inner area. False when the move
 		/// cannot be made.
 		/// </summary>
-		public bool MoveArea(UserRecord record, int areaId)
+		public bool MoveArea(UserRecord record, int areaId, string buildingHash)
 		{
 			var def = Def<AreaDef>.SafeGet(areaId);
 			var user = User(record);
@@ -124,6 +125,10 @@ namespace President.Server
 				var area = new AreaModel(def, new UserModel(record.id, null));
 				area.range = def.initialSize;
 				target = new KeyValuePair<Dictionary<string, object>, List<object>>((Dictionary<string, object>)BlankAnswers.Serialize(area), new List<object> { HeadOffice(record, area) });
+				if (!string.IsNullOrEmpty(buildingHash))
+				{
+					target.Key["buildingHash"] = buildingHash;
+				}
 			}
 			record.otherAreas[current] = new KeyValuePair<Dictionary<string, object>, List<object>>((Dictionary<string, object>)Trees.List(record.city, "areas")[0], Buildings(record));
 			record.otherAreas.Remove(areaId);

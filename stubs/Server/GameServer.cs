@@ -366,7 +366,7 @@ namespace President.Server
 				case "/users/move-area":
 				case "/users/create-area":
 				{
-					var moved = m_cities.MoveArea(user, Convert.ToInt32(Param(parameters, "areaId", 0)));
+					var moved = m_cities.MoveArea(user, Convert.ToInt32(Param(parameters, "areaId", 0)), Convert.ToString(Param(parameters, "buildingHash", null)));
 					answer.data = path == "/users/move-area"
 						? new Dictionary<string, object> { { "success", moved ? 1 : 0 }, { "reason", moved ? string.Empty : "the area cannot be entered" } }
 						: (object)new Dictionary<string, object> { { "user", Trees.User(user) } };
