@@ -124,7 +124,7 @@ namespace President.Player
 			{
 				"levelup", "OnLevelUp", "levelup2", "OnLevelUp", "upgrade", "OnUpgrade", "upgrade2", "OnUpgrade",
 				"move", "BuildingMove", "storage", "BuildingStorage", "complete", "ConfirmBoostBuilding",
-				"full", "CoinBoostBuilding", "buyout", "BuildingBuyout", "stop", "ConfirmCancelBuilding",
+				"full", "CoinBoostBuilding", "buyout", "ShowNpcPurchase", "stop", "ConfirmCancelBuilding",
 				"recovery", "ConfirmRecoveryBuilding",
 			};
 			for (int i = 0; i < commands.Length; i += 2)
