@@ -5,6 +5,7 @@ using System.Linq;
 using President.App;
 using President.Models;
 using President.Models.Defs;
+using President.Models.Skills;
 
 namespace President.Server
 {
@@ -104,10 +105,11 @@ namespace President.Server
 		/// Takes the player to their area of the kind areaId: the area left is kept aside with its
 		/// buildings, and the one entered shown (the login holds the area the player is in). An
 		/// area of a kind the player has none of is opened when the kind is open and the player's
-		/// points reach its price, at its initial size with a head office. False when the move
+		/// points reach its price, at its initial size with a head office; one opened through a
+		/// building (buildingHash, a gate's) is that building's inner area. False when the move
 		/// cannot be made.
 		/// </summary>
-		public bool MoveArea(UserRecord record, int areaId)
+		public bool MoveArea(UserRecord record, int areaId, string buildingHash)
 		{
 			var def = Def<AreaDef>.SafeGet(areaId);
 			var user = User(record);
@@ -123,6 +125,10 @@ namespace President.Server
 				var area = new AreaModel(def, new UserModel(record.id, null));
 				area.range = def.initialSize;
 				target = new KeyValuePair<Dictionary<string, object>, List<object>>((Dictionary<string, object>)BlankAnswers.Serialize(area), new List<object> { HeadOffice(record, area) });
+				if (!string.IsNullOrEmpty(buildingHash))
+				{
+					target.Key["buildingHash"] = buildingHash;
+				}
 			}
 			record.otherAreas[current] = new KeyValuePair<Dictionary<string, object>, List<object>>((Dictionary<string, object>)Trees.List(record.city, "areas")[0], Buildings(record));
 			record.otherAreas.Remove(areaId);
@@ -325,6 +331,16 @@ namespace President.Server
 					}
 					case "Area_extend":
 						Extend(record, action);
+						break;
+					case "User_buyItem":
+					{
+						// An item bought in the shop; its coin comes off in the status reported.
+						var bought = (Dictionary<string, object>)action["item"];
+						Hold(record, Convert.ToInt32(bought["itemId"]), Convert.ToInt32(bought["count"]));
+						break;
+					}
+					case "Building_setTrain":
+						SetTrain(record, action["hash"] as string, Convert.ToInt32(action["train"]));
 						break;
 					case "Scene_complete":
 						((List<object>)record.city["scenes"]).RemoveAll(x => Convert.ToInt32(x) == Convert.ToInt32(action["sceneId"]));
@@ -581,6 +597,40 @@ namespace President.Server
 					User(record)["point"] = Convert.ToInt64(User(record)["point"]) + (int)((BattlePointReward)reward).value;
 				}
 			}
+		}
+
+		/// <summary>
+		/// The train set on a depot, which the login's stations hold: as SetTrainAction does, a
+		/// train other than the depot's default takes one of its items, and one replaced that was
+		/// not the default goes back to the depot of items.
+		/// </summary>
+		private void SetTrain(UserRecord record, string hash, int trainId)
+		{
+			var building = Find(record, hash);
+			var depot = building == null ? null : Def<BuildingDef>.SafeGet(Convert.ToInt32(building["buildingId"]));
+			var train = Def<TrainDef>.SafeGet(trainId);
+			var defaultTrain = depot == null ? null : depot.passiveSkills.OfType<RailwayDepotPassiveSkill>().Select(x => x.depotSkill.train).FirstOrDefault();
+			if (train == null || defaultTrain == null)
+			{
+				return;
+			}
+			var stations = Trees.List(record.city, "stations");
+			var station = stations.OfType<Dictionary<string, object>>().FirstOrDefault(x => (x["userBuildingHash"] as string) == hash);
+			var current = station == null ? defaultTrain : Def<TrainDef>.Get(Convert.ToInt32(station["train"]));
+			if (train.id != defaultTrain.id)
+			{
+				Hold(record, train.item.id, -1);
+			}
+			if (current.id != defaultTrain.id)
+			{
+				Hold(record, current.item.id, 1);
+			}
+			if (station == null)
+			{
+				station = new Dictionary<string, object> { { "userBuildingHash", hash } };
+				stations.Add(station);
+			}
+			station["train"] = trainId;
 		}
 
 		/// <summary>
