@@ -85,7 +85,8 @@ namespace President.Player
 		/// call get a button each. Each list of view models that the model holds is listed by a
 		/// ListBinder whose items are "Player/ListItem"; a list item names itself after its item
 		/// (the model's name, or else its title or user name). A panel's buttons take the free places of a grid over the screen,
-		/// an item's buttons lines of four from its left.
+		/// an item's buttons lines of four from its left, and those of a prefab in the city (the gold mine)
+		/// the same lines on the Grid layer, where the grid input's taps reach them.
 		/// </summary>
 		public class CommandButtons : President.Binders.Binder
 		{
@@ -95,7 +96,7 @@ namespace President.Player
 			static readonly FieldInfo s_command = typeof(Commander).GetField("m_command", BindingFlags.Instance | BindingFlags.NonPublic);
 			static readonly FieldInfo s_isArgs = typeof(ClickCommander).GetField("m_isArgs", BindingFlags.Instance | BindingFlags.NonPublic);
 
-			public bool item;
+			public bool item, city;
 
 			Type m_type;
 			List<GameObject> m_made = new List<GameObject>();
@@ -138,7 +139,8 @@ namespace President.Player
 					SetField(commander, "m_command", command);
 					if (args && !keyboard) s_isArgs.SetValue(commander, true);
 					button.SetActive(true);
-					if (!item) Place(button);
+					if (city) button.layer = LayerMask.NameToLayer("Grid");
+					if (!item && !city) Place(button);
 					else button.transform.localPosition = new Vector3(160 * (m_made.Count % 4), m_bottom = -STEP * (m_made.Count / 4), 0);
 					m_made.Add(button);
 				}

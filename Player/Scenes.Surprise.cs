@@ -14,6 +14,7 @@ namespace President.Player
 			Engine.RegisterPrefab("Etc/SurpriseGoldMine", go =>
 			{
 				Add(go, "President.Binders.BindingContext");
+				go.AddComponent<CommandButtons>().city = true;
 				var type = FindType("President.Grid.GoldMine", true);
 				var mines = System.Array.CreateInstance(type, 2);
 				for (int i = 0; i < mines.Length; i++)

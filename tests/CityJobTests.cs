@@ -155,10 +155,9 @@ namespace President.Tests.Unit
 			var mine = Assert.IsType<Grid.SurpriseGoldMine>(Session.current.surpriseObject);
 			Assert.Contains(Grid.GridFacade.Instance.virtualBuildings.buildings, x => x.model.def.id == 378);
 
-			// Its balloon sends the call for help and goes.
-			var context = mine.GetComponent<Binders.BindingContext>();
-			context.Invoke("OnBalloon");
-			Assert.False(((ViewModels.SurpriseViewModel)context.viewModel).isShowBalloon);
+			// Its balloon's tap sends the call for help, and the balloon goes.
+			var balloon = (ViewModels.SurpriseViewModel)mine.GetComponent<Binders.BindingContext>().viewModel;
+			Assert.True(Go("wait 30\ntap OnBalloon\n", () => !balloon.isShowBalloon), "the balloon was not tapped");
 		}
 
 		[Fact]
