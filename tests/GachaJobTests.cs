@@ -22,8 +22,8 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// The roulette's draw (as in SocialJobTests) plays its stage to the end; a touch then
-		/// shows the result, whose back button returns to the shop.
+		/// The roulette's draw (as in SocialJobTests), paid with the wood a farm's tap collects, plays
+		/// its stage to the end; a touch then shows the result, whose back button returns to the shop.
 		/// </summary>
 		[Fact]
 		public void TheRoulettesShowEndsInItsResultAndBackInTheShop()
@@ -31,8 +31,13 @@ namespace President.Tests.Unit
 			m_social.Relogin("Alice", record =>
 			{
 				Trees.List(record.city, "scenes").RemoveAll(x => Convert.ToInt32(x) == Def<SceneDef>.GetAll().Single(d => d.name == "TUTORIAL_ROULETTE_INSTRUCTION").id);
-				Trees.List(Trees.User(record), "items").Add(new System.Collections.Generic.Dictionary<string, object> { { "itemId", 1 }, { "count", 1 } });
+				// A farm built an hour ago, whose piece of wood is ripe.
+				var farm = new Models.BuildingModel(Def<BuildingDef>.Get(152).defaultParam, 13, 26, false, "farm", new Models.Users.Ref(record.id));
+				farm.completed = true;
+				farm.collectedAt = farm.collectedAt.AddHours(-1);
+				Trees.List(record.city, "buildings").Add(BlankAnswers.Serialize(farm));
 			});
+			Assert.True(SocialJobTests.Taps("wait 100\ntap b_BUILDING_FARM_152\n", () => Models.Session.current.user.items.GetCount(Def<ItemDef>.Get(1)) > 0), "no wood");
 			Assert.True(SocialJobTests.Taps("wait 300\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_GACHA\nwait 100\ntap OnGacha\nwait 100\ntap Ok\n",
 				() => GachaManager.Instance != null && GachaManager.Instance.IsComplete()), "no show: " + Scenes.CurrentMainState());
 			Assert.True(SocialJobTests.Taps("wait 10\ntap 320 480\n", () => Scenes.CurrentMainState() == "GachaResultState"), "no result: " + Scenes.CurrentMainState());
