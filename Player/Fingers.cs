@@ -219,8 +219,7 @@ namespace President.Player
 			Input.SetTouches(Touch(TouchPhase.Began));
 			Input.SetMouse(m_point, true);
 			m_lift = true;
-			Console.WriteLine("tap {0} at ({1:0}, {2:0}){3}", name, m_point.x, m_point.y,
-				p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height ? ", off the screen (a drag scrolls the city)" : "");
+			Console.WriteLine("tap {0} at ({1:0}, {2:0}){3}", name, m_point.x, m_point.y, OnScreen(camera, target) ? "" : ", off the screen (a drag scrolls the city)");
 		}
 
 		void Drag(string points)
@@ -248,14 +247,21 @@ namespace President.Player
 			return new UnityEngine.Touch { fingerId = 0, position = m_point, phase = phase, tapCount = 1 };
 		}
 
+		/// <summary>
+		/// The object of that name, one on the screen before one off it (a panel hidden for another
+		/// keeps its buttons, off the screen).
+		/// </summary>
 		static GameObject Find(string name)
 		{
 			var path = name.Split('/');
-			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
-			{
-				if (Matches(go.transform, path)) return go;
-			}
-			return null;
+			var found = UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Where(go => Matches(go.transform, path)).ToList();
+			return found.FirstOrDefault(go => OnScreen(CameraOf(go), go)) ?? found.FirstOrDefault();
+		}
+
+		static bool OnScreen(Camera camera, GameObject go)
+		{
+			var p = camera == null ? Vector3.zero : camera.WorldToScreenPoint(go.transform.position);
+			return camera != null && p.x >= 0 && p.y >= 0 && p.x <= Screen.width && p.y <= Screen.height;
 		}
 
 		static bool Matches(Transform t, string[] path)

@@ -1,5 +1,6 @@
-// Part of the Player: the shop's list item, the building shown while placing one and the buttons
-// that confirm the placement, which Unity would read from their prefabs and from the scene "game".
+// Part of the Player: the shop's list item, the building shown while placing one, the buttons
+// that confirm the placement and the spinners of the purchase's birthday, which Unity would read
+// from their prefabs and from the scene "game".
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,6 +53,53 @@ namespace President.Player
 				Add(go, "President.Binders.BindingContext");
 				Add(go, "ExchangeTab");
 				SetField(Add(UIButton(go, "PurchaseButton"), "President.Binders.ClickCommander"), "m_command", "Purchase");
+			});
+			// A panel whose prefab holds spinners (BirthPanel's year and month, which the purchase's
+			// birthday asks for): each lists its view model's list named after it (m_yearSpinner:
+			// years) through a SpinnerBinder, over a grid of its slots side by side, and reports the
+			// item it turns to to the panel's OnUpdate... (OnUpdateYear). An item is named after the
+			// number it shows and hands its Button to the panel's OnClickItem, which turns to it.
+			foreach (var type in s_gameAssembly.GetTypes().Where(t => typeof(Panel).IsAssignableFrom(t) && SerializedFields(t).Any(f => f.FieldType == typeof(Spinner))))
+			{
+				Engine.RegisterPrefab("Panels/" + type.Name, go =>
+				{
+					Add(go, "President.Binders.BindingContext");
+					var panel = (Component)go.AddComponent(type);
+					Wire(panel, panel, 0);
+					var spinners = SerializedFields(type).Where(f => f.FieldType == typeof(Spinner)).Select(f => (Spinner)f.GetValue(panel)).ToList();
+					foreach (var spinner in spinners)
+					{
+						var name = spinner.name.Replace("Spinner", string.Empty);
+						SetField(spinner, "Receiver", go);
+						SetField(spinner, "Method", "OnUpdate" + char.ToUpper(name[0]) + name.Substring(1));
+						SetField(spinner, "SpinDamping", AnimationCurve.Linear(0, 0, 1, 1));
+						SetField(spinner, "ScrollToSpeed", 2f);
+						spinner.InvisiablePosition.localPosition = new Vector3(0, -2000, 0);
+						// 40 slots, four a row in the items' order, the chosen one in the 21st: the 20 items
+						// before it and 18 after it are in reach (the last slot is filled only as it turns).
+						spinner.SpinPosition = new Transform[40];
+						for (var i = 0; i < spinner.SpinPosition.Length; i++)
+						{
+							var slot = spinner.SpinPosition[(i + 20) % 40] = new GameObject("Slot" + i).transform;
+							slot.parent = spinner.transform;
+							slot.localPosition = new Vector3(-290 + 320 * spinners.IndexOf(spinner) + 75 * (i % 4), -60 - 48 * (i / 4), 0);
+						}
+						var binder = Add(spinner.gameObject, "President.Binders.SpinnerBinder");
+						SetField(binder, "m_targetPath", name + "s");
+						SetField(binder, "m_itemPrefab", Resources.Load("Player/SpinnerItem"));
+					}
+					UseUICamera(panel);
+				});
+			}
+			Engine.RegisterPrefab("Player/SpinnerItem", go =>
+			{
+				go.layer = LayerMask.NameToLayer("GameUI");
+				go.AddComponent<BoxCollider>().size = new Vector3(70, 44, 1);
+				go.AddComponent<Button>();
+				Add(go, "President.Binders.BindingContext");
+				go.AddComponent<SpinnerItem>();
+				go.AddComponent<NamedAfterItem>();
+				go.AddComponent<SpinnerItemClick>();
 			});
 			// The building a bought one shows while it is placed is a building view as the city's are.
 			Engine.RegisterPrefab("Player/TemporaryBuilding", BuildingView);
@@ -154,8 +202,20 @@ namespace President.Player
 	}
 
 	/// <summary>
+	/// An item of a panel's spinner: a click hands its Button to the panel's OnClickItem.
+	/// </summary>
+	public class SpinnerItemClick : MonoBehaviour
+	{
+		void Awake()
+		{
+			var button = GetComponent<Button>();
+			button.OnClicked += () => GetComponentInParent<Panel>().gameObject.SendMessage("OnClickItem", button);
+		}
+	}
+
+	/// <summary>
 	/// Names its object after the shop item that the BindingContext above it shows (its name,
-	/// "BUILDING_HOUSE"), so a tap can pick the item.
+	/// "BUILDING_HOUSE", or the number it shows, "1985"), so a tap can pick the item.
 	/// </summary>
 	public class NamedAfterItem : MonoBehaviour
 	{
@@ -166,7 +226,7 @@ namespace President.Player
 				var context = t.gameObject.GetComponent(Type.GetType("President.Binders.BindingContext, President"));
 				if (context == null) continue;
 				var model = context.GetType().GetProperty("viewModel").GetValue(context);
-				var property = model == null ? null : model.GetType().GetProperty("name") ?? model.GetType().GetProperty("itemName");
+				var property = model == null ? null : model.GetType().GetProperty("name") ?? model.GetType().GetProperty("itemName") ?? model.GetType().GetProperty("numberText");
 				var name = property == null ? null : property.GetValue(model) as string;
 				if (!string.IsNullOrEmpty(name)) gameObject.name = name;
 				return;

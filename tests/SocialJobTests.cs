@@ -265,13 +265,12 @@ namespace President.Tests.Unit
 			Context("BirthDescriptionPanel").Invoke("OnClose", null);
 			Engine.RunFrames(30);
 
-			// An adult's birthday, as the birthday's confirmation sends it: the server refuses the
-			// pack, and the alert's OK closes the shop.
-			var done = false;
-			new Models.Apis.SetBirthDay(1990, 1).Request((Error e, BirthModel birth) => { Session.current.user.birth = birth; done = true; });
-			Assert.True(Engine.RunUntil(() => done, 600) && Session.current.user.birth.canPurchase, "no birthday kept");
-			pack().Invoke("Purchase", null);
-			Assert.True(Engine.RunUntil(() => PanelManager.Instance.HasPanel("GeneralAlertPanel"), 600), "no refusal: " + Scenes.CurrentMainState());
+			// Asked again, an adult's birthday is picked on the spinners (April 1985) and confirmed:
+			// the server refuses the pack, and the alert's OK closes the shop.
+			Assert.True(Taps("tap PurchaseButton\nwait 100\ntap BirthDescriptionPanel/OnNext\nwait 100\ntap 1985\nwait 150\ntap monthSpinner/04\nwait 150\n"
+				+ "tap BirthPanel/OnNext\nwait 100\ntap BirthConfirmPanel/OnNext\n", () => PanelManager.Instance.HasPanel("GeneralAlertPanel")),
+				"no refusal: " + Scenes.CurrentMainState());
+			Assert.True(Session.current.user.birth.canPurchase, "no adult's birthday kept");
 			Assert.Equal(0L, (long)Session.current.user.gold);
 			Assert.True(Taps("tap okButton\n", () => !PanelManager.Instance.HasPanel("BuildPanel")), "the shop stays open");
 		}
