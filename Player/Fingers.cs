@@ -219,7 +219,7 @@ namespace President.Player
 			Input.SetTouches(Touch(TouchPhase.Began));
 			Input.SetMouse(m_point, true);
 			m_lift = true;
-			Console.WriteLine("tap {0} at ({1:0}, {2:0}){3}", name, m_point.x, m_point.y, OnScreen(camera, target) ? "" : ", off the screen (a drag scrolls the city)");
+			Console.WriteLine("tap {0} at ({1:0}, {2:0}){3}", name, m_point.x, m_point.y, OnScreen(camera, target) ? "" : ", off the screen");
 		}
 
 		void Drag(string points)
