@@ -47,16 +47,17 @@ namespace President.Player
 		/// <summary>
 		/// A part that the wiring makes: a component whose code binds a view model through the
 		/// BindingContext of its own object (PvPRankTab), or writes through the TextMesh there
-		/// (TextMeshHelper), gets it, as its prefab would hold; a prefab (a field named ...Prefab)
-		/// or a binder (MultiPlayLogWindowBinder, which its prefab holds whole, with its scroller)
-		/// whose parts lie deeper than the wiring goes has them wired as a scene object's (not those
-		/// of prefabs or binders within it).
+		/// (TextMeshHelper, whose `textMesh` its callers read unchecked: the podium's names), gets
+		/// it, as its prefab would hold; a prefab (a field named ...Prefab) or a binder
+		/// (MultiPlayLogWindowBinder, which its prefab holds whole, with its scroller) whose parts
+		/// lie deeper than the wiring goes has them wired as a scene object's (not those of prefabs
+		/// or binders within it).
 		/// </summary>
 		static void PrefabPart(Component c, string field, int depth)
 		{
 			foreach (var own in new[] { typeof(BindingContext), typeof(TextMesh) })
 			{
-				if (Takes(c.GetType(), own) && c.gameObject.GetComponent(own) == null) c.gameObject.AddComponent(own);
+				if ((Takes(c.GetType(), own) || c is TextMeshHelper && own == typeof(TextMesh)) && c.gameObject.GetComponent(own) == null) c.gameObject.AddComponent(own);
 			}
 			if (s_prefab || depth + 1 < WIRE_DEPTH || !field.EndsWith("Prefab") && !(c is President.Binders.Binder)) return;
 			s_prefab = true;

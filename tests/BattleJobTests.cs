@@ -102,14 +102,33 @@ namespace President.Tests.Unit
 		}
 	
 		[Fact]
-		public void ThePvPUnlockScenesPseudoLoginStartsItsPseudoBattle()
+		public void ThePvPUnlockScenesPseudoBattleEndsInItsResultAndCompletesTheScene()
 		{
 			// The scene of the PvP unlock (level 5), as the tutorial plays it: its PSEUDO_LOGIN
 			// builds the scripted battle against the pseudo rival, which its start shows.
-			Assert.True(Play(StartTests.NAME, () => Scenes.CurrentMainState() == "InGameState" && !Tutorial.TutorialController.Instance.processing), "no game");
-			Tutorial.TutorialController.Instance.ExecuteTutorial(Models.Defs.SceneDef.Get("TUTORIAL_PVP_UNLOCK_INSTRUCTION").instructions);
-			Assert.True(Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState" && Session.current.isPseudo, 1200), "no pseudo battle: " + Scenes.CurrentMainState());
+			Func<int, bool> pending = id => Server.Trees.List(m_start.m_server.users.all.Single().city, "scenes").Any(x => Convert.ToInt32(x) == id);
+			Assert.True(Play(StartTests.NAME, () => JoinTests.InCity() && !pending(Def<Models.Defs.SceneDef>.GetAll().Min(x => x.id))), "no game");
+			var scene = Models.Defs.SceneDef.Get("TUTORIAL_PVP_UNLOCK_INSTRUCTION");
+			Tutorial.TutorialController.Instance.ExecuteTutorial(scene.instructions);
+			Assert.True(Engine.RunUntil(() => Scenes.CurrentMainState() == "PvPStartState", 1200), "no pseudo battle: " + Scenes.CurrentMainState());
+			Assert.True(Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState", 1200), "no pseudo battle: " + Scenes.CurrentMainState());
+			Assert.True(Session.current.isPseudo);
 			Assert.Contains(Session.current.allUsers, x => x.name == "PSEUDO_RIVAL");
+
+			// Its 180 s (the frames' time, here run ten times as fast) end in the pseudo result,
+			// whose podium ranks the two and completes the scene; then the city again.
+			Time.timeScale = 10;
+			try
+			{
+				Assert.True(Engine.RunUntil(() => PanelManager.Instance.HasPanel("PvPResultPodiumPanel"), 1200), "no result: " + Scenes.CurrentMainState());
+			}
+			finally
+			{
+				Time.timeScale = 1;
+			}
+			Assert.Equal("PseudoResultState", Scenes.CurrentMainState());
+			Assert.True(Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState" && !Session.current.isMulti, 1200), "not home: " + Scenes.CurrentMainState());
+			Assert.True(Engine.RunUntil(() => !pending(scene.id), 300), "the scene is not complete");
 		}
 	}
 }

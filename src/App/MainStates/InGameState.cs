@@ -121,8 +121,8 @@ namespace President.App.MainStates
 				var session = Session.current;
 				if (session.isMulti && session.isFinished)
 				{
-					if (session.isTeamMulti || session.isNpcMulti) Enter<TeamFinishEffectState>();
-					else if (session.isPseudo) Enter<PseudoResultState>();
+					if (session.isPseudo) Enter<PseudoResultState>();
+					else if (session.isTeamMulti || session.isNpcMulti) Enter<TeamFinishEffectState>();
 					else Enter<ResultState>();
 					yield break;
 				}
