@@ -65,8 +65,9 @@ namespace President.Player
 				mine.GetType().GetField("host").SetValue(mine, null);
 			}
 			// A handler's icons (the producer's, the active skill's) are balloons over the building:
-			// an Animator and a button named after the icon that the grid input's taps reach; the
-			// coin one carries its CoinIconController. The producer's dialogs hold the Button they
+			// an Animator and a button named after the icon that the grid input's taps reach; each
+			// carries the controller named after it (coinIcon a CoinIconController, itemIcon an
+			// ItemIconController). The producer's dialogs hold the Button they
 			// hand their taps to, the producing one its ProducingDialog.
 			var produce = go.GetComponent(FindType("President.Grid.ProduceController", true));
 			foreach (var dialog in new[] { "startDialog", "producingDialog" })
@@ -80,7 +81,8 @@ namespace President.Player
 			{
 				if (balloon == null) continue;
 				balloon.AddComponent<Animator>();
-				if (balloon.name == "coinIcon") Add(balloon, "President.Grid.CoinIconController");
+				var controller = "President.Grid." + char.ToUpper(balloon.name[0]) + balloon.name.Substring(1) + "Controller";
+				if (FindType(controller, false) != null) Add(balloon, controller);
 				var button = new GameObject(balloon.name);
 				button.transform.parent = balloon.transform;
 				button.layer = LayerMask.NameToLayer("Grid");
