@@ -55,6 +55,11 @@ namespace President.Player
 
 		public void Start()
 		{
+			// A new hand begins with its fingers lifted and no key held, whatever a hand before it
+			// in the same process left down (tests play many).
+			Input.SetTouches();
+			Input.SetMouse(Input.mousePosition, false);
+			Input.SetKey(KeyCode.Escape, false);
 			var thread = new Thread(Read) { IsBackground = true, Name = "fingers" };
 			thread.Start();
 		}

@@ -33,21 +33,35 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// Plays the taps on at the pace of the wall clock until done (a minute at most).
+		/// Plays the taps on at the pace of the wall clock until done (a minute at most); what they
+		/// and the game printed is kept in taps for a failure's message.
 		/// </summary>
 		internal static bool Go(string taps, Func<bool> done)
 		{
 			var fingers = new Fingers(new StringReader(taps));
 			fingers.Start();
 			var clock = Stopwatch.StartNew();
-			while (clock.Elapsed.TotalSeconds < 60 && !done())
+			var log = new StringWriter();
+			var output = Console.Out;
+			Console.SetOut(log);
+			try
 			{
-				fingers.Apply();
-				Engine.Step();
-				Thread.Sleep(10);
+				while (clock.Elapsed.TotalSeconds < 60 && !done())
+				{
+					fingers.Apply();
+					Engine.Step();
+					Thread.Sleep(10);
+				}
+			}
+			finally
+			{
+				Console.SetOut(output);
+				printed = log.ToString();
 			}
 			return done();
 		}
+
+		internal static string printed;
 
 		/// <summary>A new mayor in the city, then the taps on at the wall clock's pace until done.</summary>
 		static bool Play(string taps, Func<bool> done)
@@ -203,7 +217,7 @@ namespace President.Tests.Unit
 			// Its skill's cool time run out, its balloon shows once its coin is collected; the
 			// balloon's window uses the skill.
 			Assert.True(Go("", () => shop.IsDisplayingActiveSkillBalloon && shop.isCollectable), "the skill was not offered");
-			Assert.True(Go("wait 60\ntap b_BUILDING_SHOP_101\nwait 100\ntap skillIcon\nwait 100\ntap OnUse\n", () => Scenes.CurrentMainState() == "StaffInvokeEffectState"), "the skill was not used: " + Scenes.CurrentMainState());
+			Assert.True(Go("wait 60\ntap b_BUILDING_SHOP_101\nwait 100\ntap skillIcon\nwait 100\ntap OnUse\n", () => Scenes.CurrentMainState() == "StaffInvokeEffectState"), "the skill was not used: " + Scenes.CurrentMainState() + "\n" + printed);
 			Assert.True(shop.abilities.OfType<BoostCoinAbilityModel>().Any());
 			Assert.False(shop.CanInvokeActiveSkill());
 		}

@@ -51,21 +51,9 @@ namespace President.Tests.Unit
 			var user = Grid.GridFacade.Instance.currentUser;
 			var road = Def<Models.Defs.BuildingParameterDef>.Get(11);
 			user.storageBuildings.Add(road);
-			// The taps' lines and the game's log are kept for the message, should the road stay.
-			var log = new System.IO.StringWriter();
-			var output = Console.Out;
-			Console.SetOut(log);
-			bool placed;
-			try
-			{
-				placed = CityJobTests.Go("tap BtnBuildingModity\nwait 30\ntap STORAGE\ntap OnStorageTab\ntap BUILDING_ROAD/OnSelect\ntap OnTake\ntap Attept\n",
-					() => user.storageBuildings.Count(road) == 0 && user.buildings.Any(x => x.buildingParam == road));
-			}
-			finally
-			{
-				Console.SetOut(output);
-			}
-			Assert.True(placed, "the road was not placed: " + Scenes.CurrentMainState() + "\n" + log);
+			Assert.True(CityJobTests.Go("tap BtnBuildingModity\nwait 30\ntap STORAGE\ntap OnStorageTab\ntap BUILDING_ROAD/OnSelect\ntap OnTake\ntap Attept\n",
+				() => user.storageBuildings.Count(road) == 0 && user.buildings.Any(x => x.buildingParam == road)),
+				"the road was not placed: " + Scenes.CurrentMainState() + "\n" + CityJobTests.printed);
 		}
 
 		[Fact]
