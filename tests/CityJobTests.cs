@@ -217,7 +217,7 @@ namespace President.Tests.Unit
 			// Its skill's cool time run out, its balloon shows once its coin is collected; the
 			// balloon's window uses the skill.
 			Assert.True(Go("", () => shop.IsDisplayingActiveSkillBalloon && shop.isCollectable), "the skill was not offered");
-			Assert.True(Go("wait 60\ntap b_BUILDING_SHOP_101\nwait 100\ntap skillIcon\nwait 100\ntap OnUse\n", () => Scenes.CurrentMainState() == "StaffInvokeEffectState"), "the skill was not used: " + Scenes.CurrentMainState() + "\n" + printed);
+			Assert.True(Go("wait 60\ntap b_BUILDING_SHOP_101\nwait 100\ntap skillIcon\nwait 100\ntap ACTIVESKILL_WINDOW/OnUse\n", () => Scenes.CurrentMainState() == "StaffInvokeEffectState"), "the skill was not used: " + Scenes.CurrentMainState() + "\n" + printed);
 			Assert.True(shop.abilities.OfType<BoostCoinAbilityModel>().Any());
 			Assert.False(shop.CanInvokeActiveSkill());
 		}
