@@ -45,13 +45,14 @@ namespace President.Tests.Unit
 		public void AStoredBuildingsCellTakesItOutAndPlacesIt()
 		{
 			// A road goes into the new city's storage once the city is shown; its cell in the storage
-			// screen (its tab, which the storage keeps from its last showing, chosen) is selected,
-			// taken out and placed with the placement's OK.
+			// screen is selected, taken out and placed with the placement's OK.
 			Assert.True(StartTests.Play(StartTests.NAME, JoinTests.InCity), "not in the city: " + Scenes.CurrentMainState());
 			var user = Grid.GridFacade.Instance.currentUser;
 			var road = Def<Models.Defs.BuildingParameterDef>.Get(11);
 			user.storageBuildings.Add(road);
-			Assert.True(CityJobTests.Go("tap BtnBuildingModity\nwait 30\ntap STORAGE\ntap OnStorageTab\ntap BUILDING_ROAD/OnSelect\ntap OnTake\ntap Attept\n",
+			// The storage opens on the tab it showed last, which a process keeps: a new one's.
+			ViewModels.PanelStorage.PanelStorageViewModel.s_tabType = ViewModels.PanelStorage.PanelStorageViewModel.TabType.BUILDING;
+			Assert.True(CityJobTests.Go("tap BtnBuildingModity\nwait 30\ntap STORAGE\ntap BUILDING_ROAD/OnSelect\ntap OnTake\ntap Attept\n",
 				() => user.storageBuildings.Count(road) == 0 && user.buildings.Any(x => x.buildingParam == road)),
 				"the road was not placed: " + Scenes.CurrentMainState() + "\n" + CityJobTests.printed);
 		}
