@@ -323,8 +323,11 @@ namespace President.Player
 			void Place(GameObject button)
 			{
 				var hud = GameUI.Instance;
+				// A part of the HUD (a window) keeps off the HUD's buttons, those shown later too.
+				var part = hud != null && hud.gameObject != gameObject && transform.IsChildOf(hud.transform);
 				var others = GetComponentsInChildren<BoxCollider>(true).Concat(FindObjectsOfType(typeof(BoxCollider)).Cast<BoxCollider>()
 					.Where(c => hud == null || hud.gameObject == gameObject || !c.transform.IsChildOf(hud.transform)))
+					.Concat(part ? hud.GetComponentsInChildren<BoxCollider>(true) : new BoxCollider[0])
 					.Where(c => c.gameObject != button && c.gameObject.layer == button.layer).ToList();
 				var panel = GetComponentInParent<PanelBase>();
 				for (var i = 0; ; i++)
