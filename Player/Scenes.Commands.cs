@@ -133,11 +133,14 @@ namespace President.Player
 					// an OnInput... one the text of the keyboard its button opens (a KeyboardCommander).
 					var args = m_type.GetField(command, MEMBERS) != null && m_type.GetField(command, MEMBERS).FieldType == typeof(CommandWithArg);
 					var keyboard = args && command.StartsWith("OnInput");
-					button.SetActive(!args);
+					// One the model says when it can be sent (canReceiveReward: OnReceiveReward) shows only then (an ActiveBinder).
+					var can = m_type.GetProperty("can" + command.Substring(2), MEMBERS);
+					button.SetActive(!args && (can == null || can.PropertyType != typeof(bool)));
 					if (keyboard) button.AddComponent<Keyboard>();
 					var commander = keyboard ? (Commander)button.AddComponent<KeyboardCommander>() : button.AddComponent<ClickCommander>();
 					SetField(commander, "m_command", command);
 					if (args && !keyboard) s_isArgs.SetValue(commander, true);
+					if (can != null && can.PropertyType == typeof(bool)) SetField(button.AddComponent<ActiveBinder>(), "m_targetPath", can.Name);
 					button.SetActive(true);
 					if (city) button.layer = LayerMask.NameToLayer("Grid");
 					if (!item && !city) Place(button);

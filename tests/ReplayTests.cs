@@ -98,5 +98,29 @@ namespace President.Tests.Unit
 			Assert.True(CityJobTests.Go("wait 100\ntap okButton\nwait 100\ntap AgreeToggle\nwait 10\ntap OkButton\nwait 100\ntap okButton\n",
 				() => kept() == "Penny" && App.Main.Instance.playerPrefsModel.agreement), "the name was not taken with the agreement: " + kept());
 		}
+
+		[Fact]
+		public void AMissionsRewardIsOfferedOnlyOnceTheMissionIsCleared()
+		{
+			// The reward's button shows while the chosen mission can be finished (canReceiveReward).
+			Func<Panel> panel = () => ScreenTests.Showing("MissionPanel") ? Views.PanelManager.Instance.GetPanel("MissionPanel") : null;
+			Func<bool> chosen = () =>
+			{
+				var missions = panel() == null ? null : panel().GetComponent<Binders.BindingContext>().viewModel as ViewModels.MissionListViewModel;
+				return missions != null && missions.selectedMission != null && missions.selectedMission.def.name == "MISSION_1";
+			};
+			Func<GameObject> reward = () => panel().GetComponentsInChildren<Binders.ClickCommander>(true).Single(x => x.name == "OnReceiveReward").gameObject;
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_MISSION\nwait 300\ntap MISSION_1/OnSelect\n", chosen), "no mission chosen: " + Scenes.CurrentMainState());
+			Assert.False(reward().activeInHierarchy);
+
+			// Its house completed, the mission pays its coin.
+			Func<BuildingModel> house = () => (BuildingModel)Grid.GridFacade.Instance.buildings.Select(x => x.model).LastOrDefault(x => x.def.id == 81);
+			Assert.True(CityJobTests.Go("key Escape\nwait 400\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_HOUSE\nwait 100\ntap BUILDING_HOUSE\nwait 100\ntap 320 400\nwait 10\ntap Attept\n",
+				() => house() != null && house().isCompletable), "no house built");
+			Assert.True(CityJobTests.Go("wait 30\ntap buildingBar(Clone)/CompleteIcon/CompleteButton\nwait 200\ntap OnRequestClose\nwait 600\ntap BTN_MISSION\nwait 300\ntap MISSION_1/OnSelect\n",
+				() => chosen() && reward().activeInHierarchy), "no reward offered: " + Scenes.CurrentMainState());
+			var coin = (long)Session.current.user.coin;
+			Assert.True(CityJobTests.Go("wait 100\ntap OnReceiveReward\n", () => (long)Session.current.user.coin == coin + 100), "no reward paid");
+		}
 	}
 }
