@@ -380,5 +380,61 @@ namespace President.Tests.Unit
 			Wait<RecycleExecuteResponseModel>(cb => new Models.Apis.RecycleExecute(recycle, again.buildings.Single()).Request(cb), out error);
 			Assert.True(error.hasError);
 		}
+
+		/// <summary>
+		/// A house's level-up under way is still under way at the next login, and a park's rank-up,
+		/// started and completed, leaves the building of its master data's row at the one after.
+		/// </summary>
+		[Fact]
+		public void ALevelUpUnderWayAndARankUpAreKeptAtTheNextLogin()
+		{
+			var login = NewPlayer();
+			var rankUp = Def<BuildingPromotionDef>.GetAll().First();
+			var park = Def<StoreBuildingDef>.GetAll().First(x => x.building.defaultParam == rankUp.mainBuilding);
+			var house = Def<StoreBuildingDef>.GetAll().First(x => x != park && !x.building.type.isHead && Def<BuildingParameterDef>.GetAll().Any(p => p.building == x.building && p.level == 2));
+			Send(login, new StartBuildingAction(new PriceModel(), house, 12, 12, false, true), new StartBuildingAction(new PriceModel(), park, 16, 12, false, true));
+			var built = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out Error error);
+			Func<LoginModel, StoreBuildingDef, BuildingModel> find = (l, x) => l.buildings.Single(b => b.def == x.building);
+			var level = Def<BuildingParameterDef>.GetAll().Single(p => p.building == house.building && p.level == 2);
+			Send(built, new FinishBuildingAction(find(built, house)), new FinishBuildingAction(find(built, park)),
+				new StartLevelUpBuildingAction(built.self, new PriceModel(), find(built, house), level),
+				new StartPromotionBuildingAction(built.self, new PriceModel(), new PromotionContext(rankUp, find(built, park), new List<BuildingModel>(), false)));
+
+			var again = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.IsType<LevelUpPromotionModel>(find(again, house).promotion);
+			Assert.Equal(rankUp, Assert.IsType<NormalBuildingPromotionModel>(find(again, park).promotion).def);
+			Send(again, new FinishPromotionBuildingAction(find(again, park)));
+
+			var later = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			var promoted = later.buildings.Single(x => x.buildingParam == rankUp.toParam);
+			Assert.Null(promoted.promotion);
+			Assert.IsType<LevelUpPromotionModel>(find(later, house).promotion);
+		}
+
+		/// <summary>
+		/// A player's third login brings a gold mine; a follower's visit shows it once its owner
+		/// has asked for help (Surprise_send).
+		/// </summary>
+		[Fact]
+		public void AGoldMineIsShownToAFollowerOnceItsOwnerAsksForHelp()
+		{
+			var owner = NewPlayer();
+			var token = m_main.playerPrefsModel.token;
+			Send(owner, new CompleteSceneAction(Def<SceneDef>.GetAll().OrderBy(x => x.id).First()));
+			Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out Error error);
+			var third = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.NotNull(third.surprise);
+
+			NewPlayer();
+			var visitor = m_main.playerPrefsModel.token;
+			Wait<FriendUserModel>(cb => new Models.Apis.Follow(owner.self.id).Request(cb), out error);
+			Func<FriendLoginModel> visit = () => Wait<FriendLoginModel>(cb => new Models.Apis.ShowFriend { userId = owner.self.id }.Request(cb), out error);
+			Assert.Null(visit().surprise);
+
+			m_main.playerPrefsModel.token = token;
+			Send(owner, new SurpriseSendAction(third.surprise.id));
+			m_main.playerPrefsModel.token = visitor;
+			Assert.Equal(third.surprise.id, visit().surprise.id);
+		}
 	}
 }

@@ -234,9 +234,17 @@ namespace President.Server
 						if (building != null && Def<BuildingParameterDef>.GetAll().Any(p => p.building.id == Convert.ToInt32(building["buildingId"]) && p.level == Convert.ToInt32(building["level"]) + 1))
 						{
 							building["level"] = Convert.ToInt32(building["level"]) + 1;
+							building.Remove("promotion");
 						}
 						break;
 					}
+					case "Building_createLevelUp":
+					case "Building_createPromote":
+						StartPromotion(record, action);
+						break;
+					case "Building_completePromote":
+						CompletePromotion(record, action);
+						break;
 					case "Building_update":
 						Move(record, action);
 						break;
@@ -347,6 +355,57 @@ namespace President.Server
 						break;
 				}
 			}
+		}
+
+		/// <summary>
+		/// A level-up or rank-up under way from the time of the action, as the login's building
+		/// carries it (its BuildingPromotionModel): a rank-up with its master data's row, its
+		/// rotation and the buildings it uses up.
+		/// </summary>
+		private static void StartPromotion(UserRecord record, Dictionary<string, object> action)
+		{
+			var building = Find(record, action["hash"] as string);
+			var levelUp = (action["action"] as string) == "Building_createLevelUp";
+			if (building == null || (levelUp ? !Def<BuildingParameterDef>.GetAll().Any(p => p.building.id == Convert.ToInt32(building["buildingId"]) && p.level == Convert.ToInt32(building["level"]) + 1)
+				: Def<BuildingPromotionDef>.SafeGet(Convert.ToInt32(action["buildingPromotionId"])) == null))
+			{
+				return;
+			}
+			var promotion = new Dictionary<string, object> { { "type", (levelUp ? BuildingPromotionModel.Type.LEVEL_UP : BuildingPromotionModel.Type.PROMOTION).ToString() }, { "startedAt", action["time"] } };
+			if (!levelUp)
+			{
+				promotion["promotionId"] = action["buildingPromotionId"];
+				promotion["rotation"] = action["rotation"];
+				promotion["buildings"] = action["buildings"];
+			}
+			building["promotion"] = promotion;
+		}
+
+		/// <summary>
+		/// The rank-up is over: the building is its master data's row, turned when the rank-up
+		/// says so, and the buildings it used up are gone.
+		/// </summary>
+		private void CompletePromotion(UserRecord record, Dictionary<string, object> action)
+		{
+			var building = Find(record, action["hash"] as string);
+			var promotion = building == null || !building.ContainsKey("promotion") ? null : building["promotion"] as Dictionary<string, object>;
+			var def = promotion == null || !promotion.ContainsKey("promotionId") ? null : Def<BuildingPromotionDef>.SafeGet(Convert.ToInt32(promotion["promotionId"]));
+			if (def == null)
+			{
+				return;
+			}
+			foreach (var material in Trees.List(promotion, "buildings"))
+			{
+				Remove(record, material as string);
+			}
+			building["buildingId"] = def.toParam.building.id;
+			building["level"] = def.toParam.level;
+			if (Convert.ToBoolean(promotion["rotation"]))
+			{
+				building["rotation"] = !Convert.ToBoolean(building["rotation"]);
+			}
+			building["collectedAt"] = action["time"];
+			building.Remove("promotion");
 		}
 
 		/// <summary>

@@ -16,11 +16,13 @@ namespace President.Server
 	{
 		private readonly UserStore m_users;
 		private readonly Channel m_channel;
+		private readonly LoginExtras m_extras;
 
-		public Friends(UserStore users, Channel channel)
+		public Friends(UserStore users, Channel channel, LoginExtras extras)
 		{
 			m_users = users;
 			m_channel = channel;
+			m_extras = extras;
 		}
 
 		/// <summary>
@@ -258,7 +260,7 @@ namespace President.Server
 
 		/// <summary>
 		/// The login into target's city: its LoginModel members as target's own login carries them,
-		/// its owner and the visitors in its room.
+		/// its owner, the visitors in its room and its gold mine when target asked the viewer's help.
 		/// </summary>
 		private Dictionary<string, object> Visit(UserRecord viewer, UserRecord target)
 		{
@@ -274,6 +276,7 @@ namespace President.Server
 			visit["self"] = Trees.User(target);
 			visit["visitors"] = Visitors(viewer, target.id);
 			visit["isFollowed"] = viewer.follows.Contains(target.id);
+			m_extras.ShowGoldMine(viewer, target, visit);
 			return visit;
 		}
 	}

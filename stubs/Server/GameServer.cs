@@ -51,10 +51,10 @@ namespace President.Server
 		public GameServer(string baseUrl = null)
 		{
 			this.baseUrl = (baseUrl ?? Credentials.ReadServerSetting()).TrimEnd('/');
-			m_friends = new Friends(m_users, m_channel);
+			m_extras = new LoginExtras(m_users);
+			m_friends = new Friends(m_users, m_channel, m_extras);
 			m_battles = new Battles(m_users, m_channel, m_cities);
 			m_presents = new Presents(m_users);
-			m_extras = new LoginExtras(m_users);
 			m_accounts = new Accounts(m_users);
 			m_rankings = new Rankings(m_users, m_presents);
 			m_exchanges = new Exchanges(m_users, m_friends, m_presents);
@@ -313,6 +313,7 @@ namespace President.Server
 						// Actions of a battle change the battle, not the player's city.
 						m_cities.Apply(user, data, m_presents);
 						m_labos.Apply(user, data);
+						m_extras.Apply(user, data);
 					}
 					Relay(user, data as Dictionary<string, object>, multiAreaId);
 					answer.data = null;

@@ -11,7 +11,9 @@ namespace President.Server
 	/// master data's trouble level and has a building one of its troubles strikes (the client picks
 	/// the building; the trouble cap as the constants give it), the laboratories (the parameter rows of the
 	/// buildings the settings name as develop and recycle laboratories), whether another player asks
-	/// for an item, a gold mine on every third login once the first tutorial scene is played, and the day's share reward.
+	/// for an item, a gold mine on every third login once the first tutorial scene is played (the same one
+	/// while it lasts, shown to the player's followers on their visits once the player asked for help), and
+	/// the day's share reward.
 	/// </summary>
 	public class LoginExtras
 	{
@@ -26,6 +28,19 @@ namespace President.Server
 		private readonly UserStore m_users;
 		private int m_lastHappeningId;
 		private int m_lastSurpriseId;
+
+		/// <summary>
+		/// The gold mine a login last gave each player (by id): its tree, with the digs counted,
+		/// when it ends, and whether the player asked their friends to dig it (Surprise_send).
+		/// </summary>
+		private class GoldMineKept
+		{
+			public Dictionary<string, object> tree;
+			public DateTime end;
+			public bool asked;
+		}
+
+		private readonly Dictionary<int, GoldMineKept> m_goldMines = new Dictionary<int, GoldMineKept>();
 
 		public LoginExtras(UserStore users)
 		{
@@ -49,9 +64,17 @@ namespace President.Server
 			login["recycleLaboParamIds"] = Labos("recycle");
 			login["hasExchangeRequest"] = m_users.all.Any(x => x != record && Exchanges.Open(x.exchangeRequest) && !x.exchangeRequest.donors.Contains(record.id));
 			var first = Def<SceneDef>.GetAll().OrderBy(x => x.id).FirstOrDefault();
-			if (record.loginCount % SURPRISE_EVERY == 0 && Def<BuildingDef>.GetAll().Any(x => x.id == GOLD_MINE_BUILDING) && (first == null || !Trees.List(record.city, "scenes").Any(x => Convert.ToInt32(x) == first.id)))
+			var running = Running(record.id);
+			if (running != null)
 			{
-				login["surprise"] = GoldMine(level, 60);
+				// The gold mine still there, as far as it has been dug.
+				login["surprise"] = running.tree;
+			}
+			else if (record.loginCount % SURPRISE_EVERY == 0 && Def<BuildingDef>.GetAll().Any(x => x.id == GOLD_MINE_BUILDING) && (first == null || !Trees.List(record.city, "scenes").Any(x => Convert.ToInt32(x) == first.id)))
+			{
+				var mine = GoldMine(level, 60);
+				m_goldMines[record.id] = new GoldMineKept { tree = mine, end = DateTime.UtcNow.AddSeconds(60) };
+				login["surprise"] = mine;
 			}
 			var today = DateTime.UtcNow.ToString("yyyy-MM-dd");
 			login["shareReward"] = new Dictionary<string, object>
@@ -88,6 +111,57 @@ namespace President.Server
 				{ "mission", null },
 				{ "fileName", string.Empty },
 			};
+		}
+
+		private GoldMineKept Running(int userId)
+		{
+			GoldMineKept mine;
+			return m_goldMines.TryGetValue(userId, out mine) && mine.end > DateTime.UtcNow ? mine : null;
+		}
+
+		/// <summary>
+		/// The gold mine's actions in a sent list: the owner's call for help (Surprise_send) goes to
+		/// those who follow them, and a visitor's digs (Surprise_tap) count on the city's mine.
+		/// </summary>
+		public void Apply(UserRecord user, object data)
+		{
+			var list = data as Dictionary<string, object>;
+			object actions, status;
+			if (list == null || !list.TryGetValue("actions", out actions) || !(actions is List<object>) || !list.TryGetValue("status", out status) || !(status is Dictionary<string, object>))
+			{
+				return;
+			}
+			var owner = Convert.ToInt32(((Dictionary<string, object>)status)["ownerUserId"]);
+			foreach (var action in Cities.Flatten((List<object>)actions).OfType<Dictionary<string, object>>())
+			{
+				var mine = Running(owner);
+				if (mine == null || !action.ContainsKey("surpriseId") || Convert.ToInt32(action["surpriseId"]) != Convert.ToInt32(mine.tree["id"]))
+				{
+					continue;
+				}
+				switch (action["action"] as string)
+				{
+					case "Surprise_send":
+						mine.asked |= owner == user.id;
+						break;
+					case "Surprise_tap":
+						mine.tree["totalCount"] = Convert.ToInt32(mine.tree["totalCount"]) + Math.Max(0, Convert.ToInt32(action["count"]));
+						break;
+				}
+			}
+		}
+
+		/// <summary>
+		/// A visit to target's city shows its gold mine to a viewer who follows target, once
+		/// target has asked for help.
+		/// </summary>
+		public void ShowGoldMine(UserRecord viewer, UserRecord target, Dictionary<string, object> visit)
+		{
+			var mine = Running(target.id);
+			if (mine != null && mine.asked && viewer.follows.Contains(target.id))
+			{
+				visit["surprise"] = mine.tree;
+			}
 		}
 
 		/// <summary>
