@@ -388,6 +388,12 @@ namespace President.Player
 					element.AddComponent<CommandButtons>();
 				}
 				if (name == "BTN_MISSION") Add(element, "President.TransformMarker");
+				// Each element holds the marker of what flies into it, named after it (GameUI's
+				// stored building flies to STORAGE_GOAL).
+				var goal = new GameObject(name + "_GOAL");
+				goal.transform.parent = element.transform;
+				goal.transform.localPosition = Vector3.zero;
+				Add(goal, "President.TransformMarker");
 				var component = Add(element, "GameUIElement");
 				component.GetType().GetField("behaviour").SetValue(component, Enum.Parse(behaviours, name));
 			}

@@ -40,6 +40,15 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void AJustBuiltDevelopLaboJoinsTheSessionsLaboList()
+		{
+			// Its balloon asks for the labo list as it is placed, before its Building_create has
+			// reached the server, and asks again until the labo is in it.
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_BUILD\nwait 300\ntap STORE_GROUP_PRODUCTION\nwait 100\ntap BUILDING_DEVELOP_LABO\nwait 100\ntap 320 400\nwait 10\ntap Attept\n",
+				() => Session.current != null && Session.current.labos.Any()), "no labo in the list: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
 		public void ABuildingsBalloonSendsItsSectionsCommandToTheirScreens()
 		{
 			Assert.True(StartTests.Play(StartTests.NAME, InCity), "no InGameState: " + Scenes.CurrentMainState());

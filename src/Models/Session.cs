@@ -1038,7 +1038,9 @@ public class Session : ILockable {
 	public void SetSurprize(SurpriseModel model) {
 		m_surprise = model;
 
-		if (m_surprise != null) {
+		// The surprise stands in the city: a session derived with no grid (the in-game test
+		// runner's logins) keeps only its model.
+		if (m_surprise != null && SingletonBehaviour<Grid.GridFacade>.Instance != null) {
 			switch (m_surprise.type) {
 			case SurpriseModel.Type.COIN:
 				Grid.SurpriseGoldMine.Create(m_surprise, obj => {

@@ -91,7 +91,17 @@ namespace President.Grid.BuildingHandlers
                     {
                         // 研究所チェック
                         var labo = UnityUtils.Choose( facade.session.labos.Where( l => l.buildingId == modelElement.buildingId ) );
-                        if( labo.isCompletable )
+                        // A labo just built is not in a list fetched before its Building_create
+                        // reached the server: the list is fetched again, as the materials' below.
+                        if( labo == null )
+                        {
+                            facade.session.isLabosLoaded = false;
+                            HttpManager.I.GetDevelopLaboList( x => {
+                                facade.session.labos = x.labos;
+                                facade.session.isLabosLoaded = true;
+                            } );
+                        }
+                        else if( labo.isCompletable )
                         {
                             // バルー更新
                             if (!isPop)
