@@ -319,10 +319,13 @@ namespace President.Player
 			/// Puts the button at the first place of the grid where it covers no other button on
 			/// the screen (those of the HUD only on the HUD, which is locked while a panel shows).
 			/// The grid is the panel's, where a part of it (a pop-up the panel moves by a row) lies.
+			/// The HUD's own buttons keep to the screen's edges, its top quarter and its outer
+			/// columns, and leave the city between them to the grid input's taps (a walking mob).
 			/// </summary>
 			void Place(GameObject button)
 			{
 				var hud = GameUI.Instance;
+				var edges = hud != null && hud.gameObject == gameObject;
 				// A part of the HUD (a window) keeps off the HUD's buttons, those shown later too.
 				var part = hud != null && hud.gameObject != gameObject && transform.IsChildOf(hud.transform);
 				var others = GetComponentsInChildren<BoxCollider>(true).Concat(FindObjectsOfType(typeof(BoxCollider)).Cast<BoxCollider>()
@@ -332,6 +335,7 @@ namespace President.Player
 				var panel = GetComponentInParent<PanelBase>();
 				for (var i = 0; ; i++)
 				{
+					if (edges && Grid(i).y < Screen.height / 4 && Math.Abs(Grid(i).x) < s_columns.Max()) continue;
 					var place = (panel == null ? transform : panel.transform).position + Grid(i);
 					if (others.Any(c => Math.Abs(c.transform.position.x + c.center.x - place.x) * 2 < c.size.x + WIDTH && Math.Abs(c.transform.position.y + c.center.y - place.y) * 2 < c.size.y + HEIGHT)) continue;
 					button.transform.position = place;

@@ -185,11 +185,11 @@ namespace President.Tests.Unit
 			Assert.True(Go("", () => (mob = MobController.Instance.mobs.FirstOrDefault(x => x.message != null && x.charactor != null)) != null), "no mob");
 			Assert.NotNull(mob.charactor.GetComponent<Animator>().runtimeAnimatorController);
 
-			// A tap on it (as GridInput sends it) opens its message, which pays the message's reward.
+			// A tap on it opens its message, which pays the message's reward. It walks round the road,
+			// part of the way behind the house, where a tap selects the house: it is tapped again.
 			var coin = (long)user.coin;
 			Assert.True(mob.message.showBalloon);
-			mob.OnTap();
-			Assert.False(mob.message.showBalloon);
+			Assert.True(Go(string.Concat(Enumerable.Repeat("tap mob_1\nwait 20\n", 6)), () => !mob.message.showBalloon), "the message did not open: " + printed);
 			Assert.True(Go("", () => (long)user.coin > coin), "no reward: " + Scenes.CurrentMainState());
 		}
 
