@@ -221,5 +221,35 @@ namespace President.Tests.Unit
 			Assert.True(shop.abilities.OfType<BoostCoinAbilityModel>().Any());
 			Assert.False(shop.CanInvokeActiveSkill());
 		}
+
+		const int FIRE_STATION = 261;
+
+		[Fact]
+		public void AFireStationsSkillRescuesATroubleWhoseRewardItShows()
+		{
+			// At the trouble level (ATroubleOnAHouseByARoadEndsWithItsReward) a fire station, whose range
+			// holds the house by the road.
+			Assert.True(Play(ROAD, () => user.buildings.Any(x => x.isRoad) && Grid.GridFacade.Instance.GetCurrentState() is Grid.GridViewer && JoinTests.InCity()), "no road: " + Scenes.CurrentMainState());
+			Assert.True(House(BY_ROAD) && House(null), "not at the trouble level: " + Scenes.CurrentMainState());
+			Assert.True(Go(Build("STORE_GROUP_COMMERCE", "BUILDING_FIRE_STATION", null, 300), () => Find(FIRE_STATION) != null), "no fire station: " + Scenes.CurrentMainState());
+			var station = (BuildingModel)Find(FIRE_STATION).model;
+			Assert.True(Go("", () => station.isCompletable) && Go(COMPLETE, () => station.completed), "the fire station was not built");
+
+			// Its skill cooled and its completion kept by the server, the next login brings the
+			// trouble, and the station's balloon.
+			var building = new Func<System.Collections.Generic.Dictionary<string, object>>(() => Server.Trees.List(m_start.m_server.users.all.Single().city, "buildings")
+				.Cast<System.Collections.Generic.Dictionary<string, object>>().Single(x => (string)x["hash"] == station.hash));
+			var notStarted = Convert.ToInt64(ObjSerializer.Serialize(DateTimeUtil.NotStarted));
+			Assert.True(Go("", () => station.CanInvokeActiveSkill() && Convert.ToInt64(building()["completedAt"]) > notStarted), "the fire station's skill has not cooled");
+			Assert.True(LogInAgain(() => Scenes.CurrentMainState() == "InGameState" && Session.current.happenings.Any()), "no trouble: " + Scenes.CurrentMainState());
+			station = (BuildingModel)Find(FIRE_STATION).model;
+			var trouble = Session.current.happenings.Single();
+
+			// The balloon's window uses the skill: the rescue speeds the trouble's end, and its reward is shown.
+			Assert.True(Go("wait 150\ntap b_BUILDING_FIRE_STATION_261/balloonRoot/skillIcon(Clone)/skillIcon\nwait 100\ntap ACTIVESKILL_WINDOW/OnUse\n", () => trouble.supportStaff != null), "the trouble was not rescued: " + Scenes.CurrentMainState() + "\n" + printed);
+			Assert.True(Go("", () => Views.PanelManager.Instance.HasPanel("HappeningCompletePanel")), "no reward shown: " + Scenes.CurrentMainState());
+			Assert.False(Session.current.happenings.Any());
+			Assert.False(station.IsDisplayingActiveSkillBalloon);
+		}
 	}
 }

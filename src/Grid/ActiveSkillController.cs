@@ -35,6 +35,11 @@ namespace President.Grid
 					instance.GetComponentInChildren<Button>(true).InjectHandler(HandleButton);
 					instance.transform.Setup(building.balloonRoot, new Vector3(0, 0, -100));
 				}, null);
+			// A skill offered before its view was made (at the login) puts its balloon up now.
+			if (((BuildingModel)model).IsDisplayingActiveSkillBalloon)
+			{
+				building.balloon.AddBalloon(m_skillIconInstance, 1);
+			}
 		}
 
 		public override bool DispatchMultiple()

@@ -584,11 +584,13 @@ namespace President.Models
 		}
 
 		/// <summary>
-		/// The skill's cool time runs from time.
+		/// The skill's cool time runs from time: the skill has been used, its balloon is down
+		/// and it is offered again once the cool time has run.
 		/// </summary>
 		public void SetActiveSkillCoolTimeStart(DateTime time)
 		{
 			activeSkillInvokeAt = time;
+			IsDisplayingActiveSkillBalloon = false;
 		}
 
 		/// <summary>
