@@ -133,8 +133,9 @@ namespace President.Player
 					// an OnInput... one the text of the keyboard its button opens (a KeyboardCommander).
 					var args = m_type.GetField(command, MEMBERS) != null && m_type.GetField(command, MEMBERS).FieldType == typeof(CommandWithArg);
 					var keyboard = args && command.StartsWith("OnInput");
-					// One the model says when it can be sent (canReceiveReward: OnReceiveReward) shows only then (an ActiveBinder).
-					var can = m_type.GetProperty("can" + command.Substring(2), MEMBERS);
+					// One the model says when it can be sent (canReceiveReward: OnReceiveReward) or shown (isShowBalloon:
+					// OnBalloon) shows only then (an ActiveBinder).
+					var can = m_type.GetProperty("can" + command.Substring(2), MEMBERS) ?? m_type.GetProperty("isShow" + command.Substring(2), MEMBERS);
 					button.SetActive(!args && (can == null || can.PropertyType != typeof(bool)));
 					if (keyboard) button.AddComponent<Keyboard>();
 					var commander = keyboard ? (Commander)button.AddComponent<KeyboardCommander>() : button.AddComponent<ClickCommander>();

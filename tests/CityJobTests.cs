@@ -171,7 +171,7 @@ namespace President.Tests.Unit
 
 			// Its balloon's tap sends the call for help, and the balloon goes.
 			var balloon = (ViewModels.SurpriseViewModel)mine.GetComponent<Binders.BindingContext>().viewModel;
-			Assert.True(Go("wait 30\ntap OnBalloon\n", () => !balloon.isShowBalloon), "the balloon was not tapped");
+			Assert.True(Go("wait 300\ntap OnBalloon\n", () => !balloon.isShowBalloon), "the balloon was not tapped");
 		}
 
 		[Fact]

@@ -194,6 +194,35 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
+		/// A player's third login brings a gold mine, whose balloon asks her followers for help; a
+		/// follower visiting her lands his figure on it, where the balloon is not his to tap, and
+		/// digs it (Surprise_tap); her next login shows it dug.
+		/// </summary>
+		[Fact]
+		public void AFollowerVisitingDigsTheGoldMineHisFriendAskedHelpWith()
+		{
+			var alice = Relogin("Alice", record => record.loginCount = 2).id;
+			Assert.True(Engine.RunUntil(() => Session.current.surpriseObject != null, 300), "no gold mine");
+			var balloon = (ViewModels.SurpriseViewModel)Session.current.surpriseObject.GetComponent<BindingContext>().viewModel;
+			Assert.True(Taps("wait 300\ntap OnBalloon\n", () => !balloon.isShowBalloon), "no call for help");
+			Engine.RunFrames(150);
+
+			var bob = NewPlayer("Bob");
+			lock (m_start.m_server.users)
+			{
+				m_start.m_server.users.ById(bob).follows.Add(alice);
+			}
+			Assert.True(Taps("tap OnPeopleRanking\nwait 300\ntap OnPlayerInfo\nwait 100\ntap OnTravel\n", () => Session.current.self.id == alice && Session.current.surpriseObject != null),
+				"no gold mine on the visit: " + Scenes.CurrentMainState());
+			Assert.False(Session.current.surpriseObject.GetComponentsInChildren<Commander>(true).Single(x => x.name == "OnBalloon").gameObject.activeSelf);
+			Assert.True(Engine.RunUntil(() => Session.current.surprise.totalCount >= 2, 600), "not dug: " + Scenes.CurrentMainState());
+			Engine.RunFrames(150);
+
+			NewDevice("Alice");
+			Assert.True(StartTests.Play("", () => Scenes.CurrentMainState() == "InGameState" && Session.current.self.id == alice && Session.current.surprise != null && Session.current.surprise.totalCount >= 2), "not dug at her login: " + Scenes.CurrentMainState());
+		}
+
+		/// <summary>
 		/// The shop's roulette, open once its tutorial scene is played (faked on the server, with
 		/// the piece of wood it costs): its draw takes the wood and puts the building won into
 		/// storage.

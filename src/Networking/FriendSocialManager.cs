@@ -61,14 +61,16 @@ namespace President.Networking
 		}
 
 		/// <summary>
-		/// Makes the figure of a visitor and adds it to the session's visitors; onCreated gets it
-		/// once its character has loaded.
+		/// Makes the figure of a visitor and adds it to the session's visitors (the player's own, in a
+		/// friend's city, is the session's myVisitor); onCreated gets it once its character has loaded.
 		/// </summary>
 		public void CreateVisitor(VisitorModel model, Action<Visitor> onCreated)
 		{
 			var passport = new PassportModel(model.passportId, model.variationNum);
 			var visitor = Visitor.Create(passport, (v, holder, hasError) =>
 			{
+				// The character may load at once, and onCreated's state reads the model.
+				v.model = model;
 				if (onCreated != null)
 				{
 					onCreated(v);
@@ -80,7 +82,14 @@ namespace President.Networking
 			{
 				visitor.transform.parent = SingletonBehaviour<GridFacade>.Instance.transform;
 			}
-			Session.current.visitors.Add(visitor);
+			if (model.id == Session.current.user.id)
+			{
+				Session.current.myVisitor = visitor;
+			}
+			else
+			{
+				Session.current.visitors.Add(visitor);
+			}
 		}
 
 		public void DestroyVisitor(VisitorModel model)

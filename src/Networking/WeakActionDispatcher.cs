@@ -7,7 +7,7 @@ namespace President.Networking
     /// <summary>
     /// Dispatcher for sessions that are not multiplay. Actions are applied as they arrive, without
     /// waiting for gaps in the sequence to fill: an action at or below the version reached, or
-    /// one already executed here, is dropped, and the version follows the highest id applied.
+    /// one already executed here (its relayed copy too), is dropped, and the version follows the highest id applied.
     /// </summary>
     public class WeakActionDispatcher : ActionDispatcher
     {
@@ -28,6 +28,15 @@ namespace President.Networking
             m_executedHashes.AddFirst(action.hash);
             if (m_executedHashes.Count > 50)
                 m_executedHashes.RemoveLast();
+        }
+
+        public override void Dispatch(PresidentAction action, Action<PresidentAction> callback)
+        {
+            // A copy outside the sequence (a room's relay) of an action executed here runs no second time.
+            if (action != null && action.sequenceId <= 0 && m_executedHashes.Contains(action.hash))
+                return;
+
+            base.Dispatch(action, callback);
         }
 
         protected override void DispatchImpl(PresidentAction action, Action<PresidentAction> callback)

@@ -21,6 +21,8 @@ namespace President.ViewModels
 		{
 			m_hp = hp;
 			m_isFriend = isFriend;
+			// The balloon asks the player's friends to dig: in the player's own city only.
+			m_isShowBalloon = isFriend;
 			OnBalloon = onBalloon;
 			OnTapTreasure = onTapTreasure;
 		}

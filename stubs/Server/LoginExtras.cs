@@ -30,8 +30,8 @@ namespace President.Server
 		private int m_lastSurpriseId;
 
 		/// <summary>
-		/// The gold mine a login last gave each player (by id): its tree, when it ends, and whether
-		/// the player asked their friends to dig it (Surprise_send).
+		/// The gold mine a login last gave each player (by id): its tree, with the digs counted,
+		/// when it ends, and whether the player asked their friends to dig it (Surprise_send).
 		/// </summary>
 		private class GoldMineKept
 		{
@@ -67,7 +67,7 @@ namespace President.Server
 			var running = Running(record.id);
 			if (running != null)
 			{
-				// The gold mine still there.
+				// The gold mine still there, as far as it has been dug.
 				login["surprise"] = running.tree;
 			}
 			else if (record.loginCount % SURPRISE_EVERY == 0 && Def<BuildingDef>.GetAll().Any(x => x.id == GOLD_MINE_BUILDING) && (first == null || !Trees.List(record.city, "scenes").Any(x => Convert.ToInt32(x) == first.id)))
@@ -120,8 +120,8 @@ namespace President.Server
 		}
 
 		/// <summary>
-		/// The owner's call for help with their gold mine (Surprise_send) in a sent list: it goes to
-		/// those who follow them.
+		/// The gold mine's actions in a sent list: the owner's call for help (Surprise_send) goes to
+		/// those who follow them, and a visitor's digs (Surprise_tap) count on the city's mine.
 		/// </summary>
 		public void Apply(UserRecord user, object data)
 		{
@@ -131,11 +131,23 @@ namespace President.Server
 			{
 				return;
 			}
-			var mine = Running(user.id);
-			if (mine != null && Convert.ToInt32(((Dictionary<string, object>)status)["ownerUserId"]) == user.id)
+			var owner = Convert.ToInt32(((Dictionary<string, object>)status)["ownerUserId"]);
+			var mine = Running(owner);
+			foreach (var action in Cities.Flatten((List<object>)actions).OfType<Dictionary<string, object>>())
 			{
-				mine.asked |= Cities.Flatten((List<object>)actions).OfType<Dictionary<string, object>>()
-					.Any(x => (x["action"] as string) == "Surprise_send" && Convert.ToInt32(x["surpriseId"]) == Convert.ToInt32(mine.tree["id"]));
+				if (mine == null || !action.ContainsKey("surpriseId") || Convert.ToInt32(action["surpriseId"]) != Convert.ToInt32(mine.tree["id"]))
+				{
+					continue;
+				}
+				switch (action["action"] as string)
+				{
+					case "Surprise_send":
+						mine.asked |= owner == user.id;
+						break;
+					case "Surprise_tap":
+						mine.tree["totalCount"] = Convert.ToInt32(mine.tree["totalCount"]) + Math.Max(0, Convert.ToInt32(action["count"]));
+						break;
+				}
 			}
 		}
 
