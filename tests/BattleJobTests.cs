@@ -130,5 +130,33 @@ namespace President.Tests.Unit
 			Assert.True(Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState" && !Session.current.isMulti, 1200), "not home: " + Scenes.CurrentMainState());
 			Assert.True(Engine.RunUntil(() => !pending(scene.id), 300), "the scene is not complete");
 		}
+	
+		[Fact]
+		public void TheRivalsShopInThePlayersAreaIsBoughtOutInThePseudoBattle()
+		{
+			// The pseudo battle as the PvP unlock's scene starts it (see above); the rival's shops
+			// in the player's inviolable area may be bought out.
+			Func<int, bool> pending = id => Server.Trees.List(m_start.m_server.users.all.Single().city, "scenes").Any(x => Convert.ToInt32(x) == id);
+			Assert.True(Play(StartTests.NAME, () => JoinTests.InCity() && !pending(Def<Models.Defs.SceneDef>.GetAll().Min(x => x.id))), "no game");
+			Tutorial.TutorialController.Instance.ExecuteTutorial(Models.Defs.SceneDef.Get("TUTORIAL_PVP_UNLOCK_INSTRUCTION").instructions);
+			Assert.True(Engine.RunUntil(() => Scenes.CurrentMainState() == "PvPStartState", 1200), "no pseudo battle: " + Scenes.CurrentMainState());
+			Assert.True(Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState", 1200), "no pseudo battle: " + Scenes.CurrentMainState());
+			var me = Session.current.self;
+			var shop = Grid.GridFacade.Instance.buildings.Single(x => x.buildingModel.pos.x == 10 && x.buildingModel.pos.y == 10).buildingModel;
+
+			// The view scrolled to the player's area, the shop's button row's buyout opens the
+			// window; its No closes it, its Yes pays the price and starts the buyout from the
+			// player's head office.
+			Assert.True(CityJobTests.Go(BUYOUT, () => Session.current.buyouts.Any()), "no buyout: " + CityJobTests.printed);
+			Assert.Equal(900, me.coin);
+			Assert.Contains("tap OnNo at", CityJobTests.printed);
+
+			// At its time (the shop's 30 s) the buyout completes: the shop is the player's.
+			Assert.True(Engine.RunUntil(() => shop.user.IsSameUser(me.Reference), 1500), "the shop stays the rival's");
+			Assert.Empty(Session.current.buyouts);
+		}
+
+		const string BUYOUT = "wait 300\ndrag 100 100 573 531\nwait 30\ndrag 100 100 573 531\nwait 30\ndrag 100 100 573 531\nwait 200\n"
+			+ "tap 315 863\nwait 30\ntap buyout\nwait 60\ntap OnNo\nwait 60\ntap 320 568\nwait 30\ntap buyout\nwait 60\ntap OnYes\n";
 	}
 }
