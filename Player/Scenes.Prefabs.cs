@@ -88,6 +88,14 @@ namespace President.Player
 			Engine.RegisterPrefab("MapCharacter/" + new President.Models.Skills.DrumGameActiveSkill.BuildingsSkillParam().mob, go => go.AddComponent<Animator>());
 			// The staff's picture on it (the bundles StaffFull/*): a blank texture.
 			Engine.RegisterResource("StaffFull/*", () => new Texture2D(1, 1, TextureFormat.ARGB32, false));
+			// A building's picture (the bundles BuildingMaterial/*): a BuildingMaterialAsset with a blank
+			// texture, which the sprite packer packs as it packs any building's.
+			Engine.RegisterResource("BuildingMaterial/*", () =>
+			{
+				var asset = ScriptableObject.CreateInstance<President.Assets.BuildingMaterialAsset>();
+				asset.texture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
+				return asset;
+			});
 			// A building's base art (the bundles BuildingBase/*, which the project does not ship): a
 			// BuildingBaseAsset with a blank prefab and mesh, from which SpriteController builds its
 			// sprite and its collider (off the Grid layer, so taps still find the building's own).

@@ -27,6 +27,9 @@ namespace President.Player
 				AddWired(go, "President.Grid.SurpriseGoldMine");
 			});
 			Engine.RegisterPrefab("Effects/ef_goldmine_complete", go => { });
+			// The treasure box a dug-out mine turns into (SurpriseBase.ShowTreasureBox): the Animator
+			// its opening triggers.
+			Engine.RegisterPrefab("MapCharacter/Chara_Mob_P_Present_A_001", go => go.AddComponent<Animator>());
 			// The opened surprise's message writes its text into every TextMesh under it.
 			Engine.RegisterPrefab("Etc/SurpriseMessage", go => new GameObject("Text").AddComponent<TextMesh>().transform.parent = go.transform);
 			Engine.RegisterPrefab("UI/PresentInsideItem", go => AddWired(go, "President.Grid.VisitorCapsuleInsideItem"));

@@ -78,11 +78,11 @@ namespace President.Grid
 
 		void Start()
 		{
-			// A surprise that loads with nothing left to dig reports completion at once. It never
-			// goes through OnAction.
+			// A surprise that loads with nothing left to dig reports completion at once, with the
+			// box the payload holds. It never goes through OnAction.
 			if ((int)m_model.remainingCount <= 0)
 			{
-				Session.current.OnCompleteSurprise(m_model.expire, null);
+				Session.current.OnCompleteSurprise(m_model.expire, m_model.rewards);
 			}
 		}
 

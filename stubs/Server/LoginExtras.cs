@@ -12,8 +12,8 @@ namespace President.Server
 	/// the building; the trouble cap as the constants give it), the laboratories (the parameter rows of the
 	/// buildings the settings name as develop and recycle laboratories), whether another player asks
 	/// for an item, a gold mine on every third login once the first tutorial scene is played (the same one
-	/// while it lasts, shown to the player's followers on their visits once the player asked for help), and
-	/// the day's share reward.
+	/// while it lasts, shown to the player's followers on their visits once the player asked for help;
+	/// dug out, its treasure box waits for its owner to open it), and the day's share reward.
 	/// </summary>
 	public class LoginExtras
 	{
@@ -31,7 +31,8 @@ namespace President.Server
 
 		/// <summary>
 		/// The gold mine a login last gave each player (by id): its tree, with the digs counted,
-		/// when it ends, and whether the player asked their friends to dig it (Surprise_send).
+		/// when it ends (dug out: when its treasure box expires), and whether the player asked their
+		/// friends to dig it (Surprise_send).
 		/// </summary>
 		private class GoldMineKept
 		{
@@ -121,7 +122,10 @@ namespace President.Server
 
 		/// <summary>
 		/// The gold mine's actions in a sent list: the owner's call for help (Surprise_send) goes to
-		/// those who follow them, and a visitor's digs (Surprise_tap) count on the city's mine.
+		/// those who follow them, a visitor's digs (Surprise_tap) count on the city's mine, its
+		/// completion (Surprise_complete, once dug out) makes it a treasure box holding the mine's
+		/// coin for its duration (the box's expiry and rewards, sent on with the relayed action), and
+		/// its owner's opening of the box (Surprise_open) ends it.
 		/// </summary>
 		public void Apply(UserRecord user, object data)
 		{
@@ -133,6 +137,7 @@ namespace President.Server
 			}
 			var owner = Convert.ToInt32(((Dictionary<string, object>)status)["ownerUserId"]);
 			var mine = Running(owner);
+			var completes = new List<Dictionary<string, object>>();
 			foreach (var action in Cities.Flatten((List<object>)actions).OfType<Dictionary<string, object>>())
 			{
 				if (mine == null || !action.ContainsKey("surpriseId") || Convert.ToInt32(action["surpriseId"]) != Convert.ToInt32(mine.tree["id"]))
@@ -147,7 +152,32 @@ namespace President.Server
 					case "Surprise_tap":
 						mine.tree["totalCount"] = Convert.ToInt32(mine.tree["totalCount"]) + Math.Max(0, Convert.ToInt32(action["count"]));
 						break;
+					case "Surprise_complete":
+						completes.Add(action);
+						break;
+					case "Surprise_open":
+						if (owner == user.id && mine.tree.ContainsKey("expire"))
+						{
+							m_goldMines.Remove(owner);
+						}
+						break;
 				}
+			}
+			// The completion may come before the last digs of its list: it is judged on the whole list.
+			if (completes.Count == 0 || Convert.ToInt32(mine.tree["totalCount"]) < Convert.ToInt32(mine.tree["maxCount"]))
+			{
+				return;
+			}
+			if (!mine.tree.ContainsKey("expire"))
+			{
+				mine.end = DateTime.UtcNow.AddSeconds(Convert.ToInt32(mine.tree["duration"]));
+				mine.tree["expire"] = Trees.Time(mine.end);
+				mine.tree["rewards"] = new List<object> { mine.tree["defaultReward"] };
+			}
+			foreach (var action in completes)
+			{
+				action["expire"] = mine.tree["expire"];
+				action["rewards"] = mine.tree["rewards"];
 			}
 		}
 
