@@ -196,7 +196,8 @@ namespace President.Tests.Unit
 		/// <summary>
 		/// A player's third login brings a gold mine, whose balloon asks her followers for help; a
 		/// follower visiting her lands his figure on it, where the balloon is not his to tap, and
-		/// digs it (Surprise_tap); her next login shows it dug.
+		/// digs it out (Surprise_tap, Surprise_complete); her next login shows its treasure box, whose
+		/// tap opens it (Surprise_open) and pays her the mine's coin.
 		/// </summary>
 		[Fact]
 		public void AFollowerVisitingDigsTheGoldMineHisFriendAskedHelpWith()
@@ -215,11 +216,15 @@ namespace President.Tests.Unit
 			Assert.True(Taps("tap OnPeopleRanking\nwait 300\ntap OnPlayerInfo\nwait 100\ntap OnTravel\n", () => Session.current.self.id == alice && Session.current.surpriseObject != null),
 				"no gold mine on the visit: " + Scenes.CurrentMainState());
 			Assert.False(Session.current.surpriseObject.GetComponentsInChildren<Commander>(true).Single(x => x.name == "OnBalloon").gameObject.activeSelf);
-			Assert.True(Engine.RunUntil(() => Session.current.surprise.totalCount >= 2, 600), "not dug: " + Scenes.CurrentMainState());
+			Assert.True(Engine.RunUntil(() => Session.current.surprise != null && Session.current.surprise.isCompleted, 4500), "not dug out: " + Scenes.CurrentMainState());
 			Engine.RunFrames(150);
 
 			NewDevice("Alice");
-			Assert.True(StartTests.Play("", () => Scenes.CurrentMainState() == "InGameState" && Session.current.self.id == alice && Session.current.surprise != null && Session.current.surprise.totalCount >= 2), "not dug at her login: " + Scenes.CurrentMainState());
+			Func<ViewModels.SurpriseViewModel> box = () => Session.current.surpriseObject == null ? null : (ViewModels.SurpriseViewModel)Session.current.surpriseObject.GetComponent<BindingContext>().viewModel;
+			Assert.True(StartTests.Play("", () => Scenes.CurrentMainState() == "InGameState" && Session.current.self.id == alice && box() != null && box().isShowTapTreasure), "no treasure box at her login: " + Scenes.CurrentMainState());
+			var coin = Session.current.user.coin + Session.current.surprise.rewards.Single().GetAmount(Session.current.user);
+			Assert.True(Taps("wait 300\ntap OnTapTreasure\n", () => Session.current.surprise == null), "not opened");
+			Assert.Equal(coin, Session.current.user.coin);
 		}
 
 		/// <summary>
