@@ -19,6 +19,9 @@ namespace President.Player
 	///   tap X Y      touches that point of the screen (pixels from the bottom left).
 	///   drag X1 Y1 X2 Y2  touches the first point and moves the finger over DRAG_FRAMES frames
 	///                to the second, where it is lifted: the city scrolls with it as on a phone.
+	///   pinch D1 D2  touches two fingers D1 pixels apart about the screen's centre and moves them
+	///                as drag does until they are D2 apart, where both are lifted: fingers
+	///                closing (D2 below D1) zoom the city out, spreading zoom it in.
 	///   text STRING  types STRING into the open keyboard and closes it the next frame.
 	///   key NAME     presses the key of that KeyCode name for one frame and lifts it the next
 	///                ("key Escape" is the Android back key, which the game reads as its back).
@@ -47,6 +50,7 @@ namespace President.Player
 		Vector2 m_dragFrom;
 		Vector2 m_dragTo;
 		int m_dragFrame;
+		bool m_pinch;
 
 		public Fingers(TextReader input)
 		{
@@ -86,7 +90,7 @@ namespace President.Player
 		{
 			if (m_lift)
 			{
-				Input.SetTouches(Touch(TouchPhase.Ended));
+				Input.SetTouches(Touches(Touch(TouchPhase.Ended)));
 				Input.SetMouse(m_point, false);
 				m_lift = false;
 				m_lifted = true;
@@ -96,6 +100,7 @@ namespace President.Player
 			{
 				Input.SetTouches();
 				m_lifted = false;
+				m_pinch = false;
 			}
 			if (m_dragFrame > 0)
 			{
@@ -104,7 +109,7 @@ namespace President.Player
 				m_point = Vector2.Lerp(m_dragFrom, m_dragTo, (float)m_dragFrame / DRAG_FRAMES);
 				var moved = Touch(TouchPhase.Moved);
 				moved.deltaPosition = m_point - last;
-				Input.SetTouches(moved);
+				Input.SetTouches(Touches(moved));
 				Input.SetMouse(m_point, true);
 				m_lift = m_dragFrame++ == DRAG_FRAMES;
 				if (m_lift) m_dragFrame = 0;
@@ -149,7 +154,8 @@ namespace President.Player
 					Tap(rest);
 					return;
 				case "drag":
-					Drag(rest);
+				case "pinch":
+					Drag(rest, verb == "pinch");
 					break;
 				case "text":
 					Input.SetKeyboard(rest, false, false);
@@ -227,24 +233,40 @@ namespace President.Player
 			Console.WriteLine("tap {0} at ({1:0}, {2:0}){3}", name, m_point.x, m_point.y, OnScreen(camera, target) ? "" : ", off the screen");
 		}
 
-		void Drag(string points)
+		void Drag(string points, bool pinch)
 		{
 			var xy = points.Split(' ').Select(x =>
 			{
 				float v;
 				return float.TryParse(x, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : (float?)null;
 			}).ToArray();
-			if (xy.Length != 4 || xy.Contains(null))
+			if (xy.Length != (pinch ? 2 : 4) || xy.Contains(null))
 			{
-				Console.WriteLine("drag: not two points: {0}", points);
+				Console.WriteLine(pinch ? "pinch: not two distances: {0}" : "drag: not two points: {0}", points);
 				return;
 			}
-			m_dragFrom = m_point = new Vector2(xy[0].Value, xy[1].Value);
-			m_dragTo = new Vector2(xy[2].Value, xy[3].Value);
+			// A pinch's first finger moves along the screen's middle line, left of its centre.
+			var centre = new Vector2(Screen.width, Screen.height) / 2;
+			m_pinch = pinch;
+			m_dragFrom = m_point = pinch ? centre - new Vector2(xy[0].Value / 2, 0) : new Vector2(xy[0].Value, xy[1].Value);
+			m_dragTo = pinch ? centre - new Vector2(xy[1].Value / 2, 0) : new Vector2(xy[2].Value, xy[3].Value);
 			m_dragFrame = 1;
-			Input.SetTouches(Touch(TouchPhase.Began));
+			Input.SetTouches(Touches(Touch(TouchPhase.Began)));
 			Input.SetMouse(m_point, true);
-			Console.WriteLine("drag from ({0:0}, {1:0}) to ({2:0}, {3:0})", m_dragFrom.x, m_dragFrom.y, m_dragTo.x, m_dragTo.y);
+			if (pinch) Console.WriteLine("pinch from {0:0} to {1:0} px apart", xy[0], xy[1]);
+			else Console.WriteLine("drag from ({0:0}, {1:0}) to ({2:0}, {3:0})", m_dragFrom.x, m_dragFrom.y, m_dragTo.x, m_dragTo.y);
+		}
+
+		/// <summary>
+		/// The first finger's touch, and in a pinch the second finger's, mirrored about the screen's centre.
+		/// </summary>
+		UnityEngine.Touch[] Touches(UnityEngine.Touch first)
+		{
+			var second = first;
+			second.fingerId = 1;
+			second.position = new Vector2(Screen.width, Screen.height) - first.position;
+			second.deltaPosition = -first.deltaPosition;
+			return m_pinch ? new[] { first, second } : new[] { first };
 		}
 
 		UnityEngine.Touch Touch(TouchPhase phase)
