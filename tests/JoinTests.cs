@@ -70,11 +70,8 @@ namespace President.Tests.Unit
 		[Fact]
 		public void ZoomingTheCityOutOffersTheOverlook()
 		{
-			Assert.True(StartTests.Play(StartTests.NAME, InCity), "no InGameState: " + Scenes.CurrentMainState());
-			// A pinch outwards, past the controller's overlook start.
-			var camera = Grid.GridCamera.Instance;
-			camera.zoomValue += 100;
-			UnityEngine.Engine.RunUntil(() => Views.PanelManager.Instance.HasPanel("OverlookPanel"), 100);
+			// Two fingers closing on the city zoom it out past the controller's overlook start.
+			StartTests.Play(StartTests.NAME + "wait 300\npinch 400 100\n", () => Views.PanelManager.Instance && Views.PanelManager.Instance.HasPanel("OverlookPanel"));
 			var panel = Views.PanelManager.Instance.GetPanel("OverlookPanel") as PanelOverlook;
 			Assert.True(panel != null, "no overlook panel");
 			Assert.IsType<Grid.GridViewer>(Grid.GridFacade.Instance.GetCurrentState());
