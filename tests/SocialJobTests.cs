@@ -194,6 +194,40 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
+		/// A player's third login brings a gold mine, whose balloon asks her followers for help; a
+		/// follower visiting her lands his figure on it, where the balloon is not his to tap, and
+		/// digs it out (Surprise_tap, Surprise_complete); her next login shows its treasure box, whose
+		/// tap opens it (Surprise_open) and pays her the mine's coin.
+		/// </summary>
+		[Fact]
+		public void AFollowerVisitingDigsTheGoldMineHisFriendAskedHelpWith()
+		{
+			var alice = Relogin("Alice", record => record.loginCount = 2).id;
+			Assert.True(Engine.RunUntil(() => Session.current.surpriseObject != null, 300), "no gold mine");
+			var balloon = (ViewModels.SurpriseViewModel)Session.current.surpriseObject.GetComponent<BindingContext>().viewModel;
+			Assert.True(Taps("wait 300\ntap OnBalloon\n", () => !balloon.isShowBalloon), "no call for help");
+			Engine.RunFrames(150);
+
+			var bob = NewPlayer("Bob");
+			lock (m_start.m_server.users)
+			{
+				m_start.m_server.users.ById(bob).follows.Add(alice);
+			}
+			Assert.True(Taps("tap OnPeopleRanking\nwait 300\ntap OnPlayerInfo\nwait 100\ntap OnTravel\n", () => Session.current.self.id == alice && Session.current.surpriseObject != null),
+				"no gold mine on the visit: " + Scenes.CurrentMainState());
+			Assert.False(Session.current.surpriseObject.GetComponentsInChildren<Commander>(true).Single(x => x.name == "OnBalloon").gameObject.activeSelf);
+			Assert.True(Engine.RunUntil(() => Session.current.surprise != null && Session.current.surprise.isCompleted, 4500), "not dug out: " + Scenes.CurrentMainState());
+			Engine.RunFrames(150);
+
+			NewDevice("Alice");
+			Func<ViewModels.SurpriseViewModel> box = () => Session.current.surpriseObject == null ? null : (ViewModels.SurpriseViewModel)Session.current.surpriseObject.GetComponent<BindingContext>().viewModel;
+			Assert.True(StartTests.Play("", () => Scenes.CurrentMainState() == "InGameState" && Session.current.self.id == alice && box() != null && box().isShowTapTreasure), "no treasure box at her login: " + Scenes.CurrentMainState());
+			var coin = Session.current.user.coin + Session.current.surprise.rewards.Single().GetAmount(Session.current.user);
+			Assert.True(Taps("wait 300\ntap OnTapTreasure\n", () => Session.current.surprise == null), "not opened");
+			Assert.Equal(coin, Session.current.user.coin);
+		}
+
+		/// <summary>
 		/// The shop's roulette, open once its tutorial scene is played (faked on the server, with
 		/// the piece of wood it costs): its draw takes the wood and puts the building won into
 		/// storage.
