@@ -19,7 +19,9 @@ public class TipsRoot : MonoBehaviour
 
 		public void Set()
 		{
-			tip = TipDef.GetRandom();
+			// The title's fade-out shows a tip while the master data may still be loading (a tip
+			// reads its level's row): none until it has loaded.
+			tip = President.App.DefManager.isInitialized ? TipDef.GetRandom() : null;
 			if (tip == null)
 			{
 				return;

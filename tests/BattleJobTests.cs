@@ -51,7 +51,7 @@ namespace President.Tests.Unit
 			var clock = System.Diagnostics.Stopwatch.StartNew();
 			while (clock.Elapsed.TotalSeconds < 60 && !done())
 			{
-				fingers.Apply();
+				StartTests.Apply(fingers);
 				Engine.Step();
 			}
 			return done();

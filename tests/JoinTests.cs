@@ -142,7 +142,7 @@ namespace President.Tests.Unit
 					{
 						if (type == UnityEngine.LogType.Exception || type == UnityEngine.LogType.Error) errors.Add(condition + "\n" + stackTrace);
 					});
-					fingers.Apply();
+					StartTests.Apply(fingers);
 					UnityEngine.Engine.Step();
 				}
 				Assert.True(step.Value(), "not done: " + Scenes.CurrentMainState());

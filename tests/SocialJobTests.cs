@@ -79,7 +79,7 @@ namespace President.Tests.Unit
 			var clock = System.Diagnostics.Stopwatch.StartNew();
 			for (int frame = 0; (frame < 3000 || clock.Elapsed.TotalSeconds < 20) && clock.Elapsed.TotalSeconds < 60 && !done(); frame++)
 			{
-				fingers.Apply();
+				StartTests.Apply(fingers);
 				Engine.Step();
 			}
 			return done();

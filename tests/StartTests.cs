@@ -95,7 +95,7 @@ namespace President.Tests.Unit
 			var clock = Stopwatch.StartNew();
 			for (int frame = 0; frame < 3000 && clock.Elapsed.TotalSeconds < 60 && !states.Contains(FURTHEST); frame++)
 			{
-				fingers.Apply();
+				Apply(fingers);
 				Engine.Step();
 				var state = Scenes.CurrentMainState();
 				if (state != null && (states.Count == 0 || states[states.Count - 1] != state))
@@ -206,10 +206,24 @@ namespace President.Tests.Unit
 			var clock = Stopwatch.StartNew();
 			while (clock.Elapsed.TotalSeconds < 60 && !done())
 			{
-				fingers.Apply();
+				Apply(fingers);
 				Engine.Step();
 			}
 			return done();
+		}
+
+		/// <summary>
+		/// The fingers' next step, once the client's master data is loaded. The server stand-in in
+		/// this process reads the same tables (a separate process has its own), which the boot
+		/// empties and loads again: a login tapped on the title meanwhile would be served from
+		/// half-loaded ones (a new city fails half-made, and the client's retry makes a second user).
+		/// </summary>
+		internal static void Apply(Fingers fingers)
+		{
+			if (App.DefManager.isInitialized)
+			{
+				fingers.Apply();
+			}
 		}
 	}
 }

@@ -47,7 +47,12 @@ namespace President.Tests.Unit
 		{
 			var first = Def<SceneDef>.GetAll().OrderBy(x => x.id).First().id;
 			Func<UserRecord> player = () => m_start.m_server.users.all.SingleOrDefault();
-			Assert.True(StartTests.Play(StartTests.NAME, () => player() != null && player().city != null && !Trees.List(player().city, "scenes").Any(x => Convert.ToInt32(x) == first)), "first login: " + Scenes.CurrentMainState());
+			// The server's threads change its users and cities while the frames run.
+			Func<bool> played = () =>
+			{
+				lock (m_start.m_server.users) return player() != null && player().city != null && !Trees.List(player().city, "scenes").Any(x => Convert.ToInt32(x) == first);
+			};
+			Assert.True(StartTests.Play(StartTests.NAME, played), "first login: " + Scenes.CurrentMainState());
 			lock (m_start.m_server.users)
 			{
 				player().firstDay = DateTime.UtcNow.Date.AddDays(-1);
