@@ -203,6 +203,17 @@ namespace President.Tests.Unit
 		public void AFollowerVisitingDigsTheGoldMineHisFriendAskedHelpWith()
 		{
 			var alice = Relogin("Alice", record => record.loginCount = 2).id;
+			// The stand-in's mine lasts a minute of the wall clock from her login, and its box a
+			// minute from its digging out: a slow machine may spend that on his boot and visit alone,
+			// so this one lasts ten minutes.
+			lock (m_start.m_server.users)
+			{
+				var extras = typeof(GameServer).GetField("m_extras", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_start.m_server);
+				var kept = ((System.Collections.IDictionary)extras.GetType().GetField("m_goldMines", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(extras))[alice];
+				((System.Collections.Generic.Dictionary<string, object>)kept.GetType().GetField("tree").GetValue(kept))["duration"] = 600;
+				var end = kept.GetType().GetField("end");
+				end.SetValue(kept, ((DateTime)end.GetValue(kept)).AddSeconds(540));
+			}
 			Assert.True(Engine.RunUntil(() => Session.current.surpriseObject != null, 300), "no gold mine");
 			var balloon = (ViewModels.SurpriseViewModel)Session.current.surpriseObject.GetComponent<BindingContext>().viewModel;
 			Assert.True(Taps("wait 300\ntap OnBalloon\n", () => !balloon.isShowBalloon), "no call for help");
