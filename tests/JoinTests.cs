@@ -176,6 +176,25 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void TheBattlesHudShowsItsProgressAndItsOwnHelpPage()
+		{
+			// A battle against the computer's mayor (BattleJobTests); the HUD's progress button.
+			Assert.True(StartTests.Play(StartTests.NAME + "tap OnBattle\nwait 300\ntap OnPlay\nwait 100\ntap OnStartNow\n", () => Scenes.CurrentMainState() == "InGameState" && Session.current.isMulti), "no battle: " + Scenes.CurrentMainState());
+			var hud = GameUI.Instance.GetComponent<Binders.BindingContext>();
+			hud.Invoke("OnShowProgressForTeamPvP", null);
+			Assert.True(UnityEngine.Engine.RunUntil(() => Views.PanelManager.Instance.HasPanel("PvPProgressTeamMultiPanel"), 300), "no progress: " + Scenes.CurrentMainState());
+			Views.PanelManager.Instance.GetPanel("PvPProgressTeamMultiPanel").GetComponent<Binders.BindingContext>().Invoke("OnRequestClose", null);
+			Assert.True(UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState", 300), "the progress stays");
+
+			// The help button opens the page the battle's login names (its "help", which the stand-in leaves out).
+			typeof(Session).GetProperty("teamPvPHelpPath").SetValue(Session.current, "/help/team");
+			hud.Invoke("OnSetUpHelpForTeamPvP", null);
+			WebViewObject view = null;
+			Assert.True(UnityEngine.Engine.RunUntil(() => (view = (WebViewObject)UnityEngine.Object.FindObjectOfType(typeof(WebViewObject))) != null, 300), "no help: " + Scenes.CurrentMainState());
+			Assert.EndsWith("/help/team", (string)typeof(WebViewObject).GetField("m_url", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view));
+		}
+
+		[Fact]
 		public void TheStorageComesBackWhenTheGoldShopOverItCloses()
 		{
 			// The storage's expansion with no gold: its shortage leads on to the gold packs, which

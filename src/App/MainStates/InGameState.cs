@@ -268,9 +268,12 @@ namespace President.App.MainStates
 			ShowWebView(new Help());
 		}
 
+		/// <summary>
+		/// The battle's own help page, as its login names it (the plain help when it names none).
+		/// </summary>
 		void OnSetUpHelpForTeamPvP()
 		{
-			ShowWebView(new HelpForTeamPvP());
+			ShowWebView(new HelpForTeamPvP(Session.current.teamPvPHelpPath));
 		}
 
 		void OnShowProgressForTeamPvP()
