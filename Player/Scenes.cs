@@ -488,6 +488,9 @@ namespace President.Player
 			// and the display manager name it.
 			camera.orthographic = true;
 			camera.orthographicSize = Engine.screenHeight / 2f;
+			// Its near plane lies before it, so it sees (and its taps reach) a panel brought forward
+			// of it, as WebViewState brings its web view to z -500.
+			camera.nearClipPlane = -1000f;
 			// tk2d lays the UI out for the screen's own resolution through this camera.
 			var tk2d = uiCamera.AddComponent<tk2dCamera>();
 			tk2d.nativeResolutionWidth = Engine.screenWidth;

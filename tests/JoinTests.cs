@@ -192,6 +192,7 @@ namespace President.Tests.Unit
 			WebViewObject view = null;
 			Assert.True(UnityEngine.Engine.RunUntil(() => (view = (WebViewObject)UnityEngine.Object.FindObjectOfType(typeof(WebViewObject))) != null, 300), "no help: " + Scenes.CurrentMainState());
 			Assert.EndsWith("/help/team", (string)typeof(WebViewObject).GetField("m_url", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view));
+			Assert.True(CityJobTests.Go("tap OnRequestClose\n", () => Scenes.CurrentMainState() == "InGameState"), "the help stays");
 		}
 
 		[Fact]
