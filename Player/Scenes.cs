@@ -350,8 +350,9 @@ namespace President.Player
 		/// <summary>
 		/// The HUD's elements, one a behaviour, each named after it; the buttons of the screens a
 		/// player opens send their command to the game view model (a Button with a ClickCommander),
-		/// each at its own place so a tap reaches it: the first places of the grid that the HUD's
-		/// other buttons take after them (CommandButtons), clear of the screen's middle column.
+		/// the buyout view's calls GameUI's BuildingBuyout (which every GameUI state hides), each
+		/// at its own place so a tap reaches it: the first places of the grid that the HUD's other
+		/// buttons take after them (CommandButtons), clear of the screen's middle column.
 		/// </summary>
 		static void HudElements(GameObject gameUI)
 		{
@@ -361,6 +362,7 @@ namespace President.Player
 			{
 				{ "BTN_BUILD", "OnShop" }, { "STORAGE", "OnStorage" }, { "BTN_CONFIG", "OnSetUp" },
 				{ "BTN_MISSION", "OnMission" }, { "BTN_PRESENT", "OnPresent" }, { "BTN_ITEM", "OnItem" },
+				{ "BTN_BUYOUT_VIEW", "BuildingBuyout" },
 			};
 			var row = 0;
 			foreach (var name in Enum.GetNames(behaviours))
@@ -372,8 +374,12 @@ namespace President.Player
 					element = UIButton(gameUI, name);
 					element.GetComponent<BoxCollider>().size = new Vector3(CommandButtons.WIDTH, CommandButtons.HEIGHT, 1);
 					element.transform.localPosition = CommandButtons.Grid(row++);
-					var commander = Add(element, "President.Binders.ClickCommander");
-					commander.GetType().GetField("m_command", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(commander, command);
+					// GameUI's own act (BuildingBuyout, the buyout view's toggle) takes the clicked
+					// button, as the building row's acts do.
+					var control = element.GetComponent(FindType("Button", true));
+					Action click = () => gameUI.SendMessage(command, control);
+					if (FindType("GameUI", true).GetMethod(command) != null) control.GetType().GetMethod("InjectHandler", new[] { typeof(Action) }).Invoke(control, new object[] { click });
+					else SetField(Add(element, "President.Binders.ClickCommander"), "m_command", command);
 				}
 				else
 				{
