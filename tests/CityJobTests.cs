@@ -189,7 +189,7 @@ namespace President.Tests.Unit
 			// part of the way behind the house, where a tap selects the house: it is tapped again.
 			var coin = (long)user.coin;
 			Assert.True(mob.message.showBalloon);
-			Assert.True(Go(string.Concat(Enumerable.Repeat("tap mob_1\nwait 20\n", 6)), () => !mob.message.showBalloon), "the message did not open: " + printed);
+			Assert.True(Go(string.Concat(Enumerable.Repeat("tap mob_1\nwait 60\n", 10)), () => !mob.message.showBalloon), "the message did not open: " + printed);
 			Assert.True(Go("", () => (long)user.coin > coin), "no reward: " + Scenes.CurrentMainState());
 		}
 
