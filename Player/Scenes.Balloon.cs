@@ -32,6 +32,33 @@ namespace President.Player
 				var commander = Add(UIButton(section, command.Name), "President.Binders.ClickCommander");
 				commander.GetType().GetMethod("Set").Invoke(commander, new object[] { command.Name });
 			}
+			// A section for each view model it holds for a kind of building (fishing: the Fishing
+			// section), tagged with its name, whose part a ContextBinder binds to it: a button for each
+			// of its commands, and for each command that takes a text (OnFish, a course's index) one
+			// per course slot (OnFish#0 ... OnFish#4) sending its index.
+			foreach (var property in model.GetProperties().Where(p => typeof(ViewModels.ViewModel).IsAssignableFrom(p.PropertyType)))
+			{
+				var tag = char.ToUpper(property.Name[0]) + property.Name.Substring(1);
+				var section = new GameObject(tag + "Section");
+				section.transform.parent = go.transform;
+				SetField(Add(section, "BuildingInfoContent"), "m_tag", tag);
+				var part = new GameObject(property.Name);
+				part.transform.parent = section.transform;
+				part.AddComponent<Binders.BindingContext>();
+				SetField(part.AddComponent<Binders.ContextBinder>(), "m_targetPath", property.Name);
+				var buttons = Commands(property.PropertyType).Select(c => new { name = c, command = c, param = (string)null })
+					.Concat(property.PropertyType.GetMethods().Where(m => m.Name.StartsWith("On") && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(string))
+						.SelectMany(m => Enumerable.Range(0, 5).Select(i => new { name = m.Name + "#" + i, command = m.Name, param = i.ToString() }))).ToList();
+				foreach (var b in buttons)
+				{
+					var button = UIButton(part, b.name);
+					button.GetComponent<BoxCollider>().size = new Vector3(CommandButtons.WIDTH, CommandButtons.HEIGHT, 1);
+					button.transform.localPosition = new Vector3(110 * (buttons.IndexOf(b) % 4) - 165, -CommandButtons.STEP * (buttons.IndexOf(b) / 4), 0);
+					if (b.param == null) button.AddComponent<Binders.ClickCommander>();
+					else SetField(button.AddComponent<Binders.ClickWithParamCommander>(), "Param", b.param);
+					SetField(button.GetComponent<Binders.Commander>(), "m_command", b.command);
+				}
+			}
 			// A prefab, not in the scene: only its instances wake, each gathering its sections.
 			go.SetActive(false);
 		}

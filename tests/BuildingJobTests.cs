@@ -357,5 +357,34 @@ namespace President.Tests.Unit
 			UnityEngine.Engine.RunFrames(30);
 			Assert.Equal(1, Session.current.user.items.GetCount(Def<Models.Defs.ItemDef>.Get(2)));
 		}
+	
+
+		[Fact]
+		public void AFisherysBalloonStartsTheCourseItsCoinPays()
+		{
+			var balloon = Build("STORE_GROUP_PRODUCTION", "BUILDING_FISHERY");
+			var section = balloon.GetComponentsInChildren<BuildingInfoContent>(true).Single(x => x.name == "FishingSection");
+			Assert.True(section.gameObject.activeSelf, "no fishing section");
+			var fishery = (BuildingModel)Find("BUILDING_FISHERY").model;
+			// The second course (60 coin, a minute) of the start's 100 coin less the fishery's 20.
+			section.transform.Find("fishing/OnFish#1").GetComponent<Button>().OnClick(null);
+			UnityEngine.Engine.RunFrames(30);
+			Assert.Equal("FISHING_2", fishery.fish.fishing.name);
+			Assert.Equal(20, (long)Session.current.user.coin);
+		}
+	
+
+		[Fact]
+		public void AMinesSkillSetsItsFever()
+		{
+			Build("STORE_GROUP_PRODUCTION", "BUILDING_MINE_1");
+			var mine = (BuildingModel)Find("BUILDING_MINE_1").model;
+			// Its skill (FEVER_MINING) is offered once its cool time, a minute from its purchase, has run.
+			UnityEngine.Engine.realTime = true;
+			UnityEngine.Engine.RunUntil(() => mine.IsDisplayingActiveSkillBalloon, 2400);
+			UnityEngine.Engine.realTime = false;
+			Assert.True(Tap("wait 60\ntap b_BUILDING_MINE_1_156\nwait 150\ntap ACTIVESKILL_WINDOW/OnUse\n", () => Scenes.CurrentMainState() == "StaffInvokeEffectState"), "the skill was not used: " + Scenes.CurrentMainState());
+			Assert.False(mine.miningModel.isExpired);
+		}
 	}
 }

@@ -70,6 +70,15 @@ namespace President.ViewModels
 			}
 		}
 
+		/// <summary>
+		/// The model of the balloon's fishing sections (Fishing, FishingLarge, FishingProgress),
+		/// which BuildingInfo shows on a fishing building only; null on others.
+		/// </summary>
+		public FishingBuildingInfoViewModel fishing
+		{
+			get { return model.isFishing ? new FishingBuildingInfoViewModel(m_user, model) : null; }
+		}
+
 		// Commands of the balloon's buttons.
 
 		public void Asset() { OnAsset(); }
