@@ -118,6 +118,17 @@ namespace President.Tests.Unit
 			// The balloon made while the port was placed showed its construction; shown again
 			// after completion it holds the shipping section.
 			Opens("STORE_GROUP_PRODUCTION", "BUILDING_PORT", "Shipping", "ShippingState");
+			// Back in the city, five woods from the shop's items (the other 50 coin); the port's first
+			// order asks two of them and pays twice their sale coin.
+			var wood = Def<Models.Defs.ItemDef>.Get(1);
+			Assert.True(Tap("key Escape\nwait 100\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_ITEM\nwait 100\ntap STORE_ITEM_WOOD\nwait 100\ntap Ok\nwait 100\nkey Escape\n", () => Session.current.user.items.GetCount(wood) == 5 && Scenes.CurrentMainState() == "InGameState"), "no wood: " + Scenes.CurrentMainState());
+			Select("BUILDING_PORT").GetComponent<Binders.BindingContext>().Invoke("Shipping");
+			var order = (ViewModels.ShippingViewModel)Bound<ViewModels.ShippingListViewModel>().shippings.First();
+			Send(order, "OnShip");
+			var port = (BuildingModel)Find("BUILDING_PORT").model;
+			Assert.True(UnityEngine.Engine.RunUntil(() => !port.shippings.Contains(order.model), 300), "the order stays");
+			Assert.Equal(3, Session.current.user.items.GetCount(wood));
+			Assert.Equal(2 * 10 * 2, (long)Session.current.user.coin);
 		}
 
 		[Fact]

@@ -7,15 +7,16 @@ using President.Models.Defs;
 namespace President.Server
 {
 	/// <summary>
-	/// Shipping orders of a player's building: three at a time, each asking one to three of a
-	/// master-data everyday item and paying twice their sale coin. An order shipped or cancelled
-	/// gives way to a new one after a wait, which tickets end; gold pays for nothing.
+	/// Shipping orders of a player's building: three at a time, the building's n-th asking
+	/// 1 + (n + 1) % 3 of the master data's everyday items in turn (the first two woods) and paying
+	/// twice their sale coin. An order shipped or cancelled gives way to a new one after a wait,
+	/// which tickets end; gold pays for nothing.
 	/// </summary>
 	public class Shippings
 	{
 		private const int ORDERS = 3;
 		private static readonly TimeSpan WAIT = TimeSpan.FromMinutes(10);
-		private readonly Random m_random = new Random();
+		private readonly Dictionary<string, int> m_made = new Dictionary<string, int>();
 
 		public bool Route(string path, Dictionary<string, object> parameters, UserRecord user, GameServer.Answer answer)
 		{
@@ -32,7 +33,7 @@ namespace President.Server
 			List<Dictionary<string, object>> orders;
 			if (!user.shippings.TryGetValue(hash, out orders))
 			{
-				orders = Enumerable.Range(0, ORDERS).Select(x => Order(DateTime.UtcNow)).ToList();
+				orders = Enumerable.Range(0, ORDERS).Select(x => Order(hash, DateTime.UtcNow)).ToList();
 				user.shippings[hash] = orders;
 			}
 			if (path == "/user-building-shipping-containers/show")
@@ -66,11 +67,11 @@ namespace President.Server
 						var held = items.First(x => Convert.ToInt32(x["itemId"]) == Convert.ToInt32(wanted["itemId"]));
 						held["count"] = Convert.ToInt32(held["count"]) - Convert.ToInt32(wanted["count"]);
 					}
-					orders[index] = Order(DateTime.UtcNow + WAIT);
+					orders[index] = Order(hash, DateTime.UtcNow + WAIT);
 					break;
 
 				case "/user-building-shipping-containers/cancel":
-					orders[index] = Order(DateTime.UtcNow + WAIT);
+					orders[index] = Order(hash, DateTime.UtcNow + WAIT);
 					break;
 
 				case "/user-building-shipping-containers/update-with-ticket":
@@ -96,19 +97,22 @@ namespace President.Server
 		}
 
 		/// <summary>
-		/// A new order (ShippingModel), open from startedAt.
+		/// The building's next order (ShippingModel), open from startedAt.
 		/// </summary>
-		private Dictionary<string, object> Order(DateTime startedAt)
+		private Dictionary<string, object> Order(string building, DateTime startedAt)
 		{
 			var items = Def<ItemDef>.GetAll().OfType<DefaultItemDef>().OrderBy(x => x.id).ToList();
 			var mobs = Def<MobDef>.GetAll().Where(x => x.type == MobType.HUMAN).OrderBy(x => x.id).ToList();
-			var item = items[m_random.Next(items.Count)];
-			var count = m_random.Next(1, 4);
+			int n;
+			m_made.TryGetValue(building, out n);
+			m_made[building] = n + 1;
+			var item = items[n % items.Count];
+			var count = 1 + (n + 1) % 3;
 			return new Dictionary<string, object>
 			{
 				{ "hash", Guid.NewGuid().ToString("N") },
 				{ "version", 0 },
-				{ "mobId", mobs.Count > 0 ? (object)mobs[m_random.Next(mobs.Count)].id : null },
+				{ "mobId", mobs.Count > 0 ? (object)mobs[n % mobs.Count].id : null },
 				{ "description", string.Empty },
 				{ "items", new List<object> { new Dictionary<string, object> { { "itemId", item.id }, { "count", count } } } },
 				{ "rewards", new List<object> { new Dictionary<string, object> { { "type", "COIN" }, { "value", 2 * item.saleCoin * count } } } },
