@@ -85,7 +85,7 @@ namespace President.Player
 		/// call get a button each. Each list of view models that the model holds is listed by a
 		/// ListBinder whose items are "Player/ListItem"; a list item names itself after its item
 		/// (the model's name, or else its title or user name). A panel's buttons take the free places of a grid over the screen,
-		/// an item's buttons lines of four from its left, and those of a prefab in the city (the gold mine)
+		/// an item's buttons lines of four from its left (one of a list across, 160 wide each, a column), and those of a prefab in the city (the gold mine)
 		/// the same lines on the Grid layer, where the grid input's taps reach them.
 		/// </summary>
 		public class CommandButtons : President.Binders.Binder
@@ -123,6 +123,8 @@ namespace President.Player
 				m_made = new List<GameObject>();
 				m_bottom = item ? STEP : 500 + STEP;
 				var commands = Commands(m_type).ToList();
+				var list = item && transform.parent != null && transform.parent.parent != null ? transform.parent.parent.GetComponent<Scroller>() : null;
+				var across = list != null && !list.Vartical;
 				if (panel != null) FieldButtons(panel, commands);
 				var sent = GetComponentsInChildren<Commander>(true).Where(c => !old.Contains(c.gameObject)).Select(c => (string)s_command.GetValue(c));
 				foreach (var command in commands.Except(sent.ToList()))
@@ -134,8 +136,9 @@ namespace President.Player
 					var args = m_type.GetField(command, MEMBERS) != null && m_type.GetField(command, MEMBERS).FieldType == typeof(CommandWithArg);
 					var keyboard = args && command.StartsWith("OnInput");
 					// One the model says when it can be sent (canReceiveReward: OnReceiveReward) or shown (isShowBalloon:
-					// OnBalloon) shows only then (an ActiveBinder).
-					var can = m_type.GetProperty("can" + command.Substring(2), MEMBERS) ?? m_type.GetProperty("isShow" + command.Substring(2), MEMBERS);
+					// OnBalloon, IsShowDeckEditButton: OnDeckEdit) shows only then (an ActiveBinder).
+					var can = m_type.GetProperty("can" + command.Substring(2), MEMBERS) ?? m_type.GetProperty("isShow" + command.Substring(2), MEMBERS)
+						?? m_type.GetProperty("IsShow" + command.Substring(2) + "Button", MEMBERS);
 					button.SetActive(!args && (can == null || can.PropertyType != typeof(bool)));
 					if (keyboard) button.AddComponent<Keyboard>();
 					var commander = keyboard ? (Commander)button.AddComponent<KeyboardCommander>() : button.AddComponent<ClickCommander>();
@@ -145,6 +148,7 @@ namespace President.Player
 					button.SetActive(true);
 					if (city) button.layer = LayerMask.NameToLayer("Grid");
 					if (!item && !city) Place(button);
+					else if (across) button.transform.localPosition = new Vector3(0, m_bottom = -STEP * m_made.Count, 0);
 					else button.transform.localPosition = new Vector3(160 * (m_made.Count % 4), m_bottom = -STEP * (m_made.Count / 4), 0);
 					m_made.Add(button);
 				}

@@ -289,6 +289,23 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void TheBattleListsDeckEditSavesTheTwoBuildingsChosen()
+		{
+			// The deck edit shows once the PvP unlock's scene is played (here, taken off the
+			// player's scenes). A road and a rail, then the battle list's deck edit (DeckState, its
+			// cost limit from the server): both put into the first deck, its OK (the shortage
+			// alert: under 30 buildings) saves it and goes back to the list.
+			var unlock = SceneDef.Get("TUTORIAL_PVP_UNLOCK_INSTRUCTION").id;
+			Relogin("Mayor", r => Trees.List(r.city, "scenes").RemoveAll(x => Convert.ToInt32(x) == unlock));
+			const string ROADS = "wait 100\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_ROAD\nwait 100\ntap BUILDING_ROAD\nwait 100\ntap Attept\nwait 30\ntap Cancel\nwait 100\n";
+			const string DECK = "tap OnBattle\nwait 300\ntap OnDeckEdit\nwait 300\ntap BUILDING_ROAD/OnSetDeck\nwait 30\ntap BUILDING_RAIL/OnSetDeck\nwait 30\n"
+				+ "tap OnAccept\nwait 100\ntap okButton\nwait 100\n";
+			Assert.True(Taps(ROADS + ROADS.Replace("BUILDING_ROAD", "BUILDING_RAIL") + DECK,
+				() => Scenes.CurrentMainState() == "MatchingState" && Session.current.user.decks[0].fields.Count == 2), "no deck: " + Scenes.CurrentMainState());
+			Assert.Equal(Session.current.user.buildings.userBuildings[Session.current.user].Where(x => x.def.canMulti).Select(x => x.hash).OrderBy(x => x), Session.current.user.decks[0].fields.OrderBy(x => x));
+		}
+
+		[Fact]
 		public void AGoldPurchaseRunsTheGatesAndIsRefused()
 		{
 			Assert.True(StartTests.Play(StartTests.NAME, () => Scenes.CurrentMainState() == "InGameState" && !Tutorial.TutorialController.Instance.processing), "no game");

@@ -420,6 +420,16 @@ namespace President.Server
 					answer.data = new Dictionary<string, object>();
 					return;
 
+				case "/decks/cost-limit":
+				{
+					// The cost a deck may hold, as the operator sets it; a player of one area has no
+					// buildings in the others.
+					var limit = (Dictionary<string, object>)BlankAnswers.For(m_responseTypes[path]);
+					limit["deckCostLimit"] = Settings.all["deckCostLimit"];
+					answer.data = limit;
+					return;
+				}
+
 				case "/social/bind":
 				{
 					var target = Convert.ToInt32(Param(parameters, "targetUserId", user.id));
