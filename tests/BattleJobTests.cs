@@ -33,7 +33,7 @@ namespace President.Tests.Unit
 		/// A battle's start and the bet's replay run the game on a clock of their own until they
 		/// are left; each test starts on the real one, as a new process would.
 		/// </summary>
-		static void RealClock()
+		internal static void RealClock()
 		{
 			while (TimeProvider.defaultProvider != TimeProvider.authorizedProvider) TimeProvider.UnsetDefaultProvider();
 		}

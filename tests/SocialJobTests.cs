@@ -306,6 +306,36 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void TwoPlayersOfTheOpenCupMeetAndTheirBattleEndsOnThePodium()
+		{
+			// Alice enters the open cup and waits in its room (the computer's mayor would fill it
+			// after the standby, here a minute); Bob's entry fills it, and their battle (here 10 s)
+			// ends in the 1on1's result, whose podium ranks both.
+			var cup = Settings.List("tournaments")[0];
+			var time = cup["time"];
+			var standby = cup["standbyTime"];
+			cup["time"] = 10;
+			cup["standbyTime"] = 60;
+			BattleJobTests.RealClock();
+			try
+			{
+				NewPlayer("Alice");
+				Func<bool> waiting = () => Context("BattlePanel") != null && ((PanelBattle)PanelManager.Instance.GetPanel("BattlePanel")).roomPanelFor1on1.GetComponent<BindingContext>().viewModel is ViewModels.BattleRoomViewModel;
+				Assert.True(Taps("tap OnBattle\nwait 300\ntap OnPlay\n", waiting), "Alice waits in no room: " + Scenes.CurrentMainState());
+				NewPlayer("Bob");
+				Assert.True(Taps("tap OnBattle\nwait 300\ntap OnPlay\n", () => Context("PvPResultPodiumPanel") != null), "no result: " + Scenes.CurrentMainState());
+				Assert.Equal("ResultState", Scenes.CurrentMainState());
+				Assert.Equal(new[] { "Alice", "Bob" }, ((ViewModels.ResultPodiumViewModel)Context("PvPResultPodiumPanel").viewModel).entries.Select(x => x.modelRanked.name).OrderBy(x => x));
+			}
+			finally
+			{
+				cup["time"] = time;
+				cup["standbyTime"] = standby;
+				BattleJobTests.RealClock();
+			}
+		}
+
+		[Fact]
 		public void AGoldPurchaseRunsTheGatesAndIsRefused()
 		{
 			Assert.True(StartTests.Play(StartTests.NAME, () => Scenes.CurrentMainState() == "InGameState" && !Tutorial.TutorialController.Instance.processing), "no game");

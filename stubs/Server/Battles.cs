@@ -251,6 +251,21 @@ namespace President.Server
 					}
 					answer.data = FinishTeam(current, user, parameters.ContainsKey("results") ? parameters["results"] as List<object> : null);
 					return true;
+
+				case "/multi-plays/progress-team":
+				{
+					// The standing of the battle so far: its sides as its finish ranks them, with the
+					// people reported yet (none before a finish), and no rating, which only the finish changes.
+					if (current == null || !current.complete)
+					{
+						answer.Fail(1, "not in a battle");
+						return true;
+					}
+					var progress = TeamResult(current, user);
+					progress["showRating"] = false;
+					answer.data = progress;
+					return true;
+				}
 			}
 			return false;
 		}
