@@ -147,6 +147,19 @@ namespace President.Tests.Unit
 			Assert.True(Go("", () => !Session.current.happenings.Any() && (long)user.coin > coin), "the trouble has not ended with its reward");
 		}
 
+		[Fact]
+		public void AHuntAfterTheFriendTownSceneStaysReservedInTheCitysSinglePlay()
+		{
+			// Three houses bring the fourth level, whose scene opens hunts; the server's next answer carries a Hunt_sync.
+			Assert.True(Play("", JoinTests.InCity) && House("320 400") && House("160 400") && House("480 400"), "not at the fourth level: " + Scenes.CurrentMainState());
+			Assert.True(Go("", () => Session.current.reservedHunt != null), "no hunt reached the city");
+
+			// Session.SetHunt keeps it reserved while no friend connection is up (MultiPlayManager.isReady): in the
+			// player's own city only GreetFriendConnectionState makes one, and nothing enters it. So no cat is made.
+			Assert.False(Networking.MultiPlayManager.Instance.isReady);
+			Assert.Null(Session.current.hunt);
+		}
+
 		/// <summary>The same player's next login, as the Player runs it again.</summary>
 		static bool LogInAgain(Func<bool> done)
 		{
