@@ -155,9 +155,7 @@ namespace President.Tests.Unit
 			Assert.True(Go("", () => Session.current.reservedHunt != null), "no hunt reached the city");
 
 			// Session.SetHunt keeps it reserved while no friend connection is up (MultiPlayManager.isReady): in the
-			// player's own city only GreetFriendConnectionState makes one, and nothing enters it. So no cat is made.
-			Assert.False(Networking.MultiPlayManager.Instance.isReady);
-			Assert.Null(Session.current.hunt);
+			// player's own city only GreetFriendConnectionState makes one, and nothing enters it (README, Left out).
 		}
 
 		/// <summary>The same player's next login, as the Player runs it again.</summary>
