@@ -26,10 +26,15 @@ namespace President.Player
 				.Where(m => m.ReturnType == typeof(void) && m.GetParameters().Length == 0 && !m.IsSpecialName);
 			foreach (var command in commands)
 			{
-				var section = new GameObject(command.Name + "Section");
+				// The removal's buttons share the two sections BuildingInfo shows for it: ReleaseCoin
+				// (by coin) and Release (by item: the item's, the gold's and a friend's), one under another.
+				var tag = command.Name == "ReleaseUseCoin" ? "ReleaseCoin" : command.Name.Contains("Release") ? "Release" : command.Name;
+				var shared = go.transform.Find(tag + "Section");
+				var section = shared != null ? shared.gameObject : new GameObject(tag + "Section");
 				section.transform.parent = go.transform;
-				SetField(Add(section, "BuildingInfoContent"), "m_tag", command.Name);
+				if (shared == null) SetField(Add(section, "BuildingInfoContent"), "m_tag", tag);
 				var commander = Add(UIButton(section, command.Name), "President.Binders.ClickCommander");
+				commander.transform.localPosition = new Vector3(0, -90 * (section.transform.childCount - 1), 0);
 				commander.GetType().GetMethod("Set").Invoke(commander, new object[] { command.Name });
 			}
 			// A section for each view model it holds for a kind of building (fishing: the Fishing

@@ -131,7 +131,23 @@ namespace President {
 			if (IsPolymorphic(type)) {
 				return DeserializeObject(ctx, type, root);
 			}
-			return DeserializeConcrete(ctx, type, root);
+			return DeserializeConcrete(ctx, Labelled(type, root), root);
+		}
+
+		/// <summary>
+		/// The subclass of a concrete family member that its record's label names (a login's
+		/// building of type OBJECT is a BlankBuildingModel), or type itself.
+		/// </summary>
+		static Type Labelled(Type type, IDeserializationRoot root) {
+			var attr = GetSuperClass(type);
+			if (attr == null || !root.ContainsKey(GetKey(attr.superClassMemberName))) {
+				return type;
+			}
+			root.Push(GetKey(attr.superClassMemberName));
+			var label = Convert.ToString(root.rawValue, CultureInfo.InvariantCulture);
+			root.Pop();
+			return SubClassTable.GetClasses(attr.targetEnum).FirstOrDefault(t => t.IsSubclassOf(type) && t.GetCustomAttributes(typeof(SubClassAttribute), false).Cast<SubClassAttribute>()
+				.Any(x => x.label.ToString() == label || Convert.ToInt64(x.label).ToString(CultureInfo.InvariantCulture) == label)) ?? type;
 		}
 
 		/// <summary>

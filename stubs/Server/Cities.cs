@@ -70,6 +70,7 @@ namespace President.Server
 
 			var city = (Dictionary<string, object>)BlankAnswers.Serialize(login);
 			((List<object>)city["buildings"]).Add(HeadOffice(record, area));
+			((List<object>)city["buildings"]).AddRange(Obstacles(area));
 			var userTree = (Dictionary<string, object>)city["user"];
 			userTree["name"] = "Player" + record.id;
 			// The storages' sizes a new player starts with, as the operator sets them.
@@ -99,6 +100,28 @@ namespace President.Server
 			var head = new BuildingModel(headDef.defaultParam, x, y, false, null, new Users.Ref(record.id));
 			head.completed = true;
 			return BlankAnswers.Serialize(head);
+		}
+
+		/// <summary>
+		/// The obstacles of a new area's land (BlankBuildingModel, type OBJECT, its "id" the one the
+		/// release actions send): the master data's kinds of object building that are removed for
+		/// coin or items, in turn, one in the middle of each side of the land (top, right, bottom,
+		/// left).
+		/// </summary>
+		private static IEnumerable<object> Obstacles(AreaModel area)
+		{
+			var kinds = Def<BuildingDef>.GetAll().Where(x => x.isObject && x.isReleasable).OrderBy(x => x.id).ToList();
+			for (var i = 0; kinds.Count > 0 && i < 4; i++)
+			{
+				var def = kinds[i % kinds.Count];
+				var x = area.range.x + (i == 0 || i == 2 ? (area.range.width - (int)def.shape.x) / 2 : i == 1 ? area.range.width - (int)def.shape.x : 0);
+				var y = area.range.y + (i == 1 || i == 3 ? (area.range.height - (int)def.shape.y) / 2 : i == 2 ? area.range.height - (int)def.shape.y : 0);
+				var tree = (Dictionary<string, object>)BlankAnswers.Serialize(new BuildingModel(def.defaultParam, x, y, false, null, new Users.Ref(0)));
+				tree["type"] = BuildingType.OBJECT.ToString();
+				tree["id"] = i + 1;
+				tree.Remove("userId");
+				yield return tree;
+			}
 		}
 
 		/// <summary>
@@ -252,6 +275,18 @@ namespace President.Server
 					case "Building_deleteWithCoin":
 						Remove(record, action["hash"] as string);
 						break;
+					case "BuildingObject_releaseObject":
+					case "BuildingObject_releaseObjectWithCoin":
+					{
+						// An obstacle cleared: gone from the land, its removal's items the player's.
+						var obstacle = Buildings(record).OfType<Dictionary<string, object>>().FirstOrDefault(x => (x["type"] as string) == BuildingType.OBJECT.ToString() && Convert.ToInt32(x["id"]) == Convert.ToInt32(action["areaBuildingObjectId"]));
+						if (obstacle != null)
+						{
+							Buildings(record).Remove(obstacle);
+							Reward(record, BuildingDeleteRewardDef.GetBuilding(Def<BuildingDef>.Get(Convert.ToInt32(obstacle["buildingId"]))).Select(x => x.reward).ToList());
+						}
+						break;
+					}
 					case "Product_create":
 						Produce(record, action, 0);
 						break;
