@@ -564,7 +564,8 @@ namespace President {
 
 		/// <summary>
 		/// Dispatched by label: a type that declares [SuperClass] itself, or an abstract type or
-		/// interface of such a family. A concrete member of a family is read as declared.
+		/// interface of such a family. A concrete member of a family is read as declared, or as the
+		/// subclass of it that its record's label names (Labelled).
 		/// </summary>
 		static bool IsPolymorphic(Type type) {
 			if (type.IsValueType || type.IsSealed) {

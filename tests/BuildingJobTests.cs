@@ -339,7 +339,7 @@ namespace President.Tests.Unit
 			Press("RankUp", "OnClickUpgrade");
 			Assert.Equal(100 - 20 - 40, (long)Session.current.user.coin);
 			Complete("BUILDING_PARK");
-			Assert.Equal("BUILDING_APARTMENT", Grid.GridFacade.Instance.buildings.Single(x => x.model.def.id != 11).model.def.name);
+			Assert.Equal("BUILDING_APARTMENT", Grid.GridFacade.Instance.buildings.Single(x => x.model.def.id != 11 && !x.model.def.isObject).model.def.name);
 		}
 	
 		[Fact]

@@ -124,6 +124,35 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
+		/// A new city's land holds the master data's obstacles: a tree brought into view and tapped
+		/// shows its removal for coin, which takes the coin, gives the removal's items and sends
+		/// BuildingObject_releaseObjectWithCoin; the server keeps the tree gone.
+		/// </summary>
+		[Fact]
+		public void ATreeOnTheLandIsRemovedForItsCoin()
+		{
+			// The first scene's coin pays for it.
+			Assert.True(StartTests.Play(StartTests.NAME, () => Scenes.CurrentMainState() == "InGameState" && Session.current.self.name == "Mayor" && Session.current.user.coin > 0), "no coin: " + Scenes.CurrentMainState());
+			var user = Session.current.user;
+			var tree = Def<BuildingDeleteCoinDef>.GetAll().First();
+			Func<int> trees = () => user.buildings.OfType<BlankBuildingModel>().Count(x => x.def == tree.building);
+			var count = trees();
+			var coin = (long)user.coin;
+			Assert.True(Tap("wait 60\ndrag 100 300 600 600\nwait 30\ndrag 100 500 500 500\nwait 60\ntap b_BUILDING_TREE_302\nwait 100\ntap ReleaseUseCoin\n", () => trees() < count, 30), "no tree removed: " + Scenes.CurrentMainState());
+			Assert.Equal(coin - tree.coin, (long)user.coin);
+			var reward = (ItemReward)BuildingDeleteRewardDef.GetBuilding(tree.building).Single().reward;
+			Assert.Equal((int)reward.value, user.items.GetCount(reward.item));
+			Func<bool> kept = () =>
+			{
+				lock (m_start.m_server.users)
+				{
+					return Trees.List(m_start.m_server.users.all.Single().city, "buildings").Cast<Dictionary<string, object>>().Count(x => Convert.ToInt32(x["buildingId"]) == tree.building.id) == count - 1;
+				}
+			};
+			Assert.True(Tap("", kept, 20), "the server keeps the tree");
+		}
+
+		/// <summary>
 		/// The second level's presents (its master data's coin and points) are accepted from the
 		/// present box; the points buy a row of land toward the first arrow; the next row costs
 		/// more points than are left.

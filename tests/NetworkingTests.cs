@@ -109,7 +109,7 @@ namespace President.Tests.Unit
 			var first = Login();
 			Assert.IsType<UserCreateResponse>(first);
 			Assert.False(string.IsNullOrEmpty(m_main.playerPrefsModel.token));
-			Assert.True(first.buildings.Single().def.type.isHead);
+			Assert.True(first.buildings.Single(x => !x.def.isObject).def.type.isHead);
 
 			var session = first.DeriveSession();
 			var store = Def<StoreBuildingDef>.GetAll().First();
@@ -123,7 +123,7 @@ namespace President.Tests.Unit
 			var second = Login();
 			Assert.IsType<SingleLoginModel>(second);
 			Assert.Equal(first.self.id, second.self.id);
-			var building = second.buildings.Single(x => !x.def.type.isHead);
+			var building = second.buildings.Single(x => !x.def.type.isHead && !x.def.isObject);
 			Assert.Equal(store.building.id, building.def.id);
 			Assert.Equal(new Vector2(4, 6), building.pos);
 		}
@@ -149,7 +149,7 @@ namespace President.Tests.Unit
 			Assert.False(error.hasError, error.ToString());
 
 			var login = Login();
-			var factory = login.buildings.Single(x => !x.def.type.isHead);
+			var factory = login.buildings.Single(x => !x.def.type.isHead && !x.def.isObject);
 			var product = Def<BuildingProductItemDef>.Get(2);
 			var start = new StartProductItemAction(factory, product);
 			start.executingContext = login.DeriveSession().self;

@@ -206,7 +206,7 @@ namespace President.Tests.Unit
 		public void ARoadCarriesPowerAndWaterToAHouseAtTheNextLogin()
 		{
 			var login = NewPlayer();
-			var head = login.buildings.Single();
+			var head = login.buildings.Single(x => !x.def.isObject);
 			Func<Func<BuildingParameterDef, bool>, StoreBuildingDef> store = which => Def<StoreBuildingDef>.GetAll().First(x => which(x.building.defaultParam));
 			var road = store(x => x.building.type.isRoad);
 			var house = store(x => Def<BuildingParameterDef>.GetAll().Any(p => p.building == x.building && p.level == 2 && p.needElectricity > 0 && p.needWater > 0));
@@ -250,7 +250,7 @@ namespace President.Tests.Unit
 
 			var again = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
 			var reserve = again.reservedHappening.Single();
-			var house = again.buildings.Single(x => !x.def.type.isHead);
+			var house = again.buildings.Single(x => !x.def.type.isHead && !x.def.isObject);
 			Assert.Contains(HappeningTargetDef.Get(reserve.happening.happeningDef), x => x == house.def.type);
 			Assert.True(again.happeningMaxNum > 0);
 
@@ -342,7 +342,7 @@ namespace President.Tests.Unit
 		[Fact]
 		public void ShippingOrdersAreShippedOnlyWithTheirItems()
 		{
-			var head = NewPlayer().buildings.Single();
+			var head = NewPlayer().buildings.Single(x => !x.def.isObject);
 			Error error;
 			var orders = Wait<List<ShippingModel>>(cb => new Models.Apis.Shipping.ShippingList(head).Request(cb), out error);
 			Assert.Equal(3, orders.Count);
@@ -370,14 +370,14 @@ namespace President.Tests.Unit
 			var build = new StartBuildingAction(new PriceModel(), store, 12, 12, false, true);
 			Send(login, build);
 			var built = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out Error error);
-			Send(built, new StorageBuildingAddAction(built.buildings.Single(x => !x.def.type.isHead)));
+			Send(built, new StorageBuildingAddAction(built.buildings.Single(x => !x.def.type.isHead && !x.def.isObject)));
 
 			var again = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
 			Assert.DoesNotContain(again.buildings, x => x.def == store.building);
 			Assert.Equal(1, again.self.storageBuildings.Count(store.building));
 			var recycle = Wait<RecycleResponseModel>(cb => new Models.Apis.RecycleList(store.building.id).Request(cb), out error).recycleList.Single();
 			Assert.Equal(store.building.id, recycle.buildingId);
-			Wait<RecycleExecuteResponseModel>(cb => new Models.Apis.RecycleExecute(recycle, again.buildings.Single()).Request(cb), out error);
+			Wait<RecycleExecuteResponseModel>(cb => new Models.Apis.RecycleExecute(recycle, again.buildings.Single(x => !x.def.isObject)).Request(cb), out error);
 			Assert.True(error.hasError);
 		}
 

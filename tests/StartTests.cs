@@ -141,7 +141,7 @@ namespace President.Tests.Unit
 			var buyNow = !Grid.GridFacade.Instance.features[FeatureType.BUY_FREE];
 			user.Execute(new StartBuildingAction(house.GetPrice(user), house, 14, 14, false, buyNow));
 			Engine.RunFrames(2);
-			Grid.GridInput.Instance.SelectBuilding(Grid.GridFacade.Instance.buildings.Single(x => !x.model.def.type.isHead), true);
+			Grid.GridInput.Instance.SelectBuilding(Grid.GridFacade.Instance.buildings.Single(x => !x.model.def.type.isHead && !x.model.def.isObject), true);
 
 			// The building menu's level-up button and the level-up screen's info button send
 			// their commands to the bound view models.

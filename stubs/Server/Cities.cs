@@ -14,7 +14,7 @@ namespace President.Server
 	/// as ObjSerializer writes it), built and changed with the project's own model classes and
 	/// master data.
 	/// A new player starts at the first level, in one area of the first area kind, with its head
-	/// office and no other buildings, no coin and no gold. Of the actions a client sends, the ones
+	/// office and the obstacles of its land, no coin and no gold. Of the actions a client sends, the ones
 	/// that change what the login answer shows are applied: buildings built (coin is the client's
 	/// to check; gold must be in the player's hands on the server and is taken), moved and
 	/// removed. Productions started are kept until the player collects them; once one has ended,
@@ -47,8 +47,8 @@ namespace President.Server
 
 		/// <summary>
 		/// The login model of a new player: a user at the first level with no coin and no gold,
-		/// owning one area of the first area kind at its initial size, and its head office in the
-		/// middle of it; every other member blank.
+		/// owning one area of the first area kind at its initial size, its head office in the
+		/// middle of it and its obstacles; every other member blank.
 		/// </summary>
 		public Dictionary<string, object> NewCity(UserRecord record)
 		{
