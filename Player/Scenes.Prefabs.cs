@@ -72,6 +72,16 @@ namespace President.Player
 				Wire(panel, panel, 0);
 				UseUICamera(panel);
 			});
+			// The exchange's panel holds the markers a donation's effect flies to and the points'
+			// reward starts from; the effect is a SocialDonateEffect.
+			Engine.RegisterPrefab("Panels/SocialPanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				Add(Part(go, "SOCIAL_DONATE_EFFECT_GOAL"), "President.TransformMarker");
+				Add(Part(go, "SOCIAL_EXCHANGE_REWARD"), "President.TransformMarker");
+				Add(go, "President.BasicPanel");
+			});
+			Engine.RegisterPrefab("Effects/ef_social_donate", go => Add(go, "President.SocialDonateEffect"));
 			// A staff's cut-in over the UI (StaffInvokeEffectState): its character, shadow and
 			// backgrounds draw through renderers, whose material takes the staff's picture and colour.
 			Engine.RegisterPrefab("Logo/SpecialistCutIn", go =>

@@ -257,6 +257,25 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
+		/// Alice's request for wood (kept on the server as her exchange asks it) is given to by
+		/// Bob from its row in his exchange: the wood leaves his items (ExchangeState's donation)
+		/// and comes to her present box.
+		/// </summary>
+		[Fact]
+		public void AWoodAskedForIsDonatedFromTheExchangesRow()
+		{
+			var alice = m_start.m_server.users.ById(NewPlayer("Alice"));
+			lock (m_start.m_server.users)
+			{
+				alice.exchangeRequest = new ExchangeRequest { id = 1, itemId = 1, createdAt = DateTime.UtcNow };
+			}
+			Relogin("Bob", record => Trees.List(Trees.User(record), "items").Add(new System.Collections.Generic.Dictionary<string, object> { { "itemId", 1 }, { "count", 1 } }));
+			GameUI.Instance.ShowExchange();
+			Assert.True(Taps("wait 100\ntap Alice/m_OnDonate\n", () => Session.current.user.items.GetCount(Def<ItemDef>.Get(1)) == 0), "no wood given: " + Scenes.CurrentMainState());
+			Assert.True(Engine.RunUntil(() => alice.presents.Count == 1, 300), "no present for Alice");
+		}
+
+		/// <summary>
 		/// A player ranked in a star-coin week that has ended (the stand-in's week set back) gets
 		/// its reward at the next login, once the ranking is open (the travel tutorial scene
 		/// played): the reward's panel, and its coin in the present box.
