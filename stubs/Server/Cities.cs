@@ -178,6 +178,20 @@ namespace President.Server
 		}
 
 		/// <summary>
+		/// The sent actions pay more gold (their "gold") than the player holds.
+		/// </summary>
+		public bool PaysLackingGold(UserRecord record, object data)
+		{
+			var list = data as Dictionary<string, object>;
+			object actions;
+			if (list == null || !list.TryGetValue("actions", out actions) || !(actions is List<object>))
+			{
+				return false;
+			}
+			return Flatten((List<object>)actions).OfType<Dictionary<string, object>>().Sum(x => x.ContainsKey("gold") ? Convert.ToInt32(x["gold"]) : 0) > Gold(record);
+		}
+
+		/// <summary>
 		/// Applies the actions of a sent ActionListModel (plain tree) to the player's city; what
 		/// the server gives for them goes to the present box.
 		/// </summary>

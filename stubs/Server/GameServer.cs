@@ -308,6 +308,13 @@ namespace President.Server
 				{
 					var data = parameters.ContainsKey("data") ? parameters["data"] : null;
 					var multiAreaId = Convert.ToInt32(Param(parameters, "multiAreaId", 0));
+					if (multiAreaId == 0 && m_cities.PaysLackingGold(user, data))
+					{
+						// Actions paid with gold the player lacks (a gold boost) are refused, as any
+						// purchase: the client reboots to the city the server holds.
+						answer.Fail(1, "not enough gold", ErrorType.CRITICAL);
+						return;
+					}
 					if (multiAreaId == 0)
 					{
 						// Actions of a battle change the battle, not the player's city.
