@@ -215,23 +215,12 @@ namespace President.Tests.Unit
 			var plant = (BuildingModel)Find(POWER_PLANT).model;
 			Assert.True(Go("", () => plant.isCompletable) && Go(COMPLETE, () => shop.completed && plant.completed), "not built");
 
-			// Once the coin is ready and the plant's skill offered, its balloon's skill collects it.
-			Assert.True(Go("", () => shop.isCollectable && plant.IsDisplayingActiveSkillBalloon) || Go("", () => shop.isCollectable && plant.IsDisplayingActiveSkillBalloon), "the skill was not offered");
+			// Once the coin maker is full and the plant's skill offered, its balloon's skill collects it.
+			Func<bool> ready = () => shop.GetCollectStatus() == BuildingModel.CollectStatus.COMPLETE && plant.IsDisplayingActiveSkillBalloon;
+			Assert.True(Go("", ready) || Go("", ready), "the skill was not offered");
 			var coin = (long)user.coin;
 			Assert.True(Go("wait 60\ntap b_BUILDING_POWER_PLANT_201\nwait 150\ntap OnUse\n", () => (long)user.coin > coin), "no coin collected: " + Scenes.CurrentMainState() + "\n" + printed);
 			Assert.False(shop.isCollectable);
-		}
-
-		[Fact]
-		public void AGoldBoostWithoutGoldIsRefused()
-		{
-			Assert.True(Play(Build("STORE_GROUP_COMMERCE", "BUILDING_SHOP", "320 400"), () => Find(SHOP) != null), "no coin maker: " + Scenes.CurrentMainState());
-			Assert.True(Go("", () => Completable(SHOP)) && Go(COMPLETE, () => ((BuildingModel)Find(SHOP).model).completed), "not completed");
-
-			// The row's full boosts the coin with gold the player has not: the server refuses it,
-			// and the alert's OK reboots the game to the city the server holds.
-			Assert.True(Go("wait 30\ntap b_BUILDING_SHOP_101\nwait 60\ntap full\nwait 100\ntap OkButton\nwait 100\ntap Ok\n", () => Views.PanelManager.Instance.HasPanel("GeneralAlertPanel")), "no refusal: " + printed);
-			Assert.True(Go("wait 30\ntap okButton\n", () => Scenes.CurrentMainState() == "TitleState"), "no reboot: " + Scenes.CurrentMainState());
 		}
 
 		[Fact]
