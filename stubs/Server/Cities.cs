@@ -167,6 +167,18 @@ namespace President.Server
 			return Convert.ToInt32(User(record)["gold"]);
 		}
 
+		/// <summary>
+		/// Whether a sent ActionListModel holds an action paid in gold (an ...WithGold action's
+		/// "gold") above the gold the player holds.
+		/// </summary>
+		public bool Unpaid(UserRecord record, object data)
+		{
+			var list = data as Dictionary<string, object>;
+			object actions;
+			return list != null && list.TryGetValue("actions", out actions) && actions is List<object>
+				&& Flatten((List<object>)actions).OfType<Dictionary<string, object>>().Any(x => (x["action"] as string ?? string.Empty).EndsWith("WithGold") && x.ContainsKey("gold") && Convert.ToInt32(x["gold"]) > Gold(record));
+		}
+
 		private static Dictionary<string, object> User(UserRecord record)
 		{
 			return (Dictionary<string, object>)record.city["user"];

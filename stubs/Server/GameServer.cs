@@ -308,6 +308,13 @@ namespace President.Server
 				{
 					var data = parameters.ContainsKey("data") ? parameters["data"] : null;
 					var multiAreaId = Convert.ToInt32(Param(parameters, "multiAreaId", 0));
+					if (multiAreaId == 0 && m_cities.Unpaid(user, data))
+					{
+						// An action paid with more gold than the player holds is refused; the client
+						// fails the sent actions and shows the error (ActionSender, CRITICAL).
+						answer.Fail(1, "not enough gold", ErrorType.CRITICAL);
+						return;
+					}
 					if (multiAreaId == 0)
 					{
 						// Actions of a battle change the battle, not the player's city.
