@@ -349,6 +349,20 @@ namespace President.Server
 						}
 						break;
 					}
+					case "StorageBuilding_convert":
+					{
+						// Stored buildings converted into their master data's convert items.
+						var param = Def<BuildingParameterDef>.GetAll().FirstOrDefault(p => p.building.id == Convert.ToInt32(action["buildingId"]) && p.level == Convert.ToInt32(action["level"]));
+						var count = Convert.ToInt32(action["count"]);
+						if (param != null && count > 0 && Store(record, param.building.id, param.level, -count))
+						{
+							foreach (var reward in ((President.Models.Defs.Internals.IBuildingParameter)param).convertItems.OfType<ItemReward>())
+							{
+								Hold(record, reward.item.id, reward.value * count);
+							}
+						}
+						break;
+					}
 					case "Area_extend":
 						Extend(record, action);
 						break;
