@@ -77,6 +77,21 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
+		/// A house's complete-now from the move mode's CompleteNow, with a speed ticket held (the
+		/// login bonus's fourth day's item): the ticket chosen on the ticket panel completes it.
+		/// </summary>
+		[Fact]
+		public void ATicketFromTheMoveModesCompleteNowCompletesTheHouse()
+		{
+			var ticket = Def<ItemDef>.Get(4);
+			Assert.True(StartTests.Play(StartTests.NAME + SHOP + "tap 320 400\ntap Attept\n", () => House() != null), "no house: " + Scenes.CurrentMainState());
+			Session.current.user.items.Add(ticket, 1);
+			Assert.True(Tap("wait 30\ntap BtnBuildingModity\nwait 30\ntap b_BUILDING_HOUSE_81\nwait 30\ntap CompleteNow\nwait 40\ntap UseTicket\nwait 60\ntap ITEM_SPEED_TICKET/OnSelect\nwait 10\ntap OnUseTicket\n",
+				() => Session.current.user.items.GetCount(ticket) == 0, 8), "the ticket is not used: " + Scenes.CurrentMainState());
+			Assert.True(House().buildingModel.completed, "the ticket did not complete the build");
+		}
+
+		/// <summary>
 		/// Plays more taps in the game running, until done or for at most that many seconds.
 		/// </summary>
 		static bool Tap(string taps, Func<bool> done, double seconds)

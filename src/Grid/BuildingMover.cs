@@ -436,7 +436,7 @@ namespace  President.Grid
             p.OnUseTicket += delegate
                 {
                     panel.Hide();
-                    GameUI.Instance.ShowUseTicket(m_building, true);
+                    GameUI.Instance.ShowUseTicket(m_building, false);
                 };
             });
             // The panel is not hidden automatically. Every exit path hides it explicitly.

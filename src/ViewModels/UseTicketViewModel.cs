@@ -10,7 +10,7 @@ namespace President.ViewModels
 	/// <summary>
 	/// The panel that picks a time ticket to shorten a wait: that of a building, or one ending at
 	/// a given time. It lists the user's ticket stacks; choosing one makes it selectedItem
-	/// (selectedItem.ticket stays null until then) and raises OnSelect. Ok, Cancel and Close raise
+	/// (selectedItem.ticket stays null until then) and raises OnSelect. OnUseTicket, OnCancelTicket and OnClose raise
 	/// OnOk, OnCancel and OnRequestClose; the caller decides what they do.
 	/// </summary>
 	public class UseTicketViewModel : ViewModel
@@ -52,7 +52,7 @@ namespace President.ViewModels
 
 			public bool selected { get { return ticket != null && m_owner.selectedItem == this; } }
 
-			public void Select()
+			public void OnSelect()
 			{
 				m_owner.Select(this);
 			}
@@ -143,17 +143,17 @@ namespace President.ViewModels
 			OnSelect();
 		}
 
-		public void Ok()
+		public void OnUseTicket()
 		{
 			OnOk();
 		}
 
-		public void Cancel()
+		public void OnCancelTicket()
 		{
 			OnCancel();
 		}
 
-		public void Close()
+		public void OnClose()
 		{
 			OnRequestClose();
 		}
