@@ -189,6 +189,29 @@ namespace President.Tests.Unit
 			Assert.Equal(100 - 20 - 50 - 10, (long)Session.current.user.coin);
 		}
 
+		/// <summary>
+		/// The storage's convert (job 13): a stored house's convert panel converts none at a count of
+		/// 0, and at 1 (its confirm's OK) turns it into its convert item, a brick.
+		/// </summary>
+		[Fact]
+		public void AStoredHouseConvertsIntoABrickButNotAtACountOfNone()
+		{
+			Build("STORE_GROUP_HOUSE", "BUILDING_HOUSE");
+			UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "LevelUpState", 300);
+			Press("PlayerLevelupPanel", "OnRequestClose");
+			UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState", 3000);
+			Grid.GridInput.Instance.SelectBuilding(Find("BUILDING_HOUSE"), true);
+			GameUI.Instance.BuildingStorage();
+			var house = Def<Models.Defs.BuildingParameterDef>.Get(811);
+			var brick = Def<Models.Defs.ItemDef>.Get(2);
+			Func<string, bool> shown = x => Views.PanelManager.Instance.HasPanel(x);
+			Assert.True(Tap("wait 100\ntap BtnBuildingModity\nwait 30\ntap STORAGE\nwait 300\ntap OnStorageTab\nwait 30\ntap BUILDING_HOUSE/OnSelect\nwait 30\ntap OnConvert\n", () => shown("BuildingConvertPanel")), "no convert panel: " + Scenes.CurrentMainState());
+			Assert.False(Tap("wait 60\ntap OnClickMinus\nwait 30\ntap OnClickConvertButton\n", () => shown("GeneralConfirmPanel")), "a count of none converts");
+			Assert.Equal(1, Session.current.user.storageBuildings.Count(house));
+			Assert.True(Tap("tap OnClickPlus\nwait 30\ntap OnClickConvertButton\nwait 100\ntap Ok\n", () => Session.current.user.items.GetCount(brick) == 1), "no brick: " + Scenes.CurrentMainState());
+			Assert.Equal(0, Session.current.user.storageBuildings.Count(house));
+		}
+
 		[Fact]
 		public void ARailwayDepotBesideAStationRunsItsTrainAndTakesOneBoughtInTheShop()
 		{
