@@ -349,6 +349,13 @@ namespace President.Server
 						}
 						break;
 					}
+					case "Building_fasterCompleteWithTicket":
+						// The speed tickets used are the player's no more.
+						foreach (var used in Trees.List(action, "items").OfType<Dictionary<string, object>>())
+						{
+							Hold(record, Convert.ToInt32(used["itemId"]), -Convert.ToInt32(used["count"]));
+						}
+						break;
 					case "StorageBuilding_convert":
 					{
 						// Stored buildings converted into their master data's convert items.
