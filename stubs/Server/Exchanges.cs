@@ -94,21 +94,21 @@ namespace President.Server
 		}
 
 		/// <summary>
-		/// The SocialExchangeInfoModel for viewer: the open requests of the others.
+		/// The SocialExchangeInfoModel for viewer: the open requests, the viewer's own first.
 		/// </summary>
 		private Dictionary<string, object> Info(UserRecord viewer)
 		{
 			var own = viewer.exchangeRequest;
 			return new Dictionary<string, object>
 			{
-				{ "requests", m_users.all.Where(x => x != viewer && x.city != null && Open(x.exchangeRequest)).Select(x => (object)new Dictionary<string, object>
+				{ "requests", m_users.all.Where(x => x.city != null && Open(x.exchangeRequest)).OrderBy(x => x != viewer).Select(x => (object)new Dictionary<string, object>
 					{
 						{ "id", x.exchangeRequest.id },
 						{ "userInfo", m_friends.Relation(viewer, x) },
 						{ "itemId", x.exchangeRequest.itemId },
 						{ "current", x.exchangeRequest.donors.Count },
 						{ "max", MAX_DONATIONS },
-						{ "count", x.exchangeRequest.donors.Contains(viewer.id) ? 0 : 1 },
+						{ "count", x == viewer || x.exchangeRequest.donors.Contains(viewer.id) ? 0 : 1 },
 						{ "rewardPoint", Def<ItemDef>.Get(x.exchangeRequest.itemId).saleCoin },
 						{ "deadline", Trees.Time(x.exchangeRequest.createdAt + LASTS) },
 						{ "donateUnit", 1 },
