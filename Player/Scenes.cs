@@ -191,6 +191,10 @@ namespace President.Player
 				var info = (GameObject)tab.GetType().GetField("InfoButton").GetValue(tab);
 				Add(info, "Button");
 				info.AddComponent<tk2dSprite>();
+				// The building tab it copies for each building the item serves: its button calls the
+				// tab's Use, which hands the tab's building to the panel.
+				var building = (Component)panel.GetType().GetField("BuildingTabPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+				SendsTo(UIButton(building.gameObject, "Use"), building.gameObject, "Use", 0);
 				UseUICamera(panel);
 			});
 			// The performance settings' high-visual switches, which the state finds by their path.
