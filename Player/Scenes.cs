@@ -192,9 +192,11 @@ namespace President.Player
 				Add(info, "Button");
 				info.AddComponent<tk2dSprite>();
 				// The building tab it copies for each building the item serves: its button calls the
-				// tab's Use, which hands the tab's building to the panel.
+				// tab's Use, which hands the tab's building to the panel. What the wiring made for it is
+				// the prefab the list copies (and shows), no part of the panel.
 				var building = (Component)panel.GetType().GetField("BuildingTabPrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
 				SendsTo(UIButton(building.gameObject, "Use"), building.gameObject, "Use", 0);
+				building.gameObject.SetActive(false);
 				UseUICamera(panel);
 			});
 			// The performance settings' high-visual switches, which the state finds by their path.

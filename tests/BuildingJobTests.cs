@@ -332,12 +332,19 @@ namespace President.Tests.Unit
 		public void AParkRanksUpToAnApartment()
 		{
 			Build("STORE_GROUP_PARK", "BUILDING_PARK");
-			// The row's rank-up button: the screen's upgrade pays the apartment's coin and starts.
-			GameUI.Instance.GetComponent<Binders.BindingContext>().Invoke("OnUpgrade", null);
+			// The apartment takes a wood: the depot's wood used on the park's tab of the product-use
+			// screen opens its rank-up, whose upgrade pays the coin and the wood and starts.
+			var wood = Def<Models.Defs.ItemDef>.Get(1);
+			Session.current.user.items.Add(wood, 1);
+			GameUI.Instance.ShowProductUse(new ItemModel(wood, 1));
+			UnityEngine.Engine.RunFrames(30);
+			UnityEngine.Object.FindObjectsOfType(typeof(ProductUseBuildingTab)).Cast<ProductUseBuildingTab>().Single(x => x.name.EndsWith("(Clone)"))
+				.transform.Find("Use").GetComponent<Button>().OnClick(null);
 			UnityEngine.Engine.RunFrames(30);
 			Assert.Equal("BuildingUpgradeState", Scenes.CurrentMainState());
 			Press("RankUp", "OnClickUpgrade");
 			Assert.Equal(100 - 20 - 40, (long)Session.current.user.coin);
+			Assert.Equal(0, Session.current.user.items.GetCount(wood));
 			Complete("BUILDING_PARK");
 			Assert.Equal("BUILDING_APARTMENT", Grid.GridFacade.Instance.buildings.Single(x => x.model.def.id != 11).model.def.name);
 		}
