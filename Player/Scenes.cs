@@ -407,7 +407,9 @@ namespace President.Player
 
 		/// <summary>
 		/// GameUI's move button, outside the HUD elements: it sends BuildingModify to GameUI, which
-		/// starts moving buildings, the mode in which GameUI shows the storage button.
+		/// starts moving buildings, the mode in which GameUI shows the storage button. It keeps to the
+		/// HUD's left column, as the HUD's buttons do, off the city's middle, where a building's bar
+		/// (a battle's house) takes its taps.
 		/// </summary>
 		static void ModifyButton(GameObject gameUI)
 		{
@@ -416,8 +418,8 @@ namespace President.Player
 			var button = uiType.GetField("BtnBuildingModity", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gameUI.GetComponent(uiType)) as Component;
 			if (button == null) return;
 			button.gameObject.layer = LayerMask.NameToLayer("GameUI");
-			button.gameObject.AddComponent<BoxCollider>().size = new Vector3(200, 80, 1);
-			button.transform.localPosition = new Vector3(0, -250, 0);
+			button.gameObject.AddComponent<BoxCollider>().size = new Vector3(CommandButtons.WIDTH, CommandButtons.HEIGHT, 1);
+			button.transform.localPosition = new Vector3(-265, -250, 0);
 			button.GetType().GetField("Receiver").SetValue(button, gameUI);
 			button.GetType().GetField("Method").SetValue(button, "BuildingModify");
 		}
