@@ -154,8 +154,8 @@ namespace President.Tests.Unit
 			Assert.Equal(1, ((BuildingModel)Find("BUILDING_SHOP").model).completeRemodelCount);
 		}
 
-		[Fact]
-		public void ARecycleLaboRecyclesAStoredHouseIntoABrickThatEvolvesIntoAPlank()
+		/// <summary>A house built, its level-up closed, and the row's storage button putting it into storage.</summary>
+		static void StoreAHouse()
 		{
 			Build("STORE_GROUP_HOUSE", "BUILDING_HOUSE");
 			UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "LevelUpState", 300);
@@ -164,6 +164,12 @@ namespace President.Tests.Unit
 			// The row's storage button puts the selected house into storage.
 			Grid.GridInput.Instance.SelectBuilding(Find("BUILDING_HOUSE"), true);
 			GameUI.Instance.BuildingStorage();
+		}
+
+		[Fact]
+		public void ARecycleLaboRecyclesAStoredHouseIntoABrickThatEvolvesIntoAPlank()
+		{
+			StoreAHouse();
 			UnityEngine.Engine.RunUntil(() => Find("BUILDING_HOUSE") == null, 300);
 			// A laboratory is one as soon as the city holds it, not from the next login on.
 			Opens("STORE_GROUP_PRODUCTION", "BUILDING_RECYCLE_LABO", "ExpansionConvert", "ExpansionConvertState", true);
@@ -196,12 +202,7 @@ namespace President.Tests.Unit
 		[Fact]
 		public void AStoredHouseConvertsIntoABrickButNotAtACountOfNone()
 		{
-			Build("STORE_GROUP_HOUSE", "BUILDING_HOUSE");
-			UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "LevelUpState", 300);
-			Press("PlayerLevelupPanel", "OnRequestClose");
-			UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState", 3000);
-			Grid.GridInput.Instance.SelectBuilding(Find("BUILDING_HOUSE"), true);
-			GameUI.Instance.BuildingStorage();
+			StoreAHouse();
 			var house = Def<Models.Defs.BuildingParameterDef>.Get(811);
 			var brick = Def<Models.Defs.ItemDef>.Get(2);
 			Func<string, bool> shown = x => Views.PanelManager.Instance.HasPanel(x);
