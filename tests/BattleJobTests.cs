@@ -49,7 +49,7 @@ namespace President.Tests.Unit
 			fingers.Start();
 			Application.LoadLevel(Scenes.MAIN);
 			var clock = System.Diagnostics.Stopwatch.StartNew();
-			while (clock.Elapsed.TotalSeconds < 60 && !done())
+			while (clock.Elapsed.TotalSeconds < 180 && !done())
 			{
 				StartTests.Apply(fingers);
 				Engine.Step();

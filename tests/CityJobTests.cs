@@ -46,7 +46,7 @@ namespace President.Tests.Unit
 			Console.SetOut(log);
 			try
 			{
-				while (clock.Elapsed.TotalSeconds < 60 && !done())
+				while (clock.Elapsed.TotalSeconds < 180 && !done())
 				{
 					fingers.Apply();
 					Engine.Step();

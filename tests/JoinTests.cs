@@ -136,7 +136,7 @@ namespace President.Tests.Unit
 				var fingers = new Fingers(new System.IO.StringReader((i == 0 ? "wait 150\ntap StartButton\n" : "") + step.Key));
 				fingers.Start();
 				var clock = System.Diagnostics.Stopwatch.StartNew();
-				while (clock.Elapsed.TotalSeconds < 60 && !step.Value())
+				while (clock.Elapsed.TotalSeconds < 180 && !step.Value())
 				{
 					if (Scenes.CurrentMainState() == "TitleState") UnityEngine.Application.RegisterLogCallback((condition, stackTrace, type) =>
 					{

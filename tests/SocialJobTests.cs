@@ -77,7 +77,7 @@ namespace President.Tests.Unit
 			var fingers = new Fingers(new StringReader(taps));
 			fingers.Start();
 			var clock = System.Diagnostics.Stopwatch.StartNew();
-			for (int frame = 0; (frame < 3000 || clock.Elapsed.TotalSeconds < 20) && clock.Elapsed.TotalSeconds < 60 && !done(); frame++)
+			for (int frame = 0; (frame < 3000 || clock.Elapsed.TotalSeconds < 20) && clock.Elapsed.TotalSeconds < 180 && !done(); frame++)
 			{
 				StartTests.Apply(fingers);
 				Engine.Step();

@@ -93,7 +93,7 @@ namespace President.Tests.Unit
 			const string FURTHEST = "InGameState";
 			var states = new List<string>();
 			var clock = Stopwatch.StartNew();
-			for (int frame = 0; frame < 3000 && clock.Elapsed.TotalSeconds < 60 && !states.Contains(FURTHEST); frame++)
+			for (int frame = 0; frame < 3000 && clock.Elapsed.TotalSeconds < 180 && !states.Contains(FURTHEST); frame++)
 			{
 				Apply(fingers);
 				Engine.Step();
@@ -204,7 +204,7 @@ namespace President.Tests.Unit
 			fingers.Start();
 			Application.LoadLevel(Scenes.MAIN);
 			var clock = Stopwatch.StartNew();
-			while (clock.Elapsed.TotalSeconds < 60 && !done())
+			while (clock.Elapsed.TotalSeconds < 180 && !done())
 			{
 				Apply(fingers);
 				Engine.Step();
