@@ -362,7 +362,16 @@ public class Session : ILockable {
 
 		m_user = user;
 		m_self = user;
+		// The user's area, the area setting, the insufficients and the other users as a login
+		// gives them by default, so Initialize finds each.
+		m_areas = new Areas();
+		AreaModel area = new AreaModel(Def<AreaDef>.Get(1), 10);
+		((IHashSettable)area).SetHash(user.currentAreaHash);
+		m_areas.Add(area);
+		m_areaSetting = new AreaSettingModel();
 		m_buildings = buildings;
+		m_insufficients = new InsufficientResources();
+		m_otherUsers = new List<UserModel>();
 	}
 
 	private static readonly Logger logger = new Logger("president.models.session");

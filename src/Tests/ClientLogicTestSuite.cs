@@ -21,7 +21,7 @@ namespace President.Tests
         {
             President.App.DefManager.LoadFromExternalResources();
 
-            m_user      = new UserModel();
+            m_user      = new UserModel(0, "CURRENT_AREA");
             m_buildings = new Buildings();
 
             var smodel = new Session(m_user, m_buildings);
