@@ -54,6 +54,7 @@ namespace President.Tests.Unit
 			// Main does not boot beside the runner (its boot would reload the tables under the suites).
 			Assert.Null(Scenes.CurrentMainState());
 			Assert.DoesNotContain(" not found", text());
+			Assert.DoesNotContain("prepare failed", text());
 		}
 	}
 }
