@@ -125,6 +125,11 @@ namespace President.Player
 				var commands = Commands(m_type).ToList();
 				var list = item && transform.parent != null && transform.parent.parent != null ? transform.parent.parent.GetComponent<Scroller>() : null;
 				var across = list != null && !list.Vartical;
+				// A row of a list whose holder keeps the one selected (selectedItem: a price row) offers its other
+				// commands only while it is that one (its isSelect).
+				var holder = list == null ? null : list.transform.parent.GetComponentInParent<BindingContext>();
+				var selected = holder != null && holder.viewModel != null && holder.viewModel.GetType().GetProperties(MEMBERS)
+					.Any(p => p.Name.StartsWith("select") && p.PropertyType == m_type) ? m_type.GetProperty("isSelect", MEMBERS) : null;
 				if (panel != null) FieldButtons(panel, commands);
 				var sent = GetComponentsInChildren<Commander>(true).Where(c => !old.Contains(c.gameObject)).Select(c => (string)s_command.GetValue(c));
 				foreach (var command in commands.Except(sent.ToList()))
@@ -135,16 +140,25 @@ namespace President.Player
 					// an OnInput... one the text of the keyboard its button opens (a KeyboardCommander).
 					var args = m_type.GetField(command, MEMBERS) != null && m_type.GetField(command, MEMBERS).FieldType == typeof(CommandWithArg);
 					var keyboard = args && command.StartsWith("OnInput");
-					// One the model says when it can be sent (canReceiveReward: OnReceiveReward) or shown (isShowBalloon:
+					// One the model says when it can be sent (canReceiveReward: OnReceiveReward; an is...able of the same
+					// consonants, as the code spells it: isDevlopCompletable: OnDevelopComplete) or shown (isShowBalloon:
 					// OnBalloon, IsShowDeckEditButton: OnDeckEdit) shows only then (an ActiveBinder).
 					var can = m_type.GetProperty("can" + command.Substring(2), MEMBERS) ?? m_type.GetProperty("isShow" + command.Substring(2), MEMBERS)
-						?? m_type.GetProperty("IsShow" + command.Substring(2) + "Button", MEMBERS);
+						?? m_type.GetProperty("IsShow" + command.Substring(2) + "Button", MEMBERS)
+						?? m_type.GetProperties(MEMBERS).FirstOrDefault(p => p.PropertyType == typeof(bool) && Consonants(p.Name) == Consonants("is" + command.Substring(2) + "able"));
+					if (can == null && command != "OnSelect") can = selected;
 					button.SetActive(!args && (can == null || can.PropertyType != typeof(bool)));
 					if (keyboard) button.AddComponent<Keyboard>();
 					var commander = keyboard ? (Commander)button.AddComponent<KeyboardCommander>() : button.AddComponent<ClickCommander>();
 					SetField(commander, "m_command", command);
 					if (args && !keyboard) s_isArgs.SetValue(commander, true);
-					if (can != null && can.PropertyType == typeof(bool)) SetField(button.AddComponent<ActiveBinder>(), "m_targetPath", can.Name);
+					if (can != null && can.PropertyType == typeof(bool))
+					{
+						// Its context refreshes it every frame, hidden too (m_hidePeriodic): a time run out opens it.
+						var gate = button.AddComponent<ActiveBinder>();
+						SetField(gate, "m_targetPath", can.Name);
+						SetField(gate, "m_hidePeriodic", true);
+					}
 					button.SetActive(true);
 					if (city) button.layer = LayerMask.NameToLayer("Grid");
 					if (!item && !city) Place(button);
@@ -156,6 +170,11 @@ namespace President.Player
 				if (!item) Parts();
 				m_rows = m_bottom - STEP;
 				ModelRows(model);
+			}
+
+			static string Consonants(string name)
+			{
+				return new string(name.ToLowerInvariant().Where(c => "aeiouy".IndexOf(c) < 0).ToArray());
 			}
 
 			/// <summary>
