@@ -750,7 +750,7 @@ namespace President.Grid
 		{
 			get
 			{
-				return GetComponent<BuildingStorageMover>() || GetComponent<BuildingMover>();
+				return GetComponent<BuildingStorageMover>() || GetComponent<BuildingMover>() || GetComponent<BuildingMovingSelector>();
 			}
 		}
 
