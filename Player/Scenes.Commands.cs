@@ -166,6 +166,8 @@ namespace President.Player
 					else button.transform.localPosition = new Vector3(160 * (m_made.Count % 4), m_bottom = -STEP * (m_made.Count / 4), 0);
 					m_made.Add(button);
 				}
+				// The panel's own methods take their places before the lists, which lie below every button.
+				if (panel != null) Receivers(panel);
 				Lists();
 				if (!item) Parts();
 				m_rows = m_bottom - STEP;
