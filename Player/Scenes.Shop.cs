@@ -101,8 +101,14 @@ namespace President.Player
 				go.AddComponent<NamedAfterItem>();
 				go.AddComponent<SpinnerItemClick>();
 			});
-			// The building a bought one shows while it is placed is a building view as the city's are.
-			Engine.RegisterPrefab("Player/TemporaryBuilding", BuildingView);
+			// The building a bought or moved one shows while it is placed is a building view as the
+			// city's are, over a box collider on the Temporary layer that the grid input's drags grab.
+			Engine.RegisterPrefab("Player/TemporaryBuilding", go =>
+			{
+				go.layer = LayerMask.NameToLayer("Temporary");
+				go.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+				BuildingView(go);
+			});
 		}
 
 		/// <summary>

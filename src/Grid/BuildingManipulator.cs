@@ -94,6 +94,7 @@ namespace President.Grid
 			m_model.pos = new Vector2(Mathf.Round(center.x), Mathf.Round(center.y));
 			m_temporaryBuilding = facade.CreateBuilding(m_model, BuildingConfig.GetNormal(m_model));
 			m_temporaryGround = facade.CreateBuildingGround(m_model, m_temporaryBuilding.transform);
+			gridInput.moveTarget = m_temporaryBuilding;
 			m_updateRequested = true;
 		}
 
