@@ -172,8 +172,9 @@ namespace President.Tests.Unit
 			Func<BuildingModel> house = () => Session.current.isMulti ? Grid.GridFacade.Instance.buildings.Select(x => x.model).OfType<BuildingModel>().FirstOrDefault(x => x.def.name == "BUILDING_HOUSE") : null;
 			var errors = Errors(Step(StartTests.NAME + "tap OnBattle\nwait 300\ntap OnPlay\nwait 100\ntap OnStartNow\n", () => Scenes.CurrentMainState() == "InGameState" && Session.current.isMulti),
 				Step("wait 30\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_HOUSE\nwait 100\ntap BUILDING_HOUSE\nwait 100\ntap 320 400\nwait 10\ntap Attept\n", () => house() != null),
-				// Its bar's complete button (clear of the HUD's buttons) completes it, its people counted.
-				Step("", () => house().isCompletable), Step("wait 30\ntap buildingBar(Clone)/CompleteIcon/CompleteButton\n", () => house().completed));
+				// The placement goes on with a house waiting over it, which a tap would grab: Cancel ends it; then
+				// its bar's complete button (clear of the HUD's buttons) completes it, its people counted.
+				Step("", () => house().isCompletable), Step("wait 30\ntap Cancel\nwait 30\ntap buildingBar(Clone)/CompleteIcon/CompleteButton\n", () => house().completed));
 			Assert.DoesNotContain(errors, x => x.Contains("SmogController") || x.Contains("LotteryEventPanel"));
 		}
 
