@@ -117,6 +117,11 @@ namespace President.Player
 				asset.baseMesh = new Mesh();
 				return asset;
 			});
+			// The rank-up's animations (BuildingAnimationPlayer.Play by name, art the project does not ship): blank, no curves, length 0.
+			foreach (var name in new[] { "Promotion1", "Promotion2" })
+			{
+				Engine.RegisterResource("BuildingAnimations/" + name, () => ScriptableObject.CreateInstance<President.Grid.BuildingAnimation>());
+			}
 		}
 
 		/// <summary>
