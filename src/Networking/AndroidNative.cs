@@ -7,8 +7,9 @@ using President.App;
 /// <summary>
 /// The device bridge of the Android build. This headless build has no Java side behind it, so it
 /// is a plain stand-in: setters keep their values, questions get the answer of a device without
-/// the service (no accounts, no referrer, no push id, no installed SNS application, no store
-/// products), and requests to a service do nothing.
+/// the service (no accounts, no referrer, no push id, no store products), and requests to a
+/// service do nothing. The two share applications the share screen asks for (Twitter, Facebook)
+/// are installed, and a share through either reports back done (NativeReceiver).
 /// </summary>
 public class AndroidNative : INative
 {
@@ -178,10 +179,12 @@ public class AndroidNative : INative
 
 	public void shareFacebook(string text, byte[] pngData)
 	{
+		SingletonBehaviour<NativeReceiver>.Instance.ReceiveScreenShotShareSNS(true);
 	}
 
 	public void shareTwitter(string text, byte[] pngData)
 	{
+		SingletonBehaviour<NativeReceiver>.Instance.ReceiveScreenShotShareSNS(true);
 	}
 
 	/// <summary>
@@ -198,7 +201,7 @@ public class AndroidNative : INative
 
 	public bool isInstallPackage(string packageName)
 	{
-		return false;
+		return packageName == "com.twitter.android" || packageName == "com.facebook.katana";
 	}
 
 	public void trackAdjustRegistrationEvent(string customParameterJson)

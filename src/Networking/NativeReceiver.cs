@@ -6,7 +6,8 @@ namespace President
 	/// <summary>
 	/// The object the device side reports to (by message to its game object); each report is
 	/// passed on as an event. This build has no device side (see AndroidNative): only the store's
-	/// empty product details are reported, and no purchase, push id, share or achievement ever is.
+	/// empty product details and a share's end are reported, and no purchase, push id or
+	/// achievement ever is.
 	/// </summary>
 	public class NativeReceiver : SingletonBehaviour<NativeReceiver>
 	{
@@ -29,6 +30,11 @@ namespace President
 		public void ReceivePurchaseDetail(string json)
 		{
 			OnReceivePurchaseDetail(json);
+		}
+
+		public void ReceiveScreenShotShareSNS(bool success)
+		{
+			OnScreenShotShareSNS(success);
 		}
 	}
 }

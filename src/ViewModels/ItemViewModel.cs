@@ -4,13 +4,19 @@ using President.Models.Defs;
 namespace President.ViewModels
 {
 	/// <summary>
-	/// An item in a list: the item, how many the user has, and what selling them brings.
+	/// An item in a list: the item, how many the user has, and what selling them brings
+	/// (OnMinus and OnPlus choose how many are sold).
 	/// </summary>
 	public class ItemViewModel : ContentViewModel
 	{
+		public Command OnMinus;
+		public Command OnPlus;
+
 		public ItemViewModel(ViewModel parent, ItemModel item) : base(parent)
 		{
 			model = item;
+			OnMinus = () => { sellCount -= 1; };
+			OnPlus = () => { sellCount += 1; };
 		}
 
 		public ItemModel model { get; protected set; }

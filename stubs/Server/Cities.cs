@@ -417,6 +417,10 @@ namespace President.Server
 						Hold(record, Convert.ToInt32(bought["itemId"]), Convert.ToInt32(bought["count"]));
 						break;
 					}
+					case "User_sellItem":
+						// An item sold from the storage; its coin comes in the status reported.
+						Hold(record, Convert.ToInt32(action["itemId"]), -Convert.ToInt32(action["sellCount"]));
+						break;
 					case "Building_setTrain":
 						SetTrain(record, action["hash"] as string, Convert.ToInt32(action["train"]));
 						break;

@@ -364,10 +364,18 @@ namespace President.Server
 
 				case "/user-share/default":
 				{
-					// The share reward is the player's once a day.
-					var today = DateTime.UtcNow.ToString("yyyy-MM-dd");
-					user.lastShareDate = today;
-					answer.data = new Dictionary<string, object> { { "shareReward", new Dictionary<string, object> { { "reward", new List<object>() }, { "canReceive", false }, { "lastSwitchDate", today } } } };
+					// The share reward is the player's once a day: the day's first share puts it
+					// into the present box.
+					var share = m_extras.ShareReward(user);
+					if ((bool)share["canReceive"])
+					{
+						foreach (Dictionary<string, object> reward in (List<object>)share["reward"])
+						{
+							m_presents.Give(user, (string)reward["type"], Convert.ToString(reward["value"]), "Share");
+						}
+					}
+					user.lastShareDate = (string)share["lastSwitchDate"];
+					answer.data = new Dictionary<string, object> { { "shareReward", m_extras.ShareReward(user) } };
 					return;
 				}
 

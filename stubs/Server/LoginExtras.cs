@@ -77,10 +77,19 @@ namespace President.Server
 				m_goldMines[record.id] = new GoldMineKept { tree = mine, end = DateTime.UtcNow.AddSeconds(60) };
 				login["surprise"] = mine;
 			}
+			login["shareReward"] = ShareReward(record);
+		}
+
+		/// <summary>
+		/// The day's share reward (ShareScreenShotModel): coin by the player's level, which the
+		/// player has not received if they have not shared today.
+		/// </summary>
+		public Dictionary<string, object> ShareReward(UserRecord record)
+		{
 			var today = DateTime.UtcNow.ToString("yyyy-MM-dd");
-			login["shareReward"] = new Dictionary<string, object>
+			return new Dictionary<string, object>
 			{
-				{ "reward", new List<object> { Coin(level) } },
+				{ "reward", new List<object> { Coin(Convert.ToInt32(Trees.User(record)["levelId"])) } },
 				{ "canReceive", record.lastShareDate != today },
 				{ "lastSwitchDate", today },
 			};
