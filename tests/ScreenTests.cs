@@ -190,5 +190,21 @@ namespace President.Tests.Unit
 			Assert.True(StartTests.Play("wait 300\ntap OnCamera\ntap OnRequestClose\nwait 100\ntap OnOpenPictureBook\n",
 				() => (shared |= Scenes.CurrentMainState() == "ShareScreenShotState") && Showing("PictureBookPanel")), "shared: " + shared + ", " + Scenes.CurrentMainState());
 		}
+
+		/// <summary>
+		/// The share by Twitter (job 45): the day's first share puts the day's reward into the present
+		/// box and its dialog says so; the second puts none in, and its dialog says it was posted.
+		/// </summary>
+		[Fact]
+		public void TheDaysFirstShareByTwitterPaysItsRewardIntoThePresentBoxAndTheSecondNone()
+		{
+			Func<Message.Common_msg, bool> says = id => Showing("GeneralAlertPanel") && PanelManager.Instance.GetPanel("GeneralAlertPanel").GetComponentsInChildren<UnityEngine.TextMesh>(true).Any(x => x.text == GameString.GetString(id));
+			Assert.True(StartTests.Play(StartTests.NAME + "tap OnCamera\nwait 60\ntap OnTwitter\n", () => says(Message.Common_msg.SHARE_POST_PRESENT)), "no present dialog: " + Scenes.CurrentMainState());
+			var player = m_start.m_server.users.all.Single();
+			Assert.Equal("COIN", ((System.Collections.Generic.Dictionary<string, object>)player.presents.Single()["item"])["type"]);
+			Assert.True(CityJobTests.Go("wait 100\ntap okButton\nwait 100\ntap OnCamera\nwait 60\ntap OnTwitter\n", () => says(Message.Common_msg.SHARE_POST_SUCCESS)), "no posted dialog: " + Scenes.CurrentMainState());
+			Assert.True(CityJobTests.Go("wait 100\ntap okButton\n", () => Scenes.CurrentMainState() == "InGameState"), "not closed: " + Scenes.CurrentMainState());
+			Assert.Single(player.presents);
+		}
 	}
 }
