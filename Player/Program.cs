@@ -76,6 +76,12 @@ namespace President.Player
 				}
 			}
 			Console.WriteLine("stopped after {0} frames, {1:0.0} s", Time.frameCount, clock.Elapsed.TotalSeconds);
+			// The app quits: its scripts get OnApplicationQuit (Main keeps the player prefs).
+			if (!Engine.quitRequested)
+			{
+				Application.Quit();
+				Engine.Step();
+			}
 			return 0;
 		}
 

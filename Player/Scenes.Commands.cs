@@ -88,7 +88,7 @@ namespace President.Player
 		/// an item's buttons lines of four from its left (one of a list across, 160 wide each, a column), and those of a prefab in the city (the gold mine)
 		/// the same lines on the Grid layer, where the grid input's taps reach them.
 		/// </summary>
-		public class CommandButtons : President.Binders.Binder
+		public partial class CommandButtons : President.Binders.Binder
 		{
 			internal const float WIDTH = 100, HEIGHT = 50, STEP = 60;
 			static readonly float[] s_columns = { -265, -160, -55, 55, 160, 265 };
@@ -166,6 +166,7 @@ namespace President.Player
 					else button.transform.localPosition = new Vector3(160 * (m_made.Count % 4), m_bottom = -STEP * (m_made.Count / 4), 0);
 					m_made.Add(button);
 				}
+				ArgControls(commands, sent);
 				// The panel's own methods take their places before the lists, which lie below every button.
 				if (panel != null) Receivers(panel);
 				Lists();
