@@ -22,7 +22,8 @@ namespace President.Player
 			///   named after it, a HorizontalSlider as wide as a button whose HorizontalSliderCommander sends
 			///   its value (a drag along it sets it) and whose HorizontalSliderBinder shows the property;
 			/// - an object or a GameObject: a button that sends itself (ClickCommander's m_isArgs; an
-			///   OnInput... one the text typed, a KeyboardCommander); a GameObject on a model that keeps a
+			///   OnInput... one the text typed, a KeyboardCommander), a toggle's with a mark On and a mark Off
+			///   shown by the model's bool of its name (OnHideAreaEffect: isHideAreaEffect); a GameObject on a model that keeps a
 			///   selected...Id, which the prefab names after the ids it offers, buttons 1 to 4 under an object
 			///   named after it (OnTapCharacterType/2).
 			/// On a row of a list, a button for each command of the model above the list that takes the
@@ -80,6 +81,18 @@ namespace President.Player
 							var commander = keyboard ? (Commander)button.AddComponent<KeyboardCommander>() : button.AddComponent<ClickCommander>();
 							SetField(commander, "m_command", method.Name);
 							if (!keyboard) s_isArgs.SetValue(commander, true);
+							var state = m_type.GetProperty("is" + method.Name.Substring(2), MEMBERS);
+							foreach (var on in state != null && state.PropertyType == typeof(bool) ? new[] { true, false } : new bool[0])
+							{
+								var mark = new GameObject(on ? "On" : "Off");
+								mark.layer = button.layer;
+								mark.transform.parent = button.transform;
+								mark.transform.localPosition = Vector3.zero;
+								var shown = mark.AddComponent<ActiveBinder>();
+								SetField(shown, "m_targetPath", state.Name);
+								SetField(shown, "m_reverse", !on);
+								SetField(shown, "m_hidePeriodic", true);
+							}
 							Put(button);
 						}
 					}
