@@ -84,6 +84,15 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void TheSettingsSliderSetsTheMusicsVolumeAndAToggleTheAreaEffects()
+		{
+			// A drag from the slider's middle a quarter of its width left; the performance settings' toggle.
+			Func<PlayerPrefsModel> prefs = () => App.Main.Instance == null ? null : App.Main.Instance.playerPrefsModel;
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_CONFIG\nwait 100\ntap OnSlideBGM\ndrag 585 888 560 888\nwait 30\ntap OnAdvancedSettings\nwait 100\ntap OnHideAreaEffect/On\n",
+				() => prefs() != null && prefs().BGMVolume == 0.25f && prefs().HideAreaEffect), "volume " + prefs().BGMVolume + ", area effects hidden " + prefs().HideAreaEffect);
+		}
+
+		[Fact]
 		public void TheSettingsAccountCommandOpensTheAccountMenu()
 		{
 			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_CONFIG\nwait 100\ntap OnAccount\n", () => Scenes.CurrentMainState() == "AccountMenuState"),
@@ -151,10 +160,11 @@ namespace President.Tests.Unit
 		[Fact]
 		public void TheHudsFriendCommandLeadsThroughThePassportToTheFriendList()
 		{
-			// A new player reads the passport's manual, keeps the visitor shown and confirms it,
-			// which sends the passport and opens the friend list.
-			Assert.True(StartTests.Play(StartTests.NAME + "tap OnFriend\ntap RequestClose\ntap OnNext\ntap VisitorConfirmPanel/OnNext\n", () => Showing("FriendPanel2")),
+			// A new player reads the passport's manual, chooses the second visitor in its second colour
+			// and confirms it, which sends the passport and opens the friend list.
+			Assert.True(StartTests.Play(StartTests.NAME + "tap OnFriend\ntap RequestClose\ntap OnTapCharacterType/2\ntap rightItem/OnSelect\ntap OnNext\ntap VisitorConfirmPanel/OnNext\n", () => Showing("FriendPanel2")),
 				"no friend list: " + Scenes.CurrentMainState());
+			Assert.Equal(new[] { 2, 1 }, new[] { Session.current.user.passport.passportId, Session.current.user.passport.variationNum });
 			Assert.Equal("FriendSelectState", Scenes.CurrentMainState());
 		}
 

@@ -125,6 +125,10 @@ namespace President.Tests.Unit
 			// The star-coin ranking lists him and those he follows.
 			Func<ViewModels.StarCoinRankingViewModel> starCoin = () => Context("StarCoinRankingPanel") == null ? null : Context("StarCoinRankingPanel").viewModel as ViewModels.StarCoinRankingViewModel;
 			Assert.True(Taps("key Escape\nwait 100\ntap OnRanking\n", () => starCoin() != null && starCoin().items.Count == 2), "no star-coin ranking of both: " + Scenes.CurrentMainState());
+
+			// Her row in the friend list visits her.
+			Assert.True(Taps("key Escape\nwait 100\ntap OnFriend\nwait 100\ntap Alice/OnVisit\n", () => Scenes.CurrentMainState() == "InGameState" && Session.current.self.id == alice),
+				"no visit from the list: " + Scenes.CurrentMainState());
 		}
 
 		/// <summary>
