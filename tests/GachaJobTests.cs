@@ -30,7 +30,7 @@ namespace President.Tests.Unit
 		{
 			m_social.Relogin("Alice", record =>
 			{
-				Trees.List(record.city, "scenes").RemoveAll(x => Convert.ToInt32(x) == Def<SceneDef>.GetAll().Single(d => d.name == "TUTORIAL_ROULETTE_INSTRUCTION").id);
+				RoulettePlayed(record);
 				// A farm built an hour ago, whose piece of wood is ripe.
 				var farm = new Models.BuildingModel(Def<BuildingDef>.Get(152).defaultParam, 13, 26, false, "farm", new Models.Users.Ref(record.id));
 				farm.completed = true;
@@ -42,6 +42,24 @@ namespace President.Tests.Unit
 				() => GachaManager.Instance != null && GachaManager.Instance.IsComplete()), "no show: " + Scenes.CurrentMainState());
 			Assert.True(SocialJobTests.Taps("wait 10\ntap 320 480\n", () => Scenes.CurrentMainState() == "GachaResultState"), "no result: " + Scenes.CurrentMainState());
 			Assert.True(SocialJobTests.Taps("wait 100\ntap backButton\n", () => Scenes.CurrentMainState() == "ShopState"), "not back: " + Scenes.CurrentMainState());
+		}
+
+		static void RoulettePlayed(UserRecord record)
+		{
+			Trees.List(record.city, "scenes").RemoveAll(x => Convert.ToInt32(x) == Def<SceneDef>.GetAll().Single(d => d.name == "TUTORIAL_ROULETTE_INSTRUCTION").id);
+		}
+
+		/// <summary>
+		/// The gold roulette, the gacha of the shop's event-gacha group, asks for gold a player
+		/// never has: its draw stops at the gold shortage.
+		/// </summary>
+		[Fact]
+		public void TheGoldRoulettesDrawStopsAtItsGoldGate()
+		{
+			m_social.Relogin("Alice", RoulettePlayed);
+			Func<ViewModels.InsufficientViewModel> shortage = () => SocialJobTests.Context("InsufficientPanel") == null ? null : (ViewModels.InsufficientViewModel)SocialJobTests.Context("InsufficientPanel").viewModel;
+			Assert.True(SocialJobTests.Taps("wait 300\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_GACHAEVENT\nwait 100\ntap OnGacha\n", () => shortage() != null && shortage().gold),
+				"no gold shortage: " + Scenes.CurrentMainState());
 		}
 
 		/// <summary>

@@ -293,6 +293,21 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
+		/// A skill game's coin, which the client pays itself after the action's status was taken,
+		/// and a mob's message's, which the server pays, are the player's at the next login.
+		/// </summary>
+		[Fact]
+		public void ASkillGamesAndAMessagesCoinAreKeptAtTheNextLogin()
+		{
+			var login = NewPlayer();
+			var head = login.DeriveSession().buildings.First(x => x.def.type.isHead);
+			Send(login, new GetGameRewardActiveSkillAction(head, new CoinReward { value = 50 }));
+			var message = Wait<RewardWithEventModel>(cb => HttpManager.I.MessageReward(1, false, -1, 0, cb));
+			var again = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out Error error);
+			Assert.Equal(50 + message.rewards.OfType<CoinReward>().Sum(x => (long)x.value), (long)again.self.coin);
+		}
+
+		/// <summary>
 		/// No hunt comes before the tutorial scene that opens hunts is played; after it, the answer
 		/// carries a Hunt_sync action, once while the hunt runs.
 		/// </summary>

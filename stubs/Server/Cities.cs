@@ -420,6 +420,12 @@ namespace President.Server
 					case "Building_setTrain":
 						SetTrain(record, action["hash"] as string, Convert.ToInt32(action["train"]));
 						break;
+					case "BuildingSkill_gameGetReward":
+					case "BuildingSkill_chooseGetReward":
+						// The skill's reward, which the client pays itself once the skill's show ends,
+						// after this status was taken.
+						Pay(record, new List<Reward> { ObjSerializer.Deserialize<Reward>(new DeserializationRoot(action["item"])) });
+						break;
 					case "Scene_complete":
 						((List<object>)record.city["scenes"]).RemoveAll(x => Convert.ToInt32(x) == Convert.ToInt32(action["sceneId"]));
 						break;
@@ -726,6 +732,19 @@ namespace President.Server
 					User(record)["point"] = Convert.ToInt64(User(record)["point"]) + (int)((BattlePointReward)reward).value;
 				}
 			}
+		}
+
+		/// <summary>
+		/// Rewards the client gets beside a status: their coin (by the player's level, as CoinReward
+		/// reckons it) with their items, buildings and points.
+		/// </summary>
+		public static void Pay(UserRecord record, List<Reward> rewards)
+		{
+			foreach (var coin in rewards.OfType<CoinReward>())
+			{
+				User(record)["coin"] = Convert.ToInt64(User(record)["coin"]) + coin.value + (int)(coin.coefficient * (Convert.ToInt32(User(record)["levelId"]) - 1));
+			}
+			Reward(record, rewards);
 		}
 
 		/// <summary>

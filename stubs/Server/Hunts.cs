@@ -12,7 +12,8 @@ namespace President.Server
 	/// town), a hunt for the master data's first animal runs in one of the player's buildings, sent
 	/// as a Hunt_sync action in the next answer; the next comes when it has expired. The hunt a
 	/// tutorial step asks for (/hunt/create) is answered the same way. A mob's opened message (the
-	/// hunt's among them) is rewarded with what the master data give that message.
+	/// hunt's among them) is rewarded with what the master data give that message, which the
+	/// player keeps.
 	/// </summary>
 	public class Hunts
 	{
@@ -31,6 +32,7 @@ namespace President.Server
 					answer.Fail(1, "no such message");
 					return true;
 				}
+				Cities.Pay(user, message.rewards ?? new List<Reward>());
 				answer.data = new Dictionary<string, object> { { "reward", BlankAnswers.Serialize(message.rewards ?? new List<Reward>()) }, { "events", new List<object>() } };
 				return true;
 			}

@@ -8,7 +8,8 @@ namespace President.Server
 {
 	/// <summary>
 	/// The gachas of the settings (each running for its days from the start of the current day,
-	/// its prizes master-data buildings) and their draws: one paid with its item takes the item
+	/// its prizes master-data buildings, in the shop's category group it names, else the
+	/// master data's gacha group) and their draws: one paid with its item takes the item
 	/// from the player and gives a prize picked at random into the player's storage; one paid
 	/// with gold is refused, as every purchase is. The gold packs on sale are those the settings
 	/// name, so that the client's purchase gates run; buying them stays refused.
@@ -98,11 +99,11 @@ namespace President.Server
 			var start = DateTime.UtcNow.Date;
 			var end = start.AddDays(Convert.ToInt32(setting["days"]));
 			var constants = Def<ConstantsDef>.GetAll().FirstOrDefault();
-			object needGold, needItem;
+			object needGold, needItem, group;
 			var gacha = new Dictionary<string, object>
 			{
 				{ "id", setting["id"] },
-				{ "storeCategoryGroupId", constants != null ? constants.gachaCategoryGroupId : 13 },
+				{ "storeCategoryGroupId", setting.TryGetValue("storeCategoryGroupId", out group) ? group : constants != null ? constants.gachaCategoryGroupId : 13 },
 				{ "name", setting["name"] },
 				{ "description", setting["description"] },
 				{ "needGold", setting.TryGetValue("needGold", out needGold) ? needGold : 0 },
