@@ -9,8 +9,8 @@ using Xunit;
 namespace President.Tests.Unit
 {
 	/// <summary>
-	/// The roulette's show after its draw, and what waits on a building's art, played from the
-	/// Player's start as SocialJobTests plays them.
+	/// The roulette's show after its draw, the gold roulette's gate, and what waits on a building's
+	/// art, played from the Player's start as SocialJobTests plays them.
 	/// </summary>
 	public class GachaJobTests : IDisposable
 	{
