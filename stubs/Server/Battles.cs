@@ -75,7 +75,7 @@ namespace President.Server
 
 				case "/multis/npc-list":
 				{
-					var practice = Settings.List("tournaments").FirstOrDefault(x => Id(x) == Convert.ToInt32(GameServer.Param(parameters, "multiId", 0)));
+					var practice = Settings.List("tournaments").FirstOrDefault(x => Id(x) == Convert.ToInt32(GameServer.Param(parameters, "id", 0)));
 					if (practice == null)
 					{
 						answer.Fail(1, "no such tournament");
