@@ -118,7 +118,7 @@ namespace President.Server
 						user.parentalPassword = null;
 						setting["enableSecurity"] = false;
 					}
-					answer.data = Success(right, right ? null : "the password is wrong");
+					answer.data = Success(right, right ? null : "ERR_PASSWORD_NOT_SAME");
 					return true;
 				}
 
