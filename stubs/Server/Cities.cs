@@ -173,11 +173,13 @@ namespace President.Server
 		}
 
 		/// <summary>
-		/// The login answer: the kept city, and for a user just made the key ("uh").
+		/// The login answer: the kept city, every area the player holds (the buildings are those of
+		/// the area they are in), and for a user just made the key ("uh").
 		/// </summary>
 		public object LoginAnswer(UserRecord record, bool created)
 		{
 			var answer = new Dictionary<string, object>(record.city);
+			answer["areas"] = Trees.List(record.city, "areas").Concat(record.otherAreas.Values.Select(x => (object)x.Key)).ToList();
 			if (created)
 			{
 				answer["uh"] = record.key;
