@@ -247,6 +247,9 @@ namespace President.Player
 			// The city is drawn orthographically: GridCamera zooms through the orthographic size,
 			// within its pinch limits.
 			camera.AddComponent<Camera>().orthographic = true;
+			// Its near plane lies before it, so it sees (and its taps reach) the city's far side,
+			// which the grid lays out at negative depths (another area's arrows, at -2400).
+			camera.GetComponent<Camera>().nearClipPlane = -100000f;
 			var gridCamera = Add(camera, "President.Grid.GridCamera");
 			SetField(gridCamera, "m_pinchMin", 100f);
 			SetField(gridCamera, "m_pinchMax", 400f);
