@@ -70,6 +70,17 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void APracticeStageIsPlayedAgainstItsComputersMayor()
+		{
+			// The practice tournament lists its computer's mayors (multis/npc-list); the first
+			// one's stage starts its battle against that mayor.
+			Assert.True(Play(StartTests.NAME + "tap OnBattle\nwait 300\ntap Practice/OnPlay\nwait 300\ntap Mayor Oak/StartNpcQuest\n",
+				() => Scenes.CurrentMainState() == "InGameState" && Session.current.isMulti), "no battle: " + Scenes.CurrentMainState());
+			Assert.Equal(2, Session.current.allUsers.Count());
+			Assert.Contains(Session.current.allUsers, x => x.name == "Mayor Oak");
+		}
+
+		[Fact]
 		public void ABattleEndsAtItsTimeWithItsResultAndGoesHome()
 		{
 			var cup = Server.Settings.List("tournaments")[0];

@@ -314,7 +314,7 @@ namespace President.Tests.Unit
 
 		/// <summary>
 		/// A player moves to a second area of the master data: the next login is there, with its
-		/// own head office; moving back shows the house built in the first.
+		/// own head office, and lists the first too; moving back shows the house built in the first.
 		/// </summary>
 		[Fact]
 		public void APlayerMovesToAnotherAreaAndBack()
@@ -327,7 +327,8 @@ namespace President.Tests.Unit
 			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.AreaMove(second.id).Request(cb), out error).success);
 
 			var there = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
-			Assert.Equal(second.id, there.areas.Single().def.id);
+			Assert.Equal(second.id, there.areas.Get(there.self).def.id);
+			Assert.Contains(there.areas, x => x.def.id == login.self.area.def.id);
 			Assert.True(there.buildings.Single().def.type.isHead);
 
 			Wait<SuccessModel>(cb => new Models.Apis.AreaMove(login.self.area.def.id).Request(cb), out error);

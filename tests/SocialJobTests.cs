@@ -354,6 +354,25 @@ namespace President.Tests.Unit
 			}
 		}
 
+		/// <summary>
+		/// Under the parental lock a purchase asks for its password: a wrong one is refused by an
+		/// alert, the right one passes on.
+		/// </summary>
+		[Fact]
+		public void AWrongParentalPasswordIsRefusedByAnAlert()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, () => Scenes.CurrentMainState() == "InGameState" && !Tutorial.TutorialController.Instance.processing), "no game");
+			lock (m_start.m_server.users)
+			{
+				m_start.m_server.users.all.Single().parentalPassword = "1234";
+			}
+			var passed = false;
+			GameUI.Instance.ShowCheckParentPassword(ok => passed = ok);
+			Assert.True(Taps("wait 100\ntap ParentSecurityCheckPanel/OnInputPassword\ntext 0000\ntap ParentSecurityCheckPanel/OnOk\n",
+				() => PanelManager.Instance.HasPanel("GeneralAlertPanel")), "no wrong password's alert");
+			Assert.True(Taps("tap okButton\nwait 50\ntap ParentSecurityCheckPanel/OnInputPassword\ntext 1234\ntap ParentSecurityCheckPanel/OnOk\n", () => passed), "the right password does not pass");
+		}
+
 		[Fact]
 		public void AGoldPurchaseRunsTheGatesAndIsRefused()
 		{
