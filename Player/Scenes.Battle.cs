@@ -25,6 +25,34 @@ namespace President.Player
 				Wire(panel, panel, 0);
 				UseUICamera(panel);
 			});
+			// The result of a team battle and of the bet PvP's replay: each side's five score rows, a bar with its
+			// number (people, coin, area) and a text (flags, buy-out).
+			Engine.RegisterPrefab("Panels/PvPResultTeamMultiPanel", go =>
+			{
+				Add(go, "President.Binders.BindingContext");
+				var panel = Add(go, "President.PanelResultTeamMulti");
+				if (panel == null) return;
+				foreach (var side in new[] { "m_teamLScore", "m_teamRScore" })
+				{
+					var rows = new GameObject[5];
+					for (var i = 0; i < rows.Length; i++)
+					{
+						rows[i] = new GameObject(side + i);
+						rows[i].transform.parent = go.transform;
+						if (i < 3) AddWired(rows[i], "ProgressBar");
+						if (i < 3) rows[i].AddComponent<tk2dTextMesh>();
+						else rows[i].AddComponent<TextMesh>();
+					}
+					SetField(panel, side, rows);
+				}
+				Wire(panel, panel, 0);
+				// The totals' texts and the player's total's particles, which its code takes unchecked.
+				Func<string, GameObject> part = name => (GameObject)panel.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+				part("m_teamLTotalScoreText").AddComponent<tk2dTextMesh>();
+				part("m_teamRTotalScoreText").AddComponent<tk2dTextMesh>();
+				part("m_personalTotalResult").AddComponent<ParticleRenderer>();
+				UseUICamera(panel);
+			});
 			// The podium of a battle between players: a place for each of its players (four at
 			// most, one a building colour), where the result stands their visitors.
 			Engine.RegisterPrefab("Panels/PvPResultPodiumPanel", go =>

@@ -132,6 +132,15 @@ namespace President.Player
 					.Any(p => p.Name.StartsWith("select") && p.PropertyType == m_type) ? m_type.GetProperty("isSelect", MEMBERS) : null;
 				if (panel != null) FieldButtons(panel, commands);
 				var sent = GetComponentsInChildren<Commander>(true).Where(c => !old.Contains(c.gameObject)).Select(c => (string)s_command.GetValue(c));
+				// The prefab's own buttons keep to the rule below (ItemSmeltingPanel's EvolutionButton: canEvolution).
+				foreach (var own in GetComponentsInChildren<Commander>(true).Where(c => c.gameObject != gameObject && c.GetComponent<ActiveBinder>() == null && c.GetComponentInParent<BindingContext>() == m_context).ToList())
+				{
+					var can = Can((string)s_command.GetValue(own));
+					if (can == null || can.PropertyType != typeof(bool)) continue;
+					own.gameObject.SetActive(false);
+					Gate(own.gameObject, can);
+					own.gameObject.SetActive(true);
+				}
 				foreach (var command in commands.Except(sent.ToList()))
 				{
 					var button = UIButton(gameObject, command);
@@ -140,25 +149,14 @@ namespace President.Player
 					// an OnInput... one the text of the keyboard its button opens (a KeyboardCommander).
 					var args = m_type.GetField(command, MEMBERS) != null && m_type.GetField(command, MEMBERS).FieldType == typeof(CommandWithArg);
 					var keyboard = args && command.StartsWith("OnInput");
-					// One the model says when it can be sent (canReceiveReward: OnReceiveReward; an is...able of the same
-					// consonants, as the code spells it: isDevlopCompletable: OnDevelopComplete) or shown (isShowBalloon:
-					// OnBalloon, IsShowDeckEditButton: OnDeckEdit) shows only then (an ActiveBinder).
-					var can = m_type.GetProperty("can" + command.Substring(2), MEMBERS) ?? m_type.GetProperty("isShow" + command.Substring(2), MEMBERS)
-						?? m_type.GetProperty("IsShow" + command.Substring(2) + "Button", MEMBERS)
-						?? m_type.GetProperties(MEMBERS).FirstOrDefault(p => p.PropertyType == typeof(bool) && Consonants(p.Name) == Consonants("is" + command.Substring(2) + "able"));
+					var can = Can(command);
 					if (can == null && command != "OnSelect") can = selected;
 					button.SetActive(!args && (can == null || can.PropertyType != typeof(bool)));
 					if (keyboard) button.AddComponent<Keyboard>();
 					var commander = keyboard ? (Commander)button.AddComponent<KeyboardCommander>() : button.AddComponent<ClickCommander>();
 					SetField(commander, "m_command", command);
 					if (args && !keyboard) s_isArgs.SetValue(commander, true);
-					if (can != null && can.PropertyType == typeof(bool))
-					{
-						// Its context refreshes it every frame, hidden too (m_hidePeriodic): a time run out opens it.
-						var gate = button.AddComponent<ActiveBinder>();
-						SetField(gate, "m_targetPath", can.Name);
-						SetField(gate, "m_hidePeriodic", true);
-					}
+					if (can != null && can.PropertyType == typeof(bool)) Gate(button, can);
 					button.SetActive(true);
 					if (city) button.layer = LayerMask.NameToLayer("Grid");
 					if (!item && !city) Place(button);
@@ -173,6 +171,30 @@ namespace President.Player
 				if (!item) Parts();
 				m_rows = m_bottom - STEP;
 				ModelRows(model);
+			}
+
+			/// <summary>
+			/// What the model says of when the command (On... or not) can be sent (canReceiveReward: OnReceiveReward,
+			/// canEvolution: Evolution; an is...able of the same consonants, as the code spells it: isDevlopCompletable:
+			/// OnDevelopComplete) or shown (isShowBalloon: OnBalloon, IsShowDeckEditButton: OnDeckEdit).
+			/// </summary>
+			PropertyInfo Can(string command)
+			{
+				var name = command.StartsWith("On") ? command.Substring(2) : command;
+				return m_type.GetProperty("can" + name, MEMBERS) ?? m_type.GetProperty("isShow" + name, MEMBERS)
+					?? m_type.GetProperty("IsShow" + name + "Button", MEMBERS)
+					?? m_type.GetProperties(MEMBERS).FirstOrDefault(p => p.PropertyType == typeof(bool) && Consonants(p.Name) == Consonants("is" + name + "able"));
+			}
+
+			/// <summary>
+			/// The button shows only while the model's can is true (an ActiveBinder); its context refreshes it
+			/// every frame, hidden too (m_hidePeriodic): a time run out opens it.
+			/// </summary>
+			static void Gate(GameObject button, PropertyInfo can)
+			{
+				var gate = button.AddComponent<ActiveBinder>();
+				SetField(gate, "m_targetPath", can.Name);
+				SetField(gate, "m_hidePeriodic", true);
 			}
 
 			static string Consonants(string name)
@@ -312,17 +334,19 @@ namespace President.Player
 			/// <summary>
 			/// On a panel, for each property named select... that holds one view model (the selected
 			/// item) of a type not bound above, a part named after it whose BindingContext a ContextBinder binds to that
-			/// model, with the CommandButtons of its commands (selectDevelopment/OnDevelop).
+			/// model, with the CommandButtons of its commands (selectDevelopment/OnDevelop); on the HUD, so for each
+			/// one that the game sets (a public setter: GameViewModel.bet, the bet window, bet/OnBet).
 			/// </summary>
 			void Parts()
 			{
 				var above = new List<Type>();
+				var hud = GetComponent<GameUI>() != null;
 				for (var t = transform; t != null; t = t.parent)
 				{
 					var context = t.GetComponent<BindingContext>();
 					if (context != null && context.viewModel != null) above.Add(context.viewModel.GetType());
 				}
-				foreach (var property in m_type.GetProperties(MEMBERS).Where(p => p.GetIndexParameters().Length == 0 && p.Name.StartsWith("select") && typeof(ViewModel).IsAssignableFrom(p.PropertyType)
+				foreach (var property in m_type.GetProperties(MEMBERS).Where(p => p.GetIndexParameters().Length == 0 && (p.Name.StartsWith("select") || hud && p.GetSetMethod() != null) && typeof(ViewModel).IsAssignableFrom(p.PropertyType)
 					&& p.DeclaringType != typeof(ViewModel) && !above.Contains(p.PropertyType)))
 				{
 					var part = new GameObject(property.Name);

@@ -105,6 +105,17 @@ namespace President.Tests.Unit
 				SingletonBehaviour<App.Main>.Instance.GetCurrentState<App.Main>().Enter<App.MainStates.BetMultiSelectState>();
 				Assert.True(Engine.RunUntil(() => Scenes.CurrentMainState() == "BetMultiState", 1200), "no bet: " + Scenes.CurrentMainState());
 				Assert.True(Session.current.betInfo.result.GetLeftTeam().players.Exists(x => x.name == "Mayor"));
+				// The bet window (GameViewModel.bet's part): a tenth of the player's own coin on the first team, then the result.
+				var bet = GameUI.Instance.transform.Find("bet").GetComponent<BindingContext>();
+				Assert.True(Engine.RunUntil(() => bet.viewModel != null && ((ViewModels.BetViewModel)bet.viewModel).isReadyForBet, 3000), "no bet window");
+				Func<long> coin = () => Convert.ToInt64(Server.Trees.User(m_start.m_server.users.all.Single())["coin"]);
+				var held = coin();
+				bet.Invoke("OnSelectTeam1", null);
+				bet.Invoke("OnBetUp", null);
+				var stake = ((ViewModels.BetViewModel)bet.viewModel).coinsBetInt;
+				bet.Invoke("OnBet", null);
+				Assert.True(Engine.RunUntil(() => PanelManager.Instance.HasPanel("PvPResultTeamMultiPanel"), 1800), "no result: " + Scenes.CurrentMainState());
+				Assert.True(stake > 0 && coin() == held - stake, stake + " of " + held + ": " + coin());
 			}
 			finally
 			{

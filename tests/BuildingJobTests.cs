@@ -189,7 +189,11 @@ namespace President.Tests.Unit
 			Send(panel.GetItemView().Single(), "OnSelect");
 			Send(panel, "OnSell");
 			UnityEngine.Engine.RunFrames(30);
+			// Its button shows while the model can evolve (canEvolution: the coin, no try under way).
+			var button = Views.PanelManager.Instance.GetPanel("ItemSmeltingPanel").transform.Find("EvolutionButton").gameObject;
+			Assert.True(button.activeSelf);
 			Press("ItemSmeltingPanel", "Evolution");
+			Assert.False(button.activeSelf);
 			UnityEngine.Engine.RunUntil(() => Session.current.user.items.GetCount(Def<Models.Defs.ItemDef>.Get(3)) == 1, 300);
 			Assert.Equal(1, Session.current.user.items.GetCount(Def<Models.Defs.ItemDef>.Get(3)));
 			Assert.Equal(100 - 20 - 50 - 10, (long)Session.current.user.coin);

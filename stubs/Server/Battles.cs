@@ -243,6 +243,26 @@ namespace President.Server
 					return true;
 				}
 
+				case "/user-multi-areas/bet":
+				{
+					// A bet of the player's own coin on a side of a battle that has ended (1: its first player's,
+					// 2: the others'): the coin goes, and comes back times the side's odds if the side won.
+					var played = m_played.FirstOrDefault(x => x.id == Convert.ToInt32(GameServer.Param(parameters, "multiAreaId", 0)));
+					var team = Convert.ToInt32(GameServer.Param(parameters, "teamId", 0));
+					var coin = Convert.ToInt64(GameServer.Param(parameters, "coin", 0));
+					var held = Convert.ToInt64(Trees.User(user)["coin"]);
+					if (played == null || team < 1 || team > 2 || coin < 0 || coin > held)
+					{
+						answer.Fail(1, "no such bet");
+						return true;
+					}
+					var teams = ((List<object>)TeamResult(played, played.players[0])["teams"]).Cast<Dictionary<string, object>>().ToList();
+					var won = Convert.ToInt64(teams[team - 1]["population"]) > Convert.ToInt64(teams[2 - team]["population"]);
+					Trees.User(user)["coin"] = held - coin + (won ? (long)(coin * played.players.Count / ((List<object>)teams[team - 1]["players"]).Count) : 0);
+					answer.data = null;
+					return true;
+				}
+
 				case "/multi-plays/finish-team":
 					if (current == null || !current.complete)
 					{

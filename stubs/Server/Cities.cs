@@ -180,6 +180,10 @@ namespace President.Server
 		{
 			var answer = new Dictionary<string, object>(record.city);
 			answer["areas"] = Trees.List(record.city, "areas").Concat(record.otherAreas.Values.Select(x => (object)x.Key)).ToList();
+			// The chips a player may bet in the casino (bet PvP) are their own coin.
+			var user = new Dictionary<string, object>(User(record));
+			user["chip"] = user["coin"];
+			answer["user"] = user;
 			if (created)
 			{
 				answer["uh"] = record.key;
