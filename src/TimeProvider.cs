@@ -108,7 +108,7 @@ namespace President
 		{
 			lock (m_lock)
 			{
-				var elapsed = m_stopwatch.Elapsed.TotalSeconds - m_baseSeconds;
+				var elapsed = FrameSeconds() - m_baseSeconds;
 				return m_baseTime.AddSeconds(elapsed * m_timeScale);
 			}
 		}
@@ -140,7 +140,27 @@ namespace President
 		void Rebase(DateTime time)
 		{
 			m_baseTime = time;
-			m_baseSeconds = m_stopwatch.Elapsed.TotalSeconds;
+			m_baseSeconds = FrameSeconds();
+		}
+
+		int m_frame;
+		double m_frameSeconds;
+
+		/// <summary>
+		/// The stopwatch as the frame began, as Unity's time stands through a frame: a calculator
+		/// takes the time twice in one tick and matches the two (AttackerChangePathCalculator).
+		/// Read live before the first frame, and again when a frame has lasted over a second.
+		/// </summary>
+		double FrameSeconds()
+		{
+			var now = m_stopwatch.Elapsed.TotalSeconds;
+			var frame = UnityEngine.Time.frameCount;
+			if (frame == 0 || frame != m_frame || now - m_frameSeconds > 1)
+			{
+				m_frame = frame;
+				m_frameSeconds = now;
+			}
+			return m_frameSeconds;
 		}
 	}
 }

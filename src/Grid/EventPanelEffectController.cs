@@ -112,11 +112,24 @@ namespace President.Grid
 			m_effect = null;
 		}
 
+		/// <summary>
+		/// When the reels stop, the game that runs the user they fell on (its own player or the
+		/// computer) draws the panel (Session.ChooseEventPanel) and applies it for all.
+		/// </summary>
 		private void Update()
 		{
 			if (timeRemaining > 0f)
 			{
 				timeRemaining = Mathf.Max(0f, timeRemaining - Time.deltaTime);
+				if (timeRemaining == 0f && m_effect == null && spinnedUser != null && (spinnedUser.isNpc || spinnedUser.IsSameUser(m_session.self)))
+				{
+					var action = m_session.ChooseEventPanel();
+					if (action != null)
+					{
+						spinnedUser.Execute(action);
+					}
+					isPlaying = m_effect != null;
+				}
 			}
 		}
 	}

@@ -473,8 +473,8 @@ namespace President.Server
 			login["others"] = match.players.Where(x => x != user).Select(x => (object)BattleUser(match, x)).ToList();
 			login["areas"] = match.players.Select(x => (object)match.areas[x.id]).ToList();
 			login["buildings"] = match.buildings.ToList();
-			// No event panels in a battle: an empty list, which a building's completion draws from.
-			login["eventPanel"] = BlankAnswers.For(typeof(EventPanelDataModel));
+			// The event panels of the settings, which a building's completion draws from.
+			login["eventPanel"] = new Dictionary<string, object> { { "eventPanels", Settings.List("eventPanels").Cast<object>().ToList() } };
 			login["inviolableAreas"] = match.players.Select(x => (object)new Dictionary<string, object>
 			{
 				{ "userId", x.id },
