@@ -70,6 +70,24 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void AHouseCompletedInABattleDrawsAnEventPanelAndTheComputersAttackersHitTheHeadOffice()
+		{
+			// A house completed in the battle starts one of the login's event panels (the
+			// stand-in's settings); when the reels stop, the panel drawn takes effect and is spent.
+			Func<BuildingModel> house = () => Session.current.isMulti ? Session.current.buildings.FirstOrDefault(x => x.def.name == "BUILDING_HOUSE") : null;
+			Assert.True(Play(MATCH, () => Scenes.CurrentMainState() == "InGameState" && Session.current.isMulti), "no battle: " + Scenes.CurrentMainState());
+			Assert.True(CityJobTests.Go("wait 30\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_HOUSE\nwait 100\ntap BUILDING_HOUSE\nwait 100\ntap 320 400\nwait 10\ntap Attept\n",
+				() => house() != null && house().isCompletable), "no house: " + Scenes.CurrentMainState());
+			Assert.True(CityJobTests.Go("wait 30\ntap Cancel\nwait 30\ntap buildingBar(Clone)/CompleteIcon/CompleteButton\n", () => Session.current.eventPanels.Count == 1), "no event panel");
+
+			// The computer's head office sends its two attackers (GENERATE_ATTACKER, once its cool
+			// time has run), which walk to the player's head office and hit it.
+			var head = Session.current.buildings.Own(Session.current.self).Single(x => x.IsHead());
+			Assert.True(CityJobTests.Go("", () => head.hp < head.buildingParam.hp), "no attack");
+			Assert.Equal(2, Session.current.attackers.Count());
+		}
+
+		[Fact]
 		public void ABattleEndsAtItsTimeWithItsResultAndGoesHome()
 		{
 			var cup = Server.Settings.List("tournaments")[0];
