@@ -101,13 +101,19 @@ namespace President.Player
 				go.AddComponent<NamedAfterItem>();
 				go.AddComponent<SpinnerItemClick>();
 			});
-			// The building a bought or moved one shows while it is placed is a building view as the
-			// city's are, over a box collider on the Temporary layer that the grid input's drags grab.
+			// The building a bought or moved one shows while it is placed (and an event's, the gold mine)
+			// is a building view as the city's are, over a box collider on the Temporary layer that the
+			// grid input's drags grab, less what a tap on a building of the city runs, which reads its
+			// BuildingModel: the info balloon and the tap's sound.
 			Engine.RegisterPrefab("Player/TemporaryBuilding", go =>
 			{
 				go.layer = LayerMask.NameToLayer("Temporary");
 				go.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
 				BuildingView(go);
+				foreach (var handler in new[] { "BuildingInfoController", "SoundController" })
+				{
+					UnityEngine.Object.DestroyImmediate(go.GetComponent(FindType("President.Grid." + handler, true)));
+				}
 			});
 		}
 

@@ -195,9 +195,10 @@ namespace President.Tests.Unit
 
 		/// <summary>
 		/// A player's third login brings a gold mine, whose balloon asks her followers for help; a
-		/// follower visiting her lands his figure on it, where the balloon is not his to tap, and
-		/// digs it out (Surprise_tap, Surprise_complete); her next login shows its treasure box, whose
-		/// tap opens it (Surprise_open) and pays her the mine's coin.
+		/// follower visiting her lands his figure on it, where the balloon is not his to tap and the
+		/// mine's tap sets his idle figure digging, and digs it out (Surprise_tap, Surprise_complete);
+		/// her next login shows its treasure box, whose tap opens it (Surprise_open) and pays her the
+		/// mine's coin.
 		/// </summary>
 		[Fact]
 		public void AFollowerVisitingDigsTheGoldMineHisFriendAskedHelpWith()
@@ -227,6 +228,10 @@ namespace President.Tests.Unit
 			Assert.True(Taps("tap OnPeopleRanking\nwait 300\ntap OnPlayerInfo\nwait 100\ntap OnTravel\n", () => Session.current.self.id == alice && Session.current.surpriseObject != null),
 				"no gold mine on the visit: " + Scenes.CurrentMainState());
 			Assert.False(Session.current.surpriseObject.GetComponentsInChildren<Commander>(true).Single(x => x.name == "OnBalloon").gameObject.activeSelf);
+			Assert.True(Engine.RunUntil(() => Session.current.myVisitor != null && Session.current.myVisitor.currentState is Grid.VisitorHit, 1000), "his figure does not land on the mine");
+			var figure = Session.current.myVisitor;
+			figure.stateManager.Enter<Grid.VisitorIdle>();
+			Assert.True(Taps("tap b_TEMPORARY_378\n", () => figure.currentState is Grid.VisitorHit), "the mine's tap sets no idle figure digging");
 			Assert.True(Engine.RunUntil(() => Session.current.surprise != null && Session.current.surprise.isCompleted, 4500), "not dug out: " + Scenes.CurrentMainState());
 			Engine.RunFrames(150);
 
