@@ -159,10 +159,13 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
-		public void TheHudsRankingCommandOpensTheRanking()
+		public void TheHudsRankingOpensItsRewardBannerWhichCloses()
 		{
-			Assert.True(StartTests.Play(StartTests.NAME + "tap OnRanking\n", () => Scenes.CurrentMainState() == "StarCoinRankingState"),
-				"no StarCoinRankingState: " + Scenes.CurrentMainState());
+			// The banner's page (WebViewState) shows in the ranking's web view panel and closes back to the ranking.
+			var web = false;
+			Assert.True(StartTests.Play(StartTests.NAME + "tap OnRanking\nwait 300\ntap OnRewardBanner\nwait 300\ntap OnRequestClose\n",
+				() => (web |= PanelManager.Instance != null && PanelManager.Instance.GetPanel("WebViewRankingPanel") is PanelWebViewRanking) && Scenes.CurrentMainState() == "StarCoinRankingState"),
+				"no ranking's banner closed: " + Scenes.CurrentMainState());
 		}
 
 		[Fact]

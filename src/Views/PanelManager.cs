@@ -180,7 +180,10 @@ namespace President.Views
 				{
 					go.AddComponent<BindingContext>();
 				}
-				panel = go.AddComponent<T>();
+				// It holds the panel class its name implies (WebViewRankingPanel: PanelWebViewRanking) where
+				// that is a T, else T.
+				var named = typeof(T).Assembly.GetTypes().FirstOrDefault(t => t.Name == "Panel" + name.Replace("Panel", string.Empty) && typeof(T).IsAssignableFrom(t));
+				panel = named != null ? (T)go.AddComponent(named) : go.AddComponent<T>();
 				PlaceholderObjects.Fill(panel, PLACEHOLDER_DEPTH);
 				go.SetActive(wasActive);
 			}
