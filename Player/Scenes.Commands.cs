@@ -306,6 +306,14 @@ namespace President.Player
 			/// </summary>
 			void Lists()
 			{
+				// A panel shown over others (not the HUD, locked meanwhile) lays its lists below their buttons and rows, as its own buttons keep off them.
+				var panel = item ? null : GetComponentInParent<PanelBase>();
+				foreach (var c in panel == null ? new BoxCollider[0] : FindObjectsOfType(typeof(BoxCollider)).Cast<BoxCollider>()
+					.Where(c => c.gameObject.layer == LayerMask.NameToLayer("GameUI") && c.GetComponentInParent<PanelBase>() != null && c.GetComponentInParent<PanelBase>() != panel
+						&& (GameUI.Instance == null || !c.transform.IsChildOf(GameUI.Instance.transform))))
+				{
+					m_bottom = Math.Min(m_bottom, c.transform.position.y + c.center.y - c.size.y / 2 - transform.position.y);
+				}
 				foreach (var pair in ListsOf(m_type))
 				{
 					var property = pair.Key;
