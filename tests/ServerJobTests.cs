@@ -328,8 +328,9 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// A player moves to a second area of the master data: the next login is there, with its
-		/// own head office, and lists the first too; moving back shows the house built in the first.
+		/// A player releases a second area of the master data, which the next login lists, and
+		/// moves there: the next login is there, with its own head office, and lists the first
+		/// too; moving back shows the house built in the first.
 		/// </summary>
 		[Fact]
 		public void APlayerMovesToAnotherAreaAndBack()
@@ -338,7 +339,9 @@ namespace President.Tests.Unit
 			var store = Def<StoreBuildingDef>.GetAll().First(x => !x.building.type.isHead);
 			Send(login, new StartBuildingAction(new PriceModel(), store, 12, 12, false, true));
 			var second = Def<AreaDef>.GetAll().First(x => x.id != login.self.area.def.id);
+			Send(login, new AreaReleaseAction(second, null));
 			Error error;
+			Assert.Contains(Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error).areas, x => x.def.id == second.id);
 			Assert.True(Wait<SuccessModel>(cb => new Models.Apis.AreaMove(second.id).Request(cb), out error).success);
 
 			var there = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);

@@ -145,13 +145,7 @@ namespace President.Server
 			}
 			if (!kept)
 			{
-				var area = new AreaModel(def, new UserModel(record.id, null));
-				area.range = def.initialSize;
-				target = new KeyValuePair<Dictionary<string, object>, List<object>>((Dictionary<string, object>)BlankAnswers.Serialize(area), new List<object> { HeadOffice(record, area) });
-				if (!string.IsNullOrEmpty(buildingHash))
-				{
-					target.Key["buildingHash"] = buildingHash;
-				}
+				target = NewArea(record, def, buildingHash);
 			}
 			record.otherAreas[current] = new KeyValuePair<Dictionary<string, object>, List<object>>((Dictionary<string, object>)Trees.List(record.city, "areas")[0], Buildings(record));
 			record.otherAreas.Remove(areaId);
@@ -160,6 +154,39 @@ namespace President.Server
 			user["areaId"] = areaId;
 			user["currentArea"] = target.Key["hash"];
 			return true;
+		}
+
+		/// <summary>
+		/// An area of the kind def at its initial size with a head office, and its buildings; one
+		/// opened through a building (buildingHash) is that building's inner area.
+		/// </summary>
+		private static KeyValuePair<Dictionary<string, object>, List<object>> NewArea(UserRecord record, AreaDef def, string buildingHash)
+		{
+			var area = new AreaModel(def, new UserModel(record.id, null));
+			area.range = def.initialSize;
+			var tree = (Dictionary<string, object>)BlankAnswers.Serialize(area);
+			if (!string.IsNullOrEmpty(buildingHash))
+			{
+				tree["buildingHash"] = buildingHash;
+			}
+			return new KeyValuePair<Dictionary<string, object>, List<object>>(tree, new List<object> { HeadOffice(record, area) });
+		}
+
+		/// <summary>
+		/// An area released (AreaReleaseAction): the player holds it from now on, as a new area
+		/// (one released through a building, that building's inner area), for the points its kind
+		/// costs, when the kind is open, the player has none of it and holds the points.
+		/// </summary>
+		private static void Release(UserRecord record, Dictionary<string, object> action)
+		{
+			var def = Def<AreaDef>.SafeGet(Convert.ToInt32(action["areaId"]));
+			var user = User(record);
+			if (def == null || !def.IsOpened() || Convert.ToInt32(user["areaId"]) == def.id || record.otherAreas.ContainsKey(def.id) || Convert.ToInt64(user["point"]) < def.point)
+			{
+				return;
+			}
+			user["point"] = Convert.ToInt64(user["point"]) - def.point;
+			record.otherAreas[def.id] = NewArea(record, def, action.ContainsKey("buildingHash") ? action["buildingHash"] as string : null);
 		}
 
 		/// <summary>
@@ -415,6 +442,9 @@ namespace President.Server
 					}
 					case "Area_extend":
 						Extend(record, action);
+						break;
+					case "Area_release":
+						Release(record, action);
 						break;
 					case "User_buyItem":
 					{
