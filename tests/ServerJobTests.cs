@@ -236,7 +236,8 @@ namespace President.Tests.Unit
 
 		/// <summary>
 		/// Once the player reaches the trouble level of the master data, a login reserves a trouble
-		/// for a kind of building the city has (a house built); the client's start of it takes the reservation.
+		/// for a kind of building the city has (a house built); the client's start of it takes the reservation,
+		/// and the trouble burns on the house at the next login until it is completed.
 		/// </summary>
 		[Fact]
 		public void ATroubleIsReservedAtTheTroubleLevel()
@@ -257,6 +258,10 @@ namespace President.Tests.Unit
 			Send(again, new StartHappeningAction(house, reserve));
 			var later = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
 			Assert.NotEqual(reserve.userHappeningId, later.reservedHappening.Single().userHappeningId);
+			var burning = later.DeriveSession().buildings.GetByHash(house.hash);
+			Assert.Equal(reserve.userHappeningId, burning.happening.userHappeningId);
+			Send(later, new CompleteHappeningAction(burning));
+			Assert.Empty(Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error).happenings);
 		}
 
 		/// <summary>

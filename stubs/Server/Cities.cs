@@ -393,8 +393,21 @@ namespace President.Server
 					case "Happening_cancel":
 					case "Happening_prevention":
 					case "Happening_movableCreate":
-						// The reserved trouble has been taken.
-						Trees.List(record.city, "reservedHappenings").RemoveAll(x => Convert.ToInt32(((Dictionary<string, object>)x)["userHappeningId"]) == Convert.ToInt32(action["userHappeningId"]));
+					{
+						// The reserved trouble has been taken; one struck burns on its building (the
+						// login's happenings) until it is completed or fails.
+						var reserved = Trees.List(record.city, "reservedHappenings");
+						var reserve = reserved.OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["userHappeningId"]) == Convert.ToInt32(action["userHappeningId"]));
+						if (reserve != null && (action["action"] as string) == "Happening_create" && Find(record, action["hash"] as string) != null)
+						{
+							Trees.List(record.city, "happenings").Add(Strike(reserve, action));
+						}
+						reserved.Remove(reserve);
+						break;
+					}
+					case "Happening_complete":
+					case "Happening_failed":
+						Trees.List(record.city, "happenings").RemoveAll(x => Convert.ToInt32(((Dictionary<string, object>)x)["userHappeningId"]) == Convert.ToInt32(action["userHappeningId"]));
 						break;
 					case "StorageBuilding_add":
 					{
@@ -522,6 +535,19 @@ namespace President.Server
 			}
 			building["collectedAt"] = action["time"];
 			building.Remove("promotion");
+		}
+
+		/// <summary>
+		/// The trouble reserved striking the building of the action at the time of the action
+		/// (BuildingHappeningModel, as StartHappeningAction starts it on the client).
+		/// </summary>
+		private static object Strike(Dictionary<string, object> reserve, Dictionary<string, object> action)
+		{
+			var reserved = ObjSerializer.Deserialize<HappeningReservedModel>(new DeserializationRoot(reserve));
+			var time = DateTimeOffset.FromUnixTimeSeconds(Convert.ToInt64(action["time"])).UtcDateTime;
+			var tree = (Dictionary<string, object>)BlankAnswers.Serialize(new BuildingHappeningModel(reserved.happening, time, reserved.userHappeningId, action["hash"] as string, Convert.ToInt32(action["attackValue"]), reserved.rewards, reserved.friendReward));
+			tree["randSeed"] = reserve["randSeed"];
+			return tree;
 		}
 
 		/// <summary>

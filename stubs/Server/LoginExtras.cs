@@ -9,7 +9,8 @@ namespace President.Server
 	/// <summary>
 	/// What a login carries besides the city: a trouble reserved when the player has reached the
 	/// master data's trouble level and has a building one of its troubles strikes (the client picks
-	/// the building; the trouble cap as the constants give it), the laboratories (the parameter rows of the
+	/// the building; the trouble cap as the constants give it), the troubles struck that still burn
+	/// on the buildings of the area the player is in, the laboratories (the parameter rows of the
 	/// buildings the settings name as develop and recycle laboratories), whether another player asks
 	/// for an item, a gold mine on every third login once the first tutorial scene is played (the same one
 	/// while it lasts, shown to the player's followers on their visits once the player asked for help;
@@ -55,6 +56,9 @@ namespace President.Server
 			var level = Convert.ToInt32(user["levelId"]);
 			ReserveTrouble(record, constants, level);
 			login["reservedHappenings"] = record.city["reservedHappenings"];
+			// The troubles struck that burn on the buildings of the area the player is in.
+			var hashes = Trees.List(record.city, "buildings").OfType<Dictionary<string, object>>().Select(x => x["hash"] as string).ToList();
+			login["happenings"] = Trees.List(record.city, "happenings").Where(x => hashes.Contains(((Dictionary<string, object>)((Dictionary<string, object>)x)["happeningStatus"])["buildingHash"] as string)).ToList();
 			if (constants != null)
 			{
 				login["happeningMaxNum"] = constants.diseaseMaxCount;
