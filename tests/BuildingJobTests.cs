@@ -197,6 +197,11 @@ namespace President.Tests.Unit
 			UnityEngine.Engine.RunUntil(() => Session.current.user.items.GetCount(Def<Models.Defs.ItemDef>.Get(3)) == 1, 300);
 			Assert.Equal(1, Session.current.user.items.GetCount(Def<Models.Defs.ItemDef>.Get(3)));
 			Assert.Equal(100 - 20 - 50 - 10, (long)Session.current.user.coin);
+			// The brick evolved away is not among the next login's items.
+			Singleton<AssetVersionManager>.Reset();
+			UnityEngine.Engine.Reset();
+			Assert.True(StartTests.Play("", JoinTests.InCity), "no next login: " + Scenes.CurrentMainState());
+			Assert.Null(Session.current.user.items.Get(Def<Models.Defs.ItemDef>.Get(2)));
 		}
 
 		/// <summary>
@@ -219,18 +224,24 @@ namespace President.Tests.Unit
 
 		/// <summary>
 		/// The storage's sale (job 13): of the five woods bought in the shop, chosen in the sell menu,
-		/// a count of none sells none and a count of two sells two for their sale coin, as the server keeps.
+		/// a count of none sells none and a count of two sells two for their sale coin, as the server keeps;
+		/// the other three sold, the next login holds no wood.
 		/// </summary>
 		[Fact]
 		public void StoredWoodsSellAtTheCountChosenButNotAtNone()
 		{
 			var wood = Def<Models.Defs.ItemDef>.Get(1);
-			Func<int> held = () => Convert.ToInt32(Server.Trees.List(Server.Trees.User(m_start.m_server.users.all.Single()), "items").OfType<System.Collections.Generic.Dictionary<string, object>>().Single(x => Convert.ToInt32(x["itemId"]) == 1)["count"]);
+			Func<int> held = () => Server.Trees.List(Server.Trees.User(m_start.m_server.users.all.Single()), "items").OfType<System.Collections.Generic.Dictionary<string, object>>().Where(x => Convert.ToInt32(x["itemId"]) == 1).Sum(x => Convert.ToInt32(x["count"]));
 			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_BUILD\nwait 300\ntap STORE_GROUP_ITEM\nwait 100\ntap STORE_ITEM_WOOD\nwait 100\ntap Ok\nwait 100\nkey Escape\nwait 100\ntap BtnBuildingModity\nwait 30\ntap STORAGE\n",
 				() => Scenes.CurrentMainState() == "StorageState"), "no storage: " + Scenes.CurrentMainState());
 			Assert.False(Tap("wait 300\ntap OnItemTab\nwait 30\ntap ITEM_WOOD/OnSelect\nwait 30\ntap OnSell\nwait 30\ntap OnSellExecute\n", () => Session.current.user.items.GetCount(wood) != 5), "a count of none sells");
 			Assert.True(Tap("tap ITEM_WOOD/OnPlus\nwait 10\ntap ITEM_WOOD/OnPlus\nwait 30\ntap OnSellExecute\n", () => held() == 3), "not sold: " + Session.current.user.items.GetCount(wood));
 			Assert.Equal(50 + 2 * 10, (long)Session.current.user.coin);
+			Assert.True(Tap("wait 30\ntap ITEM_WOOD/OnSelect\nwait 30\ntap OnSell\nwait 30\ntap ITEM_WOOD/OnPlus\nwait 10\ntap ITEM_WOOD/OnPlus\nwait 10\ntap ITEM_WOOD/OnPlus\nwait 30\ntap OnSellExecute\n", () => held() == 0), "not sold out: " + held());
+			Singleton<AssetVersionManager>.Reset();
+			UnityEngine.Engine.Reset();
+			Assert.True(StartTests.Play("", JoinTests.InCity), "no next login: " + Scenes.CurrentMainState());
+			Assert.Null(Session.current.user.items.Get(wood));
 		}
 
 		[Fact]

@@ -774,6 +774,11 @@ namespace President.Server
 				items.Add(held);
 			}
 			held["count"] = Convert.ToInt32(held["count"]) + count;
+			// As the client drops an item whose count reaches 0 (Items.Sub), the player holds it no more.
+			if (Convert.ToInt32(held["count"]) <= 0)
+			{
+				items.Remove(held);
+			}
 		}
 
 		/// <summary>

@@ -110,6 +110,11 @@ namespace President.Server
 					if (succeeded)
 					{
 						held["count"] = Convert.ToInt32(held["count"]) - 1;
+						// The last one gone, the player holds the item no more (as the client's Items.Sub).
+						if (Convert.ToInt32(held["count"]) == 0)
+						{
+							Trees.List(owner, "items").Remove(held);
+						}
 						Add(owner, Convert.ToInt32(row["evolutionItemId"]));
 					}
 					answer.data = new Dictionary<string, object> { { "isSucceed", succeeded } };
