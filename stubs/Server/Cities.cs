@@ -174,12 +174,14 @@ namespace President.Server
 
 		/// <summary>
 		/// The login answer: the kept city, every area the player holds (the buildings are those of
-		/// the area they are in), and for a user just made the key ("uh").
+		/// the area they are in, each with its productions and their results, sent so), and for a
+		/// user just made the key ("uh").
 		/// </summary>
 		public object LoginAnswer(UserRecord record, bool created)
 		{
 			var answer = new Dictionary<string, object>(record.city);
 			answer["areas"] = Trees.List(record.city, "areas").Concat(record.otherAreas.Values.Select(x => (object)x.Key)).ToList();
+			answer["buildings"] = Buildings(record).Select(x => Productions(record, (Dictionary<string, object>)x)).ToList();
 			// The chips a player may bet in the casino (bet PvP) are their own coin.
 			var user = new Dictionary<string, object>(User(record));
 			user["chip"] = user["coin"];
@@ -189,6 +191,23 @@ namespace President.Server
 				answer["uh"] = record.key;
 			}
 			return answer;
+		}
+
+		/// <summary>
+		/// The building's tree with its queue of products (its ProductItemModel: the first one's
+		/// start, each one's results), when it has one.
+		/// </summary>
+		private static object Productions(UserRecord record, Dictionary<string, object> building)
+		{
+			var queue = record.productions.Where(x => x.hash == (building["hash"] as string)).ToList();
+			if (queue.Count == 0)
+			{
+				return building;
+			}
+			var productItem = new ProductItemModel();
+			productItem.SetProducts(queue.Select(Results).ToList());
+			productItem.SetStartedAt(queue[0].finishAt - (TimeSpan)Def<BuildingProductItemDef>.Get(queue[0].productItemId).time);
+			return new Dictionary<string, object>(building) { { "productItem", BlankAnswers.Serialize(productItem) } };
 		}
 
 		public int Gold(UserRecord record)
@@ -658,7 +677,8 @@ namespace President.Server
 		/// <summary>
 		/// Queues the product in the building. As the client counts it, a product starts when the
 		/// one queued before it in the building ends, or now when the queue is empty. Gold, when
-		/// the product is paid with it, must be in the player's hands and is taken.
+		/// the product is paid with it, must be in the player's hands and is taken; else the
+		/// product's price items, which the client paid.
 		/// </summary>
 		private void Produce(UserRecord record, Dictionary<string, object> action, int gold)
 		{
@@ -676,6 +696,13 @@ namespace President.Server
 					return;
 				}
 				user["gold"] = Convert.ToInt32(user["gold"]) - gold;
+			}
+			else
+			{
+				foreach (var item in product.price.items)
+				{
+					Hold(record, item.item.id, -item.count);
+				}
 			}
 			var last = record.productions.LastOrDefault(x => x.hash == hash);
 			var start = last != null ? last.finishAt : DateTime.UtcNow;
@@ -804,15 +831,7 @@ namespace President.Server
 			foreach (var hash in record.productions.Where(x => !x.sent).Select(x => x.hash).Distinct().ToList())
 			{
 				var ended = record.productions.Where(x => x.hash == hash).ToList();
-				var products = new List<ProductUpgradeItemModel>();
-				foreach (var production in ended)
-				{
-					var def = Def<BuildingProductItemDef>.Get(production.productItemId);
-					var product = new ProductUpgradeItemModel(def);
-					Set(product, "upgradeItems", new List<UpgradeItemModel> { new UpgradeItemModel(def.item, (int)def.count, 1) });
-					products.Add(product);
-					production.sent = true;
-				}
+				var products = ended.Select(Results).ToList();
 				var upgrade = new UpgradeProductItemAction();
 				upgrade.userId = record.id;
 				upgrade.target = new CollectionManager<BuildingModel>.Ref(hash);
@@ -822,6 +841,18 @@ namespace President.Server
 				actions.Add(tree);
 			}
 			return actions;
+		}
+
+		/// <summary>
+		/// The production's results, as sent: the product's item, as many as the master data gives.
+		/// </summary>
+		private static ProductUpgradeItemModel Results(Production production)
+		{
+			var def = Def<BuildingProductItemDef>.Get(production.productItemId);
+			var product = new ProductUpgradeItemModel(def);
+			Set(product, "upgradeItems", new List<UpgradeItemModel> { new UpgradeItemModel(def.item, (int)def.count, 1) });
+			production.sent = true;
+			return product;
 		}
 
 		/// <summary>
