@@ -399,12 +399,14 @@ namespace President.Tests.Unit
 
 		/// <summary>
 		/// A house's level-up under way is still under way at the next login, and a park's rank-up,
-		/// started and completed, leaves the building of its master data's row at the one after.
+		/// its wood used, started and completed, leaves the building of its master data's row at the
+		/// one after.
 		/// </summary>
 		[Fact]
 		public void ALevelUpUnderWayAndARankUpAreKeptAtTheNextLogin()
 		{
 			var login = NewPlayer();
+			var wood = Def<ItemDef>.Get(1);
 			var rankUp = Def<BuildingPromotionDef>.GetAll().First();
 			var park = Def<StoreBuildingDef>.GetAll().First(x => x.building.defaultParam == rankUp.mainBuilding);
 			var house = Def<StoreBuildingDef>.GetAll().First(x => x != park && !x.building.type.isHead && Def<BuildingParameterDef>.GetAll().Any(p => p.building == x.building && p.level == 2));
@@ -412,12 +414,13 @@ namespace President.Tests.Unit
 			var built = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out Error error);
 			Func<LoginModel, StoreBuildingDef, BuildingModel> find = (l, x) => l.buildings.Single(b => b.def == x.building);
 			var level = Def<BuildingParameterDef>.GetAll().Single(p => p.building == house.building && p.level == 2);
-			Send(built, new FinishBuildingAction(find(built, house)), new FinishBuildingAction(find(built, park)),
+			Send(built, new BuyItemAction(new ItemModel(wood, 1), new PriceModel()), new FinishBuildingAction(find(built, house)), new FinishBuildingAction(find(built, park)),
 				new StartLevelUpBuildingAction(built.self, new PriceModel(), find(built, house), level),
-				new StartPromotionBuildingAction(built.self, new PriceModel(), new PromotionContext(rankUp, find(built, park), new List<BuildingModel>(), false)));
+				new StartPromotionBuildingAction(built.self, new PriceModel(0, 0, 0, new List<ItemModel> { new ItemModel(wood, 1) }), new PromotionContext(rankUp, find(built, park), new List<BuildingModel>(), false)));
 
 			var again = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
 			Assert.IsType<LevelUpPromotionModel>(find(again, house).promotion);
+			Assert.Equal(0, again.self.items.GetCount(wood));
 			Assert.Equal(rankUp, Assert.IsType<NormalBuildingPromotionModel>(find(again, park).promotion).def);
 			Send(again, new FinishPromotionBuildingAction(find(again, park)));
 

@@ -484,6 +484,12 @@ namespace President.Server
 				promotion["buildings"] = action["buildings"];
 			}
 			building["promotion"] = promotion;
+			// The items and points it used are the player's no more; its coin comes with the status.
+			foreach (var used in Trees.List(action, "items").OfType<Dictionary<string, object>>())
+			{
+				Hold(record, Convert.ToInt32(used["itemId"]), -Convert.ToInt32(used["count"]));
+			}
+			User(record)["point"] = Convert.ToInt64(User(record)["point"]) - Convert.ToInt64(action["point"]);
 		}
 
 		/// <summary>
