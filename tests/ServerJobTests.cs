@@ -431,6 +431,36 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
+		/// A plank under way in a factory is still under way at the next login, with its results
+		/// and its wood used, and a coin maker's remodel, delivered, developed and completed, is done.
+		/// </summary>
+		[Fact]
+		public void AProductionUnderWayAndARemodelDoneAreKeptAtTheNextLogin()
+		{
+			var login = NewPlayer();
+			var plank = Def<BuildingProductItemDef>.GetAll().First(x => x.needItems.Any());
+			var factory = Def<StoreBuildingDef>.GetAll().First(x => x.building.defaultParam == plank.building);
+			var remodel = Def<BuildingRemodelDef>.GetAll().First();
+			var shop = Def<StoreBuildingDef>.GetAll().First(x => BuildingRemodelDef.Get(x.building).Contains(remodel));
+			Send(login, new StartBuildingAction(new PriceModel(), factory, 12, 12, false, true), new StartBuildingAction(new PriceModel(), shop, 16, 12, false, true));
+			var built = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out Error error);
+			Func<LoginModel, StoreBuildingDef, BuildingModel> find = (l, x) => l.buildings.Single(b => b.def == x.building);
+			var wood = Def<ItemDef>.Get(plank.needItems.Single().id);
+			var model = new BuildingRemodelModel(remodel);
+			Send(built, new BuyItemAction(new ItemModel(wood, plank.needItems.Single().count), new PriceModel()),
+				new FinishBuildingAction(find(built, factory)), new StartProductItemAction(find(built, factory), plank), new FinishBuildingAction(find(built, shop)),
+				new BuildingRemodelDeliveryAction(remodel.price, model, find(built, shop)), new BuildingRemodelDevelopStartAction(model, find(built, shop)), new BuildingRemodelDevelopCompleteAction(model, find(built, shop)));
+
+			var again = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			var productItem = find(again, factory).productItem;
+			Assert.Equal(plank, productItem.GetItem(0));
+			Assert.NotNull(productItem.GetResult(0));
+			Assert.False(productItem.isCompletedItem(find(again, factory), 0));
+			Assert.Equal(0, again.self.items.GetCount(wood));
+			Assert.True(again.remodels.Single().isCompleted);
+		}
+
+		/// <summary>
 		/// A player's third login brings a gold mine; a follower's visit shows it once its owner
 		/// has asked for help (Surprise_send).
 		/// </summary>

@@ -307,6 +307,11 @@ namespace President.Server
 					case "Building_completePromote":
 						CompletePromotion(record, action);
 						break;
+					case "BuildingRemodel_delivery":
+					case "BuildingRemodel_developStart":
+					case "BuildingRemodel_developComplete":
+						Remodel(record, action);
+						break;
 					case "Building_update":
 						Move(record, action);
 						break;
@@ -490,6 +495,46 @@ namespace President.Server
 				Hold(record, Convert.ToInt32(used["itemId"]), -Convert.ToInt32(used["count"]));
 			}
 			User(record)["point"] = Convert.ToInt64(User(record)["point"]) - Convert.ToInt64(action["point"]);
+		}
+
+		/// <summary>
+		/// The player's remodel of the action's master data row (the login's remodels, one a row),
+		/// changed as the client's BuildingRemodelModel is: a delivery adds the price it pays (its
+		/// points and items taken from the player; its coin comes with the status), the development
+		/// starts at the time of the action, and its completion makes the remodel done.
+		/// </summary>
+		private static void Remodel(UserRecord record, Dictionary<string, object> action)
+		{
+			var def = Def<BuildingRemodelDef>.SafeGet(Convert.ToInt32(action["remodelId"]));
+			if (def == null)
+			{
+				return;
+			}
+			var remodels = Trees.List(record.city, "remodels");
+			var kept = remodels.OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["remodelId"]) == def.id);
+			var remodel = kept == null ? new BuildingRemodelModel(def) : ObjSerializer.Deserialize<BuildingRemodelModel>(new DeserializationRoot(kept));
+			switch (action["action"] as string)
+			{
+				case "BuildingRemodel_delivery":
+				{
+					var price = ObjSerializer.Deserialize<PriceModel>(new DeserializationRoot(action["price"]));
+					remodel.Delivery(price);
+					foreach (var item in price.items)
+					{
+						Hold(record, item.item.id, -item.count);
+					}
+					User(record)["point"] = Convert.ToInt64(User(record)["point"]) - price.point;
+					break;
+				}
+				case "BuildingRemodel_developStart":
+					remodel.Develop(ObjSerializer.Deserialize<DateTime>(new DeserializationRoot(action["time"])));
+					break;
+				default:
+					remodel.DevelopComplete();
+					break;
+			}
+			remodels.Remove(kept);
+			remodels.Add(BlankAnswers.Serialize(remodel));
 		}
 
 		/// <summary>
