@@ -24,8 +24,8 @@ namespace President.Player
 			/// - an object or a GameObject: a button that sends itself (ClickCommander's m_isArgs; an
 			///   OnInput... one the text typed, a KeyboardCommander), a toggle's with a mark On and a mark Off
 			///   shown by the model's bool of its name (OnHideAreaEffect: isHideAreaEffect); a GameObject on a model that keeps a
-			///   selected...Id, which the prefab names after the ids it offers, buttons 1 to 4 under an object
-			///   named after it (OnTapCharacterType/2).
+			///   selected...Id, which the prefab names after the ids it offers, a button for each id of the data's
+			///   table that the model gets its rows from, under an object named after it (OnTapCharacterType/2).
 			/// On a row of a list, a button for each command of the model above the list that takes the
 			/// row's view model, which sends it the row's (Mayor/OnVisit: FriendViewModel.OnVisit); and on a
 			/// row of cells (two or more properties holding view models of one type: a tuple's leftItem and
@@ -69,7 +69,7 @@ namespace President.Player
 							holder.transform.parent = transform;
 							holder.transform.localPosition = Vector3.zero;
 							m_made.Add(holder);
-							names = new[] { "1", "2", "3", "4" };
+							names = Ids(m_type).ToArray();
 						}
 						foreach (var name in names)
 						{

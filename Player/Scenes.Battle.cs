@@ -12,6 +12,7 @@ namespace President.Player
 	public static partial class Scenes
 	{
 		static readonly Dictionary<Type, HashSet<Type>> s_takes = new Dictionary<Type, HashSet<Type>>();
+		static readonly Dictionary<Type, List<KeyValuePair<MemberInfo, byte>>> s_named = new Dictionary<Type, List<KeyValuePair<MemberInfo, byte>>>();
 		static bool s_prefab;
 
 		static void RegisterBattle()
@@ -142,6 +143,56 @@ namespace President.Player
 				takes.ExceptWith(tested);
 			}
 			return takes.Contains(component);
+		}
+
+		/// <summary>
+		/// The fields that the type's own methods load and the methods they call, in order, each with
+		/// the byte of code after it (0x17 passes a true, 0x6F calls a method on it).
+		/// </summary>
+		static List<KeyValuePair<MemberInfo, byte>> Named(Type type)
+		{
+			List<KeyValuePair<MemberInfo, byte>> named;
+			if (s_named.TryGetValue(type, out named)) return named;
+			s_named[type] = named = new List<KeyValuePair<MemberInfo, byte>>();
+			const BindingFlags DECLARED = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			foreach (var method in type.GetMethods(DECLARED))
+			{
+				var il = method.GetMethodBody() == null ? null : method.GetMethodBody().GetILAsByteArray();
+				for (var i = 0; il != null && i + 5 < il.Length; i++)
+				{
+					// call, callvirt and ldfld, and the token after them
+					if (il[i] != 0x28 && il[i] != 0x6F && il[i] != 0x7B) continue;
+					try
+					{
+						var token = BitConverter.ToInt32(il, i + 1);
+						named.Add(new KeyValuePair<MemberInfo, byte>(il[i] == 0x7B ? (MemberInfo)type.Module.ResolveField(token) : type.Module.ResolveMethod(token), il[i + 5]));
+					}
+					catch (Exception) { }
+				}
+			}
+			return named;
+		}
+
+		/// <summary>
+		/// Whether the type's code reads whether the part is shown and shows it itself (PanelBuild's
+		/// ExchangeContext, which ShowExchangeCash shows unless it is shown): its prefab holds it hidden.
+		/// </summary>
+		static bool StartsHidden(FieldInfo field)
+		{
+			var named = field.FieldType == typeof(GameObject) ? Named(field.DeclaringType) : new List<KeyValuePair<MemberInfo, byte>>();
+			Func<string, byte, bool> next = (called, after) => Enumerable.Range(0, Math.Max(0, named.Count - 1))
+				.Any(i => named[i].Key == field && named[i].Value == after && named[i + 1].Key.Name == called);
+			return next("get_activeSelf", 0x6F) && next("SetActive", 0x17);
+		}
+
+		/// <summary>
+		/// The ids of the master data's table whose rows the model's own code gets (Def&lt;T&gt;.Get:
+		/// VisitorSettingViewModel's visitors), none where it gets none.
+		/// </summary>
+		static IEnumerable<string> Ids(Type model)
+		{
+			var table = Named(model).Select(n => n.Key).FirstOrDefault(m => m.Name == "Get" && m.DeclaringType.IsGenericType && m.DeclaringType.GetGenericTypeDefinition() == typeof(Def<>));
+			return table == null ? new string[0] : ((IEnumerable<Def>)table.DeclaringType.GetMethod("GetAll").Invoke(null, null)).Select(d => d.id.ToString()).ToList();
 		}
 	}
 }

@@ -632,6 +632,7 @@ namespace President.Player
 				if (field.GetValue(target) != null) { Slots(field.GetValue(target) as Array, field.Name, owner, depth); continue; }
 				var value = Fill(field.FieldType, field.Name, owner, depth);
 				if (value != null) field.SetValue(target, value);
+				if (value != null && StartsHidden(field)) ((GameObject)value).SetActive(false);
 			}
 		}
 

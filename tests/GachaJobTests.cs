@@ -51,15 +51,17 @@ namespace President.Tests.Unit
 
 		/// <summary>
 		/// The gold roulette, the gacha of the shop's event-gacha group, asks for gold a player
-		/// never has: its draw stops at the gold shortage.
+		/// never has: its draw stops at the gold shortage, whose OnForward shows the shop's gold packs;
+		/// a pack's purchase stops at its first gate, the birthday.
 		/// </summary>
 		[Fact]
-		public void TheGoldRoulettesDrawStopsAtItsGoldGate()
+		public void TheGoldRoulettesDrawStopsAtItsGoldGateWhichLeadsToTheGoldPacks()
 		{
 			m_social.Relogin("Alice", RoulettePlayed);
 			Func<ViewModels.InsufficientViewModel> shortage = () => SocialJobTests.Context("InsufficientPanel") == null ? null : (ViewModels.InsufficientViewModel)SocialJobTests.Context("InsufficientPanel").viewModel;
 			Assert.True(SocialJobTests.Taps("wait 300\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_GACHAEVENT\nwait 100\ntap OnGacha\n", () => shortage() != null && shortage().gold),
 				"no gold shortage: " + Scenes.CurrentMainState());
+			Assert.True(SocialJobTests.Taps("wait 100\ntap OnForward\nwait 300\ntap PurchaseButton\n", () => SocialJobTests.Context("BirthDescriptionPanel") != null), "no gold pack: " + Scenes.CurrentMainState());
 		}
 
 		/// <summary>
