@@ -58,6 +58,7 @@ namespace President.Tests.Unit
 		}
 
 		const string MATCH = StartTests.NAME + "tap OnBattle\nwait 300\ntap OnPlay\nwait 100\ntap OnStartNow\n";
+		const string PRACTICE = StartTests.NAME + "tap OnBattle\nwait 300\ntap Practice/OnPlay\nwait 300\ntap Mayor Oak/StartNpcQuest\n";
 
 		[Fact]
 		public void AMatchStartedNowIsMadeWithTheComputersMayorAndItsBattleStarts()
@@ -86,7 +87,7 @@ namespace President.Tests.Unit
 			// A house completed in the battle starts one of the login's event panels (the
 			// stand-in's settings); when the reels stop, the panel drawn takes effect and is spent.
 			Func<BuildingModel> house = () => Session.current.isMulti ? Session.current.buildings.FirstOrDefault(x => x.def.name == "BUILDING_HOUSE") : null;
-			Assert.True(Play(MATCH, () => Scenes.CurrentMainState() == "InGameState" && Session.current.isMulti), "no battle: " + Scenes.CurrentMainState());
+			Assert.True(Play(PRACTICE, () => Scenes.CurrentMainState() == "InGameState" && Session.current.isMulti), "no battle: " + Scenes.CurrentMainState());
 			Assert.True(CityJobTests.Go("wait 30\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_HOUSE\nwait 100\ntap BUILDING_HOUSE\nwait 100\ntap 320 400\nwait 10\ntap Attept\n",
 				() => house() != null && house().isCompletable), "no house: " + Scenes.CurrentMainState());
 			Assert.True(CityJobTests.Go("wait 30\ntap Cancel\nwait 30\ntap buildingBar(Clone)/CompleteIcon/CompleteButton\n", () => Session.current.eventPanels.Count == 1), "no event panel");
@@ -96,6 +97,12 @@ namespace President.Tests.Unit
 			var head = Session.current.buildings.Own(Session.current.self).Single(x => x.IsHead());
 			Assert.True(CityJobTests.Go("", () => head.hp < head.buildingParam.hp), "no attack");
 			Assert.Equal(2, Session.current.attackers.Count());
+
+			// Broken down, the head office is no target: each attacker goes for a building with
+			// hp left (the house) or, with none, finishes, rather than take a broken one again.
+			Assert.True(CityJobTests.Go("", () => head.IsBrokenFromAttacker()), "no breakdown");
+			Engine.RunFrames(30);
+			Assert.All(Session.current.attackers, x => Assert.True(x.HasValidTarget(Session.current), x.GetTargetHash()));
 		}
 
 		[Fact]

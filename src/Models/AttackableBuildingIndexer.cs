@@ -40,11 +40,13 @@ namespace President.Models
         }
 
         /// <summary>
-        /// The buildings of a kind the attacker can attack.
+        /// The buildings of a kind the attacker can attack, with hp left (a valid target's
+        /// test, AttackTargetModel.HasValidTarget): a broken one is none, so an attacker with no
+        /// other finishes.
         /// </summary>
         public IEnumerable<BuildingModel> GetAttackableBuildings(AttackerDef attacker)
         {
-            return m_buildings.Where(x => attacker.attackableBuildingTypes.Contains(x.GetAttackableType()));
+            return m_buildings.Where(x => x.hp > 0 && attacker.attackableBuildingTypes.Contains(x.GetAttackableType()));
         }
 
         public bool HasAttackableBuildings(IEnumerable<AttackerDef> attackers)
