@@ -3602,11 +3602,12 @@ namespace President.Models
 
 		/// <summary>
 		/// Actions keep their target building as a reference by hash; a null building gives a
-		/// null reference.
+		/// reference with no hash, which resolves to none (the attacker actions read it unchecked:
+		/// AttackerGenerateAction with no building left to attack).
 		/// </summary>
 		public static implicit operator CollectionManager<BuildingModel>.Ref(BuildingModel building)
 		{
-			return building == null ? null : new CollectionManager<BuildingModel>.Ref(building);
+			return new CollectionManager<BuildingModel>.Ref(building);
 		}
 	}
 }
