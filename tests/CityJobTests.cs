@@ -247,6 +247,17 @@ namespace President.Tests.Unit
 			Assert.True(Go("wait 60\ntap b_BUILDING_SHOP_101\nwait 100\ntap skillIcon\nwait 100\ntap ACTIVESKILL_WINDOW/OnUse\n", () => Scenes.CurrentMainState() == "StaffInvokeEffectState"), "the skill was not used: " + Scenes.CurrentMainState() + "\n" + printed);
 			Assert.True(shop.abilities.OfType<BoostCoinAbilityModel>().Any());
 			Assert.False(shop.CanInvokeActiveSkill());
+
+			// Once the server holds the boost, the next login keeps its coin collected, its skill's
+			// cool time and its coin boost.
+			var hash = shop.hash;
+			Assert.True(Go("", () => Server.Trees.List(Server.Trees.List(m_start.m_server.users.all.Single().city, "buildings")
+				.Cast<System.Collections.Generic.Dictionary<string, object>>().Single(x => (string)x["hash"] == hash), "abilities").Any()), "the skill was not sent");
+			Assert.True(LogInAgain(JoinTests.InCity), "next login: " + Scenes.CurrentMainState());
+			shop = (BuildingModel)Find(SHOP).model;
+			Assert.False(shop.isCollectable);
+			Assert.False(shop.CanInvokeActiveSkill());
+			Assert.True(shop.abilities.OfType<BoostCoinAbilityModel>().Any());
 		}
 
 		const int FIRE_STATION = 261;

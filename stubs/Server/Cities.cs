@@ -252,6 +252,16 @@ namespace President.Server
 					continue;
 				}
 				record.actionCount++;
+				// A skill used (its building the action's "hash") is offered again once its cool time
+				// from the time of the action has run.
+				if (Convert.ToString(action["action"]).StartsWith("BuildingSkill_"))
+				{
+					var skillBuilding = Find(record, action["hash"] as string);
+					if (skillBuilding != null)
+					{
+						skillBuilding["activeSkillInvokeAt"] = action["time"];
+					}
+				}
 				switch (action["action"] as string)
 				{
 					case "Building_create":
@@ -430,6 +440,43 @@ namespace President.Server
 					case "Building_setTrain":
 						SetTrain(record, action["hash"] as string, Convert.ToInt32(action["train"]));
 						break;
+					case "Building_collect":
+					{
+						// The building's coin collected: its next cycle runs from the time of the action.
+						var building = Find(record, action["hash"] as string);
+						if (building != null)
+						{
+							building["collectedAt"] = action["time"];
+						}
+						break;
+					}
+					case "BuildingSkill_increaseCoin":
+						BoostCoin(record, action);
+						break;
+					case "BuildingSkill_miningFever":
+						Fever(record, action);
+						break;
+					case "BuildingSkill_immediatelyCompleteBuilding":
+					{
+						// The skill ranks the building it names up to its next level at once.
+						var target = Find(record, action["secondaryHash"] as string);
+						if (target != null && Def<BuildingParameterDef>.GetAll().Any(p => p.building.id == Convert.ToInt32(target["buildingId"]) && p.level == Convert.ToInt32(target["level"]) + 1))
+						{
+							target["level"] = Convert.ToInt32(target["level"]) + 1;
+							target.Remove("promotion");
+						}
+						break;
+					}
+					case "Ability_buildingComplete":
+					{
+						// A building's ability has ended: it is gone from the building.
+						var building = Find(record, action["building"] as string);
+						if (building != null)
+						{
+							Trees.List(building, "abilities").RemoveAll(x => (((Dictionary<string, object>)x)["hash"] as string) == (action["hash"] as string));
+						}
+						break;
+					}
 					case "BuildingSkill_gameGetReward":
 					case "BuildingSkill_chooseGetReward":
 						// The skill's reward, which the client pays itself once the skill's show ends,
@@ -843,6 +890,65 @@ namespace President.Server
 			}
 			stored["count"] = Convert.ToInt32(stored["count"]) + count;
 			return true;
+		}
+
+		/// <summary>
+		/// The active skill an action used: the login slot's building's (the action's
+		/// "slotBuildingId") or the building's own at its level.
+		/// </summary>
+		private static BuildingActiveSkill Skill(Dictionary<string, object> building, Dictionary<string, object> action)
+		{
+			object slot;
+			var def = Def<BuildingDef>.Get(Convert.ToInt32(action.TryGetValue("slotBuildingId", out slot) && slot != null ? slot : building["buildingId"]));
+			var param = slot != null ? null : BuildingActiveSkillParamDef.Get(def, Convert.ToInt32(building["level"]));
+			return param != null ? param.activeSkill : def.activeSkill;
+		}
+
+		/// <summary>
+		/// The coin boost a skill puts on its building (the action's "abilityHash"), as
+		/// StartAbilitySkillAction does: from the time of the action for the skill's time, in the
+		/// place of the one it had.
+		/// </summary>
+		private static void BoostCoin(UserRecord record, Dictionary<string, object> action)
+		{
+			var building = Find(record, action["hash"] as string);
+			var skill = building == null ? null : Skill(building, action) as BoostCoinActiveSkill;
+			if (skill == null)
+			{
+				return;
+			}
+			var start = DateTimeOffset.FromUnixTimeSeconds(Convert.ToInt64(action["time"])).UtcDateTime;
+			var boost = new BoostCoinAbilityModel();
+			boost.UpdateStatus(action["abilityHash"] as string, start, start + (TimeSpan)skill.skillParam.time, skill.GetEffects());
+			var tree = (Dictionary<string, object>)BlankAnswers.Serialize(boost);
+			var abilities = Trees.List(building, "abilities");
+			abilities.RemoveAll(x => Equals(((Dictionary<string, object>)x)["type"], tree["type"]));
+			abilities.Add(tree);
+		}
+
+		/// <summary>
+		/// The fever a skill sets on a mine (the action's "secondaryHash"), as
+		/// FeverMiningActiveSkillAction does on the mine's MiningModel: it ends the skill's time
+		/// after the action.
+		/// </summary>
+		private static void Fever(UserRecord record, Dictionary<string, object> action)
+		{
+			var building = Find(record, action["hash"] as string);
+			var mine = Find(record, action["secondaryHash"] as string);
+			var skill = building == null ? null : Skill(building, action) as FeverMiningActiveSkill;
+			var def = mine == null ? null : MiningDef.Get(Def<BuildingDef>.Get(Convert.ToInt32(mine["buildingId"])));
+			if (skill == null || def == null)
+			{
+				return;
+			}
+			var minings = Trees.List(record.city, "minings");
+			var mining = minings.OfType<Dictionary<string, object>>().FirstOrDefault(x => Convert.ToInt32(x["id"]) == def.id);
+			if (mining == null)
+			{
+				mining = new Dictionary<string, object> { { "id", def.id }, { "depth", 0 } };
+				minings.Add(mining);
+			}
+			mining["feverEndAt"] = Convert.ToInt64(action["time"]) + (long)skill.skillParam.time.TotalSeconds;
 		}
 
 		private static Dictionary<string, object> Mission(UserRecord record, Dictionary<string, object> action)
