@@ -99,6 +99,32 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void ASecondBattleInOneRunCompletesItsHouseToo()
+		{
+			// A battle's views go back to PrefabCache as it ends (here its two head offices and a
+			// house); the next battle's house takes one of them and offers its complete button from
+			// 10 s on, as the first battle's does.
+			var cup = Server.Settings.List("tournaments")[0];
+			var time = cup["time"];
+			cup["time"] = 20;
+			Func<BuildingModel> house = () => Session.current.isMulti ? Session.current.buildings.FirstOrDefault(x => x.def.name == "BUILDING_HOUSE") : null;
+			var houseLines = "wait 30\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_HOUSE\nwait 100\ntap BUILDING_HOUSE\nwait 100\ntap 320 400\nwait 10\ntap Attept\n";
+			try
+			{
+				Assert.True(Play(MATCH, () => Scenes.CurrentMainState() == "InGameState" && Session.current.isMulti), "no battle: " + Scenes.CurrentMainState());
+				Assert.True(CityJobTests.Go(houseLines, () => PanelManager.Instance.HasPanel("PvPResultNpcMultiPanel")) && house() != null, "no result: " + Scenes.CurrentMainState());
+				Assert.True(CityJobTests.Go("wait 300\ntap OnOk\nwait 300\ntap OnFinishResult\n", () => Scenes.CurrentMainState() == "MatchingState" && !Session.current.isMulti), "not home: " + Scenes.CurrentMainState());
+			}
+			finally
+			{
+				cup["time"] = time;
+			}
+			Assert.True(CityJobTests.Go("wait 300\ntap OnPlay\nwait 100\ntap OnStartNow\n", () => Scenes.CurrentMainState() == "InGameState" && Session.current.isMulti), "no battle: " + Scenes.CurrentMainState());
+			Assert.True(CityJobTests.Go(houseLines, () => house() != null && house().isCompletable), "no house: " + Scenes.CurrentMainState());
+			Assert.True(CityJobTests.Go("wait 30\ntap Cancel\nwait 30\ntap buildingBar(Clone)/CompleteIcon/CompleteButton\n", () => house().completed), "not completed: " + CityJobTests.printed);
+		}
+
+		[Fact]
 		public void ABattleEndsAtItsTimeWithItsResultAndGoesHome()
 		{
 			var cup = Server.Settings.List("tournaments")[0];

@@ -9,8 +9,10 @@ namespace President.App.MainStates
 		/// <summary>
 		/// The intro of a match: one stage per colour slot, in slot order. Each stage moves the
 		/// camera to the head office of the team with that colour (when there is one) and fills
-		/// that colour in over 1 s (OnUpdateBuildingAppear0 to 3). Then the start logo shows for
-		/// 6 s. The caller's finalizer ends the state.
+		/// that colour in over 1 s (OnUpdateBuildingAppear0 to 3). Then the balloons that EnterImpl
+		/// hid show again (the views go back to PrefabCache with them, and a later building of
+		/// another battle would take one hidden) and the start logo shows for 6 s. The caller's
+		/// finalizer ends the state.
 		/// </summary>
 		IEnumerator Process()
 		{
@@ -28,6 +30,10 @@ namespace President.App.MainStates
 					"time", 1f,
 					"onupdate", stages[stage]));
 				yield return new WaitForSeconds(1f);
+			}
+			foreach (var building in buildings.Values.SelectMany(x => x))
+			{
+				building.balloonRoot.gameObject.SetActive(true);
 			}
 
 			logo.SetActive(true);
