@@ -335,9 +335,11 @@ namespace President.Server
 						break;
 					}
 					case "Building_completeLevelUp":
+					case "BuildingSkill_immediatelyCompleteBuilding":
 					{
-						// The building's level-up is over: it stands at the next level of the master data.
-						var building = Find(record, action["hash"] as string);
+						// The building's level-up is over (the water tower's skill ranks the building it
+						// names, its secondaryHash, up at once): it stands at the next level of the master data.
+						var building = Find(record, action[(action["action"] as string) == "Building_completeLevelUp" ? "hash" : "secondaryHash"] as string);
 						if (building != null && Def<BuildingParameterDef>.GetAll().Any(p => p.building.id == Convert.ToInt32(building["buildingId"]) && p.level == Convert.ToInt32(building["level"]) + 1))
 						{
 							building["level"] = Convert.ToInt32(building["level"]) + 1;
@@ -531,17 +533,6 @@ namespace President.Server
 					case "BuildingSkill_miningFever":
 						Fever(record, action);
 						break;
-					case "BuildingSkill_immediatelyCompleteBuilding":
-					{
-						// The skill ranks the building it names up to its next level at once.
-						var target = Find(record, action["secondaryHash"] as string);
-						if (target != null && Def<BuildingParameterDef>.GetAll().Any(p => p.building.id == Convert.ToInt32(target["buildingId"]) && p.level == Convert.ToInt32(target["level"]) + 1))
-						{
-							target["level"] = Convert.ToInt32(target["level"]) + 1;
-							target.Remove("promotion");
-						}
-						break;
-					}
 					case "Ability_buildingComplete":
 					{
 						// A building's ability has ended: it is gone from the building.
