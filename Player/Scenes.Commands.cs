@@ -177,13 +177,19 @@ namespace President.Player
 			/// What the model says of when the command (On... or not) can be sent (canReceiveReward: OnReceiveReward,
 			/// canEvolution: Evolution; an is...able of the same consonants, as the code spells it: isDevlopCompletable:
 			/// OnDevelopComplete) or shown (isShowBalloon: OnBalloon, IsShowDeckEditButton: OnDeckEdit).
+			/// A model whose one bool is an ...able and that sends a command of its own (an On... method) gates
+			/// by it its commands but its requests (selectable: OnSetTrain and the OnChangeTrain it raises, not
+			/// OnRequestClose; IsBoostableFishing: OnFishingBoost).
 			/// </summary>
 			PropertyInfo Can(string command)
 			{
 				var name = command.StartsWith("On") ? command.Substring(2) : command;
+				var bools = m_type.GetProperties(MEMBERS).Where(p => p.PropertyType == typeof(bool)).ToList();
 				return m_type.GetProperty("can" + name, MEMBERS) ?? m_type.GetProperty("isShow" + name, MEMBERS)
 					?? m_type.GetProperty("IsShow" + name + "Button", MEMBERS)
-					?? m_type.GetProperties(MEMBERS).FirstOrDefault(p => p.PropertyType == typeof(bool) && Consonants(p.Name) == Consonants("is" + name + "able"));
+					?? bools.FirstOrDefault(p => Consonants(p.Name) == Consonants("is" + name + "able"))
+					?? (bools.Count == 1 && bools[0].Name.ToLowerInvariant().Contains("able") && !command.StartsWith("OnRequest")
+						&& Commands(m_type).Any(c => m_type.GetMethods(MEMBERS).Any(m => m.Name == c)) ? bools[0] : null);
 			}
 
 			/// <summary>

@@ -268,6 +268,11 @@ namespace President.Tests.Unit
 			UnityEngine.Engine.RunFrames(120);
 			var city = m_start.m_server.users.all.Single().city;
 			Assert.Equal(2, Convert.ToInt32(((System.Collections.Generic.Dictionary<string, object>)((System.Collections.Generic.List<object>)city["stations"]).Single())["train"]));
+			// The set button follows selectable: none for the express set, one for the default chosen.
+			Func<bool> setButton = () => UnityEngine.Object.FindObjectsOfType(typeof(UnityEngine.GameObject)).Any(x => x.name == "OnSetTrain");
+			Assert.False(setButton(), "the express set offers OnSetTrain");
+			Send(panel.items.Cast<App.MainStates.TrainItemViewModel>().Single(x => x.name == "ITEM_TRAIN"), "OnSelect");
+			Assert.True(UnityEngine.Engine.RunUntil(setButton, 30), "the default chosen offers no OnSetTrain");
 		}
 
 		[Fact]
