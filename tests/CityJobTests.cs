@@ -159,7 +159,7 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>The same player's next login, as the Player runs it again.</summary>
-		static bool LogInAgain(Func<bool> done)
+		internal static bool LogInAgain(Func<bool> done)
 		{
 			Singleton<President.AssetVersionManager>.Reset();
 			Engine.Reset();

@@ -78,7 +78,8 @@ namespace President.Tests.Unit
 
 		/// <summary>
 		/// A house's complete-now from the move mode's CompleteNow, with a speed ticket held (the
-		/// login bonus's fourth day's item): the ticket chosen on the ticket panel completes it.
+		/// login bonus's fourth day's item): the ticket chosen on the ticket panel completes it, and
+		/// the next login has it complete.
 		/// </summary>
 		[Fact]
 		public void ATicketFromTheMoveModesCompleteNowCompletesTheHouse()
@@ -89,6 +90,20 @@ namespace President.Tests.Unit
 			Assert.True(Tap("wait 30\ntap BtnBuildingModity\nwait 30\ntap b_BUILDING_HOUSE_81\nwait 30\ntap CompleteNow\nwait 40\ntap UseTicket\nwait 60\ntap ITEM_SPEED_TICKET/OnSelect\nwait 10\ntap OnUseTicket\n",
 				() => Session.current.user.items.GetCount(ticket) == 0, 8), "the ticket is not used: " + Scenes.CurrentMainState());
 			Assert.True(House().buildingModel.completed, "the ticket did not complete the build");
+
+			// Once the server holds its completion, the next login has the house complete.
+			var hash = House().buildingModel.hash;
+			Func<bool> kept = () =>
+			{
+				lock (m_start.m_server.users)
+				{
+					return m_start.m_server.users.all.SelectMany(x => (List<object>)x.city["buildings"]).OfType<Dictionary<string, object>>()
+						.Any(x => (string)x["hash"] == hash && Convert.ToInt64(x["completedAt"]) > Convert.ToInt64(ObjSerializer.Serialize(DateTimeUtil.NotStarted)));
+				}
+			};
+			Assert.True(Tap("", kept, 10), "the server did not keep the completion");
+			Assert.True(CityJobTests.LogInAgain(JoinTests.InCity), "next login: " + Scenes.CurrentMainState());
+			Assert.True(House().buildingModel.completed, "the house is under construction again");
 		}
 
 		/// <summary>

@@ -477,12 +477,26 @@ namespace President.Server
 						break;
 					}
 					case "Building_fasterCompleteWithTicket":
-						// The speed tickets used are the player's no more.
+					{
+						// The speed tickets used are the player's no more; the construction started
+						// their time earlier (fastedStartedAt), and is over from the time of the action
+						// once that start leaves none of its master data's time to run.
 						foreach (var used in Trees.List(action, "items").OfType<Dictionary<string, object>>())
 						{
 							Hold(record, Convert.ToInt32(used["itemId"]), -Convert.ToInt32(used["count"]));
 						}
+						var building = Find(record, action["hash"] as string);
+						var param = building == null ? null : Def<BuildingParameterDef>.GetAll().FirstOrDefault(p => p.building.id == Convert.ToInt32(building["buildingId"]) && p.level == Convert.ToInt32(building["level"]));
+						if (param != null && Convert.ToInt64(action["fastedStartedAt"]) + (long)((TimeSpan)param.needTime).TotalSeconds <= Convert.ToInt64(action["time"]))
+						{
+							building["completedAt"] = action["time"];
+						}
+						else if (param != null)
+						{
+							building["buildStartedAt"] = action["fastedStartedAt"];
+						}
 						break;
+					}
 					case "StorageBuilding_convert":
 					{
 						// Stored buildings converted into their master data's convert items.
