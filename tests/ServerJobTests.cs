@@ -469,6 +469,26 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
+		/// A coin maker completed 20 s after it was built has its coin cycle from its completion at
+		/// the next login, as in the session that completed it.
+		/// </summary>
+		[Fact]
+		public void ACoinMakersCycleRunsFromItsCompletionAtTheNextLogin()
+		{
+			var login = NewPlayer();
+			var shop = Def<StoreBuildingDef>.GetAll().First(x => x.building.id == 101);
+			Send(login, new StartBuildingAction(new PriceModel(), shop, 12, 12, false, true));
+			var built = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out Error error);
+			TimeProvider.SetDefaultProvider(new ManualTimeProvider(TimeProvider.time.AddSeconds(20), null));
+			var complete = new FinishBuildingAction(built.buildings.Single(b => b.def == shop.building));
+			TimeProvider.UnsetDefaultProvider();
+			Send(built, complete);
+
+			var again = Wait<LoginModel>(cb => HttpManager.I.HttpManagerStart(cb), out error);
+			Assert.InRange((again.buildings.Single(b => b.def == shop.building).collectedAt - complete.time).TotalSeconds, -1, 1);
+		}
+
+		/// <summary>
 		/// A player's third login brings a gold mine; a follower's visit shows it once its owner
 		/// has asked for help (Surprise_send).
 		/// </summary>

@@ -21,9 +21,9 @@ namespace President.Server
 	/// its results (the product's item and count) go to the player as a Product_upgrade action;
 	/// a production under way is shown on its building with its results until it is collected, and
 	/// a production's, level-up's or rank-up's items and points are taken. Remodels delivered,
-	/// developed and completed are kept in the login's remodels. A coin collected keeps its time
-	/// (collectedAt), a skill used the time of its use (activeSkillInvokeAt) and what it leaves: the
-	/// coin maker's boost among the building's abilities until its Ability_buildingComplete, the
+	/// developed and completed are kept in the login's remodels. A coin collected, or a building
+	/// completed, keeps its time (collectedAt), a skill used the time of its use (activeSkillInvokeAt)
+	/// and what it leaves: the coin maker's boost among the building's abilities until its Ability_buildingComplete, the
 	/// mine's fever in minings, and the level the water tower's skill gives. An area released is
 	/// kept at its first size for its points, a trouble struck burns on in the login's happenings
 	/// until it is completed or fails, and an item whose count reaches 0 leaves the player's items,
@@ -326,11 +326,13 @@ namespace President.Server
 						break;
 					case "Building_complete":
 					{
-						// The building's construction is over from the time of the action.
+						// The building's construction is over, and its coin cycle starts (as the client's
+						// Complete starts it), from the time of the action.
 						var building = Find(record, action["hash"] as string);
 						if (building != null)
 						{
 							building["completedAt"] = action["time"];
+							building["collectedAt"] = action["time"];
 						}
 						break;
 					}
