@@ -481,8 +481,8 @@ namespace President.Server
 					case "Building_fasterCompleteWithTicket":
 					{
 						// The speed tickets used are the player's no more; the construction started
-						// their time earlier (fastedStartedAt), and is over from the time of the action
-						// once that start leaves none of its master data's time to run.
+						// their time earlier (fastedStartedAt), and is over (its coin cycle starting) from the
+						// time of the action once that start leaves none of its master data's time to run.
 						foreach (var used in Trees.List(action, "items").OfType<Dictionary<string, object>>())
 						{
 							Hold(record, Convert.ToInt32(used["itemId"]), -Convert.ToInt32(used["count"]));
@@ -492,6 +492,7 @@ namespace President.Server
 						if (param != null && Convert.ToInt64(action["fastedStartedAt"]) + (long)((TimeSpan)param.needTime).TotalSeconds <= Convert.ToInt64(action["time"]))
 						{
 							building["completedAt"] = action["time"];
+							building["collectedAt"] = action["time"];
 						}
 						else if (param != null)
 						{
