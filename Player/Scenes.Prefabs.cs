@@ -96,8 +96,14 @@ namespace President.Player
 			// The drum game's character (the bundle MapCharacter/ of DrumGameActiveSkill's mob): the
 			// Animator whose clips DrumGamePanel plays.
 			Engine.RegisterPrefab("MapCharacter/" + new President.Models.Skills.DrumGameActiveSkill.BuildingsSkillParam().mob, go => go.AddComponent<Animator>());
-			// The staff's picture on it (the bundles StaffFull/*): a blank texture.
-			Engine.RegisterResource("StaffFull/*", () => new Texture2D(1, 1, TextureFormat.ARGB32, false));
+			// A sprite's texture bundle (AssetLocation.TextureBundle: the folder a SpriteRepresentation's
+			// location names for each type that loads one, the item and staff icons, the staff's picture
+			// on it (StaffFull/*)...): a blank texture.
+			foreach (SpriteCollectionHolder.Type type in System.Enum.GetValues(typeof(SpriteCollectionHolder.Type)))
+			{
+				var location = SpriteRepresentation.CreateWith(type, string.Empty).location;
+				if (location != null && location.assetType == typeof(Texture2D)) Engine.RegisterResource(location.directory + "/*", () => new Texture2D(1, 1, TextureFormat.ARGB32, false));
+			}
 			// A building's picture (the bundles BuildingMaterial/*): a BuildingMaterialAsset with a blank
 			// texture, which the sprite packer packs as it packs any building's.
 			Engine.RegisterResource("BuildingMaterial/*", () =>

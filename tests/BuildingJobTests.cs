@@ -433,6 +433,21 @@ namespace President.Tests.Unit
 	
 
 		[Fact]
+		public void AFactorysBarShowsTheIconOfTheItemUnderWay()
+		{
+			Build("STORE_GROUP_PRODUCTION", "BUILDING_FACTORY");
+			GameUI.Instance.ShowProducePanel();
+			UnityEngine.Engine.RunFrames(30);
+			UnityEngine.Object.FindObjectsOfType(typeof(ProductTab)).Cast<ProductTab>()
+				.Single(x => ((ViewModels.PanelItemViewModel)x.GetComponent<Binders.BindingContext>().viewModel).itemName == "ITEM_BRICK").gameObject.SendMessage("OnProduct", null);
+			UnityEngine.Engine.RunFrames(60);
+			// The brick's icon (the texture bundle ItemIcon/item_02) drawn beside the bar.
+			var bar = Find("BUILDING_FACTORY").GetComponentsInChildren<Grid.BuildingBar>().Single();
+			var icon = (tk2dSprite)typeof(Grid.BuildingBar).GetField("m_itemSprite", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bar);
+			Assert.NotNull(icon.GetCurrentSpriteDef());
+		}
+
+		[Fact]
 		public void AFisherysBalloonStartsTheCourseItsCoinPays()
 		{
 			var balloon = Build("STORE_GROUP_PRODUCTION", "BUILDING_FISHERY");
