@@ -21,10 +21,12 @@ namespace President.Server
 	/// its results (the product's item and count) go to the player as a Product_upgrade action;
 	/// a production under way is shown on its building with its results until it is collected, and
 	/// a production's, level-up's or rank-up's items and points are taken. Remodels delivered,
-	/// developed and completed are kept in the login's remodels. A coin collected, or a building
-	/// completed, keeps its time (collectedAt), a skill used the time of its use (activeSkillInvokeAt)
-	/// and what it leaves: the coin maker's boost among the building's abilities until its Ability_buildingComplete, the
-	/// mine's fever in minings, and the level the water tower's skill gives. An area released is
+	/// developed and completed are kept in the login's remodels. A building completed, on its time
+	/// or by speed tickets, keeps that time as its coin's start too (completedAt, collectedAt), a
+	/// coin collected its time (collectedAt), a skill used the time of its use (activeSkillInvokeAt)
+	/// and what it leaves: the coin maker's boost among the building's abilities until its
+	/// Ability_buildingComplete, the mine's fever in minings, and the level the water tower's skill
+	/// gives. An area released is
 	/// kept at its first size for its points, a trouble struck burns on in the login's happenings
 	/// until it is completed or fails, and an item whose count reaches 0 leaves the player's items,
 	/// as the client drops it. The others are accepted and counted.
