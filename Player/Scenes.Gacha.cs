@@ -30,12 +30,19 @@ namespace President.Player
 				fix.transform.parent = go.transform;
 				fix.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "mat_item_fix" };
 			});
-			// The result's background: its camera, and the camera below it that draws it.
+			// The result's background: its camera, the camera below it that draws it, and the six
+			// items around it, drawn with the materials the manager shows the won item's icon on.
 			Engine.RegisterPrefab("Gacha/Prefabs/Gacha_result_loop", go =>
 			{
 				var camera = new GameObject("Main Camera");
 				camera.transform.parent = GachaCamera(go).transform;
 				camera.AddComponent<Camera>();
+				for (int i = 1; i <= 6; i++)
+				{
+					var item = new GameObject("item0" + i);
+					item.transform.parent = go.transform;
+					item.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "mat_item0" + i };
+				}
 			});
 			// The get and rare logos play the animation below them.
 			foreach (var logo in new[] { "Gacha/Prefabs/Gacha_get", "Gacha/Prefabs/Gacha_rare" })

@@ -23,7 +23,8 @@ namespace President.Tests.Unit
 
 		/// <summary>
 		/// The roulette's draw (as in SocialJobTests), paid with the wood a farm's tap collects, plays
-		/// its stage to the end; a touch then shows the result, whose back button returns to the shop.
+		/// its stage to the end; a touch then shows the result, set up with no exception, whose back
+		/// button returns to the shop.
 		/// </summary>
 		[Fact]
 		public void TheRoulettesShowEndsInItsResultAndBackInTheShop()
@@ -40,7 +41,12 @@ namespace President.Tests.Unit
 			Assert.True(SocialJobTests.Taps("wait 100\ntap b_BUILDING_FARM_152\n", () => Models.Session.current.user.items.GetCount(Def<ItemDef>.Get(1)) > 0), "no wood");
 			Assert.True(SocialJobTests.Taps("wait 300\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_GACHA\nwait 100\ntap OnGacha\nwait 100\ntap Ok\n",
 				() => GachaManager.Instance != null && GachaManager.Instance.IsComplete()), "no show: " + Scenes.CurrentMainState());
+			// The result is set up whole: no exception is logged on its way.
+			var errors = new System.Collections.Generic.List<string>();
+			Application.RegisterLogCallback((condition, stackTrace, type) => { if (condition.Contains("Exception")) errors.Add(condition); });
 			Assert.True(SocialJobTests.Taps("wait 10\ntap 320 480\n", () => Scenes.CurrentMainState() == "GachaResultState"), "no result: " + Scenes.CurrentMainState());
+			Application.RegisterLogCallback(null);
+			Assert.Empty(errors);
 			Assert.True(SocialJobTests.Taps("wait 100\ntap backButton\n", () => Scenes.CurrentMainState() == "ShopState"), "not back: " + Scenes.CurrentMainState());
 		}
 
