@@ -100,6 +100,7 @@ namespace President.Tests.Unit
 				Entry("BuildPanel", m => {                                                                      // ShopState via GameUI.ShowBuild
 					City();
 					var panel = m.Show<PanelBuild>("BuildPanel");
+					Engine.RunFrames(1);
 					Assert.IsType<StoreViewModel>(panel.GetComponent<BindingContext>().viewModel);
 					return panel;
 				}),

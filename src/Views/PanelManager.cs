@@ -32,7 +32,8 @@ namespace President.Views
 		private Transform m_frontmostRoot;
 
 		/// <summary>
-		/// Raised when a panel begins to show and when a panel has been discarded.
+		/// Raised when a panel is opened (it shows on the next frame) and when a panel has been
+		/// discarded.
 		/// </summary>
 		public event Action<Panel> OnPanelShow = (p) => { };
 		public event Action<Panel> OnPanelHide = (p) => { };
@@ -116,9 +117,23 @@ namespace President.Views
 			}
 
 			Register(panel, type);
-			panel.Show();
 			OnPanelShow(panel);
+			StartCoroutine(ShowNextFrame(panel));
 			return panel;
+		}
+
+		/// <summary>
+		/// The panel shows on the next frame, as one whose prefab has loaded, so PanelShowing
+		/// handlers its caller adds after Show run. A panel hidden before then (for good, or for
+		/// a HideOthers panel) is not shown.
+		/// </summary>
+		private IEnumerator ShowNextFrame(Panel panel)
+		{
+			yield return null;
+			if (panel.isAvailable && panel.Status != Panel.PanelStatus.Hideing && panel.Status != Panel.PanelStatus.Hided)
+			{
+				panel.Show();
+			}
 		}
 
 		/// <summary>
