@@ -161,15 +161,18 @@ namespace President.Tests.Unit
 		public void TheHudsFriendCommandLeadsThroughThePassportToTheFriendList()
 		{
 			// A new player reads the passport's manual and is offered the visitors the data holds (1 and 2),
-			// chooses the second in its second colour and confirms it, which sends the passport and opens the friend list.
+			// the one shown (1) in its colours, chooses its second colour and confirms it, which sends the passport
+			// and opens the friend list; the next login keeps it.
 			Func<string[]> characters = () => UnityEngine.Object.FindObjectsOfType(typeof(UnityEngine.GameObject)).Cast<UnityEngine.GameObject>()
 				.Where(x => x.name == "OnTapCharacterType").SelectMany(x => x.transform.Cast<UnityEngine.Transform>()).Select(x => x.name).ToArray();
 			Assert.True(StartTests.Play(StartTests.NAME + "tap OnFriend\ntap RequestClose\n", () => characters().Length > 0), "no passport: " + Scenes.CurrentMainState());
 			Assert.Equal(new[] { "1", "2" }, characters());
-			Assert.True(SocialJobTests.Taps("tap OnTapCharacterType/2\ntap rightItem/OnSelect\ntap OnNext\ntap VisitorConfirmPanel/OnNext\n", () => Showing("FriendPanel2")),
+			Assert.True(SocialJobTests.Taps("tap rightItem/OnSelect\ntap OnNext\ntap VisitorConfirmPanel/OnNext\n", () => Showing("FriendPanel2")),
 				"no friend list: " + Scenes.CurrentMainState());
-			Assert.Equal(new[] { 2, 1 }, new[] { Session.current.user.passport.passportId, Session.current.user.passport.variationNum });
+			Assert.Equal(new[] { 1, 1 }, new[] { Session.current.user.passport.passportId, Session.current.user.passport.variationNum });
 			Assert.Equal("FriendSelectState", Scenes.CurrentMainState());
+			Assert.True(CityJobTests.LogInAgain(() => Scenes.CurrentMainState() == "InGameState"), "next login: " + Scenes.CurrentMainState());
+			Assert.Equal(new[] { 1, 1 }, new[] { Session.current.user.passport.passportId, Session.current.user.passport.variationNum });
 		}
 
 		[Fact]
