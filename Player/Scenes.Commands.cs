@@ -179,7 +179,8 @@ namespace President.Player
 			/// OnDevelopComplete) or shown (isShowBalloon: OnBalloon, IsShowDeckEditButton: OnDeckEdit).
 			/// A model whose one bool is an ...able and that sends a command of its own (an On... method) gates
 			/// by it its commands but its requests (selectable: OnSetTrain and the OnChangeTrain it raises, not
-			/// OnRequestClose; IsBoostableFishing: OnFishingBoost).
+			/// OnRequestClose; IsBoostableFishing: OnFishingBoost). A model's unlocked (isUnlocked) gates its commands but its
+			/// requests as the lock over its row would (NpcQuestViewModel: StartNpcQuest of a stage not yet open).
 			/// </summary>
 			PropertyInfo Can(string command)
 			{
@@ -189,7 +190,8 @@ namespace President.Player
 					?? m_type.GetProperty("IsShow" + name + "Button", MEMBERS)
 					?? bools.FirstOrDefault(p => Consonants(p.Name) == Consonants("is" + name + "able"))
 					?? (bools.Count == 1 && bools[0].Name.ToLowerInvariant().Contains("able") && !command.StartsWith("OnRequest")
-						&& Commands(m_type).Any(c => m_type.GetMethods(MEMBERS).Any(m => m.Name == c)) ? bools[0] : null);
+						&& Commands(m_type).Any(c => m_type.GetMethods(MEMBERS).Any(m => m.Name == c)) ? bools[0] : null)
+					?? (command.StartsWith("OnRequest") ? null : bools.FirstOrDefault(p => p.Name == "unlocked" || p.Name == "isUnlocked"));
 			}
 
 			/// <summary>

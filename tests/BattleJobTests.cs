@@ -74,9 +74,12 @@ namespace President.Tests.Unit
 		public void APracticeStageIsPlayedAgainstItsComputersMayor()
 		{
 			// The practice tournament lists its computer's mayors (multis/npc-list); the first
-			// one's stage starts its battle against that mayor.
-			Assert.True(Play(StartTests.NAME + "tap OnBattle\nwait 300\ntap Practice/OnPlay\nwait 300\ntap Mayor Oak/StartNpcQuest\n",
-				() => Scenes.CurrentMainState() == "InGameState" && Session.current.isMulti), "no battle: " + Scenes.CurrentMainState());
+			// one's stage starts its battle against that mayor; the next one's, not yet unlocked, offers no start.
+			Func<string, bool> start = name => UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>().Any(x => x.name == "StartNpcQuest" && x.transform.parent.name == name);
+			Assert.True(Play(StartTests.NAME + "tap OnBattle\nwait 300\ntap Practice/OnPlay\n", () => start("Mayor Oak")), "no stages: " + Scenes.CurrentMainState());
+			Engine.RunFrames(30);
+			Assert.False(start("Mayor Elm"), "Mayor Elm's locked stage offers its start");
+			Assert.True(CityJobTests.Go("tap Mayor Oak/StartNpcQuest\n", () => Scenes.CurrentMainState() == "InGameState" && Session.current.isMulti), "no battle: " + Scenes.CurrentMainState());
 			Assert.Equal(2, Session.current.allUsers.Count());
 			Assert.Contains(Session.current.allUsers, x => x.name == "Mayor Oak");
 		}
