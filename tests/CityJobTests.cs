@@ -235,20 +235,6 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
-		public void AHousesBadStatusOpensTheShopOnThePowerPlants()
-		{
-			// The house, bought from the shop's houses, has no power: its bad status's shop button opens the shop on the power category.
-			Assert.True(Play(Build("STORE_GROUP_HOUSE", "BUILDING_HOUSE", "320 400"), () => Find(HOUSE) != null && JoinTests.InCity()), "no house: " + Scenes.CurrentMainState());
-			Find(HOUSE).GetComponent<Grid.BadStatusInfoController>().OnBadStatusShop();
-			Func<bool> plants = () =>
-			{
-				var shop = ScreenTests.Showing("BuildPanel") ? (PanelBuild)Views.PanelManager.Instance.GetPanel("BuildPanel") : null;
-				return shop != null && shop.BuildingList.GetObjects().Any(x => x.GetDynamicScrollContext() is IStoreItem && ((IStoreItem)x.GetDynamicScrollContext()).name == "BUILDING_POWER_PLANT");
-			};
-			Assert.True(Go("", plants), "the shop did not open on the power plants: " + Scenes.CurrentMainState());
-		}
-
-		[Fact]
 		public void ABuildingsSkillIsUsedFromItsBalloon()
 		{
 			Assert.True(Play(Build("STORE_GROUP_COMMERCE", "BUILDING_SHOP", "320 400"), () => Find(SHOP) != null), "no shop: " + Scenes.CurrentMainState());

@@ -128,6 +128,11 @@ namespace President.Tests.Unit
 		{
 			Func<bool> started = () => Scenes.CurrentMainState() == "MissionState" && Session.current.user.missions.Any(x => x.def.name == "MISSION_2" && x.started);
 			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_MISSION\nwait 300\ntap MISSION_2/OnAccept\n", started), "the mission did not start: " + Scenes.CurrentMainState());
+			// Its condition's row opens the shop on its building's store, the coin maker's.
+			Func<bool> store = () => Showing("BuildPanel") && ((PanelBuild)PanelManager.Instance.GetPanel("BuildPanel")).BuildingList.GetObjects()
+				.Any(x => x.GetDynamicScrollContext() is IStoreItem && ((IStoreItem)x.GetDynamicScrollContext()).name == "BUILDING_SHOP");
+			Assert.True(CityJobTests.Go("wait 100\ntap MISSION_2/OnSelect\nwait 100\ntap selectedMission/conditions/Items/ListItem(Clone)/OnSelect\n", store),
+				"the shop did not open on the coin maker: " + Scenes.CurrentMainState());
 		}
 
 		[Fact]
