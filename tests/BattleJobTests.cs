@@ -135,6 +135,28 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void ABattleLeftBeforeItsEndHoldsItsPlayerOnlyForItsTime()
+		{
+			// The run stops inside the cup's battle (the player closed the app); once the match's
+			// time is over, the next login enters the cup again and its battle starts.
+			var cup = Server.Settings.List("tournaments")[0];
+			var time = cup["time"];
+			cup["time"] = 5;
+			try
+			{
+				Assert.True(Play(MATCH, () => Scenes.CurrentMainState() == "InGameState" && Session.current.isMulti), "no battle: " + Scenes.CurrentMainState());
+			}
+			finally
+			{
+				cup["time"] = time;
+			}
+			System.Threading.Thread.Sleep(5000);
+			RealClock();
+			Assert.True(CityJobTests.LogInAgain(JoinTests.InCity), "next login: " + Scenes.CurrentMainState());
+			Assert.True(CityJobTests.Go("tap OnBattle\nwait 300\ntap OnPlay\nwait 100\ntap OnStartNow\n", () => Scenes.CurrentMainState() == "InGameState" && Session.current.isMulti), "no battle: " + CityJobTests.printed);
+		}
+
+		[Fact]
 		public void ABattleEndsAtItsTimeWithItsResultAndGoesHome()
 		{
 			var cup = Server.Settings.List("tournaments")[0];

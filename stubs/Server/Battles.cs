@@ -109,6 +109,13 @@ namespace President.Server
 				{
 					var id = Convert.ToInt32(GameServer.Param(parameters, "multiId", 0));
 					var setting = Settings.List("tournaments").FirstOrDefault(x => Id(x) == id / STAGE || Id(x) == id);
+					// A battle left before its end holds its player until its time is over; then the
+					// next entry ends it for them, as force-end does.
+					if (current != null && current.complete && DateTime.UtcNow >= current.startAt.AddSeconds(Convert.ToDouble(current.tournament["time"])))
+					{
+						ForceEnd(current, user);
+						current = null;
+					}
 					if (setting == null || !Running(setting) || current != null && current.complete)
 					{
 						answer.Fail(1, "the tournament is not held now");
@@ -196,11 +203,7 @@ namespace President.Server
 					// The player leaves the battle before its end.
 					if (current != null && current.complete)
 					{
-						current.finished.Add(user.id);
-						if (current.players.Where(x => x.id < NPC_ID).All(x => current.finished.Contains(x.id)))
-						{
-							m_matches.Remove(current);
-						}
+						ForceEnd(current, user);
 					}
 					answer.data = null;
 					return true;
@@ -639,6 +642,19 @@ namespace President.Server
 			{
 				var id = Convert.ToInt32(area["userId"]);
 				match.people[id] = Math.Max(match.people.ContainsKey(id) ? match.people[id] : 0, Convert.ToInt64(area["people"]));
+			}
+		}
+
+		/// <summary>
+		/// The player leaves the battle before its end; it goes once no player (not the computer's
+		/// mayors) is left in it.
+		/// </summary>
+		private void ForceEnd(Match match, UserRecord user)
+		{
+			match.finished.Add(user.id);
+			if (match.players.Where(x => x.id < NPC_ID).All(x => match.finished.Contains(x.id)))
+			{
+				m_matches.Remove(match);
 			}
 		}
 
