@@ -9,12 +9,14 @@ namespace President.Player
 	public static partial class Scenes
 	{
 		/// <summary>
-		/// The alert messages AlertLog copies: a text mesh AlertMessage fades out.
+		/// The alert messages AlertLog copies: a text mesh AlertMessage fades out, drawn by the UI
+		/// camera.
 		/// </summary>
 		static void RegisterPrefabs()
 		{
 			Engine.RegisterPrefab("Player/AlertMessage", go =>
 			{
+				go.layer = LayerMask.NameToLayer("GameUI");
 				go.AddComponent<TextMesh>();
 				var helper = Add(go, "TextMeshHelper");
 				var message = Add(go, "AlertMessage");
