@@ -52,16 +52,18 @@ namespace President.Player
 			Engine.RegisterPrefab("Common/GachaResult", go => AddWired(go, "President.GachaResult"));
 			// The result panel: the specialist's picture (a renderer it hides or textures), the
 			// building groups, and the retry and back buttons, whose receiver GachaResult sets to
-			// itself: they call its OnClickRetry and OnClickExit.
+			// itself: they call its OnClickRetry and OnClickExit. The retry button lies in the row
+			// the panel shows only when a retry is offered.
 			Engine.RegisterPrefab("Panels/GachaResultPanel", go =>
 			{
 				Add(go, "President.Binders.BindingContext");
 				var panel = Add(go, "President.GachaResultPanel");
 				if (panel == null) return;
+				SetField(panel, "retryButtonRoot", Part(go, "retryButtonRoot"));
 				foreach (var button in new[] { "retryButton:OnClickRetry:-350", "backButton:OnClickExit:-450" })
 				{
 					var part = button.Split(':');
-					var made = UIButton(go, part[0]);
+					var made = UIButton(part[0] == "retryButton" ? Part(go, "retryButtonRoot") : go, part[0]);
 					made.transform.localPosition = new Vector3(0, float.Parse(part[2]), 0);
 					var component = made.GetComponent(FindType("Button", true));
 					component.GetType().GetField("Method").SetValue(component, part[1]);

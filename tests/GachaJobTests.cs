@@ -50,6 +50,30 @@ namespace President.Tests.Unit
 			Assert.True(SocialJobTests.Taps("wait 100\ntap backButton\n", () => Scenes.CurrentMainState() == "ShopState"), "not back: " + Scenes.CurrentMainState());
 		}
 
+		/// <summary>
+		/// A draw's result, with a piece of wood left for the next, offers the retry: its Ok draws
+		/// again, and the show (its drum with the gacha's images) plays to a second result with no
+		/// exception.
+		/// </summary>
+		[Fact]
+		public void TheResultsRetryDrawsAgain()
+		{
+			m_social.Relogin("Alice", record =>
+			{
+				RoulettePlayed(record);
+				Trees.List(Trees.User(record), "items").Add(new System.Collections.Generic.Dictionary<string, object> { { "itemId", 1 }, { "count", 2 } });
+			});
+			Assert.True(SocialJobTests.Taps("wait 300\ntap BTN_BUILD\nwait 300\ntap STORE_GROUP_GACHA\nwait 100\ntap OnGacha\nwait 100\ntap Ok\nwait 300\ntap 320 480\n",
+				() => Scenes.CurrentMainState() == "GachaResultState"), "no result: " + Scenes.CurrentMainState());
+			var errors = new System.Collections.Generic.List<string>();
+			Application.RegisterLogCallback((condition, stackTrace, type) => { if (condition.Contains("Exception")) errors.Add(condition); });
+			Assert.True(SocialJobTests.Taps("wait 100\ntap retryButton\nwait 100\ntap Ok\n",
+				() => Models.Session.current.user.items.GetCount(Def<ItemDef>.Get(1)) == 0 && GachaManager.Instance.IsComplete() && Scenes.CurrentMainState() != "GachaResultState"), "no retry: " + Scenes.CurrentMainState());
+			Assert.True(SocialJobTests.Taps("wait 10\ntap 320 480\n", () => Scenes.CurrentMainState() == "GachaResultState"), "no second result: " + Scenes.CurrentMainState());
+			Application.RegisterLogCallback(null);
+			Assert.Empty(errors);
+		}
+
 		static void RoulettePlayed(UserRecord record)
 		{
 			Trees.List(record.city, "scenes").RemoveAll(x => Convert.ToInt32(x) == Def<SceneDef>.GetAll().Single(d => d.name == "TUTORIAL_ROULETTE_INSTRUCTION").id);

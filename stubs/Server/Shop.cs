@@ -9,8 +9,9 @@ namespace President.Server
 	/// <summary>
 	/// The gachas of the settings (each running for its days from the start of the current day,
 	/// its prizes master-data buildings, in the shop's category group it names, else the
-	/// master data's gacha group) and their draws: one paid with its item takes the item
-	/// from the player and gives a prize picked at random into the player's storage; one paid
+	/// master data's gacha group, its drum's images the GachaImage files it names) and their
+	/// draws: one paid with its item takes the item from the player and gives a prize picked at
+	/// random into the player's storage, its answer listing the gachas again for a retry; one paid
 	/// with gold is refused, as every purchase is. The gold packs on sale are those the settings
 	/// name, so that the client's purchase gates run; buying them stays refused.
 	/// </summary>
@@ -23,7 +24,7 @@ namespace President.Server
 			switch (path)
 			{
 				case "/gacha/index":
-					answer.data = new Dictionary<string, object> { { "gachaMasterList", Settings.List("gachas").Select(x => (object)Gacha(x)).ToList() } };
+					answer.data = Index();
 					return true;
 
 				case "/gacha/draw":
@@ -63,7 +64,7 @@ namespace President.Server
 						stored["count"] = Convert.ToInt32(stored["count"]) + 1;
 						drawn.Add(Item(setting, prize, i));
 					}
-					answer.data = new Dictionary<string, object> { { "buildingGachaItem", drawn }, { "isPresent", false } };
+					answer.data = new Dictionary<string, object> { { "buildingGachaItem", drawn }, { "isPresent", false }, { "list", Index() } };
 					return true;
 				}
 
@@ -72,6 +73,15 @@ namespace President.Server
 					return true;
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// The GachaListModel of the gachas of the settings: the shop's list, and the list a draw's
+		/// answer carries for its retry.
+		/// </summary>
+		private static Dictionary<string, object> Index()
+		{
+			return new Dictionary<string, object> { { "gachaMasterList", Settings.List("gachas").Select(x => (object)Gacha(x)).ToList() } };
 		}
 
 		private static List<BuildingDef> Prizes(Dictionary<string, object> setting)
@@ -125,7 +135,7 @@ namespace President.Server
 							{ "endAt", Trees.Time(end) },
 						},
 					} },
-				{ "gachaAds", new List<object>() },
+				{ "gachaAds", ((List<object>)setting["ads"]).Select(x => (object)new Dictionary<string, object> { { "gachaId", setting["id"] }, { "adFileName", x } }).ToList() },
 			};
 			if (setting.TryGetValue("needItem", out needItem))
 			{
