@@ -126,6 +126,8 @@ namespace President.App
 			// With no head building, onComplete runs at once and the whole effect is skipped.
 			if (target == null)
 			{
+				SingletonBehaviour<GridInput>.Instance.Unlock();
+				trigger.StartNormal();
 				if (onComplete != null)
 				{
 					onComplete();
