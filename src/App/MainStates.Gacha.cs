@@ -112,6 +112,7 @@ namespace President.App
 															  }
 														  },
 														  ()=>{
+																p.RetryButton.enabled = true;
 																p.EnableButtons();
 														  });
 					}
@@ -133,6 +134,7 @@ namespace President.App
 															  }
 														  },
 														  ()=>{
+																p.RetryButton.enabled = true;
 																p.EnableButtons();
 														  });
 					}
