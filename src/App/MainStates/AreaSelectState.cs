@@ -158,6 +158,7 @@ public class AreaSelectState : PlayingState
 					if(hit.transform.IsChildOf(transform) && hit.transform.name == "mapCol")
 					{
 						m_isCatchMapObject = true;
+						m_mapMove = m_mapObj.transform.localPosition;
 						m_mallObj.GetComponent<Scroller>().enabled = false;
 					}
 				}
