@@ -79,14 +79,15 @@ namespace President.App.MainStates
 			++m_processing;
 			
 			ShotEffect(go, exchange.rewardPoint);
+			var list = m_viewModel.list;
 			
 			// The success and failure paths both pass through RevertTemporaryDonate, so
 			// m_processing drops by exactly one per donation.
 			this.ProcessApi(
 				new Donate(exchange.model.id, exchange.model.rewardPoint),
-				r => HandleRequestDonate(r, info, exchange, m_viewModel.list),
+				r => HandleRequestDonate(r, info, exchange, list),
 				true,
-				() => RevertTemporaryDonate(m_viewModel.list, exchange, true)
+				() => RevertTemporaryDonate(list, exchange, true)
 				);
 		}
 		
@@ -110,7 +111,9 @@ namespace President.App.MainStates
 			if (exchange.model.Donate(Session.current.user, info)) {
 				global::Singleton<ExpStarController>.Instance.AddRewardToPresent(effectOrigin, info.pointReward);
 			}
-			m_viewModel.SetDirtyExchanges();
+			if (m_viewModel.list != null) {
+				m_viewModel.SetDirtyExchanges();
+			}
 			m_viewModel.SetDirty();
 		}
 		
