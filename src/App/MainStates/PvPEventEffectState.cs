@@ -206,6 +206,7 @@ namespace President.App.MainStates
         {
             // Loads one effect at a time and waits for each. A name listed twice makes
             // Dictionary.Add throw; a NullHolder leaves the entry null for PlayEffect to catch.
+            if (m_context.staff.useEffects == null) yield break;
             foreach (string effect in m_context.staff.useEffects)
             {
                 bool isError = false;   // ロードエラーのチェック用フラグ
@@ -236,10 +237,10 @@ namespace President.App.MainStates
             foreach (string effectWithLayerAndHoldArg in effects)
             {
                 string effectWithLayerAndHold = effectWithLayerAndHoldArg;
-                // When the name contains '.', only the part before the first ',' is parsed, but
+                // When the name contains '.', only the part before the first '.' is parsed, but
                 // effectName keeps the full string.
                 if (effectWithLayerAndHold.IndexOf('.') != -1) {
-                    effectWithLayerAndHold = effectWithLayerAndHold.Split(',')[0];
+                    effectWithLayerAndHold = effectWithLayerAndHold.Split('.')[0];
                 }
                 EffectInfo effectInfo = new EffectInfo() { effectName = effectWithLayerAndHoldArg };
 
@@ -282,7 +283,7 @@ namespace President.App.MainStates
                 if (!int.TryParse(attr, out layer)) continue;
 
                 // エフェクトを登録
-                if (layer != -1 && !map.ContainsKey(layer)) map.Add(layer, new List<EffectInfo>());
+                if (!map.ContainsKey(layer)) map.Add(layer, new List<EffectInfo>());
                 map[layer].Add(effectInfo);
             }
             return map;
