@@ -114,6 +114,7 @@ namespace President.App.MainStates
 				});
 				return;
 			}
+			Singleton<HttpManager>.I.ShareScreenShot(m_model.lastSwitchDate, ShareRewardCallbackNoDialog);
 			Native.Instance.shareFacebook(string.Format(ConstantsDef.Instance.photoShareMessage, currentUser.name), m_texture.EncodeToPNG());
 		}
 
