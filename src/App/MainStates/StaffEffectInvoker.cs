@@ -26,6 +26,7 @@ namespace President.App.MainStates
 		public Action onPrepare;
 
 		private SpecialistCutIn m_cutIn;
+		private bool m_inputLocked;
 
 		/// <summary>
 		/// 特技発動演出を作成して挿入する
@@ -105,6 +106,11 @@ namespace President.App.MainStates
                 PlayEffect()
 			    ,
 			    e => {
+                    if (m_inputLocked)
+                    {
+                        m_inputLocked = false;
+                        GameUI.Instance.Unlock();
+                    }
                     if (this.onComplete != null)
 					    this.onComplete();
                     if (e != null)
@@ -133,6 +139,7 @@ namespace President.App.MainStates
 				// Input stays locked from the start of the cut-in until the layers and grid are
 				// back to normal.
 				GameUI.Instance.Lock();
+				m_inputLocked = true;
 				GridFacade.Instance.StartStaffEffect();
 
 				LayerManager.Instance.InitialEffectMode();
@@ -140,6 +147,7 @@ namespace President.App.MainStates
 				GridCamera.Instance.ScreenEffect.SkillEffectPlane.Play();
 				LayerManager.Instance.NormalMode();
 				GridFacade.Instance.StartNormal();
+				m_inputLocked = false;
 				GameUI.Instance.Unlock();
 			}
 
@@ -189,7 +197,7 @@ namespace President.App.MainStates
 			}
 
 			// 他のエフェクト読み込み
-			foreach (var effect in m_context.staff.useEffects)
+			foreach (var effect in m_context.staff.useEffects ?? Enumerable.Empty<string>())
 			{
 				bool isError = false;
 
@@ -304,7 +312,7 @@ namespace President.App.MainStates
             foreach(var filename in effects){
                 var key = filename;
                 if(key.IndexOf('.') != -1){
-                    key = key.Split(new[]{','})[0];
+                    key = key.Split(new[]{'.'})[0];
                 }
                 var effectInfo = new EffectInfo {
                     effectName = filename
@@ -349,7 +357,7 @@ namespace President.App.MainStates
                     continue;
                 }
 
-                if (intPriority != -1 && results.ContainsKey(intPriority) == false) {
+                if (results.ContainsKey(intPriority) == false) {
                     results.Add(intPriority, new List<EffectInfo>());
                 }
                 results[intPriority].Add(effectInfo);
