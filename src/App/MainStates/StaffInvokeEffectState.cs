@@ -392,11 +392,11 @@ namespace President.App.MainStates
 			foreach (var effect in effects)
 			{
 				var key = effect;
-				// For names containing ".", only the text before the first comma is parsed, but
+				// For names containing ".", only the text before the first "." is parsed, but
 				// the full name is kept as effectName.
 				if (key.IndexOf(".", StringComparison.Ordinal) != -1)
 				{
-					key = key.Split(new []{","}, StringSplitOptions.None)[0];
+					key = key.Split(new []{"."}, StringSplitOptions.None)[0];
 				}
 
 				var info = new EffectInfo {effectName = effect};
@@ -439,7 +439,7 @@ namespace President.App.MainStates
 					continue;
 				}
 
-				if (v != -1 && !useEffectData.ContainsKey(v))
+				if (!useEffectData.ContainsKey(v))
 				{
 					useEffectData.Add(v, new List<EffectInfo>());
 				}
