@@ -79,8 +79,8 @@ public class ForgotPasswordState : Base
 			Native.Instance.getNativeVersionName()
 		);
 		
-		// Address, subject and body are concatenated into the mailto link exactly as built.
-		UnityEngine.Application.OpenURL("mailto:" + address + "?subject=" + subject + "&body=" + body);
+		// Address, subject and body are concatenated into the mailto link, with subject and body percent-encoded.
+		UnityEngine.Application.OpenURL("mailto:" + address + "?subject=" + System.Uri.EscapeDataString(subject) + "&body=" + System.Uri.EscapeDataString(body));
 	}
 
 	/// <summary>
