@@ -348,6 +348,10 @@ namespace President
                             {
                                 w.Write(latest);
                             }
+                            if (File.Exists(versionPath))
+                            {
+                                File.Delete(versionPath);
+                            }
                             File.Move(tempPath, versionPath);
                         }
                         catch (System.Exception e)
