@@ -81,6 +81,7 @@ namespace President
             }
             this.m_location = null;
             this.m_holder = null;
+            this.m_context++;
         }
 
         public class Generator : IRequesterGenerator
