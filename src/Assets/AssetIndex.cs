@@ -156,6 +156,10 @@ public class AssetIndex : IStaticSerializable, IDeserializationHandler
     {
         var truncated = m_entries.Where(x => !x.keep).ToList();
         m_entries = m_entries.Where(x =>  x.keep).ToList();
+        if (m_dic != null)
+        {
+            ((IDeserializationHandler)this).OnDeserialize();
+        }
 
         foreach (var e in truncated)
         {
@@ -172,6 +176,9 @@ public class AssetIndex : IStaticSerializable, IDeserializationHandler
 		{
 			Entry e = new Entry(id);
 			m_entries.Add(e);
+			if (m_dic != null && string.IsNullOrEmpty(id) == false) {
+				m_dic[id] = e;
+			}
 
 			return e;
 		}
