@@ -40,18 +40,18 @@ namespace Assets.President.ViewModels
                 .Where(i => i.featuredOrder > 0)
                 .OrderBy(i => i.featuredOrder).ToList();
             // Fallback is the first weekly prize, then the first two monthly prizes. The sets
-            // always hold 18 slots, so these checks pass whenever the set exists.
+            // always hold 18 slots, but a slot without a prize has no model and is skipped.
             if( m_featureOrder.Count == 0)
             {
-                if( weeklySet != null && weeklySet.items.Count > 0)
+                if( weeklySet != null && weeklySet.items.Count > 0 && weeklySet.items[0].model != null)
                 {
                     m_featureOrder.Add(weeklySet.items[0].model);
                 }
-                if (monthlySet != null && monthlySet.items.Count > 0)
+                if (monthlySet != null && monthlySet.items.Count > 0 && monthlySet.items[0].model != null)
                 {
                     m_featureOrder.Add(monthlySet.items[0].model);
                 }
-                if (monthlySet != null && monthlySet.items.Count > 1)
+                if (monthlySet != null && monthlySet.items.Count > 1 && monthlySet.items[1].model != null)
                 {
                     m_featureOrder.Add(monthlySet.items[1].model);
                 }
