@@ -189,11 +189,7 @@ public class AttackerController : Singleton<AttackerController>
             {
                 // This rounds up, so a building with any HP left still shows at least one item.
                 // Example: 5 items at 1/100 hp gives 1.
-                cachedItem.count = (int)System.Math.Ceiling((double)item.count * (double)building.hp / building.buildingParam.hp);
-            }
-            else
-            {
-                cachedItem.count = 0;
+                cachedItem.count += (int)System.Math.Ceiling((double)item.count * (double)building.hp / building.buildingParam.hp);
             }
             Debug.Log("Added (Set) item " + item.item.id + " to " + cachedItem.count);
         }
@@ -205,6 +201,8 @@ public class AttackerController : Singleton<AttackerController>
         var items = Session.current.buildings.attackables[Session.current.self]
             .GetAttackableBuildingsByType(AttackableBuildingIndexer.AttackableBuildingType.ITEM);
 
+        foreach(var cached in collectableItems.Values)
+            cached.count = 0;
         foreach(var building in items)
         {
             var item = building.GetGenerateItem();
@@ -213,11 +211,7 @@ public class AttackerController : Singleton<AttackerController>
             var cachedItem = GetCollectableItem(item.item, false);
             if(building.hp > 0)
             {
-                cachedItem.count = (int)System.Math.Ceiling((double)item.count * (double)building.hp / building.buildingParam.hp);
-            }
-            else
-            {
-                cachedItem.count = 0;
+                cachedItem.count += (int)System.Math.Ceiling((double)item.count * (double)building.hp / building.buildingParam.hp);
             }
             Debug.Log("Added (Updated) item " + item.item.id + " to " + cachedItem.count);
         }
@@ -250,21 +244,12 @@ public class AttackerController : Singleton<AttackerController>
         foreach(var building in items)
         {
             var item = building.GetGenerateItem();
-            // With allowCreate false this returns null for an item not yet cached, so
-            // RebuildItemLootUI must have run first.
-            var cachedItem = GetCollectableItem(item.item, false);
             if(building.hp > 0)
             {
                 // Unlike the UI updates, this truncates: 5 items at 30/100 hp gives 1 here but 2
-                // in the UI. It also overwrites the count that the UI shows with this truncated
-                // value.
-                cachedItem.count = (int)((double)item.count * (double)building.hp / building.buildingParam.hp);
+                // in the UI. The count that the UI shows is left as it is.
+                total += item.item.saleCoin * (int)((double)item.count * (double)building.hp / building.buildingParam.hp);
             }
-            else
-            {
-                cachedItem.count = 0;
-            }
-            total += item.item.saleCoin * cachedItem.count;
             Debug.Log("Added (Updated) item coins " + item.item.id + " to " + item.item.saleCoin);
         }
         Debug.Log("Total coins: " + total);
