@@ -61,7 +61,14 @@ namespace President {
                 yield return null;
             }
 
+            if (!string.IsNullOrEmpty(www.error)) {
+                yield break;
+            }
+
             m_clip = www.GetAudioClip(false, true);
+            if (m_clip == null) {
+                yield break;
+            }
             while (!m_clip.isReadyToPlay)
             {
                 yield return null;
