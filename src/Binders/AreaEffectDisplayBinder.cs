@@ -191,6 +191,7 @@ namespace President.Binders
             // With no differences the display is hidden and the counter reset.
             if (types.Count > 0)
             {
+                m_counter = 0;
                 gameObject.SetActive(true);
                 m_effect.Show(types, amount, itemDefs);
             }
