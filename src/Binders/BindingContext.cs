@@ -124,7 +124,7 @@ namespace President.Binders
                     var  ienumerableTarget = tmp as IEnumerable;
                     int  currentindex      = 0;
 
-                    foreach (var item in ienumerableTarget)
+                    foreach (var item in ienumerableTarget ?? new object[0])
                     {
                         if (currentindex == index)
                         {
