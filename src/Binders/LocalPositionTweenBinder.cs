@@ -44,10 +44,11 @@ namespace President.Binders
 			Vector3 start = this.transform.localPosition;
 			Vector3 end = value ? m_openPosition : m_closePosition;
 
-			// While inactive, the end position is applied at once and m_opened is left as it was.
+			// While inactive, the end position is applied at once and m_opened is updated to match.
 			if (!gameObject.activeInHierarchy)
 			{
 				this.transform.localPosition = end;
+				m_opened = value;
 			}
 			else
 			{
