@@ -22,6 +22,7 @@ namespace President.Binders
 		protected string m_prevMob;
 		protected string m_prevAnimation;
 		protected GameObject m_mob = null;
+		private int m_loadId = 0;
 		#endregion
 		
 		#region Methods
@@ -75,8 +76,12 @@ namespace President.Binders
 		{
 			AssetLocation location = AssetLocation.PrefabBundle("MapCharacter", fileName);
 			AssetRequester requester = new AssetRequester();
+			int loadId = ++m_loadId;
 			requester.OnUpdateHolder += (holder) => 
 			{
+				// Only the most recent request may replace the model.
+				if (loadId != m_loadId)
+					return;
 				// Without an asset the current model is kept.
 				if (holder.asset == null)
 					return;
