@@ -81,6 +81,7 @@ public class BuildingTab : ScrollObject
 		TextCost[4].color = Color.white;
 		Images[0].color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 		canBuild = true;
+		TextBuyableCount.gameObject.SetActive(false);
 		foreach (var box in GetComponentsInChildren<BoxCollider>())
 		{
 			box.enabled = true;
