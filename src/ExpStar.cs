@@ -111,6 +111,8 @@ public class ExpStar : MonoBehaviour {
                 }
                 iTween.ValueTo(gameObject, iTween.Hash("from", 1, "to", 0, "time", 1.0f, "onupdate", "UpdateColor"));
                 Destroy(gameObject,1.0f);
+                // Update stops here; the fade tween and delayed destroy finish the star.
+                enabled = false;
             }
         }
 
