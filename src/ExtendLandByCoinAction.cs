@@ -76,6 +76,7 @@ namespace President
 			}
 			
 			public override bool ExecuteImpl(UserModel user) {
+				Unlock(user);
 				/*
 				建設可能領域を広げて通知する。
 				*/
