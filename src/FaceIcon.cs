@@ -191,9 +191,11 @@ public class FaceIcon : President.Binders.Binder
 
         try
         {
+            var prevHolders = m_holders;
             m_holders = visitor.GetHolders().ToList();
-            // "face" holds are released in OnDestroy.
+            // Earlier "face" holds are released here; the latest are released in OnDestroy.
             m_holders.ForEach(x => x.Acquire("face"));
+            prevHolders.ForEach(x => x.Release("face"));
 
             // 既存のアイコンを破棄
             if (faceModel != null)
