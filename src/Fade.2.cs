@@ -431,7 +431,7 @@ namespace President
 		{
 			this.m_loading.Label.gameObject.SetActive (true);
 
-			if(this.m_tips != null) {
+			if(this.m_tips != null && !this.m_sprite.gameObject.activeSelf) {
 				this.m_tips.gameObject.SetActive (false);
 			}
 
