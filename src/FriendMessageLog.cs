@@ -159,6 +159,10 @@ public class FriendMessageLog : MonoBehaviour {
         if (m_keyboard != null) {
             if (m_keyboard.active) {
                 OnTextChange(m_keyboard.text);
+
+                if (m_keyboard == null) {
+                    return;
+                }
             }
 
             if (m_keyboard.done) {
