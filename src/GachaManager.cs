@@ -129,6 +129,13 @@ namespace President
 			Transform electedBuildingParent = SearchTransform(transform, "item_fix");
 			BuildingDef electedBuildingDef = Def<BuildingDef>.Get(item.buildingId);
 			if (electedBuildingDef.isKindOfRoad) {
+				// An earlier road's copies are detached first, so the new copies of item_fix leave them out.
+				if (roadRoot != null) {
+					roadRoot.transform.parent = null;
+					Destroy(roadRoot);
+					roadRoot = null;
+				}
+				roads.Clear();
 				for (int i = 0; i < 4; i++) {
 					// Copies are made while item_fix still has its renderer enabled, so the four
 					// road pieces stay visible after the original is hidden below.
