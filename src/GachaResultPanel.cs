@@ -409,6 +409,11 @@ namespace President
 
 				multipleBuildingRoot.transform.parent.gameObject.SetActive(false);
 
+				m_mainItemModel = mainItem;
+				if(mainItem != null)
+				{
+					bonusBuildingSprite.SetSprite(mainItem.building.icon);
+				}
 				bonusBuildingRoot.SetActive(mainItem != null);
 			}
 			else
