@@ -69,6 +69,7 @@ namespace Game.Scripts.UI
 
 		public void HideCharacter()
         {
+            if (m_character == null) return;
             m_characterAnimator.Play("FadeOutPenny");
         }
 
@@ -81,6 +82,8 @@ namespace Game.Scripts.UI
             m_messageBaloonAnimator.gameObject.SetActive(true);
             m_messageBaloonAnimator.SetBool("isLeft", true);
 			m_messageRoot.transform.position = new UnityEngine.Vector3(34, -10033, 0);
+            // Without a character only the message is shown.
+            if (m_character == null) return;
             m_character.gameObject.SetActive(true);
             m_character.SetDirection(false);
             m_character.SetPosition(new UnityEngine.Vector2(-1.25f, -1));
