@@ -113,6 +113,13 @@ namespace Game.Scripts.UI {
 				this.SetValue ();
 			}
 		}
+
+		protected void OnDisable () {
+			if (m_locker != null) {
+				m_locker.Unlock();
+				m_locker = null;
+			}
+		}
 		/// <summary>
 		/// 人口バーの表示を更新する
 		/// </summary>
