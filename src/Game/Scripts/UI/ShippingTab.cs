@@ -90,6 +90,12 @@ namespace Game.Scripts.UI
             if (model == null)
                 return;
 
+            if (m_model != null)
+            {
+                m_model.OnOpen -= Open;
+                m_model.OnClose -= Close;
+            }
+
             m_model = (ShippingMode)m_cont.viewModel;
             m_model.OnOpen += Open;
             m_model.OnClose += Close;
