@@ -63,7 +63,7 @@ namespace President.GeometryUtils {
 		/// <param name="plane"> クロスさせたい対象の平面</param>
 		/// <return> 交差位置 (0.0f～1.0fの重み)</return>
 		public float? GetIntersectValue(Plane plane) {
-			var pos = plane.distance * plane.normal;
+			var pos = -plane.distance * plane.normal;
 			var v1Dist = Vector3.Dot(plane.normal, v1-pos);
 			var v2Dist = Vector3.Dot(plane.normal, v2-pos);
 
