@@ -13,6 +13,7 @@ namespace President.Grid
 		public void SetUp (BuildingModel building)
 		{
 			m_skillBuilding = building;
+			m_invokeSkill = false;
 		}
 		protected override void EnterImpl ()
 		{
