@@ -62,9 +62,10 @@ namespace President.Grid {
 					FieldRangeEffect areaAbilityEffect;
 					if(m_areaAbilityEffectList.TryGetValue(evt.model.hash, out areaAbilityEffect)) {
 						// Unity's bool check skips effects that were already destroyed. The entry
-						// stays in the dictionary.
+						// is removed from the dictionary.
 						if(areaAbilityEffect) 
 							Destroy(areaAbilityEffect.gameObject);
+						m_areaAbilityEffectList.Remove(evt.model.hash);
 					}
 				}				
 			}
