@@ -197,7 +197,7 @@ namespace President.Grid
 		{
 			// The effect child is searched for once and then cached. If the name isn't found, the
 			// search repeats on each damage and nothing shows.
-			if(!m_damageEffect)
+			if(!m_damageEffect && m_modelObject)
 			{
 				var name = m_model.def.attackDamageObjectName;
 				var search = m_modelObject.transform.Find(name);
