@@ -121,6 +121,7 @@ namespace President.Grid {
 					var newUser = this.building.buildingModel.user;
 					if (this.m_lastState != newState 
 						|| this.m_lastUser == null 
+						|| newUser == null
 						|| this.m_lastUser.id != newUser.id)
 					{
 						this.m_lastState = newState;
