@@ -74,6 +74,7 @@ namespace President.Grid{
 			iniArea.Initialize(start.pos);
 
 			var path = iniArea.NearPath().Choose();
+			if(path == null) return null;
 			var angle = path.GetAngle(iniArea);
 			var zoffset = GridLayerExtensions.ToVector(model.GetLayer());
 			var randomMovement = new RandomMovement();
