@@ -84,15 +84,14 @@ public class EventQueue : ILockable {
     }
 
     /// <summary>
-    /// Puts LEVEL_UP events ahead of all others. Only x is inspected.
+    /// Puts LEVEL_UP events ahead of all others. Events of the same kind compare equal.
     /// </summary>
     private Comparison<EventHolder> LevelUpComparison = (x, y) => {
         var ev_x = x.GetEvent<UserModel.Event>();
-        if (ev_x == null || ev_x.type != UserModel.EventType.LEVEL_UP) {
-            return 1;
-        } else {
-            return -1;
-        }
+        var ev_y = y.GetEvent<UserModel.Event>();
+        bool lv_x = ev_x != null && ev_x.type == UserModel.EventType.LEVEL_UP;
+        bool lv_y = ev_y != null && ev_y.type == UserModel.EventType.LEVEL_UP;
+        return lv_y.CompareTo(lv_x);
     };
 
     /// <summary>
