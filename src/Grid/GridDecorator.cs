@@ -90,7 +90,7 @@ public class VirtualBuildingPlacer : GridDecorator, IHasBuildings
 	public Building Acquire(BuildingDef def, Vector2 pos, bool rot, bool canInput, bool isCollide, BuildingConfig config)
 	{
 		var model = new TemporaryBuildingModel(def.defaultParam);
-		model.canInput = true;
+		model.canInput = canInput;
 		model.isCollide = isCollide;
 		
 		
