@@ -514,7 +514,7 @@ namespace President.Grid
 				var holder = building.sprite.ReleaseHolderTemporary();
 				if (holder != null)
 				{
-					if (requiredLocations.Contains(holder.baseHolder.location))
+					if (requiredLocations.Contains(holder.baseHolder.location) && !m_holdersForVisit.ContainsKey(holder.baseHolder.location))
 					{
 						m_holdersForVisit[holder.baseHolder.location] = holder;
 					}
