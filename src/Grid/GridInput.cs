@@ -1160,6 +1160,7 @@ public class GridInput : SingletonBehaviour<GridInput>, IFramerateRequester, ILo
 		
 		m_lastPosition = touches [0].position;
 		m_state = Status.HOLDING;
+		m_totalScroll = 0f;
         // Time and frame are both recorded: the hold needs a minimum number of frames and measures
         // its progress in seconds.
         m_holdStartTime = Time.time;
