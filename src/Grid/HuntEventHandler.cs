@@ -84,6 +84,7 @@ namespace President.Grid
 			
 			if (m_assetRequester != null) {
 				m_assetRequester.Dispose();
+				m_assetRequester = null;
 			}
 			
 			if (m_character) {
@@ -284,6 +285,9 @@ namespace President.Grid
 			if (param.fromX == HuntingModel.MoveParam.nullPosition
 				&& param.fromY == HuntingModel.MoveParam.nullPosition) {
 				var start = UnityUtils.Choose(SingletonBehaviour<GridFacade>.Instance.session.buildings.roads.GetAllRoads());
+				if (start == null) {
+					start = SingletonBehaviour<GridFacade>.Instance.session.buildings.GetHead().FirstOrDefault();
+				}
 				pos.x = start.x;
 				pos.y = start.y;
 			}
