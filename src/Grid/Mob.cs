@@ -269,6 +269,7 @@ namespace President.Grid
 
 		public void InitializeForGacha(MobDef mobdef, Action<bool> onComplete)
 		{
+			def = mobdef;
 
 			var location = AssetLocation.PrefabBundle("MapCharacter", mobdef.fileName);
 			assetRequester = new AssetRequester();
@@ -373,7 +374,7 @@ namespace President.Grid
 							ChangeState<RequestMissionMobState>();
 						}
 					}
-					else
+					else if (!chk)
 					{
 						ChangeState<WalkMobState>();
 					}
