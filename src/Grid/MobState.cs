@@ -151,7 +151,9 @@ namespace President.Grid
 		/// The mob reverses at triple speed for Duration seconds. Leave restores the normal speed.
 		/// </summary>
 		public override void Enter() {
-			mob.movement.Back();
+			if(mob.movement != null) {
+				mob.movement.Back();
+			}
 			mob.speed = mob.def.speed * 3;
 			Singleton<SoundManager>.I.PlaySE(mob.def.soundFile, -1f, 0f, false);
 			CurScaleUpTime = 0;
