@@ -63,7 +63,7 @@ namespace President.Grid.ProduceControllerStates
 			{
 				// Stopping before restarting keeps two Produce loops from running at once. The
 				// icon is dropped so the fresh loop adds it again only when coins build up.
-				if(evt.type == BuildingModel.EventType.RESET_COLLECT_COIN)
+				if(evt.type == BuildingModel.EventType.RESET_COLLECT_COIN || buildingModel.completed)
 				{
 					controller.StopProduce();
 					building.balloon.RemoveBalloon(m_coinIconInstance);
