@@ -128,6 +128,7 @@ namespace President.Grid.ProduceControllerStates
 					GameUI.Instance.ShowAlertDialog(message,
 						()=>{}
 					);
+					return;
 				}
 				else
 				{
