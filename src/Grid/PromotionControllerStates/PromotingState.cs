@@ -53,7 +53,7 @@ namespace President.Grid.PromotionControllerStates
 			if(manager.isMineOrTeamsShared)
 			{
 				var bbc = controller.GetComponent<BuildingBarController>();
-				bbc.Hide();
+				if(bbc) bbc.Hide();
 			}
 
 			// This also stops Observe, which runs on the controller.
