@@ -19,11 +19,12 @@ namespace President.Grid.PromotionControllerStates
                 return;
             }
 
-            // Neither check returns, so when both hold, the level-up resource state is entered
-            // last.
+            // When both hold, the promotion resource state takes precedence over the level-up
+            // resource state.
             if (model.promotionContext != null)
             {
                 Enter<WaitingForPromotionResourceState>();
+                return;
             }
 
             if (model.available && model.buildingParam.GetNext() != null && Main.Instance.playerPrefsModel.viewLevelUpBalloon)
