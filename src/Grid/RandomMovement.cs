@@ -29,6 +29,8 @@ namespace President.Grid
             Angle = angle;
 
             Length = ((Vector2)ToPos - (Vector2)FromPos).magnitude;
+            if (Math.Abs(Length) <= 0f)
+                Length = 1;
             Prev = null;
             Current = start;
             return true;
@@ -111,7 +113,9 @@ namespace President.Grid
             m_curpos = Length - m_curpos;
 
             Angle = Prev.GetAngle(Current);
-            Prev = GetNext();
+            var swapPath = Current;
+            Current = Prev;
+            Prev = swapPath;
         }
     }
 }
