@@ -81,10 +81,12 @@ namespace President.Grid
             if (m_electricity)
             {
                 facade.effects.Discard(m_electricity);
+                m_electricity = null;
             }
             if (m_water)
             {
                 facade.effects.Discard(m_water);
+                m_water = null;
             }
         }
 
