@@ -51,7 +51,7 @@ namespace President.Grid
             new Vector3(40f, 0f, -50f),
             new Vector3(-20f, 10f, -25f),
             new Vector3(0f, 0f, -50f),
-            new Vector3(20f, -10f, -25f),
+            new Vector3(20f, -10f, -75f),
             new Vector3(-40f, 0f, -50f),
             new Vector3(-20f, -10f, -75f),
             new Vector3(0f, -20f, -90f)
