@@ -58,7 +58,7 @@ namespace President.Grid
             m_completed = true;
             m_movingCost = PriceModel.Empty;
             if (user == null) {
-                user = Session.current.self;
+                user = Session.current.self.Reference;
             }
             m_user = user;
             m_building = building;
