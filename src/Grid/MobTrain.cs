@@ -106,9 +106,9 @@ using President.Models;
 			return true;
 		}
 
-		public void UpdatePath(List<BuildingModel> paths)
+		public bool UpdatePath(List<BuildingModel> paths)
 		{
-			movement.UpdatePath(paths);
+			return movement.UpdatePath(paths);
 		}
 
 		public void LoadAsset(string filename, Action<UnityEngine.Object> onLoad)

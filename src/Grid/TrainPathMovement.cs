@@ -34,15 +34,21 @@ namespace President.Grid
             return true;
         }
 
-        public void UpdatePath(List<BuildingModel> path)
+        public bool UpdatePath(List<BuildingModel> path)
         {
-            m_paths = ConvertBuildingPath(path);
+            var paths = ConvertBuildingPath(path);
+            if (paths == null)
+            {
+                return false;
+            }
+            m_paths = paths;
             
             // Restarts at the start of the route on each update, so progress along the old route
             // is dropped.
             m_currentPath = m_charaCount + 1;
 
             m_curLength = 0;
+            return true;
         }
 
         private static List<RailPath> ConvertBuildingPath(List<BuildingModel> path)

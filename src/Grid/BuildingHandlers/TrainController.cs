@@ -266,11 +266,8 @@ namespace President.Grid.BuildingHandlers
         {
             var path = GetNextPath(m_currentStation);
 
-            if (path != null && m_mob != null)
-            {
-                m_mob.UpdatePath(path);
-            }
-            else
+            // A route that cannot be traced over the rail deletes the train too.
+            if (path == null || m_mob == null || !m_mob.UpdatePath(path))
             {
                 DeleteTrain();
             }
