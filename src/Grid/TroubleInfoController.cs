@@ -83,6 +83,9 @@ namespace President.Grid
 			// 解決されたり、復興した時は情報を削除する
 			else if(evt.type == UserModel.EventType.TROUBLE_RESCUE || evt.type == UserModel.EventType.TROUBLE_END) {
 				var building = evt.param as BuildingModel;
+				// In multi sessions, troubles in another user's buildings are ignored.
+				if (Session.current.isMulti && building != null && !building.user.IsSameUser (this.facade.currentUser))
+					return;
 				// The event does not say which kind ended, so the building is dropped from every
 				// set.
 				foreach(var pair in happendModels) {
