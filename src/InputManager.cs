@@ -77,6 +77,17 @@ namespace President
             {
                 touches.Add(new Touch(touch));
             }
+            #if UNITY_EDITOR
+            // Only the editor: a device's touch also presses the mouse Unity simulates from it.
+            if (m_lastTouch != null)
+            {
+                touches.Add(m_lastTouch);
+            }
+            if (m_secondaryTouch != null)
+            {
+                touches.Add(m_secondaryTouch);
+            }
+            #endif
             touches.AddRange(m_injectedTouches);
             return touches.ToArray();
         }
