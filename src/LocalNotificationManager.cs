@@ -246,7 +246,7 @@ namespace President
         void DeleteExpiredNotifications()
         {
             // Without a valid provider nothing is removed.
-            if (!TimeProvider.defaultProvider.isValid)
+            if (TimeProvider.defaultProvider == null || !TimeProvider.defaultProvider.isValid)
             {
                 return;
             }
