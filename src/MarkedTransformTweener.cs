@@ -15,11 +15,11 @@ public class MarkedTransformTweener : Tweener
 
 	/// <summary>
 	/// Start and target are captured in world space when play starts, so later marker moves are not
-	/// followed. The marker is looked up under "STORAGE_GOAL".
+	/// followed. The marker is looked up under the configured tag.
 	/// </summary>
 	protected override void OnStartPlay()
 	{
-		var marker = President.TransformMarker.Retrieve("STORAGE_GOAL");
+		var marker = President.TransformMarker.Retrieve(m_tag);
 		m_initialPosition = transform.position;
 		m_targetPosition = marker.transform.position;
 	}
