@@ -31,7 +31,7 @@ namespace President.Models.Apis
 
 	public class RestaurantFixedResponseModel
 	{
-		[PostParam("id")]
+		[SerializableField("id")]
 		public int battleTargetId;
 
 		[SerializableField("hp")]
