@@ -35,6 +35,9 @@ namespace President.Models {
         /// <returns></returns>
         public override bool ExecuteImpl(UserModel user) {
             var building = GetValue(user.buildings);
+            if (building == null) {
+                return false;
+            }
             using ( user.buildings.Modify(building, true) ) {
                 building.Recovery();
             }
