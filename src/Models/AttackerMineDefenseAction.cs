@@ -65,9 +65,9 @@ namespace President.Models {
                 }
             }
 
-            building.Emit(BuildingModel.EventType.ATTACKER_MINE, building);
+            building?.Emit(BuildingModel.EventType.ATTACKER_MINE, building);
 
-            if (!isRemoteAction) {
+            if (!isRemoteAction && building != null) {
                 // The mine is destroyed once it has exploded, whether or not it hit anything.
                 user.BreakdownBuilding(building);
             }
