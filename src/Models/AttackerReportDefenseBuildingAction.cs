@@ -23,13 +23,13 @@ namespace President.Models {
 
         /// <summary>
         /// building is the reporting building and becomes the action's target. target is the
-        /// defense building that receives the report. The ability hash comes from building's
+        /// defense building that receives the report. The ability hash comes from target's
         /// defense ability if it has one, or is freshly generated.
         /// </summary>
         public AttackerReportDefenseBuildingAction(BuildingModel building, BuildingModel target) : base(building) {
             m_building = new CollectionManager<BuildingModel>.Ref( target );
 
-            var ability = building.abilities.OfType<DefenseBuildingAbilityModel>().FirstOrDefault();
+            var ability = target.abilities.OfType<DefenseBuildingAbilityModel>().FirstOrDefault();
             if (ability == null) {
                 m_abilityHash = HashGenerator.defaultGenerator.Generate();
             } else {
