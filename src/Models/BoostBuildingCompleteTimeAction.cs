@@ -133,9 +133,9 @@ namespace President.Models
                     break;
             }
 
-            // Several promoting buildings can share one base promotion model. Distinct makes it
-            // boosted once; two buildings on the same base give one entry, not two.
-            return buildings.Select(b => b.basePromotionModel).Distinct();
+            // Each promoting building is its own target. Distinct makes each one
+            // boosted once.
+            return buildings.Distinct();
         }
 
         /// <summary>
