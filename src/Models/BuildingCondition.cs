@@ -64,9 +64,9 @@ namespace President.Models
             {
                 string desc = GameString.GetString(Common_msg.MISSION_AREA_USER_BUILDING_COUNT);
                 // This is not the mission's own progress: it is the current number of completed
-                // buildings of this def in the owner's city.
-                int totalCount = mission.parent.user.buildings.completedBuildingsCounter.Count(m_building.Value);
-                return string.Format(desc, building.name, totalCount);
+                // buildings of this def or parameter in the owner's city.
+                int totalCount = CountCompleted(mission.parent.user);
+                return string.Format(desc, building == null ? string.Empty : building.name, totalCount);
             }
         }
 
@@ -77,7 +77,16 @@ namespace President.Models
 
         public override long GetCurrentValue(UserModel user)
         {
-            return user.buildings.completedBuildingsCounter.Count(m_building.Value);
+            return CountCompleted(user);
+        }
+
+        private int CountCompleted(UserModel user)
+        {
+            if (m_building != null)
+                return user.buildings.completedBuildingsCounter.Count(m_building.Value);
+            if (m_buildingParameter != null)
+                return user.buildings.Gets(m_buildingParameter.Value == null ? null : m_buildingParameter.Value.building).Count(x => x.buildingParam == m_buildingParameter.Value && x.completed);
+            return 0;
         }
 
         public override bool CanProgress(object param)
