@@ -72,18 +72,18 @@ namespace President.Models
         
         public override string GetDescription()
         {
-            // GetTargetValue is always 1, so the formatted text receives 1 and not the people
-            // threshold.
+            // GetTargetValue is always 1, so the formatted text receives the people threshold
+            // directly.
             return string.Format(
                         GameString.GetString(Message.Common_msg.MISSION_TRIGGER_PEOPLE), 
-                        GetTargetValue());
+                        m_people);
         }
 
         public override string GetSkillDescription()
         {
             return string.Format(
                 GameString.GetString(Message.Common_msg.PASSIVESKILL_TRIGGER_PEOPLE),
-                GetTargetValue());
+                m_people);
         }
 
 
@@ -185,14 +185,14 @@ namespace President.Models
         {
             return string.Format(
                         GameString.GetString(Message.Common_msg.MISSION_TRIGGER_PEOPLE), 
-                        GetTargetValue());
+                        m_people);
         }
 
         public override string GetSkillDescription()
         {
             return string.Format(
                 GameString.GetString(Message.Common_msg.PASSIVESKILL_TRIGGER_PEOPLE),
-                GetTargetValue());
+                m_people);
         }
 
 
@@ -336,7 +336,7 @@ namespace President.Models
         {
             return string.Format(
                         GameString.GetString(Message.Common_msg.MISSION_TRIGGER_PEOPLE), 
-                        GetTargetValue());
+                        m_people);
         }
 
         public override long GetTargetValue()
@@ -485,7 +485,7 @@ namespace President.Models
         {
             return string.Format(
                         GameString.GetString(Message.Common_msg.MISSION_TRIGGER_PEOPLE), 
-                        GetTargetValue());
+                        m_people);
         }
 
         public override long GetTargetValue()
