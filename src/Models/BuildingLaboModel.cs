@@ -178,7 +178,7 @@ namespace President.Models
             {
                 this.m_deliveredCoin = this.m_deliveredCoin + price.coin;
             }
-            else if (price.gold > 0)
+            if (price.gold > 0)
             {
                 this.m_deliveredGold = this.m_deliveredGold + (int)price.gold;
             }
