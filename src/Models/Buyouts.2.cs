@@ -88,7 +88,10 @@ namespace President.Models
         {
             // Uses the first takeover owned by branch, finished or not, then looks its target up
             // by hash. The result is null when no building has that hash.
-            var targetHash = this.Where(x => x.IsOwned(branch)).FirstOrDefault().targetHash;
+            var owned = this.Where(x => x.IsOwned(branch)).FirstOrDefault();
+            if (owned == null)
+                return null;
+            var targetHash = owned.targetHash;
 
             var model = Session.current.buildings
                 .Where(x => x.hash == targetHash.hash)
@@ -100,6 +103,8 @@ namespace President.Models
         public BuildingModel BranchModel(BuildingModel target)
         {
             var buyout = this.Where(x => x.targetHash.hash == target.hash).FirstOrDefault();
+            if (buyout == null)
+                return null;
 
             var model = Session.current.buildings
                 .Where(x => buyout.IsOwned(x))
