@@ -81,6 +81,9 @@ namespace President.Models {
         public override bool ExecuteImpl(UserModel user) {
             // GetBuyout runs first so that m_target is set before BuyoutCancel uses it.
             var model = GetBuyout(user.buildings , currentSession.buyouts);
+            if(model == null) {
+                return false;
+            }
             currentSession.buyouts.Remove(model);
             // The buyout's user is looked up from the buildings after the buyout has left the
             // session's list.
