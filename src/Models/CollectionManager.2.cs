@@ -137,6 +137,8 @@ namespace President.Models
             m_elements = ObjSerializer.Deserialize<List<T>>(o, ctx);
             if(m_elements.Count > 0) {
                 m_hashIndex = new Dictionary<string, object>(m_elements.Count);
+            } else {
+                m_hashIndex.Clear();
             }
             foreach(var e in elements)
             {
