@@ -19,7 +19,7 @@ namespace President.Models
 
         public ColorModel( int a, int r, int g, int b )
         {
-            color = new Color32((byte)a, (byte)r, (byte)g, (byte)b );
+            color = new Color32((byte)r, (byte)g, (byte)b, (byte)a );
         }
 
         public ColorModel( Color color )
