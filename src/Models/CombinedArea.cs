@@ -90,13 +90,13 @@ namespace President.Models
         /// <returns>左上端の座標</returns>
         public Vector2 GetLeftUpImpl()
         {
-            // The starting value is below any expected coordinate. A rectangle replaces the pick
-            // only when both its x and y are at least the current pick's. With no rectangles,
-            // (-10000, -10000) is returned.
-            var min = -Vector3.one * 10000;
+            // The starting value is above any expected coordinate. A rectangle replaces the pick
+            // when its y is smaller, or equal with a smaller x, so the pick is a cell of the area.
+            // With no rectangles, (10000, 10000) is returned.
+            var min = Vector3.one * 10000;
             foreach (var area in m_areas)
             {
-                if (min.y <= area.y && min.x <= area.x)
+                if (area.y < min.y || (area.y == min.y && area.x < min.x))
                     min = new Vector2(area.x, area.y);
             }
             return min;
@@ -108,16 +108,21 @@ namespace President.Models
             while (areas.Any())
             {
                 var currentArea = new CombinedArea();
-                // Each pass makes one sweep over a snapshot of the remaining rectangles. A
-                // rectangle joins only if it overlaps one appended earlier in the same sweep, so
-                // grouping follows set order. The first rectangle of a sweep always joins, so the
-                // loop ends.
-                foreach (var p in areas.ToArray())
+                // Sweeps over a snapshot of the remaining rectangles repeat until none joins. A
+                // rectangle joins if it overlaps one already appended to the group. The first
+                // rectangle of a sweep always joins, so the loop ends.
+                bool grew = true;
+                while (grew)
                 {
-                    if(currentArea.IsConnected(p))
+                    grew = false;
+                    foreach (var p in areas.ToArray())
                     {
-                        currentArea.Append(p);
-                        areas.Remove(p);
+                        if(currentArea.IsConnected(p))
+                        {
+                            currentArea.Append(p);
+                            areas.Remove(p);
+                            grew = true;
+                        }
                     }
                 }
 
