@@ -75,8 +75,9 @@ namespace President.Models
                 }
             );
             // Delays are stored in milliseconds and the context takes seconds, so 1500 becomes
-            // 1.5f. The camera always moves to the first target, so the list must not be empty.
-            context.SetCameraMove(cameraTime / 1000.0f, targets[0].pos, removeTime / 1000.0f);
+            // 1.5f. The camera moves to the first target that still resolves, else to the skill building.
+            var cameraTarget = targets.FirstOrDefault(t => t != null) ?? model;
+            context.SetCameraMove(cameraTime / 1000.0f, cameraTarget.pos, removeTime / 1000.0f);
 
             if (IsManageable(user))
             {
