@@ -104,7 +104,7 @@ namespace President.Models
 			public int Compare(BuildingModel max, BuildingModel next)
 			{
 				var level = max.level.CompareTo(next.level);
-				return level <= 0 ? max.GetCurrentPeople().CompareTo(next.GetCurrentPeople()) : level;
+				return level == 0 ? max.GetCurrentPeople().CompareTo(next.GetCurrentPeople()) : level;
 			}
 		}
 	}
