@@ -86,14 +86,14 @@ namespace President.Models
             private set;
         }
         /// <summary>
-        /// Matches the enumerated cell count when width and height are both 1; for example, lengthX
+        /// Matches the enumerated cell count; for example, with width and height both 1, lengthX
         /// 2 and lengthY 3 give 10.
         /// </summary>
         public int Count
         {
             get
             {
-                return lengthX * 2 + lengthY * 2;
+                return lengthX * height * 2 + lengthY * width * 2;
             }
         }
 
