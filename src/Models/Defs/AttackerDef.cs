@@ -292,10 +292,9 @@ namespace President.Models.Defs
 
 		public float GetDPS()
 		{
-			// Uses TimeSpan.Seconds, the seconds component (0-59), not TotalSeconds: an interval
-			// of 1 minute 30 seconds divides by 30, and an interval of whole minutes gives 0 and a
-			// result of infinity or NaN.
-			var dps = (float)attackDamage / (float)attackInterval.Seconds;
+			// Uses TimeSpan.TotalSeconds, the whole interval including fractions: an interval
+			// of 1 minute 30 seconds divides by 90.
+			var dps = (float)attackDamage / (float)attackInterval.TotalSeconds;
 			// Rounds to the nearest half: damage 25 every 2 seconds is 12.5 per second, doubled to
 			// 25, rounded to 25, halved back to 12.5; 10 every 3 seconds is 3.333, doubled 6.667,
 			// rounded 7, giving 3.5.
