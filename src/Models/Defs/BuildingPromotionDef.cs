@@ -299,7 +299,7 @@ namespace President.Models.Defs
 		    var def = this;
             // If the main building carries PromotionAnyPassiveSkill, the result is taken from the
             // first promotion of the first material's building instead.
-            if ( isOK && self.def.passiveSkills.OfType<PromotionAnyPassiveSkill>().Any() )
+            if ( isOK && models.Any() && self.def.passiveSkills.OfType<PromotionAnyPassiveSkill>().Any() )
 			{
 				def = GetAll( models.First().def ).First();
 			}
