@@ -96,7 +96,7 @@ namespace President.Models.Defs
         {
             get
             {
-                foreach (var ef in useEffects)
+                foreach (var ef in useEffects ?? Enumerable.Empty<string>())
                 {
                     // Every useEffects name is loaded from the "Effects" prefab bundle.
                     yield return AssetLocation.PrefabBundle("Effects", ef);
