@@ -186,7 +186,7 @@ namespace President.Models.Defs
             // Only skills implementing the capacity interface count. OfType also drops null
             // entries.
             var list = System.Linq.Enumerable.OfType<President.Models.Defs
-                    .IChangeTrainCapasityPassiveSkill>(this.passiveSkills);
+                    .IChangeTrainCapasityPassiveSkill>(this.passiveSkills ?? new List<President.Models.Defs.TrainPassiveSkill>());
 
             foreach (var skill in list)
             {
