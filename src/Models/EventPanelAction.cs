@@ -448,9 +448,9 @@ namespace President.Models
                 return true;
             }
 
-            // The difference is taken before halving and reported as a positive amount. For
-            // example, 10 coins gives difference 5 and a new balance of 5.
-            var difference = userModel.coin - Round.ToLong(userModel.coin / 2.0f);
+            // The difference is taken before halving and reported as a negative amount. For
+            // example, 10 coins gives difference -5 and a new balance of 5.
+            var difference = Round.ToLong(userModel.coin / 2.0f) - userModel.coin;
 			// Halving applies only to a manageable user. The difference is reported regardless.
 			if (IsManageable(userModel))
 			{
