@@ -93,16 +93,11 @@ namespace President.Models
 				if(IsManageable(user))
 				{
 					// 特別招待状イベント確率取得
+					// 抽選⇒データ更新⇒UI更新
 					foreach(var pAction in Session.current.LotteryEventPanel().NotNull())
 					{
 						user.Execute(pAction);
 					}
-				}
-
-				// 抽選⇒データ更新⇒UI更新
-				foreach(var pAction in Session.current.LotteryEventPanel().NotNull())
-				{
-					user.Execute(pAction);
 				}
 
 				ManipulateDeck(() => {
