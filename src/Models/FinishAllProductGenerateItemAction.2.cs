@@ -40,7 +40,7 @@ namespace President.Models
 			var building = GetValue(user.buildings);
 			// Only coin buildings whose hash was recorded are used. Recorded hashes with no
 			// matching building are skipped.
-			var boostBuildings = Session.current.user.buildings.coinBuildings.GetAll().Where(b => m_boostBuildings.Contains(b.hash)).ToList();
+			var boostBuildings = user.buildings.coinBuildings.GetAll().Where(b => m_boostBuildings.Contains(b.hash)).ToList();
 
             var item = new SkillInvokeContext(building, boostBuildings.ToList(), delegate ()
             {
