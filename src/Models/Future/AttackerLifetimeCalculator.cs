@@ -26,6 +26,7 @@ namespace President.Models.Future
 			var attackers = currentSession.attackers;
 
 			var nextBuilding2 = attackers
+				.Where (x => x.owner.GetValue(currentSession) != null)
 				.Unlocked()
 				.MinOrDefault(x => x.deadTime);
 
