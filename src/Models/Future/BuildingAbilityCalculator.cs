@@ -7,12 +7,12 @@ namespace President.Models.Future
     public class BuildingAbilityCalculator : ProxyableCalculator<BuildingModel>
 	{
 		protected override void Take(BuildingModel context) {
-			var ability = context.abilities.MinOrDefault(x => x.completedAt);
+			var ability = context.abilities.Where(x => !x.IsLocked()).MinOrDefault(x => x.completedAt);
 			m_user.FinishAbility(context, ability);
 		}
 
 		protected override Event GetNextEvent() {
-			var buildings = this.m_user.buildings.abilitiedBuildings.GetAll();
+			var buildings = this.m_user.buildings.abilitiedBuildings.GetAll().Where(x => x.abilities != null);
             // Locked abilities are ignored. The earliest completion across all buildings is
             // chosen.
             var minAbility = buildings.SelectMany(x => x.abilities).Where(x => !x.IsLocked()).MinOrDefault(x => x.completedAt);
