@@ -75,6 +75,7 @@ namespace President.Models.Future
             var i = 0;
 			// A maxLoop of 0 means no limit. Events due exactly at `to` are included.
 			while (this.nextEventAt <= to && (maxLoop == 0 || maxLoop > i++)) {
+				if (this.ChooseMin() == null) break;
 				this.Take();
                 this.Purge();
 			}
