@@ -12,7 +12,7 @@ namespace President.Models {
     [MultiPlayAction(true)]
     public class HighSpeedCollectCoinAction : ActiveSkillAction {
         /// <summary>
-        /// Not serialized; only the building constructor assigns it.
+        /// Not serialized; assigned by the building constructor, or resolved from the building on execution.
         /// </summary>
         HighSpeedCollectCoinSkill skill;
 
@@ -51,6 +51,11 @@ namespace President.Models {
         /// 演出はContextを介して制御を宅配に依頼する。
         /// </summary>
         public override bool ExecuteImpl(UserModel user) {
+            if (skill == null) {
+                var owner = GetValue(user.buildings);
+                if (owner != null)
+                    skill = owner.activeSkill as HighSpeedCollectCoinSkill;
+            }
             foreach (var hsc in highSpeedCollectBuildingList) {
                 // A target removed since the action was built resolves to null and is skipped.
                 var b = hsc.buildingHash.GetValue(user.buildings);
