@@ -409,6 +409,10 @@ namespace President.Models
                 foreach(var i in defaultItems.Where(i => i.expire <= time).ToList())
                 {
                     defaultItems.Remove(i);
+                    foreach(var x in m_indexers)
+                    {
+                        x.Remove(i);
+                    }
                 }
 
                 foreach(var e in eventItems.Where(i => i.expire <= time).ToList())
