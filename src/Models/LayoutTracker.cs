@@ -103,6 +103,10 @@ namespace President.Models
 					}
 				} else {
 					var b = data.buildings.FirstOrDefault(x => x.building.hash == b1.hash);
+					if (b == null)
+					{
+						continue;
+					}
 					b.param = b1.buildingParam.Reference;
 					RequestFlush();
 				}
