@@ -72,7 +72,7 @@ namespace President.Models
             // first team.
             if (model.users.NotNull().Count() < teamCount) return true;
             // The first team is the first teamCount entries of users, in list order.
-            var result = model.users.Take(teamCount).Any(u => u.id == Session.current.user.id);
+            var result = model.users.Take(teamCount).Any(u => u != null && u.id == Session.current.user.id);
             return result;
         }
     }
