@@ -68,7 +68,7 @@ namespace President.Models
         {
             // Replaces the whole list with one fresh progress per completion condition, so
             // progress from earlier attempts does not survive.
-            m_progresses = def.completeConditions.Select(x => new MissionConditionProgressModel(x)).ToList();
+            m_progresses = def.completeConditions.Select(x => x.CreateProgress(Session.current)).ToList();
             foreach (var progress in m_progresses)
             {
                 progress.Reset();
