@@ -34,7 +34,7 @@ namespace President.Models {
         [SerializableField("monsterId")]
         protected Def<MonsterDef>.Ref m_monsterId;
 
-        // 初期位置
+        // 最終更新時の位置
         [SerializableField("x")]
         protected XorFloat m_x;
         [SerializableField("y")]
@@ -164,12 +164,14 @@ namespace President.Models {
             building.Broken(abilityHash);
             // Pass also sets actBuilding, so isAttack becomes true afterwards.
             m_actBuilding = new CollectionManager<BuildingModel>.Ref(building);
+            m_x = (XorFloat)(m_x + (float)((time - m_lastExecTime).TotalSeconds / -(def.speed.TotalSeconds)));
             m_lastExecTime = time;
             m_collidedBuildings.Add(new CollectionManager<BuildingModel>.Ref(building));
             OnEvent(new Event(EventType.PASS, this, building));
         }
 
         public void Attack(BuildingModel building, DateTime time) {
+            m_x = (XorFloat)(m_x + (float)((time - m_lastExecTime).TotalSeconds / -(def.speed.TotalSeconds)));
             m_lastExecTime = time;
             m_collidedBuildings.Add(new CollectionManager<BuildingModel>.Ref(building));
 
