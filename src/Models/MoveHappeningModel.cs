@@ -64,7 +64,7 @@ namespace President.Models
 
 		public bool isGridChange
 		{
-			get { return movingDistance.x >= 1 || movingDistance.y >= 1; }
+			get { return Mathf.Abs(movingDistance.x) >= 1 || Mathf.Abs(movingDistance.y) >= 1; }
 		}
 
 		public bool isAttack
@@ -87,7 +87,7 @@ namespace President.Models
 
 		public DateTime nextMovedAt
 		{
-			get { return (m_happeningStatus.lastMovedAt.IsValid() ? m_happeningStatus.lastMovedAt : startedAt) + param.moveCost.Add(-moveElapsedTime); }
+			get { return (m_happeningStatus.lastMovedAt.IsValid() ? m_happeningStatus.lastMovedAt : startedAt) + param.moveCost; }
 		}
 
 		public DateTime finishDestroyAt
