@@ -22,7 +22,7 @@ namespace President.Models
     /// Flattens the abilities of every building indexed for user into one sequence.
     /// </summary>
     public IEnumerable<BuildingAbilityModel> GetAvailableAbilities(UserModel user) {
-      return this[user].SelectMany(x => x.abilities);
+      return this[user].SelectMany(x => x.abilities ?? Enumerable.Empty<BuildingAbilityModel>());
     }
   }
 
