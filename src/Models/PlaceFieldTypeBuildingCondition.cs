@@ -27,7 +27,7 @@ namespace President.Models
 		/// <returns>コンディションを説明した文章</returns>
 		public override string GetDescription()
 		{
-			return string.Format(GameString.GetString(Message.Common_msg.MISSION_TRIGGER_PEOPLE), GetTargetValue());
+			return string.Format(GameString.GetString(Message.Common_msg.FIELD_PLACE_CONDITION_SKILL_DESCRIPTION), field.name);
 		}
 
 		public override string GetSkillDescription()
