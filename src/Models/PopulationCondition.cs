@@ -59,7 +59,8 @@ namespace President.Models
 				return (isOver(rate)) ? 1 : 0;
 			} else if ((int)m_equal != -1) {
         // The rate must equal the target exactly, so only a whole-number rate can match.
-        return ((int)m_equal == rate) ? 1 : 0;
+        return (user.population.peopleCapacity != 0
+                && (long)user.population.currentPeople * 100 == (long)(int)m_equal * (long)user.population.peopleCapacity) ? 1 : 0;
       }
 
 			return 0;
