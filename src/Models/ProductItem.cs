@@ -90,7 +90,7 @@ namespace President.Models
 		{
 			if(GetItemNum() <= index) { return false; }
 			// 生産結果を持っていないなら完成していないのも当然
-			if(m_products.Any(p => (p.items == null))) { return false; }
+			if(m_products.Take(index + 1).Any(p => (p.items == null))) { return false; }
 
 			DateTime span = GetStartedAt(model);
 			DateTime now = TimeProvider.Instance.GetTime();
