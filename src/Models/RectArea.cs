@@ -393,6 +393,7 @@ namespace President.Models
         /// </summary>
         public static RectArea GetRandomArea(Vector2 shape, RectArea randomRange, IEnumerable<RectArea> inviolableAreaes)
         {
+            int attempts = 0;
             while (true)
             {
                 var x = Random.Range(randomRange.x, (int)(randomRange.x + randomRange.width - shape.x));
@@ -418,6 +419,11 @@ namespace President.Models
                 }
                 if (!collided)
                 {
+                    return result;
+                }
+                if (++attempts > 200)
+                {
+                    new Logger("RectArea").Error("Random Rect Create Failed");
                     return result;
                 }
             }
