@@ -63,7 +63,7 @@ namespace President.Models
 					float leftDistance = x.GetArea().Distance(building.GetArea());
 					float rightDistance = y.GetArea().Distance(building.GetArea());
 
-					return (leftDistance < rightDistance) ? -1 : 0;
+					return leftDistance.CompareTo(rightDistance);
 				});
 
 			var happening = happenings.Select(x => x.happening).ToArray();
