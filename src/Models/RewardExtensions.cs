@@ -34,7 +34,7 @@ namespace President.Models
 		/// </summary>
 		public static Reward mul( this Reward reward, int value )
 		{
-			// Builds a new reward holding only the multiplied value and leaves the input
+			// Builds a new reward holding the multiplied value and the same item or building, and leaves the input
 			// unchanged. Types not listed here, such as staff and picture, give null. Example:
 			// coin 1500 × 3 gives 4500, computed in long.
 			if( reward is CoinReward )
@@ -66,6 +66,7 @@ namespace President.Models
 			{
 				var ret = new BuildingReward();
 				
+				ret.building = ( ( BuildingReward )reward ).building;
 				ret.value = ( XorInt )( ( int )( ( BuildingReward )reward ).value * value );
 				
 				return ret;
@@ -74,6 +75,7 @@ namespace President.Models
 			{
 				var ret = new ItemReward();
 				
+				ret.item = ( ( ItemReward )reward ).item;
 				ret.value = ( XorInt )( ( int )( ( ItemReward )reward ).value * value );
 				
 				return ret;
