@@ -20,7 +20,7 @@ namespace President.Models
         public RewardModel(ItemDef item, int count) :
             base(item.Reference, count)
         {
-            m_rewardType = (int)RewardType.HardCurrency;
+            m_rewardType = (int)RewardType.ITEM;
         }
 
         public RewardModel(RewardType rewardType, int count)
@@ -31,7 +31,7 @@ namespace President.Models
 
         public RewardModel(BuildingDef building, int count)
         {
-            m_rewardType = (int)RewardType.Building;
+            m_rewardType = (int)RewardType.BUILDING;
             m_count = count;
             m_buildingId = building.Reference;
         }
