@@ -12,7 +12,7 @@ namespace President.Models
 			return a.group == b.group;
 		}
 		public int GetHashCode(BuildingNode a) {
-			return a.GetHashCode();
+			return a.group.GetHashCode();
 		}
 	}
 
