@@ -1369,7 +1369,7 @@ public class Session : ILockable {
 			}
 			if (m_otherVisitors != null) {
 				foreach (var visitor in m_otherVisitors) {
-					UnityEngine.Object.Destroy(visitor);
+					UnityEngine.Object.Destroy(visitor.gameObject);
 				}
 				m_otherVisitors.Clear();
 			}
