@@ -74,7 +74,10 @@ namespace President.Models.Skills
             {
                 user.NoneActiveSkill(building);
                 SingletonBehaviour<Main>.Instance.StartCoroutine(Process(targets));
-            }, null);
+            }, () =>
+            {
+                building.PrepareActiveSkill();
+            });
         }
 
         /// <summary>
