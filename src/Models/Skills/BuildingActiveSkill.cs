@@ -157,11 +157,10 @@ namespace President.Models.Skills
 
 		public override void Invoke(UserModel user, BuildingModel building)
 		{
-			if (HasEffect(user, building)){
-				// This enumerates the context again, separately from the one in HasEffect, so the
-				// targets can differ from what was checked. ToList fixes them before the price
-				// check runs the action.
-				var targets = CreateContext(user).Select(x => new TakeHappeningAction.Data(x.second,x.first)).ToList();
+			// ToList fixes the targets once, so the same list is checked here and used by the
+			// action that the price check runs.
+			var targets = CreateContext(user).Select(x => new TakeHappeningAction.Data(x.second,x.first)).ToList();
+			if (targets.Count > 0 && base.HasEffect(user, building)){
 				PriceCheck(user,building,()=>  user.TakeHappening(building,targets, Session.current),building.PrepareActiveSkill);
 			}else{
 				// Needs at least one message. The skill is reset without going through PriceCheck.
