@@ -136,14 +136,15 @@ namespace President.Models.Skills
 				// Seeded from the low 32 bits of the invoke time, so the same use always draws the
 				// same three rewards.
 				var seed = new System.Random((int)model.activeSkillInvokeAt.ToBinary());
-				for (int i = 0; i < CHOOSE_COUNT; ++i)
+				for (int i = 0; i < CHOOSE_COUNT && list.Count > 0; ++i)
 				{
 					var item = list.Choose(seed);
 
-					// In multiplayer a BattlePointReward draw does not fill a slot: the slot is
-					// drawn again and the item stays in the list.
+					// In multiplayer a BattlePointReward draw does not fill a slot: the item is
+					// taken out of the list and the slot is drawn again.
 					if (Session.current.isMulti && item.item is BattlePointReward)
 					{
+						list.Remove(item);
 						i -= 1;
 						continue;
 					}
