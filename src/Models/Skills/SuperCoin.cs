@@ -122,7 +122,7 @@ namespace President.Models.Skills
 			/// <summary>
 			/// 建物Types
 			/// </summary>
-			public List<BuildingTypeDef> buildingTypes { get { return m_buildingTypes.Select(x => x.Value).ToList(); } }
+			public List<BuildingTypeDef> buildingTypes { get { return m_buildingTypes == null ? null : m_buildingTypes.Select(x => x.Value).ToList(); } }
 
 			[SerializableField("buildingIds", "建物IDs")]
 			protected List<Def<BuildingDef>.Ref> m_buildingIds;
@@ -335,7 +335,11 @@ namespace President.Models.Skills
 					// カウントが超えても発動
 					GameUI.Instance.ShowConfirmPanel(descDef.staff.notInvokableMessages[0],
 						() => {
-							user.GetRandomItemSkill(building);
+							PriceCheck(user, building, () => {
+								user.GetRandomItemSkill(building);
+							},
+							() => building.PrepareActiveSkill()
+							);
 						},
 						() => {
 							building.PrepareActiveSkill();
