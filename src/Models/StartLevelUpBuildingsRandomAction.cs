@@ -93,7 +93,7 @@ namespace President.Models
 				SingletonBehaviour<GridInput>.Instance.locker.Lock();
 				GameUI.Instance.LockInput();
 			});
-			BuildingModel experienceBuilding = targets.Choose();
+			BuildingModel experienceBuilding = targets.Where(t => t != null).ToList().Choose();
 
 			// カメラ演出：ランクアップ対象の建物オブジェクトへ移動
 			context.SetCameraMove(
