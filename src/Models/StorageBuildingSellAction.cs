@@ -67,8 +67,9 @@ namespace President.Models
       var param = BuildingParameterDef.Get(def, m_buildingLevel);
       if (this.failed)
       {
-        // Only the buildings go back to storage here.
+        // The buildings go back to storage and the credited coins are taken back.
         user.storageBuildings.Add(param, m_sellCount);
+        user.coin -= param.GetCoin() * m_sellCount;
         currentSession.SetDirty();
       }
       else
