@@ -84,6 +84,10 @@ namespace President.Models
 
 		public void Merge(SupplierEntry other)
 		{
+			if (supplyingValue == other.supplyingValue) {
+				return;
+			}
+
 			// Both the remaining and the original amounts move, so remainingRate stays the
 			// remainder over the pooled capacity.
 			supplyingValue.value += other.supplyingValue.value;
