@@ -70,7 +70,7 @@ namespace  President.Models
 
 			if(MovedDistance > double.Epsilon)
 			{
-				return TimeProvider.time.AddSeconds(TargetDistance / MovedDistance);
+				return m_lastUpdatedAt.AddSeconds((double)TargetDistance / Math.Abs(m_speed));
 			}
 			else
 			{
