@@ -48,8 +48,8 @@ namespace President.Models
 
 		public override string GetDescription()
 		{
-			// GetTargetValue is 1 here, so the message receives 1, not the population limit.
-			return string.Format(GameString.GetString(Message.Common_msg.MISSION_TRIGGER_PEOPLE), GetTargetValue());
+			// GetTargetValue is 1 here, so the message receives the population limit instead.
+			return string.Format(GameString.GetString(Message.Common_msg.MISSION_TRIGGER_PEOPLE), value);
 		}
 
 		public override SpriteRepresentation GetIcon()
