@@ -964,6 +964,11 @@ namespace President.Models
             // In team-buy mode the team's level is used and _level is ignored.
             if (session.areaSetting.buyableByTeam)
             {
+                if (this.GetTeam() == null)
+                {
+                    return true;
+                }
+
                 userLevel = this.GetTeam().level.ToLevel();
             }
             else
