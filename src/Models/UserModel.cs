@@ -208,14 +208,14 @@ namespace President.Models
 		}
 
 		/// <summary>
-		/// Add and Remove pass +1 and -1 here. A theme's key is removed only when its count would
-		/// fall below zero.
+		/// Add and Remove pass +1 and -1 here. A theme's key is removed when its count would
+		/// fall to zero or below.
 		/// </summary>
 		public void Add(BuildingModel model, int add) {
 			var id = model.def.theme.id;
 			int c;
 			m_themeCounts.TryGetValue(id, out c);
-			if (c + add < 0) {
+			if (c + add <= 0) {
 				m_themeCounts.Remove(id);
 			}
 			else {
