@@ -102,10 +102,10 @@ namespace President.Networking
 			}
 			else
 			{
-				// Progress clears the stall timer and allows a new resync request on the next
-				// stall.
+				// Progress restarts the stall timer, or clears it when nothing is left waiting, and
+				// allows a new resync request on the next stall.
 				m_requested = false;
-				m_inconsistentActionAt = null;
+				m_inconsistentActionAt = m_pendingActions.Count > 0 ? DateTime.Now : (DateTime?)null;
 			}
 		}
 
