@@ -345,12 +345,12 @@ namespace President.Networking
             foreach (var action in m_pendingActions.Values.ToArray())
             {
                 // Actions older than inconsistentErrorDuration are handled as if an error reply
-                // had arrived.
+                // had arrived, and what they spent is given back.
                 if (action.createdAt + President.Models.Defs.ConstantsDef.Instance.inconsistentErrorDuration < now)
                 {
                     m_pendingActions.Remove(action.hash);
                     ProcessErrorAction(action, m_session.RetrieveUser(action.executingContext.id));
-                    TryRemoveDiffResources(action);
+                    RollbackResources(action.hash);
                 }
             }
         }
