@@ -237,7 +237,7 @@ namespace President.Networking
 
         public void ProcessOutBounds()
         {
-            while (m_outBounds.Any())
+            while (m_outBounds.Any() && stream != null)
             {
                 stream.Send(m_outBounds.Dequeue());
             }
