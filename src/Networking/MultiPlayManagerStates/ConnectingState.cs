@@ -109,6 +109,7 @@ namespace President.Networking.MultiPlayManagerStates
             }
             else
             {
+                m_stream.Close();
                 this.InvokeAfterCoroutine(StartCoroutine(m_retry.RetryAndWait()), Connect);
             }
         }
