@@ -708,12 +708,12 @@ namespace President
                 {
                     bool possible = false;
                     // When buyouts are made by the user, the strategy is available only if the
-                    // user owns no buyout in progress. Otherwise it needs every available buyout
-                    // supplier to be free of a buyout.
+                    // user owns no buyout in progress. Otherwise it needs at least one available
+                    // buyout supplier that is free of a buyout.
                     if( Session.current.areaSetting.buyoutByUser ){
                         possible = !Session.current.buyouts.Any(x=>x.IsOwned(user));
                     }else{
-                        possible = !(from x in user.buildings.buyoutSuppliers[user]
+                        possible = (from x in user.buildings.buyoutSuppliers[user]
                                     where !Session.current.buyouts.Any(b=>b.IsOwned(x))
                                         && x.available
                                     select x
