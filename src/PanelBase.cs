@@ -150,7 +150,7 @@ public class PanelBase : MonoBehaviour, ILockable
 
 			m_touchStartObjects.Clear();
 		}
-		else if (phase == TouchPhase.Moved || phase == TouchPhase.Stationary)
+		else if (InputManager.touchCount > 0 && (phase == TouchPhase.Moved || phase == TouchPhase.Stationary))
 		{
 			// 押し続ける時間制限をオーバー
             if( Time.frameCount - m_pressedFrame > HoldFrame && HoldFrame > 0 )
