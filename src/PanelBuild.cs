@@ -786,6 +786,11 @@ public class PanelBuild : Panel
             while (!completed) { yield return new ForceYield(); }
         }
 
+        if (this.m_gachaList == null)
+        {
+            yield break;
+        }
+
         var menu = this.m_model.menuCategoryGroups[s_menuIndex];
         var gacha = this.m_gachaList.gachas.FirstOrDefault(g => g.categoryGroupId == menu.id);
 
@@ -854,6 +859,11 @@ public class PanelBuild : Panel
                 completed = true;
             });
             while (!completed) { yield return new ForceYield(); }
+        }
+
+        if (this.m_gachaList == null)
+        {
+            yield break;
         }
 
         // IDの降順にタブを並び替える
@@ -1400,11 +1410,15 @@ public class PanelBuild : Panel
 		Menu(index, () => {
 			return;
 		});
-		// Runs the whole build in this call instead of spreading it over Update frames. The
-		// enumerator is then cleared so Update does not step it again.
-		while (m_buildShowEnum.MoveNext())
-		{ /* empty */ }
-		m_buildShowEnum = null;
+		// Runs the build in this call until it finishes or waits for a server reply. A finished
+		// enumerator is cleared so Update does not step it again; a waiting one is left to Update.
+		while (m_buildShowEnum != null)
+		{
+			if (!m_buildShowEnum.MoveNext())
+				m_buildShowEnum = null;
+			else if (m_buildShowEnum.Current is ForceYield)
+				break;
+		}
     }
 
     public void ShowBuilding(BuildingDef building)
