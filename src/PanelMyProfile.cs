@@ -23,7 +23,7 @@ public class PanelMyProfile : President.BasicPanel {
     {
         if (m_visitor != null)
         {
-            Destroy(m_visitor);
+            Destroy(m_visitor.gameObject);
             m_visitor = null;
         }
 
