@@ -112,8 +112,8 @@ namespace President
 			
 			// Every panel starts off-screen at x 2000, and the Appear methods later slide them to
 			// x 0.
-			m_resultRoot.transform.localPosition = new Vector3(2000, m_rewardRoot.transform.localPosition.y, m_rewardRoot.transform.localPosition.z);
-			m_personalResultRoot.transform.localPosition = new Vector3(2000, m_rewardRoot.transform.localPosition.y, m_rewardRoot.transform.localPosition.z);
+			m_resultRoot.transform.localPosition = new Vector3(2000, m_resultRoot.transform.localPosition.y, m_resultRoot.transform.localPosition.z);
+			m_personalResultRoot.transform.localPosition = new Vector3(2000, m_personalResultRoot.transform.localPosition.y, m_personalResultRoot.transform.localPosition.z);
 			m_rewardRoot.transform.localPosition = new Vector3(2000, m_rewardRoot.transform.localPosition.y, m_rewardRoot.transform.localPosition.z);
 			m_rateRoot.transform.localPosition = new Vector3(2000, m_rateRoot.transform.localPosition.y, m_rateRoot.transform.localPosition.z);
 
