@@ -89,6 +89,7 @@ public class PanelTalk : Panel, ITalkCharacterContainer
 	protected override void OnPanelShowing()
 	{
 		InitData();
+		currentEvent = -1;
 		// The asset path is built from the event number, so 3 loads "Talk/TalkEvent3". The "as"
 		// cast yields null if the asset is missing or of another type.
 		m_EventParam = UnityEngine.Resources.Load("Talk/TalkEvent" + m_TalkEventNo, typeof(TalkEventParam)) as TalkEventParam;
