@@ -203,7 +203,14 @@ public class Scroller : ScrollControl
         }
         else
         {
-            pos.x = DefaultPos;
+            if (Vartical)
+            {
+                pos.y = DefaultPos;
+            }
+            else
+            {
+                pos.x = DefaultPos;
+            }
             ScrollTarget.transform.UpdateLocalPosition(pos);
         }
 
@@ -246,11 +253,22 @@ public class Scroller : ScrollControl
         {
             // Example: horizontal, not centering, collider width 400 at center 0, content 1000,
             // damper 50. That gives m_max -200 and m_min -800, with m_maxD -150 and m_minD -850.
-            m_maxD = (-collider.size.x / 2 + collider.center.x + DamperSize) + (!Centering ? 0 : collider.size.x / 2);
-            m_minD = m_maxD - Mathf.Max(0, scrollsize - collider.size.x) - DamperSize * 2 - (!Centering ? 0 : scrollsize);
+            if (Reverse == false)
+            {
+                m_maxD = (-collider.size.x / 2 + collider.center.x + DamperSize) + (!Centering ? 0 : collider.size.x / 2);
+                m_minD = m_maxD - Mathf.Max(0, scrollsize - collider.size.x) - DamperSize * 2 - (!Centering ? 0 : scrollsize);
 
-            m_max = -collider.size.x / 2 + collider.center.x + (!Centering ? 0 : collider.size.x / 2);
-            m_min = m_max - Mathf.Max(0, scrollsize - collider.size.x) - (!Centering ? 0 : scrollsize);
+                m_max = -collider.size.x / 2 + collider.center.x + (!Centering ? 0 : collider.size.x / 2);
+                m_min = m_max - Mathf.Max(0, scrollsize - collider.size.x) - (!Centering ? 0 : scrollsize);
+            }
+            else
+            {
+                m_minD = (collider.size.x / 2 + collider.center.x - DamperSize) - (!Centering ? 0 : collider.size.x / 2);
+                m_maxD = m_minD + Mathf.Max(0, scrollsize - collider.size.x) + DamperSize * 2 + (!Centering ? 0 : scrollsize);
+
+                m_min = (collider.size.x / 2 + collider.center.x) - (!Centering ? 0 : collider.size.x / 2);
+                m_max = m_min + Mathf.Max(0, scrollsize - collider.size.x) + (!Centering ? 0 : scrollsize);
+            }
         }
     }
 
@@ -420,7 +438,12 @@ public class Scroller : ScrollControl
 
     public override void OnScrollFinish(Vector2 beginPosition, Vector2 position)
     {
-        EndScroll();
+        if (scrolling)
+        {
+            EndScroll();
+        }
+        scrolling = false;
+        m_stopFrame = 0;
     }
 
     public void ScrollToTop()
@@ -584,8 +607,8 @@ public class Scroller : ScrollControl
             ScrollPosition.y :
             ScrollPosition.x;
 
-        // Compares only against m_max, within margin on either side.
-        return Mathf.Abs(len - this.m_max) <= margin;
+        // Compares against the last-item bound (m_max when vertical, m_min when horizontal), within margin on either side.
+        return Mathf.Abs(len - (Vartical ? this.m_max : this.m_min)) <= margin;
     }
 
     // ==============================================================================
