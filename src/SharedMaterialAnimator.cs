@@ -20,8 +20,8 @@ namespace President {
     }
 
     private void LateUpdate() {
-      // The modulo loops the curve, which runs from 0 to its length.
-      Sample(m_curve.Evaluate(Time.time % m_curve.length));
+      // The modulo loops the curve, which runs from 0 to its last key's time.
+      Sample(m_curve.Evaluate(Time.time % m_curve[m_curve.length - 1].time));
     }
 
     private void OnApplicationQuit() {
