@@ -85,7 +85,7 @@ public class Spinner : ScrollControl
 				m_speed = 0;
 			}
 			else {
-				m_speed = m_spinIndex >= m_scrollToIndex ? -ScrollToSpeed * 5 : ScrollToSpeed * 5;
+				m_speed = Mathf.Clamp(((m_scrollToIndex - m_spinIndex) - m_spinValue) / SpeedScale, -ScrollToSpeed * 5, ScrollToSpeed * 5);
 			}
 		}
 	}
