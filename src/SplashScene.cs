@@ -4,7 +4,7 @@ using System.Collections;
 namespace President {
   [ExecuteInEditMode]
   public class SplashSprite : MonoBehaviour {
-    protected void OnStart() {
+    protected void Start() {
       var cam = GetComponentInParent<Camera>();
       var start = cam.ViewportToWorldPoint(new Vector3(0, 0, 99));
       var end = cam.ViewportToWorldPoint(new Vector3(1, 1, 99));
