@@ -204,6 +204,9 @@ namespace President {
       }
       else if (holder != null && holder != AssetHolder.NULL) {
         var tex = holder.asset as Texture2D;
+        if (null == tex) {
+          return;
+        }
         tk2dSpriteCollectionData col = null;
         int count = 0;
 
