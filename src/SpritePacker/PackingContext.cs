@@ -130,6 +130,11 @@ namespace President.SpritePacker {
             .FirstOrDefault();
         } while(slab == null && parent.Expand());
 
+        if (slab == null) {
+          logger.Error("no slab");
+          yield break;
+        }
+
         slabs.Add(slab);
 
         var width = Mathf.Min(sprite.width - i * SlabPacker.SlabWidth, SlabPacker.SlabWidth);
@@ -160,7 +165,7 @@ namespace President.SpritePacker {
       }
 
       // sprite stays null when Process exits early because the holder, its asset, or the texture
-      // is missing.
+      // is missing, or no slab could be found.
       this.sprite = ret;
     }
   }
