@@ -87,8 +87,8 @@ public class Table : MonoBehaviour
 
 		var center = Vector2.zero;
 		if (m_centering && m_list.Count > 1) {
-			center.x = m_elementWidth * (!m_vertical ? m_numColumns - 1 : (m_list.Count - 1 / m_numColumns - 1)) * 0.5f;
-			center.y = m_elementHeight * (!m_vertical ? (m_list.Count - 1 / m_numColumns - 1) : m_numColumns - 1) * 0.5f;
+			center.x = m_elementWidth * (!m_vertical ? m_numColumns - 1 : ((m_list.Count - 1) / m_numColumns)) * 0.5f;
+			center.y = m_elementHeight * (!m_vertical ? ((m_list.Count - 1) / m_numColumns) : m_numColumns - 1) * 0.5f;
 		}
 
 		if (!m_reverse) {
