@@ -61,7 +61,8 @@ public class TextSpeechBox : MonoBehaviour {
 	void OnDisable()
 	{
 		iTween.Stop(gameObject, "speech");
-		SkipSpeech();
+		if (isSpeech)
+			SkipSpeech();
 	}
 
 	/// <summary>
@@ -262,7 +263,7 @@ public class TextSpeechBox : MonoBehaviour {
 		}
 		else
 		{
-			iTween.Stop(gameObject,"speech");
+			iTween.StopByName(gameObject,"speech");
 			targetTextMesh.SetText( Text.ToString());
 			targetAnimeText = Text.ToString();
 		}
