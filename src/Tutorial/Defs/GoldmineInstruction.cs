@@ -22,6 +22,10 @@ namespace President.Tutorial.Defs
 			// The session receives the surprise only inside this callback. Steps that need it
 			// should wait with WaitForCreateGoldmine.
 			create.Request((Error e, SurpriseModel model) => {
+				if (e.hasError) {
+					GameUI.Instance.ShowAlertDialog(e, () => Execute(controller));
+					return;
+				}
 				Session.current.SetSurprize(model);
 			});
         }
