@@ -48,7 +48,7 @@ namespace President.Tutorial.Defs
 
 			var chara = controller.GetCharacter(m_slot);
 
-			chara.motionAnimator.CrossFade(m_body, 0.2f);
+			chara.motionAnimator.CrossFade(m_body, m_duration);
 
 			// A character without an "Expression" layer gets no face change, which is why the
 			// index can be null.
