@@ -29,9 +29,8 @@ namespace President.Tutorial.Defs
 			if(binder != null)
 			{
 				var vm = binder.viewModel as FriendViewModel;
-				// Yields at most one frame, so the step ends after that frame even if loading is
-				// still going on.
-				if(vm.isLoading)
+				// Yields frame by frame until loading has finished.
+				while(vm.isLoading)
 				{
 					yield return 0;
 				}
