@@ -79,7 +79,7 @@ namespace President.UI
 			float length = 0f;
 
             CharacterInfo info;
-			Font font = this.textMesh.font;
+			Font font = textMesh != null ? this.textMesh.font : null;
 			// Without a TextMesh the scale is 10 / 10 = 1.
 			float scale = (textMesh != null ? this.textMesh.characterSize : 10f) / m_calcVariable;
 
@@ -89,7 +89,10 @@ namespace President.UI
 			MarkupText sBuilder = new MarkupText(textMesh != null ? textMesh.text : tk2dTextMesh.text);
 
             var tokens = sBuilder.GetTokens().Where(x => x.length > 0).ToList();
-            foreach(var token in tokens) {
+            if (font == null) {
+                length = tk2dTextMesh.GetMeshDimensionsForString(tk2dTextMesh.text).x;
+            }
+            else foreach(var token in tokens) {
                 // 폰트 의 사이즈 정보를 가져온다.
                 if (font.GetCharacterInfo(token.GetChar(), out info) == false) {
                     Logging.Debug("text.lineMove", string.Format("'{0}' is not contained in font texture.", token.GetChar()));

@@ -38,4 +38,10 @@ public class tk2dTextMesh : MonoBehaviour
 		get { return _anchor; }
 		set { _anchor = value; }
 	}
+
+	/// <summary>The stand-in draws nothing, so its mesh has no size.</summary>
+	public Vector2 GetMeshDimensionsForString(string str)
+	{
+		return Vector2.zero;
+	}
 }
