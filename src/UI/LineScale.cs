@@ -86,6 +86,9 @@ namespace President.UI
 						// 폰트 의 사이즈 정보를 가져온다.
 						CharacterInfo info;
 						if (textMesh.font.GetCharacterInfo(token.GetChar(), out info, textMesh.fontSize, textMesh.fontStyle) == false) {
+							textMesh.font.RequestCharactersInTexture(token.GetChar().ToString(), textMesh.fontSize, textMesh.fontStyle);
+						}
+						if (textMesh.font.GetCharacterInfo(token.GetChar(), out info, textMesh.fontSize, textMesh.fontStyle) == false) {
 							Logging.Debug("text.linebreak", string.Format("'{0}' is not contained in font texture.", token.GetChar()));
 						}
 
