@@ -127,7 +127,7 @@ namespace	President.ViewModels
 					return;
 				}
 			}
-			if (deliveryCount < deliveryNeedCount) {
+			if (deliveryCount < deliveryNeedCount && !isDeliveried) {
 				deliveryCount ++;
 			}
 			SetDirty();
