@@ -180,7 +180,7 @@ namespace President.ViewModels
             if (viewModel.deliveryCount == viewModel.num - viewModel.deliveriedCount) 
             { 
                 // 현재 선택 아이템 변경.
-                selectedItem.isSelect = false;
+                if (selectedItem != null) selectedItem.isSelect = false;
 				selectedItem = m_needPrice.Where(x => !x.isDeliveried && x != viewModel).FirstOrDefault();
 				if(selectedItem != null) selectedItem.isSelect = true;
 			}
@@ -428,7 +428,7 @@ namespace President.ViewModels
 			}
 
 			// Capped at the remaining need.
-			if (deliveryCount < deliveryNeedCount) deliveryCount++;
+			if (deliveryCount < deliveryNeedCount && !isDeliveried) deliveryCount++;
 			SetDirty();
 		}
 
