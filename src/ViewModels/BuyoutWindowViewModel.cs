@@ -108,7 +108,7 @@ namespace President.ViewModels
 		{
 			get
 			{
-				return m_user.buildings.buyoutSuppliers[m_user].FirstOrDefault();
+				return branchList.ElementAtOrDefault(selectBranchNumber);
 			}
 		}
 
