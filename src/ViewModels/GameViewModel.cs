@@ -973,7 +973,7 @@ namespace President.ViewModels
 			if (President.Models.Session.current.multi == null)
 				return;
 
-			if (Session.current.multi.option.endAt > TimeProvider.time)
+			if (Session.current.multi.option == null || Session.current.multi.option.endAt > TimeProvider.time)
 			{
 				SetDirty();
 				return;
