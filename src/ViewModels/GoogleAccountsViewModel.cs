@@ -34,8 +34,12 @@ namespace President.ViewModels
             get
             {
                 // Re-queries on every enumeration and replaces m_accounts, so accountListOpened
-                // follows the latest result; the query must not return null here.
+                // follows the latest result; a null result yields no items.
                 m_accounts = Native.Instance.getGoogleAccounts();
+                if (m_accounts == null)
+                {
+                    yield break;
+                }
                 foreach (var account in m_accounts)
                 {
                     yield return new GoogleAccountViewModel(account, this);
