@@ -101,9 +101,9 @@ namespace President.ViewModels
         {
             get
             {
-                // Yields every skill from the offset to the end. With 7 skills, offset 5 yields
+                // Yields a page of up to five skills from the offset. With 7 skills, offset 5 yields
                 // the last two.
-                for( int i = m_skillOffset; i < m_skills.Count; ++i )
+                for( int i = m_skillOffset; i < Math.Min( m_skillOffset + 5, m_skills.Count ); ++i )
                 {
                     yield return m_skills[i];
                 }
