@@ -108,5 +108,24 @@ namespace President.Tests.Unit
 			Assert.True(SocialJobTests.Taps("wait 100\ntap Input Form\nwait 10\ntext Hello\n",
 				() => Networking.FriendSocialManager.Instance.friendMessageLog.viewModel.messages.Any(x => x.massage == "Hello")), "no chat line");
 		}
+
+		/// <summary>
+		/// A chat line typed with a newline is sent as Enter, with no exception on that frame.
+		/// </summary>
+		[Fact]
+		public void AChatLineEndedByANewlineIsSentWithNoException()
+		{
+			var alice = m_social.NewPlayer("Alice");
+			m_social.NewPlayer("Bob");
+			Assert.True(SocialJobTests.Taps("tap OnPeopleRanking\nwait 300\ntap OnPlayerInfo\nwait 100\ntap OnTravel\nwait 100\ntap Input Form\nwait 10\n",
+				() => Models.Session.current.self.id == alice && typeof(FriendMessageLog).GetField("m_keyboard", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Networking.FriendSocialManager.Instance.friendMessageLog) != null),
+				"no keyboard: " + Scenes.CurrentMainState());
+			var errors = new System.Collections.Generic.List<string>();
+			Application.RegisterLogCallback((condition, stackTrace, type) => { if (condition.Contains("Exception")) errors.Add(condition); });
+			UnityEngine.Input.SetKeyboard("Hello" + Environment.NewLine, false, false);
+			Assert.True(SocialJobTests.Taps("wait 10\n", () => Networking.FriendSocialManager.Instance.friendMessageLog.viewModel.messages.Any(x => x.massage == "Hello")), "no chat line");
+			Application.RegisterLogCallback(null);
+			Assert.Empty(errors);
+		}
 	}
 }
