@@ -33,8 +33,10 @@ namespace President.Models {
         /// </summary>
         /// <returns></returns>
         public override bool ExecuteImpl(UserModel user) {
-            // There is no null check; PrepareImpl has already locked the same building.
             var building = GetValue(user.buildings);
+            if (building == null) {
+                return false;
+            }
             using ( user.buildings.Modify(building, true) ) {
                 building.Breakdown(time, m_abilityHash);
             }
