@@ -79,10 +79,8 @@ namespace President.Models
 
 		public void Delivery( PriceModel price )
 		{
-			// One delivery adds coin or gold, never both. Gold is counted only when price.coin is
-			// zero or less.
 			if( price.coin > 0 ) { m_deliveredCoin += price.coin;	}
-			else if( price.gold > 0 ) { m_deliveredGold += price.gold;}
+			if( price.gold > 0 ) { m_deliveredGold += price.gold;}
 
 			if( price.point > 0 ) { m_deliveredPoint += price.point; }
 
