@@ -207,8 +207,7 @@ namespace President.Models
         }
 
         /// <summary>
-        /// Adds one payment to the delivered totals. Coin and gold are exclusive here: gold is
-        /// added only when the price has no positive coin, while point and items are always added.
+        /// Adds one payment to the delivered totals, counting only positive amounts.
         /// </summary>
         public void Delivery(PriceModel price)
         {
@@ -216,7 +215,7 @@ namespace President.Models
             {
                 m_deliveredCoin += price.coin;
             }
-            else if (price.gold > new XorInt(0))
+            if (price.gold > new XorInt(0))
             {
                 m_deliveredGold += price.gold;
             }
