@@ -333,7 +333,7 @@ namespace President.ViewModels
             public int Compare(BuildingModel max, BuildingModel next)
             {
                 var c = max.level.CompareTo(next.level);
-                return (c <= 0) ? max.GetCurrentPeople().CompareTo(next.GetCurrentPeople()) : c;
+                return (c == 0) ? max.GetCurrentPeople().CompareTo(next.GetCurrentPeople()) : c;
             }
         }
     }
