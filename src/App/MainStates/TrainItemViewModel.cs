@@ -104,7 +104,7 @@ namespace President.App.MainStates
 		{
 			get 
 			{ 
-				return m_def.passiveSkills.Select(p => p.description).ToList(); 
+				return (m_def.passiveSkills ?? new List<TrainPassiveSkill>()).Select(p => p.description).ToList(); 
 			}
 		}
 
@@ -119,7 +119,7 @@ namespace President.App.MainStates
 			{ 
 				for (int i = 0; i < 10; i++)
 				{
-					yield return m_def.passiveSkills.Count > i;
+					yield return m_def.passiveSkills != null && m_def.passiveSkills.Count > i;
 				}
 			}
 		}
