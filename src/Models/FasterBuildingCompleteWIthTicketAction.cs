@@ -90,15 +90,6 @@ namespace President.Models{
 							user.Execute(x);				
 						}
 					}
-					
-					if(true)
-					{
-						var eventpanel = Session.current.LotteryEventPanel();
-						foreach( var x in eventpanel.NotNull() )
-						{
-							user.Execute(x);	
-						}
-					}
 				}
 			}
 			
