@@ -53,13 +53,13 @@ namespace President.Models
             var buildingList = new List<BuildingModel>();
             
             // Hashes no longer found in the matching collection are dropped without error.
-            var generatingBuildingList = Session.current.user.buildings.generatingBuildings.GetAll().Where(s => m_generateBuildingHashList.Contains(s.hash)).ToList();
-            var producingBuildingList  = Session.current.user.buildings.producingBuildings.GetAll().Where(s => m_productBuildingHashList.Contains(s.hash)).ToList();
+            var generatingBuildingList = user.buildings.generatingBuildings.GetAll().Where(s => m_generateBuildingHashList.Contains(s.hash)).ToList();
+            var producingBuildingList  = user.buildings.producingBuildings.GetAll().Where(s => m_productBuildingHashList.Contains(s.hash)).ToList();
             buildingList.AddRange(generatingBuildingList);
             buildingList.AddRange(producingBuildingList);
 
             // Fishing buildings are matched against every building, not a sub-collection.
-            var fishingBuildingList = Session.current.user.buildings.Where(s => m_fishingBuildingHashList.Contains(s.hash)).ToList();
+            var fishingBuildingList = user.buildings.Where(s => m_fishingBuildingHashList.Contains(s.hash)).ToList();
             buildingList.AddRange(fishingBuildingList);
 
 
