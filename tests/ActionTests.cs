@@ -212,6 +212,26 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void ALaboDeliveryOfCoinAndGoldCountsBoth()
+		{
+			var building = Build(SHOP, 0, 0);
+			var labo = ObjSerializer.Deserialize<BuildingLaboModel>(new DeserializationRoot(new Dictionary<string, object>
+			{
+				{ "laboId", 1 }, { "buildingId", SHOP }, { "level", 1 }, { "needCoin", 10 }, { "needGold", 5 }, { "needPoint", 0 },
+				{ "needItems", new List<object>() }, { "isCompleted", false }, { "deliveredCoin", 0 }, { "deliveredGold", 0 },
+				{ "deliveredPoint", 0 }, { "deliveredItems", new List<object>() },
+			}));
+
+			// As user.LaboDelivery (DevelopLaboDeliveryActionExtensions) does it.
+			user.Execute(new DevelopLaboDeliveryAction(new PriceModel(10, 5, 0), labo, building));
+			m_sender.Flush();
+
+			AssertNoErrors();
+			Assert.Equal(5, labo.deliveredGold);
+			Assert.True(labo.isDeliveried);
+		}
+
+		[Fact]
 		public void MovingPutsTheBuildingAtTheNewPosition()
 		{
 			var building = Build(SHOP, 0, 0);
