@@ -362,5 +362,20 @@ namespace President.Tests.Unit
 			Assert.False(factory.HasProductItem());
 			Assert.Equal(items + (int)product.count, user.items.GetCount(product.item));
 		}
+
+		[Fact]
+		public void AProductDueWithItsResultsFinishesThoughOneQueuedAfterItHasNone()
+		{
+			var factory = Build(FACTORY, 0, 0);
+			var product = Def<BuildingProductItemDef>.Get(PRODUCT_WITHOUT_MATERIALS);
+			factory.StartProduct(user, product.Reference);
+			// The server's results for it arrive (as Product_upgrade carries them); then a second
+			// product is queued, whose results come later.
+			var results = new Dictionary<string, object> { { "productItemId", product.id }, { "upgradeItems", new List<object>() } };
+			factory.UpdateProduct(new List<ProductUpgradeItemModel> { (ProductUpgradeItemModel)ObjSerializer.Deserialize(typeof(ProductUpgradeItemModel), new DeserializationRoot(results)) });
+			factory.StartProduct(user, product.Reference);
+			AdvanceTime(product.time);
+			Assert.True(factory.productItem.isCompletedItem(factory, 0), "the first product is not finished");
+		}
 	}
 }
