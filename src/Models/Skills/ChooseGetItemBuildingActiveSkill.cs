@@ -85,7 +85,7 @@ namespace President.Models.Skills
                 // The seed comes from the activation time, so the same activation always draws the
                 // same three items, for example when the panel is reopened.
                 var random = new System.Random((Int32)model.activeSkillInvokeAt.ToBinary());
-                for(int i = 0; i < CHOOSE_COUNT; i++)
+                for(int i = 0; i < CHOOSE_COUNT && list.Count > 0; i++)
                 {
                     var item = list.Choose(random);
                     retList.Add(item);
