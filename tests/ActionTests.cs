@@ -296,6 +296,26 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void ARefusedSellGivesBackTheBuildingAndTakesBackItsCoin()
+		{
+			var building = Build(SHOP, 0, 0);
+			var param = building.buildingParam;
+			user.Execute(new StorageBuildingAddAction(building));
+			m_sender.Flush();
+			var stored = user.storageBuildings.First(x => ((IHasBuildingParameter)x).buildingParam == param);
+			var coin = user.coin;
+
+			// The server refuses the sell.
+			var sell = user.Execute(new StorageBuildingSellAction(stored, 1));
+			m_sender.DiscardAll();
+			sell.FailSync();
+
+			Assert.True(sell.finished && sell.failed);
+			Assert.Equal(1, user.storageBuildings.Count(param));
+			Assert.Equal(coin, user.coin);
+		}
+
+		[Fact]
 		public void AProductionFinishesAfterItsTime()
 		{
 			// A factory stands still while it lacks electricity or water: a power plant and a
