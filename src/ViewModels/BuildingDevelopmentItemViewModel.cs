@@ -193,7 +193,7 @@ namespace President.ViewModels
 			// undelivered part. This part is excluded by reference because its delivered count is
 			// not yet updated here. The selection ends up null when no other part remains.
 			if( viewModel.deliveryCount == viewModel.num - viewModel.deliveriedCount){
-				selectedItem.isSelect = false;
+				if( selectedItem != null) selectedItem.isSelect = false;
 				selectedItem = m_needPrice.Where(x => { return (!x.isDeliveried && (x != viewModel)); }).FirstOrDefault();
 				if( selectedItem != null){
 					selectedItem.isSelect = true;
