@@ -277,7 +277,7 @@ namespace President.ViewModels
 			// selection moves to another price that still needs deliveries.
 			if (viewModel.deliveryCount == viewModel.num - viewModel.deliveriedCount)
 			{
-				this.selectedItem.isSelect = false;
+				if (this.selectedItem != null) this.selectedItem.isSelect = false;
 				// The delivered counts on the labo only change after OnLaboDelivery runs below, so
 				// the price just filled still reads as undelivered here and has to be excluded by
 				// reference. The result is null when every other price is already delivered.
@@ -436,10 +436,11 @@ namespace President.ViewModels
 		{
 			// Plus is allowed when the user holds more than the current count, or the count has
 			// reached the need, or the price is fully delivered. Each press still stops at
-			// deliveryNeedCount. The alert shows only when holdings run out below the need.
+			// deliveryNeedCount, and adds nothing to a fully delivered price. The alert shows only
+			// when holdings run out below the need.
 			if ((this.haveNum && this.deliveryCount < this.userNum) || (this.deliveryCount >= this.deliveryNeedCount) || this.isDeliveried)
 			{
-				if (this.deliveryCount < this.deliveryNeedCount)
+				if (this.deliveryCount < this.deliveryNeedCount && !this.isDeliveried)
 				{
 					this.deliveryCount++;
 				}
