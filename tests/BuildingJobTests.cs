@@ -154,6 +154,18 @@ namespace President.Tests.Unit
 			Assert.Equal(1, ((BuildingModel)Find("BUILDING_SHOP").model).completeRemodelCount);
 		}
 
+		[Fact]
+		public void ARemodelsPriceIsDeliveredWithNoPriceSelected()
+		{
+			Opens("STORE_GROUP_COMMERCE", "BUILDING_SHOP", "Remodel", "BuildingRemodelState");
+			var remodel = Bound<ViewModels.BuildingRemodelViewModel>().remodelList.Single();
+			Send(remodel, "OnSelect");
+			var coin = remodel.needPrice.Single();
+			Send(coin, "OnSlideMove", 1f);
+			Send(coin, "OnDelivery");
+			Assert.Equal(40, (long)Session.current.user.coin);
+		}
+
 		/// <summary>A house built, its level-up closed, and the row's storage button putting it into storage.</summary>
 		static void StoreAHouse()
 		{
@@ -388,6 +400,22 @@ namespace President.Tests.Unit
 			Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(AlertMessage)).Cast<AlertMessage>(), x => x.GetComponent<UnityEngine.TextMesh>().text == GameString.GetString(Message.Common_msg.INSUFFICIENT_ITEM_TITLE));
 		}
 	
+		[Fact]
+		public void ADevelopmentsPriceDeliveredInFullTakesNoMoreOnPlus()
+		{
+			Opens("STORE_GROUP_PRODUCTION", "BUILDING_DEVELOP_LABO", "BuildingDevelopment", "BuildingDevelopmentState");
+			var panel = Bound<ViewModels.PanelStorage.PanelBuildingDevelopmentViewModel>();
+			UnityEngine.Engine.RunUntil(() => Session.current.isDevelopBuildongsLoaded && Session.current.isLabosLoaded, 300);
+			Send(panel.GetItemView().Cast<ViewModels.PanelStorage.BuildingDevViewModel>().First(), "OnSelect");
+			Send(panel, "OnDevInfo");
+			var coin = Bound<ViewModels.BuildingDevelopmentInfoViewModel>().selectDevelopment.needPrice.Single();
+			Send(coin, "OnSelect");
+			Send(coin, "OnSlideMove", 1f);
+			Send(coin, "OnDelivery");
+			Send(coin, "OnPlus");
+			Assert.Equal(0, coin.deliveryCount);
+		}
+
 		[Fact]
 		public void AParkRanksUpToAnApartment()
 		{
