@@ -19,6 +19,7 @@ namespace President.Binders
         protected MobDef m_mobDef;
         protected string m_animation;
         protected GameObject m_mob = null;
+        private int m_loadId = 0;
         #endregion
         
         #region Methods
@@ -70,8 +71,12 @@ namespace President.Binders
         {
             AssetLocation location = AssetLocation.PrefabBundle("MapCharacter", def.fileName);
             AssetRequester requester = new AssetRequester();
+            int loadId = ++m_loadId;
             requester.OnUpdateHolder += (holder) => 
             {
+                // Only the most recent request may replace the model.
+                if (loadId != m_loadId)
+                    return;
                 if (holder.asset == null)
                     return;
                 
