@@ -231,5 +231,13 @@ namespace President.Tests.Unit
 			Assert.True(CityJobTests.Go("wait 100\ntap okButton\n", () => Scenes.CurrentMainState() == "InGameState"), "not closed: " + Scenes.CurrentMainState());
 			Assert.Single(player.presents);
 		}
+
+		[Fact]
+		public void AShareByFacebookShowsItsDialogWhoseOkClosesTheScreen()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME + "tap OnCamera\nwait 60\ntap OnFacebook\n", () => Showing("GeneralAlertPanel")
+				&& PanelManager.Instance.GetPanel("GeneralAlertPanel").GetComponentsInChildren<UnityEngine.TextMesh>(true).Any(x => x.text == GameString.GetString(Message.Common_msg.SHARE_POST_PRESENT))), "no dialog: " + Scenes.CurrentMainState());
+			Assert.True(CityJobTests.Go("wait 100\ntap okButton\n", () => Scenes.CurrentMainState() == "InGameState"), "not closed: " + Scenes.CurrentMainState());
+		}
 	}
 }
