@@ -53,7 +53,7 @@ namespace President.ViewModels
 
         public IEnumerable<ViewModel> GetChildren()
         {
-            return m_items.Cast<ViewModel>();
+            return m_items == null ? Enumerable.Empty<ViewModel>() : m_items.Cast<ViewModel>();
         }
 
         public override void Dispose()
