@@ -20,6 +20,7 @@ namespace President.ViewModels
 
     private float m_zoom;
     private bool m_cleared;
+    private bool m_opening;
 
     public MobMissionMessageViewModel(MobMissionMessageModel model, Mob mob) : base(model, mob)
     {
@@ -65,6 +66,10 @@ namespace President.ViewModels
       if (!(bool)GridFacade.Instance.features[FeatureType.COLLECT_MOB]) {
         return;
       }
+      if (m_opening) {
+        return;
+      }
+      m_opening = true;
       MobController.I.Emit(m_mob.GetComponent<Mob>(), MobController.MobEvent.Type.OPEN_BALLOON);
 
       var gridCamera = GridCamera.Instance;
@@ -89,6 +94,7 @@ namespace President.ViewModels
         isClose = true;
       }
       base.OnClose();
+      m_opening = false;
       if (isClose) {
         // Runs after the base has emitted CLOSE_BALLOON for this mob.
         MobController.Instance.RemoveMob(m_mob);
