@@ -144,10 +144,16 @@ namespace President.ViewModels
         {
             if (OnFetchStart != null) OnFetchStart();
             var request = new NpcList(multiId);
-            // The callback ignores error and reads npclist directly, so it relies on npclist being
-            // non-null whenever it runs.
+            // When no npclist arrives the missions are left as they are and the fetch is still
+            // reported complete.
             request.Request((error, npclist) =>
             {
+                if (npclist == null)
+                {
+                    Debug.Log("Failed to retrieve npc list." + error);
+                    if (OnFetchComplete != null) OnFetchComplete();
+                    return;
+                }
                 Debug.Log("Retrieved npc list with success." + npclist.npcs.Count());
                 m_missions.Clear();
                 // Replaces the list object rather than filling it, so any caller still holding the
