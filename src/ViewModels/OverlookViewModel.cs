@@ -122,6 +122,7 @@ namespace President.ViewModels
 
 		public override void Dispose()
 		{
+			m_user.OnEvent -= HandleEvent;
 		}
 	}
 
