@@ -124,7 +124,7 @@ namespace President.ViewModels.PanelStorage
 		protected bool isLaboMaxLabel(){
 			// The workshop is at maximum once its level reaches the highest level found among the
 			// development buildings.
-			if (m_labo.level >= GetLaboMaxLabel ()) {
+			if (m_labo == null || m_labo.level >= GetLaboMaxLabel ()) {
 				return true;
 			}
 
