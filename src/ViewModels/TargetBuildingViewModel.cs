@@ -85,7 +85,7 @@ namespace President.ViewModels
 		/// <summary>
 		/// デッキ登録判定
 		/// </summary>
-		public bool isSetDeck { get { return IsSetDeck( m_parent.selectDeckIndex ); } }
+		public bool isSetDeck { get { return m_parent != null && IsSetDeck( m_parent.selectDeckIndex ); } }
 
 		/// <summary>
 		/// 選択しているか
