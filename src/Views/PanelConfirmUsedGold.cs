@@ -26,6 +26,7 @@ namespace President.Views {
             // first price.
             if(countUp)
             {
+                m_remainingTime -= TimeSpan.FromSeconds(Time.deltaTime);
                 if(m_remainingTime > TimeSpan.Zero)
                 {
                     SetRemainingTime();
