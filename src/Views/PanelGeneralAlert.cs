@@ -75,9 +75,12 @@ namespace President.Views
 
             // The background only grows. For example, text 40 units taller than at start turns a
             // 200-high background into 240, while shorter text keeps 200.
-            slicedBg.dimensions = new Vector2(
-                Mathf.Max(defaultBGSize.x, defaultBGSize.x + textSizeDelta.x),
-                Mathf.Max(defaultBGSize.y, defaultBGSize.y + textSizeDelta.y));
+            if (slicedBg != null)
+            {
+                slicedBg.dimensions = new Vector2(
+                    Mathf.Max(defaultBGSize.x, defaultBGSize.x + textSizeDelta.x),
+                    Mathf.Max(defaultBGSize.y, defaultBGSize.y + textSizeDelta.y));
+            }
 
             // The OK button moves down by half the extra text height, so 40 taller moves it 20
             // down. It never moves above its start.
