@@ -294,6 +294,8 @@ namespace President.ViewModels
                     else if (this.m_condition is HasNotBrokenCondition || this.m_condition is HasBrokenCondition)
                     {
                         var cond = this.m_condition as HasNotBrokenCondition;
+                        if (cond == null)
+                            return null;
                         return cond.GetTarget(this.m_mission.parent.user);
                     }
                     return null;
