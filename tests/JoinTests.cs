@@ -86,17 +86,23 @@ namespace President.Tests.Unit
 			Assert.IsType<Grid.GridViewer>(Grid.GridFacade.Instance.GetCurrentState());
 		}
 
-		[Fact]
-		public void AMissionMobsBalloonHoldsTheCityUntilTheMobLeaves()
+		// A friend's event mission walks out of a building in a new player's city, as Base.FriendEvent sends it.
+		static Grid.Mob MissionMob()
 		{
 			Assert.True(StartTests.Play(StartTests.NAME, InCity), "no InGameState: " + Scenes.CurrentMainState());
-			// A friend's event mission walks out of a building, as Base.FriendEvent sends it.
 			var mission = new DummyMissionModel(Def<Models.Defs.MissionDef>.GetAll().First(), 0);
 			mission.parent = new Missions();
 			MobController.Instance.AddMob(new List<Models.Defs.MobDef> { Def<Models.Defs.MobDef>.Get(1) }, Session.current.user.buildings.First(), mission);
 			Grid.Mob mob = null;
 			UnityEngine.Engine.RunUntil(() => (mob = MobController.Instance.mobs.FirstOrDefault(x => x.mission != null && x.charactor != null)) != null, 300);
 			Assert.NotNull(mob);
+			return mob;
+		}
+
+		[Fact]
+		public void AMissionMobsBalloonHoldsTheCityUntilTheMobLeaves()
+		{
+			var mob = MissionMob();
 
 			// Its balloon is tapped.
 			mob.mission.OnBalloon();
@@ -106,6 +112,26 @@ namespace President.Tests.Unit
 			MobController.Instance.RemoveMob(mob, true);
 			UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState", 100);
 			Assert.Equal("InGameState", Scenes.CurrentMainState());
+		}
+
+		[Fact]
+		public void AMissionMobsBalloonTappedTwiceGivesBackThePlayersZoomOnClosing()
+		{
+			var mob = MissionMob();
+			var zoom = Grid.GridCamera.Instance.zoomValue;
+
+			// Its balloon is tapped again while the camera still zooms in to the mob.
+			mob.mission.OnBalloon();
+			UnityEngine.Engine.RunFrames(5);
+			Assert.True(mob.mission.showBalloon);
+			mob.mission.OnBalloon();
+			UnityEngine.Engine.RunUntil(() => mob.mission.showDetail, 100);
+			Assert.True(mob.mission.showDetail, "the balloon did not open");
+
+			// Closing zooms the camera back to where the player had it.
+			mob.mission.OnClose();
+			UnityEngine.Engine.RunFrames(60);
+			Assert.Equal(zoom, Grid.GridCamera.Instance.zoomValue, 3);
 		}
 
 		[Fact]
