@@ -85,6 +85,20 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void AnOpponentListThatFailsStillEndsItsFetch()
+		{
+			// The practice panel's opponent list, asked for a tournament the server does not hold
+			// (as once the practice has ended), comes back with an error and no list; the fetch
+			// still ends, which is what releases the panel's and the connecting locks.
+			Assert.True(Play(StartTests.NAME, JoinTests.InCity), "no city: " + Scenes.CurrentMainState());
+			var viewModel = new ViewModels.NpcPanelViewModel();
+			var complete = false;
+			viewModel.OnFetchComplete += () => complete = true;
+			viewModel.FetchNpcs(0);
+			Assert.True(Engine.RunUntil(() => complete, 300), "the fetch never ends");
+		}
+
+		[Fact]
 		public void AHouseCompletedInABattleDrawsAnEventPanelAndTheComputersAttackersHitTheHeadOffice()
 		{
 			// A house completed in the battle starts one of the login's event panels (the
