@@ -4,7 +4,7 @@ using System.Linq;
 namespace President.Models
 {
 	/// <summary>
-	/// Members of the user model that its callers use besides those in UserModel.2.cs.
+	/// Members of the user model that its callers use besides those in UserModel.Core.cs.
 	/// </summary>
 	public partial class UserModel
 	{
