@@ -217,7 +217,7 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// The storage's convert (job 13): a stored house's convert panel converts none at a count of
+		/// The storage's convert: a stored house's convert panel converts none at a count of
 		/// 0, and at 1 (its confirm's OK) turns it into its convert item, a brick.
 		/// </summary>
 		[Fact]
@@ -235,7 +235,7 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// The storage's sale (job 13): of the five woods bought in the shop, chosen in the sell menu,
+		/// The storage's sale: of the five woods bought in the shop, chosen in the sell menu,
 		/// a count of none sells none and a count of two sells two for their sale coin, as the server keeps;
 		/// the other three sold, the next login holds no wood.
 		/// </summary>

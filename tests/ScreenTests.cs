@@ -217,7 +217,7 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
-		/// The share by Twitter (job 45): the day's first share puts the day's reward into the present
+		/// The share by Twitter: the day's first share puts the day's reward into the present
 		/// box and its dialog says so; the second puts none in, and its dialog says it was posted.
 		/// </summary>
 		[Fact]
