@@ -261,7 +261,7 @@ namespace President.Server
 					}
 					var teams = ((List<object>)TeamResult(played, played.players[0])["teams"]).Cast<Dictionary<string, object>>().ToList();
 					var won = Convert.ToInt64(teams[team - 1]["population"]) > Convert.ToInt64(teams[2 - team]["population"]);
-					Trees.User(user)["coin"] = held - coin + (won ? (long)(coin * played.players.Count / ((List<object>)teams[team - 1]["players"]).Count) : 0);
+					Trees.User(user)["coin"] = held - coin + (won ? coin * played.players.Count / ((List<object>)teams[team - 1]["players"]).Count : 0);
 					answer.data = null;
 					return true;
 				}
@@ -389,7 +389,7 @@ namespace President.Server
 			return new Dictionary<string, object>
 			{
 				{ "multi", match.tournament },
-				{ "users", match.players.Select(x => (object)MatchingUser(x)).ToList() },
+				{ "users", match.players.Select(x => MatchingUser(x)).ToList() },
 				{ "interval", Convert.ToInt32(match.tournament["standbyTime"]) },
 			};
 		}

@@ -385,7 +385,7 @@ namespace President.Server
 					var moved = m_cities.MoveArea(user, Convert.ToInt32(Param(parameters, "areaId", 0)), Convert.ToString(Param(parameters, "buildingHash", null)));
 					answer.data = path == "/users/move-area"
 						? new Dictionary<string, object> { { "success", moved ? 1 : 0 }, { "reason", moved ? string.Empty : "the area cannot be entered" } }
-						: (object)new Dictionary<string, object> { { "user", Trees.User(user) } };
+						: new Dictionary<string, object> { { "user", Trees.User(user) } };
 					if (!moved)
 					{
 						answer.Fail(1, "the area cannot be entered");
