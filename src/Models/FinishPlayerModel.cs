@@ -29,7 +29,7 @@ namespace President.Models
             m_id = user.id;
             m_name = user.name;
             m_passport = user.passport;
-            m_people = (long)user.population.currentPeople;
+            m_people = user.population.currentPeople;
         }
 
         public int id { get { return m_id; } }

@@ -77,7 +77,7 @@ namespace President.ViewModels
 		/// <summary>
 		/// The amount of the price's main money: gold when it costs gold, else coin.
 		/// </summary>
-		public long cost { get { return isGoldCost ? (long)(int)price.gold : (long)price.coin; } }
+		public long cost { get { return isGoldCost ? (int)price.gold : (long)price.coin; } }
 
 		public PayableResult payableResult { get { return m_user.IsPayable(price); } }
 
