@@ -1743,7 +1743,7 @@ namespace President.Models
 			{
 				return;
 			}
-			if (VersionContext.IsCompatibleWith(102))
+			if (VersionContext.IsCompatibleWith(App.VersionNumber.FixProductItemInsufficient))
 			{
 				// The time production stood still moves into the stored start, so the record can
 				// begin again from zero.
@@ -1818,7 +1818,7 @@ namespace President.Models
 			{
 				return;
 			}
-			if (VersionContext.IsCompatibleWith(102))
+			if (VersionContext.IsCompatibleWith(App.VersionNumber.FixProductItemInsufficient))
 			{
 				startedAt -= GetCollectedAtOffset();
 			}
