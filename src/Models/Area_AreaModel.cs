@@ -158,7 +158,7 @@ namespace President.Models
         {
             m_userId = user.id;
             // Copies the user's current population; used by CreateResult to list visitable users.
-            m_people = (long)user.population.currentPeople;
+            m_people = user.population.currentPeople;
         }
         #endregion
 

@@ -46,7 +46,7 @@ namespace President.Models {
 
                 // Remaining hp is clamped at zero, so overkill damage cannot yield more than the
                 // coins still in the building.
-                var damagedHp  = Math.Max((double) building.hp - (double) m_damage ,0d);
+                var damagedHp  = Math.Max(building.hp - (double) m_damage ,0d);
                 var hp1Collectables =
                     (int) (max * damagedHp /
                            building.buildingParam.hp);

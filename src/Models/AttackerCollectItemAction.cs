@@ -58,7 +58,7 @@ namespace President.Models {
                 // アイテムの数の回収倍率
                 var hp2Collectables = (int)(maxCount * (double)building.hp / building.buildingParam.hp);
                 
-                var damageHp = Math.Max((double) building.hp - (double) m_damage, 0d);
+                var damageHp = Math.Max(building.hp - (double) m_damage, 0d);
                 var hp1Collectables = (int) (maxCount * damageHp / building.buildingParam.hp);
                 m_count      = Mathi.Max(hp2Collectables - hp1Collectables, 0);
             }

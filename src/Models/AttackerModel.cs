@@ -554,7 +554,7 @@ namespace President.Models
 
             // Distinct makes each building appear once even when several positions in the rect map
             // to it.
-            return buildings.Map((IEnumerable<Vector2>)area).Distinct();
+            return buildings.Map(area).Distinct();
         }
 
         /// <summary>

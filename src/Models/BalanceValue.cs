@@ -23,7 +23,7 @@ namespace President.Models
 		/// the level's values, e.g. increasePerSec 50 at level 100 gives business 0.5.
 		/// </summary>
 		public BalanceValue(President.Models.Defs.LevelDef level, int population, int increasePerSec, int environment)
-			: this ( 1,  (float)increasePerSec / (float)level.increasePerSec, (float)environment / (float)level.environment) { }
+			: this ( 1,  increasePerSec / (float)level.increasePerSec, environment / (float)level.environment) { }
 
 		public float population {get; private set;}
 		public float business {get; private set;}

@@ -70,9 +70,9 @@ namespace President.Models
             }
             else if (model.CanGetPromotion(user))
             {
-                return (long)1;
+                return 1;
             }
-            return (long)0;
+            return 0;
         }
     }
 }

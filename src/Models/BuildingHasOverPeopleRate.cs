@@ -66,7 +66,7 @@ namespace President.Models
             {
                 return 0;
             }
-            return (long)1;
+            return 1;
         }
     }
 }

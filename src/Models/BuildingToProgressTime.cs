@@ -78,9 +78,9 @@ namespace President.Models
         {
             if (TimeProvider.time <= model.completedAt + this.time)
             {
-                return (long)1;
+                return 1;
             }
-            return (long)0;
+            return 0;
         }
     }
 }

@@ -951,7 +951,7 @@ namespace President.Models {
 			// AND mode the first miss fails. In OR mode one match is enough, and an empty limiter
 			// list fails in OR mode but passes in AND mode.
 			if (limitCustom) {
-				Vector2 range = (sources.First() as IBuildingModel).GetEffectRange();
+				Vector2 range = sources.First().GetEffectRange();
 				var els = Map(area.GetExpandedArea((int)range.x, (int)range.y)).Distinct().ToList();
 				bool available = false;
 				foreach (var limiter in features.limiter.buildings) {
@@ -978,7 +978,7 @@ namespace President.Models {
 		}
 
 		public BuildingModel GetAt(int x, int y) {
-			return GetAt(new Vector2((float)x, (float)y));
+			return GetAt(new Vector2(x, y));
 		}
 
 		public BuildingModel GetAt(Vector2 pos) {

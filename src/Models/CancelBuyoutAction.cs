@@ -115,7 +115,7 @@ namespace President.Models {
             // The area setting decides which cancel type is sent. Both share the same execution.
             var action = !Session.current.areaSetting.buyoutByUser ?
                 new CancelBuyoutAction(user.buildings , model , user) :
-                new CancelBuyoutByUserAction(user.buildings , model , user) as CancelBuyoutAction;
+                new CancelBuyoutByUserAction(user.buildings , model , user);
             return user.Execute(action);
         }
     }

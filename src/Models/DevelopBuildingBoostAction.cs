@@ -25,7 +25,7 @@ namespace President.Models
         public DevelopBuildingBoostWithGoldAction(DevelopBuildingModel model, BuildingModel building)
             : base(building)
         {
-            m_developId = (long)model.developId;
+            m_developId = model.developId;
             // The gold is priced from the remaining time when the action is built, not when it
             // runs, and that fixed amount is what gets serialized.
             m_gold = PriceModel.TimeBoostGold(model.remainingTime).gold;
@@ -84,7 +84,7 @@ namespace President.Models
         public DevelopBuildingBoostWithTicketAction(DevelopBuildingModel model, BuildingModel building, List<ItemModel> items)
             : base(building)
         {
-            m_developId = (long)model.developId;
+            m_developId = model.developId;
             // The caller's list is kept and serialized as the tickets used; the same list is paid
             // in ExecuteImpl.
             m_items = items;

@@ -29,7 +29,7 @@ namespace President.Models
         public DevelopBuildingDeliveryAction(PriceModel price, DevelopBuildingModel model, BuildingModel building)
         {
             m_price = price;
-            m_developId = (long)model.developId;
+            m_developId = model.developId;
             m_model = model;
             m_hash = building.hash;
         }

@@ -19,7 +19,7 @@ namespace President.Models
         public DevelopBuildingDevelopCompleteAction(DevelopBuildingModel model, BuildingModel building)
             : base(building)
         {
-            m_developId = (long)model.developId;
+            m_developId = model.developId;
             m_model = model;
             m_hash = building.hash;
         }

@@ -24,7 +24,7 @@ namespace President.Models
 		public DevelopBuildingDevelopStartAction(DevelopBuildingModel model, BuildingModel building)
             : base(building)
 		{
-			m_developId = (long)model.developId;
+			m_developId = model.developId;
 			m_model = model;
 			m_hash = building.hash;
 		}

@@ -135,7 +135,7 @@ namespace President.Models
 		#region IEnumerable implementation
 		public IEnumerator<FishingModel> GetEnumerator ()
 		{
-			return m_elements.GetEnumerator () as IEnumerator<FishingModel>;
+			return m_elements.GetEnumerator ();
 		}
 		#endregion
 	}

@@ -40,7 +40,7 @@ namespace President.Models {
 					// holding 95 adds 5, and the reward reports 5.
 					if( currentSession.isMulti == true )
 					{
-						item = (ItemModel)new ItemModel( m_item.item, ((int)(user.items.capacity - (int)user.items.GetCount())));
+						item = new ItemModel( m_item.item, user.items.capacity - user.items.GetCount());
 						user.items.Add(m_item.item, ((UInt32)user.items.capacity - (UInt32)user.items.GetCount()) );
 					}
 					else
@@ -48,17 +48,17 @@ namespace President.Models {
 					{
 						// Outside multiplayer nothing is added. The notice count rises and the
 						// reward still shows the full amount.
-						item = (ItemModel)new ItemModel( m_item.item, m_item.Count);
+						item = new ItemModel( m_item.item, m_item.Count);
 						user.notice++;
 					}
 				}
 				else
 				{
-					item = (ItemModel)new ItemModel( m_item.item, m_item.count);
+					item = new ItemModel( m_item.item, m_item.count);
 					user.items.Add( m_item.item, (UInt32)m_item.count );
 				}
 
-				rewards.Add((Reward)new ItemReward{ item = item.item, value = (XorInt)item.count });
+				rewards.Add(new ItemReward{ item = item.item, value = (XorInt)item.count });
 
 
 				// !addable tells the star effect that the item did not fit in full.

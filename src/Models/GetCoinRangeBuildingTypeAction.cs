@@ -72,7 +72,7 @@ namespace President.Models {
 				user.GetFee(this.coin, 1);},null);
 			context.time = skill.skillParam.time;
 			context.coinReward = new CoinReward() {
-				value = (XorLong)(long)(int)(long)coin.coin
+				value = (XorLong)(int)(long)coin.coin
 			};
 			
 			user.Emit(UserModel.EventType.SKILL_INVOKE, context);

@@ -63,7 +63,7 @@ namespace President.Models
 			// Halves the owner's name colour alpha, so an opaque 1.0 becomes 0.5.
 			color.a *= 0.5f;
 			Vector2 pos = new Vector2(m_x, m_y);
-			Vector2 shape = IBuildingModelExtensions.GetRotatedShape((IHasBuildingDef)m_building.Value, m_rot);
+			Vector2 shape = IBuildingModelExtensions.GetRotatedShape(m_building.Value, m_rot);
 
 			// The source building may be gone from the session by now. The marker is then
 			// registered with a null source building.

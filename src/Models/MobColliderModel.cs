@@ -26,25 +26,25 @@ namespace President.Models
       {
         IDeserializationRoot node = null;
         node = dic.Push(__m_centerX);
-        m_centerX = (float)node.floatValue;
+        m_centerX = node.floatValue;
         dic.Pop();
       }
       {
         IDeserializationRoot node = null;
         node = dic.Push(__m_centerY);
-        m_centerY = (float)node.floatValue;
+        m_centerY = node.floatValue;
         dic.Pop();
       }
       {
         IDeserializationRoot node = null;
         node = dic.Push(__m_sizeX);
-        m_sizeX = (float)node.floatValue;
+        m_sizeX = node.floatValue;
         dic.Pop();
       }
       {
         IDeserializationRoot node = null;
         node = dic.Push(__m_sizeY);
-        m_sizeY = (float)node.floatValue;
+        m_sizeY = node.floatValue;
         dic.Pop();
       }
     }

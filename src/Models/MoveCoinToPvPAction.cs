@@ -23,7 +23,7 @@ namespace President.Models {
             var o = GetValue(user.buildings);
             // m_coin becomes the first price component, widened to long, with the other two zero,
             // charged at factor 1.
-            user.GetFee(new PriceModel((long)m_coin, 0, 0), 1F);
+            user.GetFee(new PriceModel(m_coin, 0, 0), 1F);
             return true;
         }
     }

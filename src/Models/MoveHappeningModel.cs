@@ -199,7 +199,7 @@ namespace President.Models
 
 			old_pos = new Vector2((int)true_pos.x, (int)true_pos.y);
 
-			if ((Vector2)new Vector2(m_happeningStatus.x, m_happeningStatus.y) != old_pos)
+			if (new Vector2(m_happeningStatus.x, m_happeningStatus.y) != old_pos)
 			{
 			}
 		}

@@ -188,7 +188,7 @@ namespace President.Models
         public StaffDef supportStaff { get { return happeningStatus.supportStaff; } }
 
         public Locker locker { get { return m_locker; } }
-        public float currentHpPercentage { get { return (float)hp / (float)param.hp * 100f; } }
+        public float currentHpPercentage { get { return hp / (float)param.hp * 100f; } }
 
         public bool isCompletable
         {

@@ -163,7 +163,7 @@ namespace President.Models
             get
             {
                 // Stored as a percentage. For example, 150 becomes 1.5 and 0 becomes 0.
-                return ((float) this.m_modelScale) / 100f;
+                return this.m_modelScale / 100f;
             }
         }
 

@@ -40,7 +40,7 @@ namespace President.Models
 		{
 			// For example, 30 people in a capacity of 120 gives 25. A capacity of zero gives
 			// Infinity or NaN, and neither passes under.
-			var rate = ((float)user.population.currentPeople / (float)user.population.peopleCapacity) * 100;
+			var rate = (user.population.currentPeople / (float)user.population.peopleCapacity) * 100;
 			// under is checked first. When over is also set, the rate must lie strictly between
 			// the two bounds.
 			if ((int)m_under != -1) {
@@ -60,7 +60,7 @@ namespace President.Models
 			} else if ((int)m_equal != -1) {
         // The rate must equal the target exactly, so only a whole-number rate can match.
         return (user.population.peopleCapacity != 0
-                && (long)user.population.currentPeople * 100 == (long)(int)m_equal * (long)user.population.peopleCapacity) ? 1 : 0;
+                && user.population.currentPeople * 100 == (int)m_equal * user.population.peopleCapacity) ? 1 : 0;
       }
 
 			return 0;

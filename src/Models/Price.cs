@@ -263,7 +263,7 @@ namespace President.Models
 		{
 			if (items == null) { return null; }
 			// Rounds up, unlike Div: 7 divided by 2 gives 4 here and 3 in Div.
-			return items.Select(x => new ItemModel(x.item, UnityEngine.Mathf.CeilToInt((float)x.count / (float)value))).ToList();
+			return items.Select(x => new ItemModel(x.item, UnityEngine.Mathf.CeilToInt(x.count / (float)value))).ToList();
 		}
 	}
 }

@@ -39,7 +39,7 @@ namespace President.Models {
 		public float rate {
 			get {
 				// Zero when nothing is supplied, so there is no division by zero.
-				return total != 0 ? (float)current / (float)total : 0;
+				return total != 0 ? current / (float)total : 0;
 			}
 		}
 		public bool insufficient {get; private set;}
@@ -156,7 +156,7 @@ namespace President.Models {
 								continue;
 							}
 
-							var sentry = stack.supplier as SupplierEntry;
+							var sentry = stack.supplier;
 							sentry.Supply (stack, at);
 						}
 					}

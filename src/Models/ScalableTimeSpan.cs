@@ -155,7 +155,7 @@ namespace President.Models {
 			// Compares scaled values, so the result depends on the scale in effect at the time of
 			// the call.
 			if( o is TimeSpan ){
-				var myObj = ( TimeSpan )timeSpan;
+				var myObj = timeSpan;
 				return myObj.Equals( o );
 			} else if( o is ScalableTimeSpan ){
 				return timeSpan.Equals( ( o as ScalableTimeSpan ).timeSpan );

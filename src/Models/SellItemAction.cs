@@ -36,7 +36,7 @@ namespace President.Models
         context.items.Sub(m_itemId.Value, (uint)m_sellCount);
         // Total price is saleCoin times count, e.g. 30 coins for each of 4 items gives 120. The
         // other two amounts are 0.
-        var totalPrice = new PriceModel((long)(itemModel.Item.saleCoin * m_sellCount), 0, 0);
+        var totalPrice = new PriceModel(itemModel.Item.saleCoin * m_sellCount, 0, 0);
         context.GetFee(totalPrice, 1);
       }
 

@@ -41,7 +41,7 @@ namespace President.Models
 		{
 			get
 			{
-				return (float)supplyingValue.value / (float)supplyingValue.originalValue;
+				return supplyingValue.value / (float)supplyingValue.originalValue;
 			}
 		}
 

@@ -160,7 +160,7 @@ namespace  President.Models
 
 		public static int GetFlagCount(Users.Ref hasTeamId)
 		{
-			var team = Session.current.teams.Get((IHasTeamId)hasTeamId);
+			var team = Session.current.teams.Get(hasTeamId);
 			if (team == null)
 			{
 				return -1;

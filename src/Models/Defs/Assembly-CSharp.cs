@@ -245,7 +245,7 @@ public abstract class BuildingActiveSkill
 		public Vector2 shape {
 			get {
 				int shape = this.m_shape;
-				return new Vector2((float)shape, (float)shape);
+				return new Vector2(shape, shape);
 			}
 		}
 
@@ -292,7 +292,7 @@ public class BuildingActiveSkillParamDef : Def<BuildingActiveSkillParamDef>, ISt
 
 	long ILevelable.GetTargetValue()
 	{
-		return (long)this.level;
+		return this.level;
 	}
 
 	/// <summary>

@@ -227,7 +227,7 @@ namespace President.Models.Defs
 				dic.Pop();
 			}
 			if (dic.TryPush(__m_targetingMultiplier)) {
-				m_targetingMultiplier = (float)dic.floatValue;
+				m_targetingMultiplier = dic.floatValue;
 				dic.Pop();
 			}
 			if (dic.TryPush(__m_attackDamageObjectName)) {
@@ -235,7 +235,7 @@ namespace President.Models.Defs
 				dic.Pop();
 			}
 			if (dic.TryPush(__m_searchRange)) {
-				m_searchRange = (float)dic.floatValue;
+				m_searchRange = dic.floatValue;
 				dic.Pop();
 			}
 
@@ -294,7 +294,7 @@ namespace President.Models.Defs
 		{
 			// Uses TimeSpan.TotalSeconds, the whole interval including fractions: an interval
 			// of 1 minute 30 seconds divides by 90.
-			var dps = (float)attackDamage / (float)attackInterval.TotalSeconds;
+			var dps = attackDamage / (float)attackInterval.TotalSeconds;
 			// Rounds to the nearest half: damage 25 every 2 seconds is 12.5 per second, doubled to
 			// 25, rounded to 25, halved back to 12.5; 10 every 3 seconds is 3.333, doubled 6.667,
 			// rounded 7, giving 3.5.

@@ -445,7 +445,7 @@ namespace President.Models.Defs
 	public PriceModel price {
 			get {
 				// Only the coin component of the price is filled; the other two are 0.
-				return new PriceModel ((long)GetTemporary ().GetCoin (), 0, 0);
+				return new PriceModel (GetTemporary ().GetCoin (), 0, 0);
 			}
 		}
 
@@ -764,7 +764,7 @@ namespace President.Models.Defs
 
 		public int buyableLimit {
 			get {
-				return LevelBuildingGroupDef.GetBuyableNum ((IHasBuildingDef)this, Session.current.user.level);
+				return LevelBuildingGroupDef.GetBuyableNum (this, Session.current.user.level);
 			}
 		}
 		

@@ -79,7 +79,7 @@ namespace President.Models.Defs
 
 		[SerializableField("hp", "アタッカーの攻撃に対するHP")]
 		[TemporaryOptional]
-		protected XorInt m_hp = (int)100;
+		protected XorInt m_hp = 100;
 
 		[SerializableField("levelUpItems", "建設、レベルアップ、ランクアップにかかるアイテム")]
 		protected List<ItemModel> m_levelUpItems;
@@ -339,7 +339,7 @@ namespace President.Models.Defs
 							for (var i = 0; i < count; i++)
 							{
 								_dataRoot.Push(i);
-								var val = (int)_dataRoot.intValue;
+								var val = _dataRoot.intValue;
 								_dataRoot.Pop();
 								m_activatedObjects.Add(val);
 							}

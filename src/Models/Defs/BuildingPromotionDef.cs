@@ -341,7 +341,7 @@ namespace President.Models.Defs
             foreach (var m in m_combines)
             {
                 // Each condition offset is measured from the triggering building's position.
-                var o = buildings.GetAt(pos + (Vector2)m.pos);
+                var o = buildings.GetAt(pos + m.pos);
                 if (o == null)
                 {
                     return false;

@@ -96,12 +96,12 @@ namespace President.Models.Defs
             node = dic.Push(__m_category);
             // A missing or null category gives a null reference. Otherwise the id is wrapped in an
             // XorInt built with ctx.
-            m_category = (node != null && !node.isNull) ? (Def<StoreCategoryDef>.Ref)new Def<StoreCategoryDef>.Ref(new President.XorInt(System.Convert.ToInt32(node.intValue), ctx)) : null;
+            m_category = (node != null && !node.isNull) ? new Def<StoreCategoryDef>.Ref(new President.XorInt(System.Convert.ToInt32(node.intValue), ctx)) : null;
             dic.Pop();
             node = dic.Push(__m_requiredLevel);
             // Read the same way as the category, so the required level can be null when levelId is
             // absent or null.
-            m_requiredLevel = (node != null && !node.isNull) ? (Def<LevelDef>.Ref)new Def<LevelDef>.Ref(new President.XorInt(System.Convert.ToInt32(node.intValue), ctx)) : null;
+            m_requiredLevel = (node != null && !node.isNull) ? new Def<LevelDef>.Ref(new President.XorInt(System.Convert.ToInt32(node.intValue), ctx)) : null;
             dic.Pop();
             node = dic.Push(__m_coin);
             // Coin and point are read with Push, unlike gold, which stays at its default when the

@@ -43,7 +43,7 @@ namespace President.Models.Defs
             President.IDeserializationRoot node = null;
             node = dic.Push(__m_item);
             // Null when itemId is absent or null. The item getter dereferences this reference.
-            m_item = (node != null && !node.isNull) ? (Def<President.Models.Defs.ItemDef>.Ref)new Def<President.Models.Defs.ItemDef>.Ref(new President.XorInt(System.Convert.ToInt32(node.intValue), ctx)) : null;
+            m_item = (node != null && !node.isNull) ? new Def<President.Models.Defs.ItemDef>.Ref(new President.XorInt(System.Convert.ToInt32(node.intValue), ctx)) : null;
             dic.Pop();
             node = dic.Push(__m_leadChara);
             m_leadChara = node.isString ? node.stringValue : (string)President.ObjSerializer.DeserializeImpl(ctx, typeof(string), node);

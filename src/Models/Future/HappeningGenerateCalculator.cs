@@ -76,7 +76,7 @@ namespace President.Models.Future
         {
             Session session = m_session;
             int num = session.buildings.Where(x => x.user.id != 0).Select(x => x.GetArea().Count).Sum();
-            int num2 = Mathf.CeilToInt((float)num * session.happeningCoefficient);
+            int num2 = Mathf.CeilToInt(num * session.happeningCoefficient);
             num2 = ((num2 <= session.happeningMaxNum) ? num2 : session.happeningMaxNum);
             return session.happenings.buildingHappenings.Count >= num2;
         }

@@ -259,7 +259,7 @@ namespace President.Models.Npc
 
 				foreach (var area in areas.Get(shape, buildable))
 				{
-					var pos = new Vector2((float)area.x, (float)area.y);
+					var pos = new Vector2(area.x, area.y);
 					yield return new BuildingPlacing
 					{
 						building = buildingParam,
@@ -317,7 +317,7 @@ namespace President.Models.Npc
 			}
 
 			// Example: 12 buildings over a 48-cell inviolable area gives 0.25.
-			return (float)buildingOfAreaCount.Count / (float)GetInvolableArea().Count;
+			return buildingOfAreaCount.Count / (float)GetInvolableArea().Count;
 		}
 
 		public virtual NpcAction Take()

@@ -24,7 +24,7 @@ namespace President.Models.Skills
         private static IEnumerable<BuildingModel> GetTargets(UserModel user)
         {
             // Walks a copied list, so changes to the team collection do not break enumeration.
-            foreach (var b in ((IEnumerable<BuildingModel>)user.buildings.teamBuildings[user]).ToList())
+            foreach (var b in user.buildings.teamBuildings[user].ToList())
             {
                 if (b.IsLocked() || !b.available)
                 {

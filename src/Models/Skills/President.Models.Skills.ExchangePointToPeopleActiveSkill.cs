@@ -61,7 +61,7 @@ namespace President.Models.Skills
 					long value = m_skillParam.value;
 					for (int i = 0; i < ability.ShotCount(model); i++)
 					{
-						value = (long)((double)value * (double)m_skillParam.peopleCoefficient);
+						value = (long)(value * (double)m_skillParam.peopleCoefficient);
 					}
 					return value;
 				}

@@ -52,7 +52,7 @@ namespace President.Models.Skills
     {
       get
       {
-        return (BuildingPassiveSkill.SkillParam) this.m_skillParam;
+        return this.m_skillParam;
       }
     }
 
@@ -63,10 +63,10 @@ namespace President.Models.Skills
         // Each offset is shifted by pos, so a station placed at (10, 5) turns the offset (1, 0)
         // into (11, 5). The flag picks which authored list is used; no rotation maths is done
         // here.
-        IEnumerable<Vector2> vector2s = this.m_skillParam.rotated.Select<Vector2, Vector2>((Func<Vector2, Vector2>) (s => s + pos));
+        IEnumerable<Vector2> vector2s = this.m_skillParam.rotated.Select<Vector2, Vector2>(s => s + pos);
         return vector2s;
       }
-      IEnumerable<Vector2> vector2s1 = this.m_skillParam.normal.Select<Vector2, Vector2>((Func<Vector2, Vector2>) (s => s + pos));
+      IEnumerable<Vector2> vector2s1 = this.m_skillParam.normal.Select<Vector2, Vector2>(s => s + pos);
       return vector2s1;
     }
 
@@ -77,10 +77,10 @@ namespace President.Models.Skills
     {
       if (rotation)
       {
-        IEnumerable<Vector2> vector2s = this.m_skillParam.rotatedConnects.Select<Vector2, Vector2>((Func<Vector2, Vector2>) (s => s + pos));
+        IEnumerable<Vector2> vector2s = this.m_skillParam.rotatedConnects.Select<Vector2, Vector2>(s => s + pos);
         return vector2s;
       }
-      IEnumerable<Vector2> vector2s1 = this.m_skillParam.connects.Select<Vector2, Vector2>((Func<Vector2, Vector2>) (s => s + pos));
+      IEnumerable<Vector2> vector2s1 = this.m_skillParam.connects.Select<Vector2, Vector2>(s => s + pos);
       return vector2s1;
     }
 
@@ -108,7 +108,7 @@ namespace President.Models.Skills
         {
           // Builds a new list on every access, so callers should cache the result rather than read
           // it inside loops. Edits to the returned list never reach the stored data.
-          return this.m_normal.Select<int[], Vector2>((Func<int[], Vector2>) (s => new Vector2((float) s[0], (float) s[1]))).ToList<Vector2>();
+          return this.m_normal.Select<int[], Vector2>(s => new Vector2(s[0], s[1])).ToList<Vector2>();
         }
       }
 
@@ -116,7 +116,7 @@ namespace President.Models.Skills
       {
         get
         {
-          return this.m_rotated.Select<int[], Vector2>((Func<int[], Vector2>) (s => new Vector2((float) s[0], (float) s[1]))).ToList<Vector2>();
+          return this.m_rotated.Select<int[], Vector2>(s => new Vector2(s[0], s[1])).ToList<Vector2>();
         }
       }
 
@@ -124,7 +124,7 @@ namespace President.Models.Skills
       {
         get
         {
-          return this.m_connects.Select<int[], Vector2>((Func<int[], Vector2>) (s => new Vector2((float) s[0], (float) s[1]))).ToList<Vector2>();
+          return this.m_connects.Select<int[], Vector2>(s => new Vector2(s[0], s[1])).ToList<Vector2>();
         }
       }
 
@@ -132,7 +132,7 @@ namespace President.Models.Skills
       {
         get
         {
-          return this.m_rotatedConnects.Select<int[], Vector2>((Func<int[], Vector2>) (s => new Vector2((float) s[0], (float) s[1]))).ToList<Vector2>();
+          return this.m_rotatedConnects.Select<int[], Vector2>(s => new Vector2(s[0], s[1])).ToList<Vector2>();
         }
       }
 
@@ -176,7 +176,7 @@ namespace President.Models.Skills
     {
       get
       {
-        return (BuildingPassiveSkill.SkillParam) this.m_skillParam;
+        return this.m_skillParam;
       }
     }
 
@@ -275,7 +275,7 @@ namespace President.Models.Skills
     {
       get
       {
-        return (BuildingPassiveSkill.SkillParam) this.m_skillParam;
+        return this.m_skillParam;
       }
     }
 

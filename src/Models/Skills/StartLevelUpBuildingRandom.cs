@@ -70,7 +70,7 @@ namespace President.Models.Skills
         /// </summary>
         public override bool HasEffect(UserModel user, BuildingModel building)
         {    
-			var skillCost = new PriceModel((long)skillParam.needCoin, 0, 0);
+			var skillCost = new PriceModel(skillParam.needCoin, 0, 0);
 			var hasMoney = user.IsPayable(skillCost);
 			if (!hasMoney) {
 				return false;
@@ -83,7 +83,7 @@ namespace President.Models.Skills
         public override void Invoke(UserModel user, BuildingModel building)
         {			
 			// Invoke checks payment itself rather than relying on an earlier HasEffect result.
-			var skillCost = new PriceModel((long)skillParam.needCoin, 0, 0);
+			var skillCost = new PriceModel(skillParam.needCoin, 0, 0);
 			var hasMoney = user.IsPayable(skillCost);
 			if (!hasMoney) {
 				GameUI.Instance.ShowInsufficient (hasMoney);

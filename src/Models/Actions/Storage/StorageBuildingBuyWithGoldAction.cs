@@ -27,7 +27,7 @@ namespace President.Models.Actions.Storage
       {
         // Only the gold amount in the price is nonzero.
         PriceModel price = new PriceModel(0, m_gold, 0);
-        ((IHasMoney)context).Pay(price);
+        context.Pay(price);
       }
       return true;
   }
