@@ -87,7 +87,7 @@ namespace President.ViewModels
                 }
                 var base_point = Session.current.self.rating.def.upPoint - Session.current.self.rating.def.downPoint;
                 var cur_point = Session.current.self.rating.point - Session.current.self.rating.def.downPoint;
-                return (float)cur_point / (float)base_point;
+                return cur_point / (float)base_point;
             }
         }
 

@@ -104,7 +104,7 @@ namespace President.ViewModels
             get
             {
                 // With zero stored buildings the float division gives NaN rather than throwing.
-                return (float)convertCount / (float)buildingCount;
+                return convertCount / (float)buildingCount;
             }
         }
 

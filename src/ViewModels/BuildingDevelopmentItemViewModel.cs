@@ -83,10 +83,10 @@ namespace President.ViewModels
 		public float currentDeliveryCount {
 			// Sums each part's delivered fraction, so every part counts equally regardless of its
 			// amount. For example, coin 50/100 plus item 3/3 gives 1.5 out of 2.
-			get { return m_needPrice.Sum(x => (float)x.deliveriedCount / (float)x.num); }
+			get { return m_needPrice.Sum(x => x.deliveriedCount / (float)x.num); }
 		}
 		public float totalDeliveryCount {
-			get { return (float)m_needPrice.Count(); }
+			get { return m_needPrice.Count(); }
 		}
 		public string currentDeliveryPercent {
 			// The fraction is floored, so 1.5 of 2 shows "75%", and 99.9% shows 99 until every

@@ -114,7 +114,7 @@ namespace President.ViewModels
 		{
 			// Each price adds its own filled fraction from 0 to 1. For example, coins 50/100 plus
 			// an item at 3/3 gives 1.5.
-			get { return (float)this.m_needPrice.Sum(x => (float)x.deliveriedCount / (float)x.num); }
+			get { return (float)this.m_needPrice.Sum(x => x.deliveriedCount / (float)x.num); }
 		}
 		public float totalDeliveryCount
 		{
@@ -428,7 +428,7 @@ namespace President.ViewModels
 
 		public int deliveryEffectCount { get; private set; }
 
-		public float sellCountRatio { get { return (float)this.deliveryCount / (float)this.deliveryNeedCount; } }
+		public float sellCountRatio { get { return this.deliveryCount / (float)this.deliveryNeedCount; } }
 
 
 

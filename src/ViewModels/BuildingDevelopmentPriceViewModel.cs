@@ -113,7 +113,7 @@ namespace	President.ViewModels
 		}
 		public float sellCountRatio {
 			get {
-				return (float)this.deliveryCount / (float)this.deliveryNeedCount;
+				return this.deliveryCount / (float)this.deliveryNeedCount;
 			}
 		}
 		private void _OnPlus(){

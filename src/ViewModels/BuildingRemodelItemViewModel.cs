@@ -129,7 +129,7 @@ namespace President.ViewModels
 			{
 				// Sums each entry's delivered fraction. For two entries, one fully delivered and
 				// one at 5 of 10, this gives 1.5.
-				return (float)m_needPrice.Select(x => (float)x.deliveriedCount / (float)x.num).Sum();
+				return (float)m_needPrice.Select(x => x.deliveriedCount / (float)x.num).Sum();
 			}
         }
 
@@ -408,7 +408,7 @@ namespace President.ViewModels
 			get
             {
 				// For a pending 2 of a remaining 3 this is about 0.67.
-				return (float)(deliveryCount) / (float)(deliveryNeedCount);
+				return deliveryCount / (float)(deliveryNeedCount);
 			}
 		}
 

@@ -58,7 +58,7 @@ namespace President.ViewModels
 
         public void OnVisit( UserViewModel user)
 		{
-            IHasCompatibleVersion targetUser = user as IHasCompatibleVersion;
+            IHasCompatibleVersion targetUser = user;
             // Users that don't implement IHasCompatibleVersion are visited without any version
             // check.
             if (targetUser != null && VersionContext.IsApplicationCompatibleWith(targetUser.compatibleVersion) == false)

@@ -283,7 +283,7 @@ namespace President.ViewModels
 		/// </summary>
 		public long people
 		{
-			get { return (int) Mathf.Ceil((float) m_user.population.peopleCapacity); }
+			get { return (int) Mathf.Ceil(m_user.population.peopleCapacity); }
 		}
 
 		public string currentRank
@@ -325,7 +325,7 @@ namespace President.ViewModels
 		{
 			get
 			{
-				float num = (float) (currentPeople - m_user.level.people);
+				float num = currentPeople - m_user.level.people;
 				num = Mathf.Clamp(num, 0, currentLevelRequire);
 				return (int) num;
 			}
@@ -581,7 +581,7 @@ namespace President.ViewModels
 					return 0f;
 				int maxPoint = Session.current.self.rating.def.upPoint - Session.current.self.rating.def.downPoint;
 				int currentPoint = Session.current.self.rating.point - Session.current.self.rating.def.downPoint;
-				return ((float) currentPoint) / ((float) maxPoint);
+				return currentPoint / ((float) maxPoint);
 			}
 		}
 
@@ -1161,7 +1161,7 @@ namespace President.ViewModels
 			{
 				double totalMin = Session.current.user.area.increaseTime.TotalMinutes;
 				if (totalMin <= 0) return 0;
-				int incCoin = (int) Math.Round((double)Session.current.user.area.maxCoin/totalMin);
+				int incCoin = (int) Math.Round(Session.current.user.area.maxCoin/totalMin);
 				return incCoin;
 			}
 		}
@@ -1255,7 +1255,7 @@ namespace President.ViewModels
 		{
 			get
 			{
-				return string.Format(GameString.GetString(Message.Common_msg.BUILDING_INFO_REMAIN_FORMAT), Mathf.RoundToInt((float) this.curWater).ToString("N0"));
+				return string.Format(GameString.GetString(Message.Common_msg.BUILDING_INFO_REMAIN_FORMAT), Mathf.RoundToInt(this.curWater).ToString("N0"));
 			}
 		}
 
@@ -1273,7 +1273,7 @@ namespace President.ViewModels
 		{
 			get
 			{
-				return string.Format(GameString.GetString(Message.Common_msg.BUILDING_INFO_REMAIN_FORMAT), Mathf.RoundToInt((float) this.curElectricity).ToString("N0"));
+				return string.Format(GameString.GetString(Message.Common_msg.BUILDING_INFO_REMAIN_FORMAT), Mathf.RoundToInt(this.curElectricity).ToString("N0"));
 			}
 		}
 

@@ -173,7 +173,7 @@ namespace President.ViewModels
 			if( m_session != null ) m_session.OnEvent -= HandleSessionEvent;
 			if( m_hunt != null ) m_hunt.OnEvent -= HandleHuntEvent;
 			// The cast uses Unity's equality, so a destroyed handler counts as null.
-			if( (UnityEngine.Object)m_huntEffect != null )
+			if( m_huntEffect != null )
 			{
 				m_huntEffect.OnEvent -= HandleEffectEvent;
 			}

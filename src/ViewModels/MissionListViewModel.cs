@@ -181,7 +181,7 @@ namespace President.ViewModels
             get
             {
                 // Opening straight into a mission's detail shifts the view 700 units to the left.
-                return new Vector3((float)((!this.isFirstViewDetail) ? 0 : -700), 0f, 0f);
+                return new Vector3((!this.isFirstViewDetail) ? 0 : -700, 0f, 0f);
             }
         }
 

@@ -124,7 +124,7 @@ namespace President.ViewModels
         public float itemProgress       { get { return needItemLists.Select(x => x.currentCount).Sum();} }
         public float maxItemProgress    { get { return needItemLists.Select(x => x.maxCount).Sum();} }
         public long currentCoin         { get { return m_user.coin; } }
-        public long needCoin            { get { return (long)m_upgradeDef.needCoin; } }
+        public long needCoin            { get { return m_upgradeDef.needCoin; } }
 
         public string needTime
         {

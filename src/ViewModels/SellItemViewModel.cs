@@ -51,7 +51,7 @@ namespace President.ViewModels
 		{
 			get
 			{
-				return !selectItem ? 0 : (float)sellCount / (float)num;
+				return !selectItem ? 0 : sellCount / (float)num;
 			}
 		}
 		public string itemName

@@ -38,7 +38,7 @@ namespace President.ViewModels
                     foreach (var model in m_price.items)
                     {
                         if (model.count != 0)
-                            yield return new ShootingResourceElementViewModel(NumericValueFormatter.FormatNumericSeparatorForGameUI((object) model.count), model.item.icon, model.count > 0
+                            yield return new ShootingResourceElementViewModel(NumericValueFormatter.FormatNumericSeparatorForGameUI(model.count), model.item.icon, model.count > 0
                     ? Color.white
                     : Color.red);
                     }

@@ -36,7 +36,7 @@ namespace President.Views {
 		{
 			// The keyboard is added at runtime to the input text's object and limited to
 			// COMMENT_LENGTH_MAX (28) characters.
-			m_keyboard = ((Component)m_inputText).gameObject.AddComponent<Keyboard>();
+			m_keyboard = m_inputText.gameObject.AddComponent<Keyboard>();
 			m_keyboard.info = new Keyboard.OpenInfo();
 			m_keyboard.info.text_length_max = COMMENT_LENGTH_MAX;
 
@@ -61,7 +61,7 @@ namespace President.Views {
                 return;
             }
 
-            ((ILockable)this).Lock();
+            this.Lock();
             // The indicator is released first in the callback, on success and on error alike.
             ConnectingView.Instance.Acquire();
             var request = new Models.Apis.SetComment(m_comment);
@@ -76,7 +76,7 @@ namespace President.Views {
                     if (this.OnHide != null)
                         this.OnHide();
                     this.Hide();
-                    ((ILockable)this).Unlock();
+                    this.Unlock();
                 } else {
                     // On error the panel still closes and unlocks, but only after the alert is
                     // dismissed, and the comment is not stored.
@@ -85,7 +85,7 @@ namespace President.Views {
 						if (this.OnHide != null)
                             this.OnHide();
                         this.Hide();
-                        ((ILockable)this).Unlock();
+                        this.Unlock();
                     });
                 }
             });

@@ -34,8 +34,8 @@ namespace President.Views
             float _width, _height;
             // These convert camera units to screen pixels as the ratio of target resolution to
             // screen extents.
-            _width = (float)tk2dCamera.Instance.TargetResolution.x / (float)tk2dCamera.Instance.ScreenExtents.width;
-            _height = (float)tk2dCamera.Instance.TargetResolution.y / (float)tk2dCamera.Instance.ScreenExtents.height;
+            _width = tk2dCamera.Instance.TargetResolution.x / (float)tk2dCamera.Instance.ScreenExtents.width;
+            _height = tk2dCamera.Instance.TargetResolution.y / (float)tk2dCamera.Instance.ScreenExtents.height;
             // Half of the extra extent beyond the native extent is added to both opposing margins.
             // With 900 against 800, each side gains 50.
             float x = (tk2dCamera.Instance.ScreenExtents.width - tk2dCamera.Instance.NativeScreenExtents.width) / 2.0f;

@@ -70,7 +70,7 @@ namespace President.ViewModels.PanelStorage {
 		/// Each requirement adds its delivered fraction. For example, 3 of 6 wood plus 2 of 2 coins
 		/// gives 0.5 + 1 = 1.5.
 		/// </summary>
-		public float currentDeliveryCount { get { return m_needPrice.Select(x => (float)x.deliveriedCount / (float)x.num).Sum(); } }
+		public float currentDeliveryCount { get { return m_needPrice.Select(x => x.deliveriedCount / (float)x.num).Sum(); } }
 		public float totalDeliveryCount { get { return m_needPrice.Count; } }
 		public bool progressImmediate { get; set; }
 		/// <summary>
