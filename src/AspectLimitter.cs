@@ -39,7 +39,7 @@ public class AspectLimitter : MonoBehaviour
     void LimitAspect()
     {
         var originalAspect = GetBaseAspect();
-        var dispAspect = ((float)Screen.width / (float)Screen.height);
+        var dispAspect = (Screen.width / (float)Screen.height);
         if (Mathf.Approximately(checkedDispAspect, dispAspect))
         {
             return;

@@ -159,7 +159,7 @@ public class AttackerController : Singleton<AttackerController>
         
         int collectableCoins = 0;
         foreach (var building in coins)
-            collectableCoins += (int)(building.GetCollectableCoinsByAttack() * ((double)building.hp / (double)building.buildingParam.hp));
+            collectableCoins += (int)(building.GetCollectableCoinsByAttack() * (building.hp / (double)building.buildingParam.hp));
         this.collectableCoins = collectableCoins;
         
     }
@@ -189,7 +189,7 @@ public class AttackerController : Singleton<AttackerController>
             {
                 // This rounds up, so a building with any HP left still shows at least one item.
                 // Example: 5 items at 1/100 hp gives 1.
-                cachedItem.count += (int)System.Math.Ceiling((double)item.count * (double)building.hp / building.buildingParam.hp);
+                cachedItem.count += (int)System.Math.Ceiling(item.count * (double)building.hp / building.buildingParam.hp);
             }
             Debug.Log("Added (Set) item " + item.item.id + " to " + cachedItem.count);
         }
@@ -211,7 +211,7 @@ public class AttackerController : Singleton<AttackerController>
             var cachedItem = GetCollectableItem(item.item, false);
             if(building.hp > 0)
             {
-                cachedItem.count += (int)System.Math.Ceiling((double)item.count * (double)building.hp / building.buildingParam.hp);
+                cachedItem.count += (int)System.Math.Ceiling(item.count * (double)building.hp / building.buildingParam.hp);
             }
             Debug.Log("Added (Updated) item " + item.item.id + " to " + cachedItem.count);
         }
@@ -248,7 +248,7 @@ public class AttackerController : Singleton<AttackerController>
             {
                 // Unlike the UI updates, this truncates: 5 items at 30/100 hp gives 1 here but 2
                 // in the UI. The count that the UI shows is left as it is.
-                total += item.item.saleCoin * (int)((double)item.count * (double)building.hp / building.buildingParam.hp);
+                total += item.item.saleCoin * (int)(item.count * (double)building.hp / building.buildingParam.hp);
             }
             Debug.Log("Added (Updated) item coins " + item.item.id + " to " + item.item.saleCoin);
         }
@@ -262,7 +262,7 @@ public class AttackerController : Singleton<AttackerController>
         if (m_maxTotalCoins == 0)
             totalDamage = 0;
         else
-            totalDamage = Math.Min(Mathf.FloorToInt(100 - (float)GetTotalCoins() / (float)m_maxTotalCoins * 100.0f), 100);
+            totalDamage = Math.Min(Mathf.FloorToInt(100 - GetTotalCoins() / (float)m_maxTotalCoins * 100.0f), 100);
     }
 
     public void Create(UserModel user, Vector2 gridPos)
@@ -342,7 +342,7 @@ public class AttackerController : Singleton<AttackerController>
 
         // The hold is cleared on both paths so the next placement starts with a fresh selection.
         m_holdingAttacker = null;
-        activeAttackers.Add((Attacker)attacker);
+        activeAttackers.Add(attacker);
     }
 
     public void MoveHoldingAttacker(Vector2 pos)

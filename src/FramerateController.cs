@@ -59,7 +59,7 @@ namespace President
 			// A fixed FrameRate overrides every state; the setter takes only an int, so once set
 			// it is never cleared.
 			if (m_framerate != null) {
-				Application.targetFrameRate = (int)m_framerate.Value;
+				Application.targetFrameRate = m_framerate.Value;
 				return;
 			}
 

@@ -279,7 +279,7 @@ public class GameUI : Panel, IHasStateHolder
 			{
 				// The "2" variant is chosen when the promotion is executable and affordable.
 				// Otherwise the plain button shows.
-				show.Add(promotion.executable && (bool)facade.currentUser.IsPayable((IHasPrice)promotion.promotion) ? "upgrade2" : "upgrade");
+				show.Add(promotion.executable && (bool)facade.currentUser.IsPayable(promotion.promotion) ? "upgrade2" : "upgrade");
 			}
 		}
 		else
@@ -1600,7 +1600,7 @@ public class GameUI : Panel, IHasStateHolder
 
 	public BasicPanel ShowBuildingInfo(BuildingDef def, BuildingModel model = null)
 	{
-		var vm = model != null ? new InfoWindowViewModel(facade.currentUser, model) : new InfoWindowViewModel((IHasBuildingParameter)def.GetTemporary());
+		var vm = model != null ? new InfoWindowViewModel(facade.currentUser, model) : new InfoWindowViewModel(def.GetTemporary());
 		return SingletonBehaviour<PanelManager>.Instance.Show<BasicPanel>("InfoWindowPanel", vm);
 	}
 

@@ -41,7 +41,7 @@ public class LetterBox : MonoBehaviour
         // Using half the screen height as orthographic size gives one world unit per pixel.
         camera.orthographicSize = Screen.height / 2.0f;
         var baseAspect = baseWidth / baseHeight;
-        var dispAspect = (float)Screen.width / (float)Screen.height;
+        var dispAspect = Screen.width / (float)Screen.height;
         // checkedDispAspect starts at 0, so the first call always places the bars; later calls
         // skip this unless the aspect changed.
         if (Mathf.Approximately(checkedDispAspect, dispAspect) == false)

@@ -19,7 +19,7 @@ namespace President
             if (m_bundle == null)
             {
                 logger.Error("Bundle is null");
-                return (T)null;
+                return null;
             }
 
             // Entries are looked up by file name without directory or extension, e.g.
@@ -30,7 +30,7 @@ namespace President
             if (!m_bundle.Contains(fName))
             {
                 logger.Error("Bundle is not include : " + fName);
-                return (T)null;
+                return null;
             }
 
             return m_bundle.Load(fName) as T;

@@ -607,7 +607,7 @@ public class PanelBuild : Panel
             if (!e.hasError)
             {
                 var user = this.GetCurrentUser();
-                user.SetGold((int)m);
+                user.SetGold(m);
                 var item = Singleton<PurchaseListManager>.I.purchaseList.FirstOrDefault(p => p.productId == productId);
                 // The confirmation shows only for products in the purchase list. The panel closes
                 // on every successful reply and stays open on error.

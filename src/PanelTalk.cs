@@ -241,7 +241,7 @@ public class PanelTalk : Panel, ITalkCharacterContainer
 		m_NameLabel.SetText(m_EventParam.Header.Characters[talkEvent.Talk.TalkingCharacterId].Name);
 
 		// 以前読み込んだキャラがいるなら消す
-		Character oldCharacter = (Character)chara.GetComponentInChildren<Character>();
+		Character oldCharacter = chara.GetComponentInChildren<Character>();
 		// Each slot holds at most one Character; the previous one is destroyed before loading.
 		if(oldCharacter != null)
 		{
@@ -403,7 +403,7 @@ public class PanelTalk : Panel, ITalkCharacterContainer
 		IsNext = false;
 		// The slot object itself must carry a tk2dBaseSprite. tmpSprite is shared, so overlapping
 		// fades all write to the sprite assigned last.
-		tmpSprite =  (tk2dBaseSprite)chara.GetComponent<tk2dBaseSprite>();
+		tmpSprite =  chara.GetComponent<tk2dBaseSprite>();
 		tmpSprite.color = new Color(tmpSprite.color.r,tmpSprite.color.g,tmpSprite.color.b,start);
 		// valueupdate and AnimationComplete are called by name on this object.
 		iTween.ValueTo(chara,iTween.Hash("from", tmpSprite.color.a,

@@ -541,7 +541,7 @@ namespace President
 			if(this.progressBarRoot != null) {
 				// E.g. base 16/9 = 1.78; on a 4:3 screen (1.33) the bar is scaled by 0.75.
 				float baseWidth = 16f/9f;
-				float nowWidth = (float)Screen.width / (float)Screen.height;
+				float nowWidth = Screen.width / (float)Screen.height;
 				this.progressBarRoot.transform.localScale = new Vector3(this.baseProgressX * (nowWidth / baseWidth), this.progressBarRoot.transform.localScale.y, this.progressBarRoot.transform.localScale.z);
 			} 
 		}

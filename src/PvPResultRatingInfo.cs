@@ -164,7 +164,7 @@ namespace President
 		private void UpdateGauge(int min, int now, int max)
 		{
 			// Fill fraction, e.g. min 100, now 150, max 300 gives 0.25, clamped to 0–1.
-			var size = Mathf.Clamp01((float)(now - min) / (float)(max - min));
+			var size = Mathf.Clamp01((now - min) / (float)(max - min));
 			gaugeBP.transform.localScale = new Vector3 (size, gaugeBP.transform.localScale.y, gaugeBP.transform.localScale.z);
 		}
 

@@ -238,7 +238,7 @@ public class SpecialistCutIn : MonoBehaviour {
 		temporaryBuildingRoot.transform.localScale = new Vector3(1.0f, 1.0f, 0.0f);
 
 		//建物の大きさを計算
-		MeshCollider collider = temporaryBuilding.sprite.Collider as MeshCollider;
+		MeshCollider collider = temporaryBuilding.sprite.Collider;
 		// The sprite collider has to be a MeshCollider, because its mesh bounds give the size and
 		// centre used here.
 		collider.sharedMesh.RecalculateBounds();

@@ -200,7 +200,7 @@ public class TextMeshHelper : MonoBehaviour
                     // base size times 20/25.
                     if ((baseLength * 2) < text.Length)
                     {
-                        GetComponent<TextMesh>().characterSize = m_baseCharacterSize * (float)(baseLength * 2) / text.Length;
+                        GetComponent<TextMesh>().characterSize = m_baseCharacterSize * (baseLength * 2) / text.Length;
                     }
                 }
 			}

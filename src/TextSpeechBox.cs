@@ -229,7 +229,7 @@ public class TextSpeechBox : MonoBehaviour {
 	{
 		// Ceil shows a character as soon as the tween passes into it. The check limits the sound
 		// and redraw to updates where the count grows.
-		var newValue =  (int)Mathf.CeilToInt(value);
+		var newValue =  Mathf.CeilToInt(value);
 		if (m_lastValue >= newValue)
 		{
 			return;

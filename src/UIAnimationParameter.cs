@@ -156,7 +156,7 @@ public class UIAnimationParameter : ScriptableObject
 			Hashtable rotationParams = new Hashtable();
 			// Rotation is relative: reverse negates Amount, so forward then reverse returns to the
 			// start angle.
-			rotationParams[ "amount" ] = ( ( ( int )( !reverse ? 1 : -1 ) ) * this.Rotation.Amount );
+			rotationParams[ "amount" ] = ( ( !reverse ? 1 : -1 ) * this.Rotation.Amount );
 			rotationParams[ "time" ] = ( !immediate ? this.Rotation.Time : 0.0f );
 			rotationParams[ "delay" ] = ( !immediate ? this.Rotation.Delay + Delay : 0.0f );
 			rotationParams[ "easeType" ] = this.Rotation.EaseType;

@@ -572,7 +572,7 @@ namespace President.App
         /// <summary>
         /// For example, 27 of 54 tables decoded gives 27 / 54 = 0.5.
         /// </summary>
-        public float progress { get { return (float) completeCount / (float) loadingCount; } }
+        public float progress { get { return completeCount / (float) loadingCount; } }
     }
 
     public static class Env

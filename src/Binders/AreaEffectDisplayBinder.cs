@@ -63,7 +63,7 @@ namespace President.Binders
 				types.Add(AreaEffectDisplayType.PEOPLE_CAPACITY);
 				// Capacity and supply show the plain difference, e.g. capacity 10 raised to 12
 				// shows 2.
-				amount.Add((long)(currentCap - cap));
+				amount.Add(currentCap - cap);
 				itemDefs.Add(null);
 			}
 
@@ -73,7 +73,7 @@ namespace President.Binders
             if(people != myPeopleCapacity)
             {
                 types.Add(AreaEffectDisplayType.SUPPORT_PEOPLE);
-                amount.Add((long)(myPeopleCapacity - people));    
+                amount.Add(myPeopleCapacity - people);    
                 itemDefs.Add(null);
             }
             
@@ -142,7 +142,7 @@ namespace President.Binders
                 {
                     types.Add(AreaEffectDisplayType.COIN);
                     // Coin is rounded before the cast: base 2.0 and coin 2.5 give 25.
-                    amount.Add((long)(Round.ToInt((coin * 100.0f / coinBase) - 100)));
+                    amount.Add(Round.ToInt((coin * 100.0f / coinBase) - 100));
                     itemDefs.Add(null);
                 }
             }

@@ -108,7 +108,7 @@ namespace President.Binders
             if (max == 0)
                 return;
 
-            float goal = (float)cur / (float)max;
+            float goal = cur / (float)max;
 
             // Stops any running gauge tween so two tweens never write the value at once.
             iTween.StopByName(gameObject, "gauge");

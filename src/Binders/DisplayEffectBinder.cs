@@ -24,7 +24,7 @@ namespace President.Binders
             int val = GetValue<int>(m_targetPath);
             // One object per started step, capped at the array length: with step 5, 0 shows none,
             // 1 and 5 show one, 6 shows two. Negative values show none.
-            val = (int)Mathf.Ceil((float)val / (float)m_stepValue);
+            val = (int)Mathf.Ceil(val / (float)m_stepValue);
             val = Mathf.Min(val, m_displayObjects.Length);
             for (int i = 0; i < m_displayObjects.Length; i++)
             {

@@ -132,13 +132,13 @@ namespace President.Grid{
 
 				// Unrotated: stands at the left edge, halfway up. Area y 2 and maxY 5 give
 				// (2+5-1)/2 = 3, facing 180.
-				var pos = new Vector2((float)area.x, ((float)area.y+area.maxY-1)/2f);
+				var pos = new Vector2(area.x, ((float)area.y+area.maxY-1)/2f);
 				var path2 = new RoadWalkPath(pos, RoadWalkPath.WalkpathPoint.BOTTOM);
 
 				return new StayMovement(path2.GetPosition(), zoff, 180f);
 			}else{
 				// Rotated: stands at maxY, halfway across. x 2 and maxX 6 give 4, facing 90.
-				var pos = new Vector2((float)(area.x+area.maxX)/2f, area.maxY);
+				var pos = new Vector2((area.x+area.maxX)/2f, area.maxY);
 				var path2 = new RoadWalkPath(pos, RoadWalkPath.WalkpathPoint.RIGHT);
 				return new StayMovement(path2.GetPosition(), zoff, 90f);
 			}

@@ -352,7 +352,7 @@ namespace President.Grid
 			// tween target.
 			var diff = ScreenToWorld(new Vector2(UnityEngine.Screen.width / 2.0f, UnityEngine.Screen.height / 2.0f)) + diffPos;
 			var pos = (Vector3)diff;
-			MoveTo((Vector3)pos, duration, method);
+			MoveTo(pos, duration, method);
 		}
 		
 		float ConvertZoomValue(float value)

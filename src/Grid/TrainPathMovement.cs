@@ -120,7 +120,7 @@ namespace President.Grid
                 return null;
             }
 
-            return (at < 0 || at >= m_paths.Count ? null : m_paths[at]) as IMobPath;
+            return at < 0 || at >= m_paths.Count ? null : m_paths[at];
         }
 
         public override float CurValue

@@ -105,7 +105,7 @@ namespace President.Networking
 				// Progress restarts the stall timer, or clears it when nothing is left waiting, and
 				// allows a new resync request on the next stall.
 				m_requested = false;
-				m_inconsistentActionAt = m_pendingActions.Count > 0 ? DateTime.Now : (DateTime?)null;
+				m_inconsistentActionAt = m_pendingActions.Count > 0 ? DateTime.Now : null;
 			}
 		}
 

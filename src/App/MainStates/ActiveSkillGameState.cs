@@ -47,7 +47,7 @@ namespace President.App.MainStates
 			var skill = (m_building.activeSkill as DrumGameActiveSkill) ?? (new DrumGameActiveSkill());
 			// Pays reward times taps clamped to 1..max, so zero taps still pays once; with max 30,
 			// 45 taps pay 30 times.
-			var tapResult = UnityEngine.Mathf.Clamp((int)m_view.tapNum, 1, skill.skillParam.max);
+			var tapResult = UnityEngine.Mathf.Clamp(m_view.tapNum, 1, skill.skillParam.max);
 			var reward = skill.skillParam.reward.mul(tapResult);
 			GetGameRewardActiveSkillActionExtensions.GetGameRewardSkill(currentUser, m_building, reward);
 			this.Enter<InGameState>();

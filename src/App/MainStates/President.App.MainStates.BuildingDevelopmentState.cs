@@ -66,7 +66,7 @@ namespace President.App.MainStates
 			this.m_model = new PanelBuildingDevelopmentViewModel(this.facade.loginUser, this.m_building);
 			this.m_basePanel = (this.m_panel = GameUI.Instance.ShowBuildingDevelopment());
 			this.m_panel.GetComponent<BindingContext>().SetViewModel(this.m_model);
-			iTween.ScaleTo(((Component)((Component)this.m_panel).transform.FindChild("Window/Panel/DevelopmentLevel/tabbase/Normal/arrow1/PresentButton")).GetComponent<tk2dSprite>().gameObject, iTween.Hash(new object[] { "scale", new Vector3(2.5f, 1.4f, 1f), "time", 0.35f, "easetype", iTween.EaseType.easeOutQuad, "looptype", iTween.LoopType.pingPong }));
+			iTween.ScaleTo(this.m_panel.transform.FindChild("Window/Panel/DevelopmentLevel/tabbase/Normal/arrow1/PresentButton").GetComponent<tk2dSprite>().gameObject, iTween.Hash(new object[] { "scale", new Vector3(2.5f, 1.4f, 1f), "time", 0.35f, "easetype", iTween.EaseType.easeOutQuad, "looptype", iTween.LoopType.pingPong }));
 			this.m_model.OnRequestClose += new Command(this.Close);
 			this.m_model.OnRequestReload += new Command(this.Reload);
 			this.m_model.OnDevelopBoost += new Action<DevelopBuildingModel>(this.Boost);

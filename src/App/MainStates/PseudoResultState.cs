@@ -66,7 +66,7 @@ namespace President.App.MainStates
         /// </summary>
         void Complete()
         {
-            OnCompleteFinish(new FinishModel((IEnumerable<UserModel>)m_ranked, Session.current.user.rank));
+            OnCompleteFinish(new FinishModel(m_ranked, Session.current.user.rank));
         }
     }
 }

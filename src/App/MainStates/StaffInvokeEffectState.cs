@@ -357,7 +357,7 @@ namespace President.App.MainStates
 					// The index is offset past the screen effects so the two sets don't share an
 					// index.
 					var useBuildingIndex = index + screenEffects.Count;
-					pos = new Vector3((float)(useBuildings[index].mapX - m_baseBuilding.model.mapX) / 100.0f - lengthDiff, 0, 0);
+					pos = new Vector3((useBuildings[index].mapX - m_baseBuilding.model.mapX) / 100.0f - lengthDiff, 0, 0);
 					var createCompleted2 = false;
 					var effectObject2 = SkillFX.CreateEffect(asset, useBuildingIndex, option, () => createCompleted2 = true);
 					while(!createCompleted2)

@@ -280,7 +280,7 @@ namespace President.Tutorial.Defs
                 {
                     // Every gacha item is cast to GachaItemModel, so the list must hold only that
                     // type.
-                    foreach (var asset in ((GachaItemModel)item).building.GetRequiredAssets(false, BuildingModel.isLower))
+                    foreach (var asset in item.building.GetRequiredAssets(false, BuildingModel.isLower))
                     {
                         // One animation pair is loaded per frame, and likewise one location per
                         // frame in the loop below.

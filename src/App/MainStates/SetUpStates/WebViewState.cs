@@ -271,7 +271,7 @@ namespace President.App.MainStates.SetUpStates
             {
                 if (!error.hasError)
                 {
-                    facade.loginUser.SetGold((int)gold);
+                    facade.loginUser.SetGold(gold);
                 }
             });
         }

@@ -19,7 +19,7 @@ namespace Assets.President.Models.Skills.Passive
     {
       get
       {
-        return (BuildingPassiveSkill.SkillParam) this.m_skillParam;
+        return this.m_skillParam;
       }
     }
 
