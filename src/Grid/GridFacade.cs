@@ -1415,11 +1415,11 @@ namespace President.Grid
 			var buildings = session.buildings;
 			var targetBuilding = buildings.GetAt(gridPos);
 
-			var flag1 = session.buildings.groundInfo != null && session.buildings.groundInfo.GetAt(gridPos) == GroundType.RIVER;
-			var flag2 = targetBuilding == null;
-			var flag3 = targetBuilding != null && (targetBuilding.IsRoad() || targetBuilding.IsBridge());
+			var isRiver = session.buildings.groundInfo != null && session.buildings.groundInfo.GetAt(gridPos) == GroundType.RIVER;
+			var isEmpty = targetBuilding == null;
+			var isRoadOrBridge = targetBuilding != null && (targetBuilding.IsRoad() || targetBuilding.IsBridge());
 
-			return inWater ? flag1 && flag2 : flag1 ? flag3 : flag2 || flag3;
+			return inWater ? isRiver && isEmpty : isRiver ? isRoadOrBridge : isEmpty || isRoadOrBridge;
 		}
 
 		/// <summary>
@@ -1457,11 +1457,11 @@ namespace President.Grid
 			var buildings = session.buildings;
 			var targetBuilding = buildings.GetAt(gridPos);
 
-			var flag1 = session.buildings.groundInfo != null && session.buildings.groundInfo.GetAt(gridPos, true) == GroundType.SEA;
-			var flag2 = targetBuilding == null;
-			var flag3 = targetBuilding != null && (targetBuilding.IsRoad() || targetBuilding.IsBridge());
+			var isSea = session.buildings.groundInfo != null && session.buildings.groundInfo.GetAt(gridPos, true) == GroundType.SEA;
+			var isEmpty = targetBuilding == null;
+			var isRoadOrBridge = targetBuilding != null && (targetBuilding.IsRoad() || targetBuilding.IsBridge());
 
-			return inWater ? flag1 && flag2 : flag1 ? flag3 : flag2 || flag3;
+			return inWater ? isSea && isEmpty : isSea ? isRoadOrBridge : isEmpty || isRoadOrBridge;
 		}
 
 		/// <summary>
