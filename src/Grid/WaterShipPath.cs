@@ -39,19 +39,19 @@ namespace President.Grid
 			{
 				return 0f;
 			}
-			float num = m_g.x - waterShipPath.m_g.x;
-			float num2 = m_g.y - waterShipPath.m_g.y;
+			float dx = m_g.x - waterShipPath.m_g.x;
+			float dy = m_g.y - waterShipPath.m_g.y;
 			// Check order matters: any positive x difference returns 0 before y is looked at, and
 			// identical tiles fall through to 270.
-			if (num > 0f)
+			if (dx > 0f)
 			{
 				return 0f;
 			}
-			if (num2 > 0f)
+			if (dy > 0f)
 			{
 				return 90f;
 			}
-			if (num < 0f)
+			if (dx < 0f)
 			{
 				return 180f;
 			}
