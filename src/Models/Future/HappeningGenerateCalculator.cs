@@ -75,10 +75,10 @@ namespace President.Models.Future
         public bool CanTakeHappeningWithLimit()
         {
             Session session = m_session;
-            int num = session.buildings.Where(x => x.user.id != 0).Select(x => x.GetArea().Count).Sum();
-            int num2 = Mathf.CeilToInt(num * session.happeningCoefficient);
-            num2 = ((num2 <= session.happeningMaxNum) ? num2 : session.happeningMaxNum);
-            return session.happenings.buildingHappenings.Count >= num2;
+            int area = session.buildings.Where(x => x.user.id != 0).Select(x => x.GetArea().Count).Sum();
+            int limit = Mathf.CeilToInt(area * session.happeningCoefficient);
+            limit = ((limit <= session.happeningMaxNum) ? limit : session.happeningMaxNum);
+            return session.happenings.buildingHappenings.Count >= limit;
         }
     }
 }
