@@ -140,8 +140,8 @@ public abstract class BuildingActiveSkill
 	public string GetSkillDescription(BuildingModel model = null)
 	{
 		string text = string.IsNullOrEmpty(this.description) ? this.GetDescription() : this.description;
-		string text2 = text.Replace("<PRICE>", this.GetPrice(model).ToString());
-		return text2.Replace("<REWARD>", this.GetReward(model).ToString());
+		string withPrice = text.Replace("<PRICE>", this.GetPrice(model).ToString());
+		return withPrice.Replace("<REWARD>", this.GetReward(model).ToString());
 	}
 
 	protected virtual string GetDescription()
