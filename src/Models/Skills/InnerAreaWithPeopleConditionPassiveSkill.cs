@@ -85,36 +85,36 @@ namespace President.Models.Skills
 
 		void IStaticSerializable.Deserialize(SerializationContext ctx, IDeserializationRoot dic)
 		{
-			IDeserializationRoot obj0 = null;
+			IDeserializationRoot node = null;
 
-			obj0 = dic.Push(__m_skillParam);
-			m_skillParam = (InnerAreaWithPeopleConditionSkillParam)ObjSerializer.DeserializeImpl(ctx, typeof(InnerAreaWithPeopleConditionSkillParam), obj0);
+			node = dic.Push(__m_skillParam);
+			m_skillParam = (InnerAreaWithPeopleConditionSkillParam)ObjSerializer.DeserializeImpl(ctx, typeof(InnerAreaWithPeopleConditionSkillParam), node);
 			dic.Pop();
 			// Optional keys use TryPush and keep the current value when absent. Required keys use
 			// Push.
 			if (dic.TryPush(__m_level))
 			{
-				obj0 = dic;
-				 m_level = new XorInt(obj0.intValue, ctx);
+				node = dic;
+				 m_level = new XorInt(node.intValue, ctx);
 				dic.Pop();
 			}
-			obj0 = dic.Push(__m_DescDef);
+			node = dic.Push(__m_DescDef);
 			// A missing or null skillId leaves m_DescDef null rather than a Ref.
-			m_DescDef = ((obj0 != null) && !obj0.isNull) ? new Def<PassiveSkillDef>.Ref(new XorInt(Convert.ToInt32(obj0.intValue), ctx)) : null;
+			m_DescDef = ((node != null) && !node.isNull) ? new Def<PassiveSkillDef>.Ref(new XorInt(Convert.ToInt32(node.intValue), ctx)) : null;
 			dic.Pop();
-			obj0 = dic.Push(__m_condition);
-			m_condition = (Condition)ObjSerializer.DeserializeObject(ctx, typeof(Condition), obj0);
+			node = dic.Push(__m_condition);
+			m_condition = (Condition)ObjSerializer.DeserializeObject(ctx, typeof(Condition), node);
 			dic.Pop();
 			if (dic.TryPush(__m_effectedBuildingType))
 			{
-				obj0 = dic;
-				m_effectedBuildingType = (EffectedBuildingType)(int)ObjSerializer.DeserializeEnum(ctx, typeof(EffectedBuildingType), obj0);
+				node = dic;
+				m_effectedBuildingType = (EffectedBuildingType)(int)ObjSerializer.DeserializeEnum(ctx, typeof(EffectedBuildingType), node);
 				dic.Pop();
 			}
 			if (dic.TryPush(__m_description))
 			{
-				obj0 = dic;
-				m_description = (TranslateModel)ObjSerializer.DeserializeIObjSerializable(ctx, typeof(TranslateModel), obj0);
+				node = dic;
+				m_description = (TranslateModel)ObjSerializer.DeserializeIObjSerializable(ctx, typeof(TranslateModel), node);
 				dic.Pop();
 			}
 		}
