@@ -101,7 +101,7 @@ public class BuildingInfo : MonoBehaviour
 		else if (viewModel.model.isFishing && !isNotControllable && isMyself)
 		{
 			// When this check fails, a fishing building gets no fishing section.
-			if (VersionContext.IsCompatibleWith(112))
+			if (VersionContext.IsCompatibleWith(President.App.VersionNumber.Fishing))
 			{
 				if (Session.current.fishings.Get(viewModel.model) != null)
 				{

@@ -358,7 +358,7 @@ namespace President.Grid
 
 					// chk makes a hunt-help human stay at its building in the movement choice
 					// below.
-					if (VersionContext.IsCompatibleWith(108) && def.isHuntHelpMob)
+					if (VersionContext.IsCompatibleWith(App.VersionNumber.helpHunt) && def.isHuntHelpMob)
 					{
 						chk = true;
 						ChangeState<StayMobState>();

@@ -855,7 +855,7 @@ namespace President.Models {
 		/// neighbouring waterways then have to keep their river link.
 		/// </summary>
 		public CheckPlacableResult IsRemovable(IBuildingModel source) {
-			if (VersionContext.IsCompatibleWith(107) == false &&
+			if (VersionContext.IsCompatibleWith(App.VersionNumber.SplitWaterways) == false &&
 				CheckWaterwaysConnectivity(source, RectArea.Storage) == false &&
 				session.isMyCity) {
 				return CheckPlacableResult.FailedByWaterway;
@@ -939,7 +939,7 @@ namespace President.Models {
 				return CheckPlacableResult.FailedByResources;
 			}
 
-			if (!VersionContext.IsCompatibleWith(107) &&
+			if (!VersionContext.IsCompatibleWith(App.VersionNumber.SplitWaterways) &&
 				onlyCollision == false && 
 				CheckWaterwaysConnectivity(first, area) == false
 			) {

@@ -125,7 +125,7 @@ namespace President.Models
 
             // Lottery panel actions run only under version context 100 compatibility and on the
             // managing client.
-            if (VersionContext.IsCompatibleWith(100) && IsManageable(user)) {
+            if (VersionContext.IsCompatibleWith(VersionContext.S100) && IsManageable(user)) {
                 foreach (var act in Session.current.LotteryEventPanel().NotNull()) {
                     user.Execute(act);
                 }

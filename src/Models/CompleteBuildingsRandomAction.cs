@@ -131,7 +131,7 @@ namespace President.Models
 
             // Pending lottery actions only run at compatibility level 100 or higher, and only for
             // a manageable user.
-            if (VersionContext.IsCompatibleWith(100) && IsManageable(user))
+            if (VersionContext.IsCompatibleWith(VersionContext.S100) && IsManageable(user))
             {
                 foreach (var e in Session.current.LotteryEventPanel().NotNull())
                 {

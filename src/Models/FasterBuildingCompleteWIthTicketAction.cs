@@ -77,7 +77,7 @@ namespace President.Models{
 
 			// Under this version check, lottery panel actions run here, and only when the tickets
 			// finished construction.
-			if( VersionContext.IsCompatibleWith(100) )
+			if( VersionContext.IsCompatibleWith(VersionContext.S100) )
 			{
 				if(isBuilded)
 				{

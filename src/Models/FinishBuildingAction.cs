@@ -27,7 +27,7 @@ namespace President.Models{
 
 			// Under this version check, lottery actions run inside ExecuteImpl for a manageable
 			// user. Otherwise the Complete extension runs them after Execute.
-			if( VersionContext.IsCompatibleWith(100) )
+			if( VersionContext.IsCompatibleWith(VersionContext.S100) )
 			{
 				// 購入ガチャのフラグが立っている場合、GA記録と抽選を行う
 				if( IsManageable(user) )
@@ -70,7 +70,7 @@ namespace President.Models{
 			var action = new FinishBuildingAction(model);
 			user.Execute(action);
 
-			if( !VersionContext.IsCompatibleWith(100) )
+			if( !VersionContext.IsCompatibleWith(VersionContext.S100) )
 			{
 				// 購入ガチャのフラグが立っている場合、GA記録と抽選を行う
 				var eventpanel = Session.current.LotteryEventPanel();

@@ -47,7 +47,7 @@ namespace President.Models{
 
 			// Under this version check, lottery actions run here for a manageable user. Otherwise
 			// CompleteNow runs them after Execute.
-			if( VersionContext.IsCompatibleWith(100) )
+			if( VersionContext.IsCompatibleWith(VersionContext.S100) )
 			{
 				// 購入ガチャのフラグが立っている場合、GA記録と抽選を行う
 				if( IsManageable(user) )
@@ -86,7 +86,7 @@ namespace President.Models{
 
 			// Without version 100 compatibility, the lottery panel actions run here once the
 			// action has executed.
-			if( !VersionContext.IsCompatibleWith(100) )
+			if( !VersionContext.IsCompatibleWith(VersionContext.S100) )
 			{
 				// 購入ガチャのフラグが立っている場合、GA記録と抽選を行う
 				foreach( var x in Session.current.LotteryEventPanel() )

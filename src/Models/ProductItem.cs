@@ -27,7 +27,7 @@ namespace President.Models
 		{
 			// From compatibility version 102 the building's collected-at offset is added to the
 			// stored time.
-			if(VersionContext.IsCompatibleWith(102))
+			if(VersionContext.IsCompatibleWith(App.VersionNumber.FixProductItemInsufficient))
 			{
 				return m_startedAt + building.GetCollectedAtOffset();
 			}

@@ -473,7 +473,7 @@ public class Session : ILockable {
 		ScalableTimeSpan.SetScale(1 / m_areaSetting.timeScale);
 		// Hunts are only taken from the login at version 3 and above. They wait in reservedHunt
 		// until SetHunt activates them.
-		if (VersionContext.IsCompatibleWith(3)) {
+		if (VersionContext.IsCompatibleWith(App.VersionNumber.AddHunt)) {
 			reservedHunt = login.hunt;
 			if (reservedHunt != null) {
 				reservedHunt.SetSession(this);

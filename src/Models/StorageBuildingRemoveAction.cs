@@ -68,7 +68,7 @@ namespace President.Models {
         // A pending first-time boost backdates the skill timer by activeSkillRemainings. For
         // example, time 10000 with 600 remaining gives 9400. Only one boost entry is consumed per
         // placement.
-        if (VersionContext.IsCompatibleWith(108) && user.firstTimeSkillBoostBuildingParams.Contains(building.buildingParam.id))
+        if (VersionContext.IsCompatibleWith(App.VersionNumber.FirstTimeSkillBoost) && user.firstTimeSkillBoostBuildingParams.Contains(building.buildingParam.id))
         {
           building.activeSkillInvokeAt = time - building.activeSkillRemainings;
           user.firstTimeSkillBoostBuildingParams.Remove(building.buildingParam.id);

@@ -482,7 +482,7 @@ namespace President.ViewModels
 
 		public bool enableLayout
 		{
-			get { return VersionContext.IsCompatibleWith(107) && m_user.layout.isShowLayoutMenu; }
+			get { return VersionContext.IsCompatibleWith(App.VersionNumber.Layout) && m_user.layout.isShowLayoutMenu; }
 		}
 
 		public bool noticeExchange

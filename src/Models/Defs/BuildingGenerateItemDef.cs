@@ -177,7 +177,7 @@ namespace President.Models.Defs
             var sumRate = 0f;
 
             // Supporter bonuses count only when the data is compatible with version 105.
-            if (VersionContext.IsCompatibleWith(105))
+            if (VersionContext.IsCompatibleWith(App.VersionNumber.EffectAddGenerateItemPassiveSkill))
             {
                 //本営にかけられているスキルを取得して加算分を返す
                 foreach (var supporter in building.supporters)

@@ -70,7 +70,7 @@ namespace President.Models.Skills
 			// When version 101 is compatible, candidates come from all of user.buildings.
 			// Otherwise only from user.buildings.userBuildings[user]. Either way the set is copied
 			// to a list before filtering.
-			var targetBuildings = VersionContext.IsCompatibleWith(101) ? user.buildings.ToList() : user.buildings.userBuildings[user].ToList();
+			var targetBuildings = VersionContext.IsCompatibleWith(App.VersionNumber.ChangeActiveSkillTargetUser) ? user.buildings.ToList() : user.buildings.userBuildings[user].ToList();
 			var buildings = targetBuildings
 				.Available() // 未完成でない（工事中でない）
 				.Where(x => x != building) // 自己を除く（自己にはコイン取得できない）
@@ -238,7 +238,7 @@ namespace President.Models.Skills
 		}
 
 		public override bool HasEffect(UserModel user, BuildingModel building) {
-			var targetBuildings = VersionContext.IsCompatibleWith(101) ? user.buildings.ToList() : user.buildings.userBuildings[user].ToList();
+			var targetBuildings = VersionContext.IsCompatibleWith(App.VersionNumber.ChangeActiveSkillTargetUser) ? user.buildings.ToList() : user.buildings.userBuildings[user].ToList();
 			var buildings = targetBuildings
 				.Available() // 未完成でない（工事中でない）
 				.Where(x => x.IsPeopleSupplier())
