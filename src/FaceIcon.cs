@@ -251,8 +251,9 @@ public class FaceIcon : President.Binders.Binder
         }
     }
 
-    private void OnDestroy()
+    protected override void OnDestroy()
     {
+        base.OnDestroy();
         if (m_holders != null)
         {
             m_holders.ForEach(x => x.Release("face"));

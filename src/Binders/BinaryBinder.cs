@@ -155,6 +155,14 @@ namespace President.Binders
 		{
 		}
 
+		protected virtual void OnDestroy()
+		{
+		    if (m_context != null)
+		    {
+		        m_context.Unsubscribe(this);
+		    }
+		}
+
 		public virtual void Refresh()
 		{
 		}

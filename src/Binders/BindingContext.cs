@@ -162,6 +162,12 @@ namespace President.Binders
             Emit(binder);
         }
 
+        public void Unsubscribe(Binder binder)
+        {
+            m_binders.Remove(binder);
+            m_hideUpdateBinders.Remove(binder);
+        }
+
         public void OnChange()
         {
             m_isDirty = true;

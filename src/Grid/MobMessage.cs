@@ -135,8 +135,9 @@ namespace President.Grid
 			m_isSpeech = false;
 		}
 
-		private void OnDestroy()
+		protected override void OnDestroy()
 		{
+			base.OnDestroy();
 			OnClose();
 			if (m_messageBox != null)
 			{
