@@ -80,6 +80,21 @@ namespace President.Tests.Unit
 				viewModel.SetDirty();
 				Engine.RunFrames(1);
 				Assert.False(stopper.activeSelf);
+
+				// A destroyed binder leaves the context: the flag no longer reaches it.
+				var guard = new GameObject("Guard");
+				guard.transform.parent = panel.transform;
+				var collider = guard.AddComponent<BoxCollider>();
+				guard.AddComponent<ColliderEnableBinder>().Set("isStopperEnabled");
+				viewModel.SetDirty();
+				Engine.RunFrames(1);
+				Assert.False(collider.enabled);
+				UnityEngine.Object.Destroy(guard);
+				Engine.RunFrames(1);
+				settings.enableStopper = true;
+				viewModel.SetDirty();
+				Engine.RunFrames(1);
+				Assert.False(collider.enabled);
 			}
 			finally
 			{
