@@ -159,6 +159,7 @@ namespace President.Models
 		public OpposedBuyoutAction() { }
 		
 		public OpposedBuyoutAction(BuyoutBuildingModel buyout, BuildingModel building, UserModel user)
+			: base(building)
 		{
 			m_buyout	= new CollectionManager<BuyoutBuildingModel>.Ref(buyout);
 
