@@ -314,6 +314,8 @@ namespace President
                         // Marks the request as started, so a later request for the same hash joins
                         // it instead of moving it to another queue.
                         context.isStarted = true;
+                        // Counted here, since ProcessLoad runs only once Update steps it.
+                        ++numProcessing;
 
                         m_processingQueue.Enqueue(ProcessLoad(context, pri));
                         return true;
@@ -391,13 +393,12 @@ namespace President
         }
 
         /// <summary>
-        /// Counts itself in numProcessing for its whole run. The finally block removes the request
-        /// from m_loadings and notifies observers whether the download succeeded or failed.
+        /// Counted in numProcessing from TryDequeue, which starts it, to its finally block. The
+        /// finally block removes the request from m_loadings and notifies observers whether the
+        /// download succeeded or failed.
         /// </summary>
         IEnumerator ProcessLoad(AssetLoadingContext context, LoadingPriority priority)
         {
-            ++numProcessing;
-
             string cachePath = null;
             AssetHolder asset = null;
             Exception filecopyError = null;

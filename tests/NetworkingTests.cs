@@ -177,6 +177,17 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
+		/// The asset loader (AssetLoader.MAX_PROCESSING) starts five loads at once; a sixth
+		/// request waits in its queue until one ends.
+		/// </summary>
+		[Fact]
+		public void TheAssetLoaderStartsFiveLoadsAtOnce()
+		{
+			var loads = Enumerable.Range(0, 6).Select(i => AssetLoader.Instance.LoadAsset(AssetLocation.PrefabBundle("Queue", "asset" + i), x => { })).ToList();
+			Assert.Equal(5, loads.Count(x => x.isStarted));
+		}
+
+		/// <summary>
 		/// The server refuses every purchase, and the gold it reports stays at nothing.
 		/// </summary>
 		[Fact]
