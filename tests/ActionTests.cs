@@ -28,6 +28,7 @@ namespace President.Tests.Unit
 		const int FACTORY = 151;
 		const int POWER_PLANT = 201;
 		const int WATER_TOWER = 202;
+		const int RECYCLE_LABO = 154;
 		const int PRODUCT_WITHOUT_MATERIALS = 2;
 
 		/// <summary>
@@ -313,6 +314,31 @@ namespace President.Tests.Unit
 			Assert.True(sell.finished && sell.failed);
 			Assert.Equal(1, user.storageBuildings.Count(param));
 			Assert.Equal(coin, user.coin);
+		}
+
+		[Fact]
+		public void RecyclingFromStorageRemovesTheRecycledBuildingAndPaysItsReward()
+		{
+			var building = Build(SHOP, 0, 0);
+			var param = building.buildingParam;
+			user.Execute(new StorageBuildingAddAction(building));
+			m_sender.Flush();
+			var labo = Build(RECYCLE_LABO, 4, 4);
+			var recycle = ObjSerializer.Deserialize<RecycleModel>(new DeserializationRoot(new Dictionary<string, object>
+			{
+				{ "buildingId", SHOP }, { "count", 1 }, { "level", param.level }, { "enable", 1 },
+				{ "recycleItems", new List<object> { new Dictionary<string, object> { { "type", "COIN" }, { "value", 50 } } } },
+			}));
+			var coin = user.coin;
+
+			// As user.Recycle (RecycleLaboRecycleActionExtensions) does it.
+			var action = user.Execute(new RecycleLaboRecycleAction(recycle, 1, new List<Reward>(), labo));
+			m_sender.Flush();
+
+			AssertNoErrors();
+			Assert.True(action.finished && !action.failed);
+			Assert.Equal(0, user.storageBuildings.Count(param));
+			Assert.Equal(coin + 50, user.coin);
 		}
 
 		[Fact]

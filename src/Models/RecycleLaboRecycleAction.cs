@@ -21,6 +21,7 @@ namespace President.Models {
 
 		public RecycleLaboRecycleAction(RecycleModel model,int num,List<Reward> toPresentReward, BuildingModel building) {
 			m_model = model;
+			m_recycleBuildingParamId = BuildingParameterDef.Get(Def<BuildingDef>.SafeGet(model.buildingId), model.level).id;
 			m_toPresentBox = toPresentReward;
 			m_hash = building.hash;
 			m_convertCount = num;
