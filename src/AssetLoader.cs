@@ -205,9 +205,11 @@ namespace President
 
             AssetHolder newHolder = null;
             // Only ASSET_BUNDLE and INDEX locations with a valid cache load at once; anything else
-            // falls through to the queue. A context finished here is never stored in m_loadings.
+            // falls through to the queue. A context finished here leaves m_loadings, where a pending
+            // request for the same hash had put it.
             if (requestImmediate && TryLoadImmediate(context, out newHolder))
             {
+                m_loadings.Remove(location.hash);
                 context.Finish(newHolder);
                 m_loadeds[location.hash] = newHolder;
                 return context;

@@ -188,6 +188,33 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
+		/// A request that loads a cached asset at once, ahead of its less urgent request still in
+		/// the queue, leaves the asset in memory for the next request.
+		/// </summary>
+		[Fact]
+		public void AnAssetLoadedAtOnceAheadOfItsQueuedRequestServesTheNextRequest()
+		{
+			var loader = AssetLoader.Instance;
+			// Five loads fill the loader, so the less urgent request below stays in its queue.
+			for (var i = 0; i < 5; i++) loader.LoadAsset(AssetLocation.PrefabBundle("Queue", "asset" + i), x => { });
+			var name = Guid.NewGuid().ToString("N");
+			var cachePath = AssetLocation.PrefabBundle("Queue", name).cachePath;
+			Directory.CreateDirectory(Path.GetDirectoryName(cachePath));
+			using (var zlib = new System.IO.Compression.ZLibStream(File.Create(cachePath), System.IO.Compression.CompressionLevel.Fastest))
+			{
+				zlib.Write(new byte[] { 1, 2, 3 });
+			}
+
+			loader.LoadAsset(AssetLocation.PrefabBundle("Queue", name).ChangePriority(LoadingPriority.LOW), x => { });
+			loader.LoadAsset(AssetLocation.PrefabBundle("Queue", name), true, x => { });
+			AssetHolder next = null;
+			loader.LoadAsset(AssetLocation.PrefabBundle("Queue", name), x => next = x);
+			File.Delete(cachePath);
+			File.Delete(cachePath + ".cache");
+			Assert.NotNull(next);
+		}
+
+		/// <summary>
 		/// The server refuses every purchase, and the gold it reports stays at nothing.
 		/// </summary>
 		[Fact]
