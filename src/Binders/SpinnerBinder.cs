@@ -42,11 +42,11 @@ namespace President.Binders
 			
 			foreach (var model in models) {
 				var newItem = PrefabCache.Instance.Acquire(m_itemPrefab.gameObject) as GameObject;
-				newItem.SetActive(true);
 				
 				if (newItem == null) {
 					continue;
 				}
+				newItem.SetActive(true);
 				
 				var bindingContext = newItem.GetComponent<BindingContext>();
 				
