@@ -413,5 +413,16 @@ namespace President.Tests.Unit
 			Assert.Equal(0L, (long)Session.current.user.gold);
 			Assert.True(Taps("tap okButton\n", () => !PanelManager.Instance.HasPanel("BuildPanel")), "the shop stays open");
 		}
+
+		[Fact]
+		public void ARankedPlayerFollowedOneWayOffersNoFollowExchange()
+		{
+			var player = new UserRelationshipModel(2, "JP");
+			var row = new ViewModels.PlayerViewModel(new UserRankModel(1, 0, player));
+			player.UpdateFollow(true, false);
+			Assert.False(row.isFollowExchange);
+			player.UpdateFollow(true, true);
+			Assert.True(row.isFollowExchange);
+		}
 	}
 }

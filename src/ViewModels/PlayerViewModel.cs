@@ -36,7 +36,7 @@ namespace President.ViewModels
         /// </summary>
         public bool isFollowExchange
         {
-            get { return m_model.user.follow && m_model.user.follow; }
+            get { return m_model.user.follow && m_model.user.follower; }
         }
 
         /// <summary>
