@@ -58,6 +58,21 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void AStorageOpenedOnItsBuildingsAfterTheItemTabListsTheBuildings()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, JoinTests.InCity), "not in the city: " + Scenes.CurrentMainState());
+			var user = Grid.GridFacade.Instance.currentUser;
+			user.storageBuildings.Add(Def<Models.Defs.BuildingParameterDef>.Get(11));
+			// The last storage was left on the item tab; this one is opened on the buildings.
+			ViewModels.PanelStorage.PanelStorageViewModel.s_tabType = ViewModels.PanelStorage.PanelStorageViewModel.TabType.ITEM;
+			var storage = new ViewModels.PanelStorage.PanelStorageViewModel(user, true);
+			var rows = (System.Collections.Generic.List<ViewModels.ViewModel>)typeof(ViewModels.PanelStorage.PanelStorageViewModel)
+				.GetProperty("items", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(storage);
+			Assert.Contains(rows.SelectMany(x => ((ViewModels.PanelStorage.ContainerViewModel)x).items), x => x is ViewModels.PanelStorage.BuildingViewModel);
+			storage.Dispose();
+		}
+
+		[Fact]
 		public void AnItemsCellInTheDepotIsUsed()
 		{
 			// Two woods go into the new city's depot once the city is shown; the wood's cell is used,

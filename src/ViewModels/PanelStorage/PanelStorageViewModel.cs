@@ -210,18 +210,18 @@ public class PanelStorageViewModel : BasicViewModel {
     private List<ViewModel> m_items;
 
     /// <summary>
-    /// ResetItems runs with whatever tab is stored before openBuildingStorage is applied below.
+    /// openBuildingStorage is applied first, so ResetItems builds the list for the tab shown.
     /// </summary>
     public PanelStorageViewModel(UserModel user, bool openBuildingStorage) {
         m_user = user;
+        if (openBuildingStorage) {
+            s_tabType = TabType.BUILDING;
+        }
+
         ResetItems();
         m_user.storageBuildings.OnEvent += OnStorageUpdate;
         m_user.items.OnEvent += OnItemUpdate;
         m_user.items.UpdateEventItems();
-
-        if (openBuildingStorage) {
-            s_tabType = TabType.BUILDING;
-        }
 
         m_isShowBuildingStorage = (s_tabType == TabType.BUILDING);
     }
