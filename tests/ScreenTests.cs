@@ -73,6 +73,15 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void TheMissionsAllTabListsThem()
+		{
+			Func<ViewModels.MissionListViewModel> list = () => Showing("MissionPanel")
+				? PanelManager.Instance.GetPanel("MissionPanel").GetComponent<Binders.BindingContext>().viewModel as ViewModels.MissionListViewModel : null;
+			Assert.True(StartTests.Play(StartTests.NAME + "tap BTN_MISSION\nwait 300\ntap OnAllTab\n", () => list() != null && list().isAllTab && list().missions.Any(x => x.def.name == "MISSION_1")),
+				"no mission in the ALL tab: " + Scenes.CurrentMainState());
+		}
+
+		[Fact]
 		public void AnItemsCellInTheDepotIsUsed()
 		{
 			// Two woods go into the new city's depot once the city is shown; the wood's cell is used,

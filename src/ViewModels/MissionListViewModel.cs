@@ -357,8 +357,9 @@ namespace President.ViewModels
         }
 
         /// <summary>
-        /// Sorts the frame's cached list in place, then filters by tab. NORMAL keeps missions
-        /// without a deadline; EVENT keeps unexpired missions with one.
+        /// Sorts the frame's cached list in place, then filters by tab. ALL keeps every unexpired
+        /// mission; DELIVERY those of them that ask for items; NORMAL keeps missions without a
+        /// deadline; EVENT keeps unexpired missions with one.
         /// </summary>
         private
             List<MissionViewModel> ViewMissions()
@@ -367,6 +368,16 @@ namespace President.ViewModels
             this.SortMission(list);
             switch (this.currentViewCategory)
             {
+                case MissionListViewModel.ViewCategory.ALL:
+                    return (from x in list
+                            where !x.model.expired && this.SetMission(x)
+                            select x).ToList<MissionViewModel>();
+
+                case MissionListViewModel.ViewCategory.DELIVERY:
+                    return (from x in list
+                            where x.def.items.Count > 0 && !x.model.expired && this.SetMission(x)
+                            select x).ToList<MissionViewModel>();
+
                 case MissionListViewModel.ViewCategory.NORMAL:
                     return (from x in list
                             where !x.hasDeadLine && this.SetMission(x)
