@@ -285,6 +285,18 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
+		/// A condition on a completed remodel, given no text of its own, names that remodel.
+		/// </summary>
+		[Fact]
+		public void ARemodelConditionDescribesItsRemodel()
+		{
+			LoadAll();
+			var remodel = Def<BuildingRemodelDef>.GetAll().First();
+			var condition = (Condition)ObjSerializer.Deserialize(typeof(Condition), new DeserializationRoot(new Dictionary<string, object> { { "type", "COMPLETE_REMODEL" }, { "remodelId", remodel.id } }));
+			Assert.Contains(remodel.name, condition.GetDesc());
+		}
+
+		/// <summary>
 		/// The people a level needs live in the buildings the shop offers, and lets the player
 		/// own, at the level before; a building houses up to its capacity, supplied by itself.
 		/// </summary>

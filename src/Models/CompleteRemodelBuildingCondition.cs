@@ -27,7 +27,7 @@ namespace President.Models
 		/// <returns>コンディションを説明した文章</returns>
 		public override string GetDescription()
 		{
-			return string.Format(GameString.GetString(Message.Common_msg.MISSION_TRIGGER_PEOPLE),GetTargetValue());
+			return string.Format("{0}の開発を完了する",remodel.name);
 		}
 
 		/// <summary>
