@@ -10,7 +10,7 @@ namespace President.Models.Skills
     /// counted from the population of supporting buildings, and both interface members forward to
     /// the inherited methods.
     /// </summary>
-    [SubClass(PassiveSkillType.COLLECT_COIN_CAPACITY_UP_FROM_SUUPORT_PEOPLE)]
+    [SubClass(PassiveSkillType.COLLECT_COIN_CAPACITY_PERSENT_UP_FROM_SUUPORT_PEOPLE)]
     public class CollectCoinCapacityPersentUpFromSupportBuildingPeoplePassiveSkill : MultipleFromSupportBuildingPeoplePassiveSkill<PercentUp>, IChangeParamPassiveSkill, ICoinCapacityPassiveSkill
     {
         public CollectCoinCapacityPersentUpFromSupportBuildingPeoplePassiveSkill()

@@ -10,7 +10,7 @@ namespace President.Models.Skills
     /// the population of supporting buildings, and both interface members forward to the inherited
     /// methods.
     /// </summary>
-    [SubClass(PassiveSkillType.COLLECT_COIN_CAPACITY_PERSENT_UP_FROM_SUUPORT_PEOPLE)]
+    [SubClass(PassiveSkillType.COLLECT_COIN_CAPACITY_UP_FROM_SUUPORT_PEOPLE)]
     public class CollectCoinCapacityValueUpFromSupportBuildingPeoplePassiveSkill : MultipleFromSupportBuildingPeoplePassiveSkill<ValueUp>, IChangeParamPassiveSkill, ICoinCapacityPassiveSkill
     {
         public CollectCoinCapacityValueUpFromSupportBuildingPeoplePassiveSkill()
