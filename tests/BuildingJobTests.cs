@@ -401,6 +401,22 @@ namespace President.Tests.Unit
 		}
 	
 		[Fact]
+		public void ADevelopLabosBalloonGoesWhileNoDevelopmentIsCompletable()
+		{
+			Build("STORE_GROUP_PRODUCTION", "BUILDING_DEVELOP_LABO");
+			var labo = Find("BUILDING_DEVELOP_LABO");
+			var key = labo.model.def.id.ToString();
+			UnityEngine.Engine.RunUntil(() => Session.current.isLabosLoaded && Session.current.getIsDevelopBuildongsLoadedDic(key), 300);
+			Assert.NotEmpty(Session.current.getDevelopBuildongsDic(key));
+			// The balloon up (as a completable development put it), the labo's next pass finds
+			// none completable among its developments and hides it.
+			var balloon = (PrefabHolder)typeof(Grid.BuildingHandlers.CraftController).GetField("m_buildingBarInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(labo.GetComponent<Grid.BuildingHandlers.CraftController>());
+			balloon.SafeSetActive(true);
+			UnityEngine.Engine.RunFrames(60);
+			Assert.False(balloon.isActive);
+		}
+
+		[Fact]
 		public void ADevelopmentsPriceDeliveredInFullTakesNoMoreOnPlus()
 		{
 			Opens("STORE_GROUP_PRODUCTION", "BUILDING_DEVELOP_LABO", "BuildingDevelopment", "BuildingDevelopmentState");

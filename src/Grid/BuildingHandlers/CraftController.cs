@@ -128,8 +128,8 @@ namespace President.Grid.BuildingHandlers
                                     m_buildingBarInstance.SafeSetActive(true);
                                     m_buildingBarInstance.instance.ProgressBar.SetActiveWeak(false);                        
                                     m_buildingBarInstance.instance.CompleteIcon.SetActiveWeak(true);
+                                    isComplete = true;
                                 }
-                                isComplete = true;
                             }
                             // An empty materials list clears the loaded flag and fetches the list
                             // again, so material checks for this def id pause until the reply
