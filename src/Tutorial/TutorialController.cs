@@ -180,10 +180,10 @@ namespace President.Tutorial
             processing = false;
             Session.current.Purge();
             ShutUp();
-            FadeoutDestroyAllAnimate();
             // This ends every coroutine this controller started, including a running instruction
-            // sequence, so it comes last.
+            // sequence, so it comes before the fade-out, whose delayed destroy it would end too.
             StopAllCoroutines();
+            FadeoutDestroyAllAnimate();
         }
 
         public string ResolveMessage(LangEntry.Ref entry)
