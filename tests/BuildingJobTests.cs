@@ -299,8 +299,10 @@ namespace President.Tests.Unit
 		[Fact]
 		public void ACasinosBalloonEntersTheBetPvPWhichNoEndedBattleRefuses()
 		{
-			Opens("STORE_GROUP_COMMERCE", "BUILDING_CASINO", "Casino", "BetMultiLoginState");
-			Assert.True(UnityEngine.Engine.RunUntil(() => Views.PanelManager.Instance.HasPanel("GeneralAlertPanel"), 300), "no alert");
+			// The bet list holds no ended battle, so the city comes back without a login or alert.
+			Opens("STORE_GROUP_COMMERCE", "BUILDING_CASINO", "Casino", "BetMultiSelectState");
+			Assert.True(UnityEngine.Engine.RunUntil(() => Scenes.CurrentMainState() == "InGameState", 300), "not in the city: " + Scenes.CurrentMainState());
+			Assert.False(Views.PanelManager.Instance.HasPanel("GeneralAlertPanel"));
 		}
 
 		[Fact]

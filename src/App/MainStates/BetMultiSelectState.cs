@@ -22,8 +22,8 @@ namespace President.App.MainStates
 
         protected override void EnterImpl()
         {
-            // Setup is not called here, so the login uses the default area id.
-            Enter<BetMultiLoginState>();
+            // The listed bet areas decide the login; see HandleResponse.
+            ProcessApi(new ListBetMulti(), HandleResponse);
         }
         
         void HandleResponse(ListBetMulti.Response r)
