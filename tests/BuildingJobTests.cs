@@ -297,6 +297,16 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void ASpaGatesMoveWhoseLoginFailsShowsTheError()
+		{
+			// The login after the move answers an error and no model, as a failed request does.
+			Opens("STORE_GROUP_PARK", "BUILDING_SPA_GATE", "Casino", "ChangeAreaState");
+			var state = SingletonBehaviour<App.Main>.Instance.GetCurrentState<App.Main>();
+			typeof(App.MainStates.ChangeAreaState).GetMethod("OnLogin", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(state, new object[] { new Error(1, "login failed", null, ErrorType.NORMAL, false), null });
+			Assert.True(Views.PanelManager.Instance.HasPanel("GeneralAlertPanel"), "no alert");
+		}
+
+		[Fact]
 		public void ACasinosBalloonEntersTheBetPvPWhichNoEndedBattleRefuses()
 		{
 			// The bet list holds no ended battle, so the city comes back without a login or alert.

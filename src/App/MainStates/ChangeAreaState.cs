@@ -88,9 +88,9 @@ namespace President.App.MainStates {
 				// The stored region is applied to ApiRequester only after a successful login.
 				var playerPrefs = SingletonBehaviour<Main>.Instance.playerPrefsModel;
 				SingletonBehaviour<ApiRequester>.Instance.cityRegion = playerPrefs.region;
-			}
 
-			Debug.Log ("testUserId:" + model.user.id);
+				Debug.Log ("testUserId:" + model.user.id);
+			}
 
 			base.OnLogin (error, model);
 		}
