@@ -68,6 +68,24 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
+		/// A login slot whose skills have no effect for the player and the head office still stops
+		/// on one of them and goes back to the city.
+		/// </summary>
+		[Fact]
+		public void ALoginSlotWithoutASkillThatHasAnEffectStillStops()
+		{
+			Assert.True(StartTests.Play(StartTests.NAME, () => Scenes.CurrentMainState() == "InGameState"), "no city: " + Scenes.CurrentMainState());
+			var user = Session.current.user;
+			var head = user.buildings.GetHead().First();
+			var none = Def<BuildingDef>.GetAll().First(x => x.activeSkill != null && !x.activeSkill.HasEffect(user, head));
+			var message = new System.Collections.Generic.Dictionary<string, object> { { "message", string.Empty }, { "body", string.Empty }, { "face", string.Empty }, { "voice", string.Empty }, { "wait", 1f } };
+			var slot = ObjSerializer.Deserialize<App.MainStates.LoginSlotModel>(new DeserializationRoot(new System.Collections.Generic.Dictionary<string, object> { { "skills", new System.Collections.Generic.List<object> { none.id } }, { "msg1", message }, { "msg2", message } }));
+			SingletonBehaviour<App.Main>.Instance.GetCurrentState<App.Main>().Enter<App.MainStates.LoginSlotState>(s => s.Setup(slot));
+			Assert.True(CityJobTests.Go("wait 200\ntap OnStop\n", Closed("LoginSlotPanel")), "login slot: " + Scenes.CurrentMainState());
+			Assert.NotEqual("LoginSlotState", Scenes.CurrentMainState());
+		}
+
+		/// <summary>
 		/// The park's skill, as the login slot gives it to the head office: the drum game counts the
 		/// taps in its window and pays its reward that many times (one more, as it starts at one).
 		/// </summary>

@@ -98,13 +98,13 @@ namespace President.App.MainStates
 			SoundManager.I.PlaySE("194_e_slot_stop");
 
 			// Only buildings whose active skill has an effect for this user and head are
-			// candidates.
+			// candidates; with none, any listed building is.
 			var skill =
 				UnityUtils.Choose(
 					    this.m_login.buildings
 					    .Where(s => s.activeSkill.HasEffect(user, head)),
 					    null
-				);
+				) ?? this.m_login.buildings.Choose();
 
 			m_panel.Stop(index: 0, skill: skill.activeSkill);
 
