@@ -128,6 +128,12 @@ namespace President.Tests.Unit
 		}
 
 		/// <summary>
+		/// The city copied into the first saved layout, and its layout loaded.
+		/// </summary>
+		const string SAVE = "tap OnEdit\nwait 300\ntap EDIT_SAVEDATA_NAME/OnEdit\nwait 300\ntap OnEditCopy\nwait 100\ntap Ok\nwait 100\ntap OnEditSave\nwait 200\ntap okButton\nwait 300\nkey Escape\nwait 300\n";
+		const string LOAD = "tap OnEdit\nwait 300\ntap EDIT_SAVEDATA_NAME/OnLoad\nwait 100\ntap Ok\n";
+
+		/// <summary>
 		/// The layout edit: the city copied into the first saved layout, the house then moved, and
 		/// the layout loaded again puts it back where it was saved, which the server keeps.
 		/// </summary>
@@ -136,7 +142,6 @@ namespace President.Tests.Unit
 		{
 			Assert.True(StartTests.Play(StartTests.NAME + HOUSE, () => House() != null), "no house: " + Scenes.CurrentMainState());
 			var saved = House().pos;
-			const string SAVE = "tap OnEdit\nwait 300\ntap EDIT_SAVEDATA_NAME/OnEdit\nwait 300\ntap OnEditCopy\nwait 100\ntap Ok\nwait 100\ntap OnEditSave\nwait 200\ntap okButton\nwait 300\nkey Escape\nwait 300\n";
 			const string MOVE = "tap BtnBuildingModity\nwait 30\ntap b_BUILDING_HOUSE_81\nwait 60\ntap 200 300\nwait 30\ntap Attept\n";
 			Assert.True(Tap(SAVE + MOVE, () => House() != null && House().pos != saved, 60), "the house did not move: " + Scenes.CurrentMainState());
 			Assert.Single(Main.Instance.playerPrefsModel.fieldSaveData.Single().buildings, x => x.x == (int)saved.x && x.y == (int)saved.y);
@@ -150,7 +155,33 @@ namespace President.Tests.Unit
 						&& Convert.ToInt32(x["x"]) == (int)saved.x && Convert.ToInt32(x["y"]) == (int)saved.y);
 				}
 			};
-			Assert.True(Tap("tap OnEdit\nwait 300\ntap EDIT_SAVEDATA_NAME/OnLoad\nwait 100\ntap Ok\n", back, 60), "the layout was not loaded: " + Scenes.CurrentMainState());
+			Assert.True(Tap(LOAD, back, 60), "the layout was not loaded: " + Scenes.CurrentMainState());
+		}
+
+		/// <summary>
+		/// A loaded layout with no entry for a house that cannot move (a material of the head
+		/// office's rank-up, as if built after the save) leaves the house where it stands.
+		/// </summary>
+		[Fact]
+		public void ALoadedLayoutLeavesAHouseThatCannotMoveAndHasNoEntryWhereItStands()
+		{
+			Func<bool> saved = () => Scenes.CurrentMainState() == "InGameState" && Main.Instance.playerPrefsModel.fieldSaveData != null && Main.Instance.playerPrefsModel.fieldSaveData.Any(x => x.buildings.Count > 0);
+			Assert.True(StartTests.Play(StartTests.NAME + HOUSE, () => House() != null), "no house: " + Scenes.CurrentMainState());
+			Assert.True(Tap(SAVE, saved, 60), "no layout saved: " + Scenes.CurrentMainState());
+			var user = Session.current.user;
+			var house = House().buildingModel;
+			var head = user.buildings.Own(user).Single(x => x.def.type.isHead);
+			var at = new[] { house.pos, head.pos };
+			Main.Instance.playerPrefsModel.fieldSaveData.Single().buildings.RemoveAll(x => x.Hit(house));
+			user.buildings.Unmanage(head);
+			head.PromotionStart(user, Def<BuildingPromotionDef>.GetAll().First(), new List<BuildingModel> { house }, false);
+			user.buildings.Manage(head);
+			Assert.False(house.IsMoveable(user));
+
+			var edited = false;
+			Func<bool> loaded = () => (edited |= Scenes.CurrentMainState() == "EditSelectState") && Scenes.CurrentMainState() == "InGameState";
+			Assert.True(Tap(LOAD, loaded, 60), "the layout was not loaded: " + Scenes.CurrentMainState());
+			Assert.Equal(at, new[] { house.pos, head.pos });
 		}
 
 		/// <summary>

@@ -106,9 +106,9 @@ namespace President.App.MainStates
 
             foreach (var b in immovable)
             {
-                // First throws if the layout has no entry for a building that cannot move.
-                var d = tempdata.First(s => s.Hit(b));
-                tempdata.Remove(d);
+                // A building that cannot move stays where it is, with or without a layout entry.
+                var d = tempdata.FirstOrDefault(s => s.Hit(b));
+                if (d != null) tempdata.Remove(d);
                 starBuild.Remove(b);
                 dataf.Restore(b);
                 if (b.def.isMoveable) isEmit = true;
