@@ -160,7 +160,8 @@ namespace President.Tests.Unit
 
 		/// <summary>
 		/// A loaded layout with no entry for a house that cannot move (a material of the head
-		/// office's rank-up, as if built after the save) leaves the house where it stands.
+		/// office's rank-up, as if built after the save) leaves the house where it stands, and the
+		/// head office, whose rank-up it cannot test, where it stood, not at its entry moved aside.
 		/// </summary>
 		[Fact]
 		public void ALoadedLayoutLeavesAHouseThatCannotMoveAndHasNoEntryWhereItStands()
@@ -173,6 +174,7 @@ namespace President.Tests.Unit
 			var head = user.buildings.Own(user).Single(x => x.def.type.isHead);
 			var at = new[] { house.pos, head.pos };
 			Main.Instance.playerPrefsModel.fieldSaveData.Single().buildings.RemoveAll(x => x.Hit(house));
+			Main.Instance.playerPrefsModel.fieldSaveData.Single().buildings.Single(x => x.Hit(head)).x += 2;
 			user.buildings.Unmanage(head);
 			head.PromotionStart(user, Def<BuildingPromotionDef>.GetAll().First(), new List<BuildingModel> { house }, false);
 			user.buildings.Manage(head);

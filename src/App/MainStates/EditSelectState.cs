@@ -368,9 +368,9 @@ namespace President.App.MainStates
         }
 
         /// <summary>
-        /// This returns true for a building not due for promotion. It applies the layout positions
-        /// of the building and its materials only for the test, and on reaching the test restores
-        /// them from their snapshots.
+        /// This returns true for a building not due for promotion, and false when a material has no
+        /// entry. It applies the layout positions of the building and its materials only for the
+        /// test, and restores them from their snapshots before it returns.
         /// </summary>
         public bool IsValidPromotion(BuildingModel b, List<BuildingSaveDataModel> tempdata, CollectionManager<BuildingModel> temps)
         {
@@ -383,11 +383,12 @@ namespace President.App.MainStates
             var tempB = new BuildingSaveDataModel(b);
             s.Apply(b);
             var matdic = new Dictionary<BuildingModel, BuildingSaveDataModel>();
+            var result = true;
             foreach (var m0 in b.promotion.GetMaterials(temps))
             {
                 var m = m0;
                 var mData = tempdata.FirstOrDefault(f => f.Hit(m));
-                if (mData == null) return false;
+                if (mData == null) { result = false; break; }
                 {
                     tempdata.Remove(mData);
                     var tempM = new BuildingSaveDataModel(m);
@@ -395,7 +396,7 @@ namespace President.App.MainStates
                     mData.Apply(m);
                 }
             }
-            var result = b.TestPromotion(matdic.Keys.ToList());
+            result = result && b.TestPromotion(matdic.Keys.ToList());
                 tempB.Apply(b);
                 foreach (var pair in matdic)
                 {
