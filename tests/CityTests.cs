@@ -161,7 +161,8 @@ namespace President.Tests.Unit
 		/// <summary>
 		/// A loaded layout with no entry for a house that cannot move (a material of the head
 		/// office's rank-up, as if built after the save) leaves the house where it stands, and the
-		/// head office, whose rank-up it cannot test, where it stood, not at its entry moved aside.
+		/// head office, whose rank-up it cannot test, where it stood, not at its entry moved aside;
+		/// the user is then no longer locked.
 		/// </summary>
 		[Fact]
 		public void ALoadedLayoutLeavesAHouseThatCannotMoveAndHasNoEntryWhereItStands()
@@ -184,6 +185,7 @@ namespace President.Tests.Unit
 			Func<bool> loaded = () => (edited |= Scenes.CurrentMainState() == "EditSelectState") && Scenes.CurrentMainState() == "InGameState";
 			Assert.True(Tap(LOAD, loaded, 60), "the layout was not loaded: " + Scenes.CurrentMainState());
 			Assert.Equal(at, new[] { house.pos, head.pos });
+			Assert.False(user.locker.isLocked, "the user stays locked");
 		}
 
 		/// <summary>

@@ -248,6 +248,7 @@ namespace President.App.MainStates
                     user.buildings.Manage(pair.Key);
                 }
                 this.m_panel.Unlock();
+                this.facade.currentUser.Unlock();
                 this.gameUI.ShowAlertDialog(GameString.GetString(Message.Common_msg.EDIT_ERROR_STORAGE), () => { });
                 return;
             }
@@ -319,9 +320,10 @@ namespace President.App.MainStates
                 yield return null;
             }
             // The layout's requests go on from the buildings made, and this state (destroyed as it
-            // is left) stays until they are answered.
+            // is left) stays until they are answered. The user locked at the apply is then released.
             m_waitCalc = false;
             while (m_waitRequest) { yield return null; }
+            this.facade.currentUser.Unlock();
 
             this.Close();
             yield return null;
