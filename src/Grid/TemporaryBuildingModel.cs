@@ -139,8 +139,8 @@ namespace President.Grid
                                     if (!(passiveSkill is ExtendPassiveSkill)) continue;
                                     if (!passiveSkill.IsSelf()) continue;
 
-                                    // distance is shared across skills, so each addition uses the
-                                    // value built up so far.
+                                    // Each skill sets distance to its own value (it does not add to
+                                    // it), so range grows by the sum of the skills.
                                     passiveSkill.ManipulateEffectRange(ref distance);
                                     range += new Vector2(distance, distance);
                                 }
