@@ -186,6 +186,17 @@ namespace President.Tests.Unit
 		}
 
 		[Fact]
+		public void AGoldMineWhoseBottomSpotIsTakenStaysOutsideTheTown()
+		{
+			// A town wide enough that the bottom side's spot (x 8, below the town) lies under it, and a house on that spot.
+			Assert.True(Play("", JoinTests.InCity), "no city: " + Scenes.CurrentMainState());
+			var town = Session.current.self.area.range = RectArea.FromMinMax(8, 8, 31, 31);
+			Session.current.buildings.Manage(new BuildingModel(Def<BuildingDef>.Get(HOUSE).defaultParam, 8, 32, false, null, user));
+			var at = new GameObject().AddComponent<Grid.SurpriseGoldMine>().GetPosition(3);
+			Assert.DoesNotContain(new RectArea((int)at.x, (int)at.y, 2, 2), x => town.Contains(x));
+		}
+
+		[Fact]
 		public void TheSecondLevelsMobBringsAMessageWhoseRewardIsPaid()
 		{
 			Assert.True(Play(ROAD, () => user.buildings.Any(x => x.isRoad) && Grid.GridFacade.Instance.GetCurrentState() is Grid.GridViewer && JoinTests.InCity()), "no road: " + Scenes.CurrentMainState());

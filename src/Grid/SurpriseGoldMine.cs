@@ -117,7 +117,7 @@ namespace President.Grid
 
 				if(!can)
 				{
-					// Side 0 lowers x, side 1 raises x, side 2 raises y and side 3 lowers y.
+					// Side 0 lowers x, side 1 raises x, side 2 lowers y and side 3 raises y.
 					switch(pos % 4)
 					{
 						case 0:
@@ -127,10 +127,10 @@ namespace President.Grid
 							rtn.x = (int)rtn.x + 1;
 							break;
 						case 2:
-							rtn.y = (int)rtn.y + 1;
+							rtn.y = (int)rtn.y - 1;
 							break;
 						case 3:
-							rtn.y = (int)rtn.y - 1;
+							rtn.y = (int)rtn.y + 1;
 							break;
 					}
 				}
