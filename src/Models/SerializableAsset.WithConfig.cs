@@ -12,6 +12,11 @@ namespace President.Models
         {
         }
 
+        public override string GetPath(string name)
+        {
+            return new CONF().GetPath(name);
+        }
+
         #region cache
         /// <summary>
         /// Static per T and CONF pair. Weak references keep an asset cached only while something
