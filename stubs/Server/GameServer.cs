@@ -91,7 +91,7 @@ namespace President.Server
 		public void Stop()
 		{
 			m_channel.Close();
-			m_listener.Stop();
+			// Close stops the listener too; a Stop before it would make Close bind the port once more.
 			m_listener.Close();
 		}
 
